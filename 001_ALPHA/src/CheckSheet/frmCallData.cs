@@ -1,0 +1,8 @@
+using System.Web;
+
+namespace CheckSheet
+{
+    public class frmCallData
+    {
+    }
+}

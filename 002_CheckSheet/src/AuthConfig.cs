@@ -1,0 +1,11 @@
+using System.Web;
+
+namespace CheckSheet
+{
+    internal static class AuthConfig
+    {
+        public static void RegisterOpenAuth()
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace CheckSheet
+{
+    public partial class Upload_operator_CSV
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::AjaxControlToolkit.ToolkitScriptManager ToolkitScriptManager1;
+
+        protected global::System.Web.UI.WebControls.Label lbl_upload;
+
+        protected global::AjaxControlToolkit.AsyncFileUpload AsyncFileUpload2;
+    }
+}

@@ -1,0 +1,258 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Text;
+using System.Data;
+
+namespace CheckSheet.approve
+{
+    public partial class _4m1e_inspection_approval : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            
+        }
+
+        [System.Web.Services.WebMethod]
+        public static string saveconfirm(string id, string status, string notice, string userid)
+        {
+            string result = string.Empty;
+            using (FcSql.Function objfun = new FcSql.Function())
+            {
+                try
+                {
+                    if (id.IndexOf("*") != -1)
+                    {
+                        string[] arrvalue = id.Split('*');
+                        foreach (string s1 in arrvalue)
+                        {
+                            string sql = "update InspectionInput set approve_status='" + SqlValue.Text(status) + "',approve_notice='"
+                             + SqlValue.Text(notice) + "',approve_date='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) + "',approve_userid='"
+                             + SqlValue.Text(userid) + "' Where inspectiontype='4' and confirm_status='Y' and approve_status = 'W' and "
+                             + " equid in (select equid from EquipmentList Where  machineid='" + SqlValue.Text(s1) + "') ";
+                            result = objfun.ExecSQLStatement(sql);
+                        }
+                    }
+                    objfun.closeconnection();
+                }
+                catch { }
+            }
+            return result;
+        }
+
+        [System.Web.Services.WebMethod]
+        public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
+        {
+            DataSet ds = new DataSet();
+
+            int pagesize = 10;
+            string findday = string.Empty;
+            string finditemname = string.Empty;
+
+            using (FcSql.Function objfun = new FcSql.Function())
+            {
+                byte[] base64EncodedBytes = Convert.FromBase64String(parahd);
+                string para = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+
+                try
+                {
+
+                    string ssterm = para;
+
+                    if (dayvalue.IndexOf("*") != -1)
+                    {
+                        String[] arrdayvalue = dayvalue.Split('*');
+                        foreach (String sday in arrdayvalue)
+                        {
+                            if (sday.Length > 0)
+                            {
+                                string checkdate = SqlValue.Text(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlValue.Text(sday);
+                                if (findday.Length == 0)
+                                {
+                                    findday = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", checkdate);
+                                }
+                                else
+                                {
+                                    findday = findday + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", checkdate);
+                                }
+                            }
+                        }
+                        findday = string.Format(" and ({0}) ", findday);
+                    }
+                    else if (itemvalue.IndexOf("*") != -1)
+                    {
+                        String[] arritemvalue = itemvalue.Split('*');
+                        foreach (String itemname_value in arritemvalue)
+                        {
+                            if (itemname_value.Length > 0)
+                            {
+                                if (finditemname.Length == 0)
+                                {
+                                    finditemname = "'" + SqlValue.Text(itemname_value) + "'";
+                                }
+                                else
+                                {
+                                    finditemname = finditemname + ",'" + SqlValue.Text(itemname_value) + "'";
+                                }
+                            }
+                        }
+                        findday = string.Format(" and b.machineid in ({0}) ", finditemname);
+                    }
+
+                    if (ssterm.Length == 0 && findday.Length == 0)
+                    {
+                        findday = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlValue.Number(month), SqlValue.Number(year));
+                    }
+                    string level = string.Empty;
+                    string findlevel = string.Empty;
+                    string approvename = string.Empty;
+                    string levelseq = string.Empty;
+                    string sqllevel = string.Format(" select approve_userid,approve_level,approve_username,approve_seq from mst_Approve "
+                                            + " Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='4' ", SqlValue.Text(userid));
+                    DataTable dttemp = objfun.SQL_DataTable(sqllevel);
+                    if (dttemp.Rows.Count > 0)
+                    {
+                        level = dttemp.Rows[0]["approve_level"].ToString();
+                        approvename = dttemp.Rows[0]["approve_username"].ToString();
+                        levelseq = dttemp.Rows[0]["approve_seq"].ToString();
+                    }
+
+                    string sql = string.Empty;
+                    if (level == "1")
+                    {
+                        findlevel = string.Format(" and insp_status='W'  and  (check1_status is NULL or check2_status is NULL) ");
+                        sql = "select * from ("
+                        + "select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from "
+                        + " (Select  distinct '{6}' as approve_seq, '1' as level, '' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,"
+                        + "check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,"
+                        + "approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,"
+                        + "check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,"
+                        + "approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from "
+                        + " InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid "
+                        + "Where a.flagdel=0 and  inspectiontype='4' and confirm1_status='Y' "
+                        + " {3} {2} {4} "
+                        + " ) as subtemp) as temp "
+                        + " WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
+                        sql = string.Format(sql, SqlValue.Number(currentpage), pagesize, ssterm, findday, findlevel, approvename, levelseq);
+                        ds = objfun.SQL_DataSet(sql.ToString());
+
+                    }
+                    else if (level == "2")
+                    {
+                        findlevel = string.Format(" and insp_status in ('W','S')  and (approve1_status is NULL and approve2_status is NULL) and  (check1_status='Y' or check2_status='Y') ");
+                        sql = "select * from ("
+                        + "select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from "
+                        + " (Select  distinct '{6}' as approve_seq,'2' as level,'' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,"
+                        + "check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,"
+                        + "approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,"
+                        + "check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,"
+                        + "approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from "
+                        + " InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid "
+                        + "Where a.flagdel=0 and  inspectiontype='4' and confirm2_status='Y' "
+                        + " {3} {2} {4}  ) as subtemp) as temp "
+                        + " WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
+                        sql = string.Format(sql, SqlValue.Number(currentpage), pagesize, ssterm, findday, findlevel, approvename, levelseq);
+                        ds = objfun.SQL_DataSet(sql.ToString());
+                        
+                    }
+
+                    foreach (DataRow dr in ds.Tables[0].Rows)
+                    {
+                        try { dr["recdate1"] = DateTime.Parse(dr["check1_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")); }
+                        catch { }
+                        try { dr["recdate2"] = DateTime.Parse(dr["approve1_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")); }
+                        catch { }
+                        try { dr["recdate3"] = DateTime.Parse(dr["check2_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")); }
+                        catch { }
+                        try { dr["recdate4"] = DateTime.Parse(dr["approve2_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")); }
+                        catch { }
+
+                        dr["check1_userid"] = dr["check1_userid"].ToString().Length == 0 ? "" : dr["check1_userid"].ToString() + "/" + clsControlUI.getEmpName(dr["check1_userid"].ToString());
+                        dr["check2_userid"] = dr["check2_userid"].ToString().Length == 0 ? "" : dr["check2_userid"].ToString() + "/" + clsControlUI.getEmpName(dr["check2_userid"].ToString());
+                        dr["approve1_userid"] = dr["approve1_userid"].ToString().Length == 0 ? "" : dr["approve1_userid"].ToString() + "/" + clsControlUI.getEmpName(dr["approve1_userid"].ToString());
+                        dr["approve2_userid"] = dr["approve2_userid"].ToString().Length == 0 ? "" : dr["approve2_userid"].ToString() + "/" + clsControlUI.getEmpName(dr["approve2_userid"].ToString());
+
+                        if (dr["approve1_notice"].ToString().Length > 15)
+                        {
+                            dr["approve1_noticeshort"] = dr["approve1_notice"].ToString().Substring(0, 15);
+                        }
+                        else
+                        {
+                            dr["approve1_noticeshort"] = dr["approve1_notice"].ToString();
+                        }
+
+                        if (dr["check1_notice"].ToString().Length > 15)
+                        {
+                            dr["check1_noticeshort"] = dr["check1_notice"].ToString().Substring(0, 15);
+                        }
+                        else
+                        {
+                            dr["check1_noticeshort"] = dr["check1_notice"].ToString();
+                        }
+
+                        if (dr["approve2_notice"].ToString().Length > 15)
+                        {
+                            dr["approve2_noticeshort"] = dr["approve2_notice"].ToString().Substring(0, 15);
+                        }
+                        else
+                        {
+                            dr["approve2_noticeshort"] = dr["approve2_notice"].ToString();
+                        }
+
+                        if (dr["check2_notice"].ToString().Length > 15)
+                        {
+                            dr["check2_noticeshort"] = dr["check2_notice"].ToString().Substring(0, 15);
+                        }
+                        else
+                        {
+                            dr["check2_noticeshort"] = dr["check2_notice"].ToString();
+                        }
+                    }
+
+                    objfun.closeconnection();
+                }
+                catch { }
+            }
+            return ds.GetXml();
+        }
+
+        [System.Web.Services.WebMethod]
+        public static string GetRoot(string equid)
+        {
+            DataSet ds;
+            using (FcSql.Function objfun = new FcSql.Function())
+            {
+                string sql = string.Empty;
+                sql = string.Format(" select emp_approve_status,emp_approve_seqno,emp_approve_status+''+emp_approve_seqno as approveid from RootApproval where flagdel=0"
+                    , equid);
+                ds = objfun.SQL_DataSet(sql.ToString());
+                objfun.closeconnection();
+            }
+            return ds.GetXml();
+        }
+
+        [System.Web.Services.WebMethod]
+        public static string GetMachineMaster()
+        {
+            DataSet ds;
+            using (FcSql.Function objfun = new FcSql.Function())
+            {
+                string sql = string.Empty;
+                sql = string.Format("select machineid,machinename from  MachineMaster Where flagdel=0 order by convert(int,machineid)"
+                    );
+                ds = objfun.SQL_DataSet(sql.ToString());
+                objfun.closeconnection();
+            }
+            return ds.GetXml();
+        }
+
+        protected void btnback_Click(object sender, EventArgs e)
+        {
+            Response.Redirect("4m1e_inspection_result");
+        }
+
+
+    }
+}

@@ -1,0 +1,161 @@
+namespace CheckSheet.approve {
+    #region using
+    using System;
+    using System.Data;
+    using System.Globalization;
+    using System.Linq;
+    using System.Web;
+    using System.Web.UI;
+    using System.Web.UI.WebControls;
+    #endregion
+
+    public class Jig_inspection_machine_confirm : System.Web.UI.Page {
+        #region " Web Form Designer Generated Code "
+
+        protected System.Web.UI.WebControls.Label lblPageName;
+
+        #endregion
+
+        protected System.Web.UI.WebControls.Label lbl_lamp;
+        protected System.Web.UI.WebControls.Label txt_lamp;
+        protected System.Web.UI.WebControls.Label lbl_linename;
+        protected System.Web.UI.WebControls.Label txt_linename;
+        protected System.Web.UI.WebControls.Label txt_linegroup;
+        protected System.Web.UI.WebControls.Label lbl_model;
+        protected System.Web.UI.WebControls.Label txt_model;
+        protected System.Web.UI.WebControls.Label txt_partnumber;
+        protected System.Web.UI.WebControls.Button btn_piz_0;
+        protected System.Web.UI.WebControls.Label txt_Machine_0;
+        protected System.Web.UI.WebControls.Label txt_Item_0;
+        protected System.Web.UI.WebControls.Label txt_Serial_0;
+        protected System.Web.UI.WebControls.Label txt_Date_0;
+        protected System.Web.UI.WebControls.Label txt_Comment_0;
+        protected System.Web.UI.WebControls.Button btn_check_0;
+        protected System.Web.UI.WebControls.Button btn_reject_0;
+        protected System.Web.UI.WebControls.Button btnback;
+
+        private static string SqlEscape(string text) {
+            return text == null ? null : text.Replace("'", "''");
+        }
+
+        [System.Web.Services.WebMethod()]
+        public static string saveconfirm(string id, string status, string notice, string userid) {
+            string ret = string.Empty;
+            using (FcSql.Function fc = new FcSql.Function()) {
+                try {
+                    string value = string.Format("update InspectionInput set confirm_status='{0}',confirm_notice='{1}',confirm_date='{2}',confirm_userid='{3}' Where inspidid='{4}'", SqlEscape(status), SqlEscape(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlEscape(userid), SqlEscape(id));
+                    ret = fc.ExecSQLStatement(value);
+
+                    fc.closeconnection();
+                } catch (Exception ex) {
+                }
+            }
+            return ret;
+        }
+
+        [System.Web.Services.WebMethod()]
+        public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid) {
+            DataSet ds = new DataSet();
+            int pagesize = 10;
+
+            string userlvl = string.Empty;
+            string bs = string.Empty;
+            string bsup = string.Empty;
+            string datestring = string.Empty;
+            string cond = string.Empty;
+            using (FcSql.Function fc = new FcSql.Function()) {
+                byte[] data = System.Convert.FromBase64String(parahd);
+                string decodedString = System.Text.Encoding.UTF8.GetString(data);
+                try {
+                    string value = decodedString;
+                    if (dayvalue.IndexOf("*") != -1) {
+                        string[] values = dayvalue.Split('*');
+
+
+                        foreach (string d in values) {
+                            if (d.Length > 0) {
+                                if (cond.Length == 0) {
+                                    cond = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", SqlEscape(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlEscape(d));
+                                } else {
+                                    cond = cond + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", SqlEscape(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlEscape(d));
+                                }
+                            }
+                        }
+
+                        cond = string.Format(" and ({0}) ", cond);
+                    } else if (itemvalue.IndexOf("*") != -1) {
+                        string[] values = itemvalue.Split('*');
+
+
+                        foreach (string m in values) {
+                            if (m.Length > 0) {
+                                if (cond.Length == 0) {
+                                    cond = "'" + SqlEscape(m) + "'";
+                                } else {
+                                    cond = cond + ",'" + SqlEscape(m) + "'";
+                                }
+                            }
+                        }
+                        cond = string.Format(" and b.machineid in ({0}) ", cond);
+                    }
+
+
+                    if (value.Length == 0 & cond.Length == 0) {
+                        cond = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", int.Parse(month), int.Parse(year));
+                    }
+
+                    string userlevel = string.Empty;
+
+
+                    string approve_level = string.Empty;
+                    string sql = string.Empty;
+                    sql = string.Format(" select approve_userid,approve_level from mst_Approve  Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='3' ", SqlEscape(userid));
+                    DataTable dtval = fc.SQL_DataTable(sql);
+                    if (dtval.Rows.Count > 0) {
+                        approve_level = dtval.Rows[0]["approve_level"].ToString();
+                    }
+
+                    string query = string.Empty;
+                    string details = string.Empty;
+                    if (approve_level == "1") {
+                        sql = string.Format(" and insp_status='W'  and  confirm1_status is NULL  and  (check1_status is NULL or check2_status is NULL) ");
+                        query = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,machineid)  as RowNum,* from (select distinct idrefno as inspidid, b.machineid,replace(convert(varchar(10),inspectiondate,102),'.','-') as inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename,a.jigid,a.toolname,a.serialnumber from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' {3} {2} {4} ) as temp) as tmp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
+                        details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql);
+                        ds = fc.SQL_DataSet(details.ToString());
+                    } else if (approve_level == "2") {
+                        sql = string.Format(" and insp_status='W' and  confirm2_status is NULL  and  (check1_status='Y' or check2_status='Y') ");
+                        query = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,machineid)  as RowNum,* from (select distinct idrefno as inspidid,b.machineid, replace(convert(varchar(10),inspectiondate,102),'.','-') as inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename,a.jigid,a.toolname,a.serialnumber from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' {3} {2} {4} ) as temp) as tmp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
+                        details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql);
+                        ds = fc.SQL_DataSet(details.ToString());
+                    }
+                    foreach (DataRow r in ds.Tables[0].Rows) {
+                        r["recdate"] = DateTime.Parse(r["inspectiondate"].ToString()).ToString("dd/MM/yy", new CultureInfo("en-US"));
+
+                        if (r["notice"].ToString().Length > 15) {
+                            r["noticeshort"] = r["notice"].ToString().Substring(0, 15);
+                        } else {
+                            r["noticeshort"] = r["notice"].ToString();
+                        }
+
+                        if (r["confirm_notice"].ToString().Length > 15) {
+                            r["confirm_noticeshort"] = r["confirm_notice"].ToString().Substring(0, 15);
+                        } else {
+                            r["confirm_noticeshort"] = r["confirm_notice"].ToString();
+                        }
+                    }
+
+                    fc.closeconnection();
+                } catch (Exception ex) {
+                }
+            }
+            return ds.GetXml();
+        }
+
+        protected void Page_Load(object sender, System.EventArgs e) {
+        }
+
+        protected void btnback_Click(object sender, System.EventArgs e) {
+            Response.Redirect("Jig_inspection_result");
+        }
+    }
+}

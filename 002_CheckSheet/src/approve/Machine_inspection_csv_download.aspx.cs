@@ -1,0 +1,26 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Security.Cryptography;
+using System.Web.UI.WebControls;
+using System.Net.Sockets;
+using System.Data.SqlClient;
+using System.Data.OleDb;
+
+namespace CheckSheet.approve
+{
+    public partial class Machine_inspection_csv_download : System.Web.UI.Page
+    {
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+
+        protected void btnback_Click(object sender, EventArgs e)
+        {
+            Response.Redirect("Machine_inspection_result");
+        }
+
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Globalization;
+
+namespace CheckSheet.approve
+{
+    public partial class XR_inspection_machine_confirm : System.Web.UI.Page
+    {
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string SqlNumber(string value)
+        {
+            return value == null ? null : new string(value.Where(char.IsDigit).ToArray());
+        }
+
+        [System.Web.Services.WebMethod]
+        public static string saveconfirm(string id, string status, string notice, string userid)
+        {
+            string result = string.Empty;
+            using (FcSql.Function sql = new FcSql.Function())
+            {
+                try
+                {
+                    string strSQL;
+                    strSQL= string.Format("update InspectionInput set confirm_status='{1}',confirm_notice='{2}',confirm_date='{3}',confirm_userid='{4}' Where inspidid='{0}'", 
+                        SqlText(id), SqlText(status), SqlText(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid));
+                    result = sql.ExecSQLStatement(strSQL);
+                    sql.closeconnection();
+                }
+                catch
+                {
+                }
+            }
+            return result;
+        }
+
+        [System.Web.Services.WebMethod]
+        public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
+        {
+            DataSet ds = new DataSet();
+            int lPageShow = 10;
+            string p1 = string.Empty;
+            string p2 = string.Empty;
+            string p3 = string.Empty;
+            string p4 = string.Empty;
+            using (FcSql.Function sql = new FcSql.Function())
+            {
+                byte[] decbuff = Convert.FromBase64String(parahd);
+                string res = System.Text.Encoding.UTF8.GetString(decbuff);
+
+                try
+                {
+                    string str = res;
+
+                    if (dayvalue.IndexOf("*") != -1)
+                    {
+                        string[] arrid = dayvalue.Split('*');
+                        foreach (string strid in arrid)
+                        {
+                            if (strid.Length > 0)
+                            {
+                                if (p4.Length == 0)
+                                {
+                                    p4 = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
+                                }
+                                else
+                                {
+                                    p4 = p4 + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
+                                }
+                            }
+                        }
+                        p4 = string.Format(" and ({0}) ", p4);
+                    }
+                    else if (itemvalue.IndexOf("*") != -1)
+                    {
+                        string[] arrid = itemvalue.Split('*');
+                        foreach (string strid in arrid)
+                        {
+                            if (strid.Length > 0)
+                            {
+                                if (p4.Length == 0)
+                                {
+                                    p4 = "'" + SqlText(strid) + "'";
+                                }
+                                else
+                                {
+                                    p4 = p4 + ",'" + SqlText(strid) + "'";
+                                }
+                            }
+                        }
+                        p4 = string.Format(" and b.machineid in ({0}) ", p4);
+                    }
+                    if (str.Length == 0 && p4.Length == 0)
+                    {
+                        p4 = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlNumber(month), SqlNumber(year));
+                    }
+
+                    string approve_level = string.Empty;
+                    string p5 = string.Empty;
+                    string strSQL = string.Format(" select approve_userid,approve_level from mst_Approve " +
+                                                   " Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='2' ", SqlText(userid));
+                    DataTable dt = sql.SQL_DataTable(strSQL);
+                    if (dt.Rows.Count > 0)
+                    {
+                        approve_level = dt.Rows[0]["approve_level"].ToString();
+                    }
+
+                    string strfinal = string.Empty;
+                    if (approve_level == "1")
+                    {
+                        p3 = string.Format(" and insp_status='W'  and  confirm1_status is NULL and  (check1_status is NULL or check2_status is NULL) ");
+                        strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3);
+
+                        ds = sql.SQL_DataSet(strfinal.ToString());
+                    }
+                    else if (approve_level == "2")
+                    {
+                        p3 = string.Format(" and insp_status='W' and  confirm2_status is NULL and  (check1_status='Y' or check2_status='Y') ");
+                        strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3);
+                        ds = sql.SQL_DataSet(strfinal.ToString());
+                    }
+
+                    foreach (DataRow dr in ds.Tables[0].Rows)
+                    {
+                        dr["recdate"] = DateTime.Parse(dr["inspectiondate"].ToString()).ToString("dd/MM/yy", new CultureInfo("en-US"));
+                        if (dr["notice"].ToString().Length > 15)
+                        {
+                            dr["noticeshort"] = dr["notice"].ToString().Substring(0, 15);
+                        }
+                        else
+                        {
+                            dr["noticeshort"] = dr["notice"].ToString();
+                        }
+                        if (dr["confirm_notice"].ToString().Length > 15)
+                        {
+                            dr["confirm_noticeshort"] = dr["confirm_notice"].ToString().Substring(0, 15);
+                        }
+                        else
+                        {
+                            dr["confirm_noticeshort"] = dr["confirm_notice"].ToString();
+                        }
+                    }
+
+                    sql.closeconnection();
+                }
+                catch
+                {
+                }
+            }
+
+            return ds.GetXml();
+        }
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+        protected void btnback_Click(object sender, EventArgs e)
+        {
+            Response.Redirect("XR_inspection_result");
+        }
+    }
+}

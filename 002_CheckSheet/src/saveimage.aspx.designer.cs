@@ -1,0 +1,7 @@
+namespace CheckSheet
+{
+    public partial class saveimage
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

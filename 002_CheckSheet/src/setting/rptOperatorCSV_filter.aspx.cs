@@ -1,0 +1,11 @@
+namespace CheckSheet.setting
+{
+    using System;
+
+    public partial class rptOperatorCSV_filter : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}
