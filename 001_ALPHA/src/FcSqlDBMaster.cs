@@ -8,14 +8,14 @@ namespace ALPHA
 {
     #region " Class + FcSql "
 
-    public class FcSqlDBMaster
+    public class FcSql
     {
 
         SqlConnection oleconn;
 
         string v;
 
-        public FcSqlDBMaster(string v, SqlConnection oleconn)
+        public FcSql(string v, SqlConnection oleconn)
         {
             this.v = v;
             this.oleconn = oleconn;

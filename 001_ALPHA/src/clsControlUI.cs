@@ -1,4 +1,3 @@
-using evsalin.connect;
 using System;
 using System.Linq;
 using System.Web;
@@ -12,7 +11,6 @@ using System.Data.SqlClient;
 
 using AjaxControlToolkit;
 using System.Text;
-using alpha_infracontrol.qa_alpha;
 using System.Data.OleDb;
 using System.Security.Policy;
 

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Xml;
 
-namespace CheckSheet
+namespace FcSql
 {
 	public class FcSqlDBMaster
 	{
@@ -17,6 +17,7 @@ namespace CheckSheet
 			this.value = value;
 			this.oleconn = oleconn;
 		}
+	}
 
 		public class Function : IDisposable
 		{
@@ -68,6 +69,7 @@ namespace CheckSheet
 				try
 				{
 					olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+					oleconn.Open();
 					olecomm.ExecuteNonQuery();
 				}
 				catch (SqlException ex)
@@ -129,7 +131,7 @@ namespace CheckSheet
 				try
 				{
 					dt = new DataTable();
-					if (oleconn.State.ToString().ToLower() == "close")
+					if (oleconn.State.ToString().ToLower() == "closed")
 					{
 						oleconn.Open();
 					}
@@ -154,6 +156,7 @@ namespace CheckSheet
 				{
 					dt = new DataTable();
 					olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+					oleconn.Open();
 					buffer = (byte[])olecomm.ExecuteScalar();
 				}
 				catch (SqlException)
@@ -276,5 +279,4 @@ namespace CheckSheet
 				return appkey;
 			}
 		}
-	} 
 } 

@@ -14,7 +14,7 @@ using System.Web.Configuration;
 using System.Data.OleDb;
 
 using System.Dynamic;
-using SolmeNex;
+using FcSql;
 
 namespace CheckSheet
 {
@@ -53,7 +53,7 @@ namespace CheckSheet
             string _result1 = string.Empty;
             string _loginuser = string.Empty;
 
-            using (SolmeNex.Function _db = new SolmeNex.Function())
+            using (FcSql.Function _db = new FcSql.Function())
             {
                 foreach (DataRow dr in objDs.Rows)
                 {

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MngInfo.cs" Inherits="ALPHA.MngInfo" %>

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace CheckSheet.Tests
+{
+    // Starts both sites with ./start (already built by `dotnet test CheckSheet.slnx`) on the tests' own
+    // ports and a fresh data folder, and stops them when the tests end.
+    public class Site : IDisposable
+    {
+        // TEST_PORT (18080) is the site's port; the FastCGI server and the SQL Server stand-in take the next two.
+        public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("TEST_PORT") ?? "18080");
+        public static readonly string Root = "http://127.0.0.1:" + Port + "/";
+        private readonly Process start;
+        private readonly string data = Path.Combine(Path.GetTempPath(), "checksheet-tests-" + Guid.NewGuid().ToString("N"));
+
+        public Site()
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "start")))
+                repo = Path.GetDirectoryName(repo);
+            var info = new ProcessStartInfo("bash", "start") { WorkingDirectory = repo, RedirectStandardOutput = true, RedirectStandardError = true };
+            info.Environment["PORT"] = Port.ToString();
+            info.Environment["FASTCGI_PORT"] = (Port + 1).ToString();
+            info.Environment["SQL_PORT"] = (Port + 2).ToString();
+            info.Environment["DATA_DIR"] = data;
+            info.Environment["NO_BUILD"] = "1";
+            start = Process.Start(info);
+            start.BeginOutputReadLine();
+            start.BeginErrorReadLine();
+            using var http = new HttpClient();
+            for (int i = 0; i < 120; i++)
+            {
+                try
+                {
+                    if (http.GetAsync(Root + "Default.aspx").Result.StatusCode == HttpStatusCode.OK
+                        && http.GetAsync(Root + "Alpha/MngInfo.aspx").Result.StatusCode == HttpStatusCode.OK)
+                        return;
+                }
+                catch (AggregateException) { }
+                Thread.Sleep(1000);
+            }
+            throw new Exception("the sites did not start");
+        }
+
+        public void Dispose()
+        {
+            Process.Start("kill", "-TERM " + start.Id).WaitForExit();
+            start.WaitForExit(20000);
+            Directory.Delete(data, true);
+        }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<Site> { }
+
+    // A browser: cookies, no automatic redirects, and WebForms postbacks with the page's hidden fields.
+    public class Browser
+    {
+        public readonly CookieContainer Cookies = new CookieContainer();
+        public readonly HttpClient Http;
+        public HttpResponseMessage Last;
+        public string Html;
+
+        public Browser()
+        {
+            Http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(Site.Root) };
+        }
+
+        public string Get(string url)
+        {
+            Last = Http.GetAsync(url).Result;
+            return Html = Last.Content.ReadAsStringAsync().Result;
+        }
+
+        // Posts the form of the page last fetched from url, with the given fields (a button's name among them).
+        public string Post(string url, params (string, string)[] fields)
+        {
+            var form = new List<KeyValuePair<string, string>>();
+            foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"(__[A-Z]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form.Add(new KeyValuePair<string, string>(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value)));
+            foreach (var (name, value) in fields)
+                form.Add(new KeyValuePair<string, string>(name, value));
+            Last = Http.PostAsync(url, new FormUrlEncodedContent(form)).Result;
+            return Html = Last.Content.ReadAsStringAsync().Result;
+        }
+
+        // POSTs JSON to a page method or API route; returns the status and the body.
+        public (HttpStatusCode, string) Json(string url, string json)
+        {
+            Last = Http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+            return (Last.StatusCode, Last.Content.ReadAsStringAsync().Result);
+        }
+
+        public string Cookie(string name)
+        {
+            return Cookies.GetCookies(new Uri(Site.Root))[name]?.Value;
+        }
+    }
+}
