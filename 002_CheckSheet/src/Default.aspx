@@ -3,9 +3,11 @@
 <html>
 <head runat="server">
     <title>Check Sheet - Login</title>
+    <style>.cssalert { color: red; }</style>
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <h2>Check Sheet</h2>
         <p>User name <asp:TextBox ID="txtUserName" runat="server" /></p>
         <p>Password <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" /></p>

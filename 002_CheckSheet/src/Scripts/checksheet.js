@@ -1,0 +1,115 @@
+// The pages' common script: page methods, Base64 of UTF-8, XML rows, the user header and the master pages' popups.
+var approot = document.currentScript.src.replace(/Scripts\/checksheet\.js.*$/, '');
+
+// POSTs args as JSON to a page method (url = 'Page.aspx/method') and calls done with its answer.
+function callpage(url, args, done) {
+    var x = new XMLHttpRequest();
+    x.open('POST', url);
+    x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+    x.onload = function () { if (x.status == 200) done(JSON.parse(x.responseText).d); else alert(x.responseText); };
+    x.send(JSON.stringify(args || {}));
+}
+
+// Base64 of the UTF-8 bytes of s (the parahd parameters).
+function b64(s) { return btoa(unescape(encodeURIComponent(s))); }
+
+// The rows of a DataSet.GetXml() answer (of table tag, if given): one object per row, column name -> text.
+function xmlrows(xml, tag) {
+    var rows = [], doc = new DOMParser().parseFromString(xml || '<NewDataSet />', 'text/xml');
+    for (var r = doc.documentElement.firstElementChild; r; r = r.nextElementSibling) {
+        if (tag && r.nodeName != tag) continue;
+        var row = {};
+        for (var c = r.firstElementChild; c; c = c.nextElementSibling) row[c.nodeName] = c.textContent;
+        rows.push(row);
+    }
+    return rows;
+}
+
+// Shows rows in the template element tmpl and copies of it after it (ids ending in _0 become _1, _2 ...):
+// an element with data-col="column" gets that column's text; fill(el, row, i), if given, does the rest.
+function fillrows(tmpl, rows, fill) {
+    var p = tmpl.parentNode, last = tmpl;
+    Array.prototype.slice.call(p.children).forEach(function (e) { if (e.hasAttribute('data-copy')) p.removeChild(e); });
+    tmpl.style.display = rows.length ? '' : 'none';
+    rows.forEach(function (row, i) {
+        var el = tmpl;
+        if (i) {
+            el = tmpl.cloneNode(true);
+            el.setAttribute('data-copy', '');
+            [el].concat(Array.prototype.slice.call(el.querySelectorAll('[id]'))).forEach(function (e) { if (e.id) e.id = e.id.replace(/_0$/, '_' + i); });
+            p.insertBefore(el, last.nextSibling);
+            last = el;
+        }
+        Array.prototype.slice.call(el.querySelectorAll('[data-col]')).forEach(function (e) {
+            var v = row[e.getAttribute('data-col')] || '';
+            if ('value' in e) e.value = v; else e.textContent = v;
+        });
+        if (fill) fill(el, row, i);
+    });
+}
+
+function cookie(name) {
+    var m = document.cookie.match('(?:^|; )' + name + '=([^;]*)');
+    try { return m ? decodeURIComponent(m[1]) : ''; } catch (e) { return m[1]; }
+}
+
+// The lookup popup: picks a value of tbl.colid (shown with colname; rows with flagdel=0, through frmCallData's
+// calldata) for the box txt_x beside the button btnfil_x, paged, filtered by txtPubFilter; where (" and col='v'")
+// narrows the rows; done(row), if given, takes the picked row instead.
+var pop = {};
+function lookup(btn, colid, colname, tbl, where, done) {
+    pop = { box: document.getElementById(btn.id.replace('btnfil_', 'txt_')), colid: colid, colname: colname, tbl: tbl, where: where || '', done: done, page: 1 };
+    document.getElementById('txtPubFilter').value = '';
+    document.getElementById('poplookup').style.display = 'block';
+    return popload(0);
+}
+
+function popload(step) {
+    pop.page = Math.max(1, pop.page + step);
+    var filter = document.getElementById('txtPubFilter').value.replace(/\*/g, '') + (pop.where ? '*' + pop.where : '');
+    callpage(approot + 'frmCallData.aspx/calldata', { ctl: pop.box ? pop.box.id : '', colid: pop.colid, colname: pop.colname, tbl: pop.tbl,
+        currentpage: String(pop.page), pagesize: '10', filter: filter }, function (xml) {
+        var t = document.getElementById('poprows'), rows = xmlrows(xml);
+        if (!rows.length && step > 0) return popload(-1);
+        t.innerHTML = '';
+        rows.forEach(function (r) {
+            var tr = t.insertRow();
+            tr.insertCell().textContent = r.ValueID;
+            tr.insertCell().textContent = r.ValueName;
+            tr.style.cursor = 'pointer';
+            tr.onclick = function () { if (pop.done) pop.done(r); else pop.box.value = r.ValueID; popclose(); };
+        });
+        document.getElementById('poppage').textContent = pop.page;
+    });
+    return false;
+}
+
+function popclose() { document.getElementById('poplookup').style.display = 'none'; return false; }
+
+// The photo popup.
+function piz(src) { document.getElementById('imgpiz').src = src; document.getElementById('poppiz').style.display = 'block'; return false; }
+function pizclose() { document.getElementById('poppiz').style.display = 'none'; return false; }
+
+// The notice popup of the approve master page: done gets the typed notice when btnrequestapprove is pressed.
+function notice(title, done) {
+    document.getElementById('lbl_notice').textContent = title;
+    document.getElementById('txt_notice').value = '';
+    document.getElementById('popnotice').style.display = 'block';
+    noticeto = done;
+    return false;
+}
+var noticeto;
+function noticedone() { document.getElementById('popnotice').style.display = 'none'; noticeto(document.getElementById('txt_notice').value); return false; }
+
+// The user header of every page, from the login cookies.
+document.addEventListener('DOMContentLoaded', function () {
+    [['lbluserid', 'userid'], ['lblfullname', 'fullname'], ['lblposition', 'position']].forEach(function (p) {
+        var e = document.getElementById(p[0]);
+        if (e) e.textContent = cookie(p[1]);
+    });
+    var f = document.getElementById('txtPubFilter');
+    if (f) {
+        f.onkeydown = function (e) { return e.key != 'Enter'; };
+        f.oninput = function () { pop.page = 1; popload(0); };
+    }
+});

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="frmCallData.aspx.cs" Inherits="CheckSheet.frmCallData" %>

@@ -1,0 +1,114 @@
+using System.Linq;
+using System.Net;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace CheckSheet.Tests
+{
+    // The frame of the check sheets: login, change password, the menus and the lookup popup's calldata.
+    [Collection("site")]
+    public class CheckSheetFrameTests
+    {
+        private static Browser Login(string user, string password)
+        {
+            var browser = new Browser();
+            browser.Get("Default");
+            browser.Post("Default", ("txtUserName", user), ("txtPassword", password), ("btnOK", "Login"));
+            return browser;
+        }
+
+        // Presses a button of the page at url; returns where the page redirects.
+        private static string Press(Browser browser, string url, string button)
+        {
+            browser.Get(url);
+            browser.Post(url, (button, "x"));
+            Assert.Equal(HttpStatusCode.Found, browser.Last.StatusCode);
+            return browser.Last.Headers.Location.OriginalString;
+        }
+
+        private static string ChangePassword(string user, string current, string next)
+        {
+            var browser = new Browser();
+            string url = "frmChangPassword?key=" + user;
+            browser.Get(url);
+            browser.Post(url, ("txtPassword", current), ("txtNewPassword", next), ("btnOK", "Change"));
+            return browser.Last.StatusCode == HttpStatusCode.Found ? browser.Last.Headers.Location.OriginalString : browser.Html;
+        }
+
+        [Fact]
+        public void LoginWithTheFirstUserGoesToMainmenuWithTheCookies()
+        {
+            var browser = Login("admin", "wrong");
+            Assert.Contains("Username/Password is incorrect", browser.Html);
+            Assert.Null(browser.Cookie("userid"));
+
+            browser = Login("admin", "admin");
+            Assert.Equal("/Mainmenu", browser.Last.Headers.Location.OriginalString);
+            Assert.Equal("admin", browser.Cookie("userid"));
+            Assert.Equal("admin", browser.Cookie("username"));
+            Assert.Equal("System  Administrator", browser.Cookie("fullname"));
+            Assert.Equal("Inspector", browser.Cookie("position"));
+            Assert.Equal("admin@localhost", browser.Cookie("useremail"));
+            Assert.Contains("id=\"lbluserid\"", browser.Get("Mainmenu"));
+        }
+
+        [Fact]
+        public void ChangePasswordRefusesAWrongCurrentPasswordAndTheNewOneLogsIn()
+        {
+            var browser = new Browser();
+            browser.Get("Default");
+            Assert.Contains("alert('Please input username information.')", browser.Post("Default", ("txtUserName", ""), ("btnChange", "Change password")));
+            browser.Post("Default", ("txtUserName", "admin"), ("btnChange", "Change password"));
+            Assert.Equal("/frmChangPassword?key=admin", browser.Last.Headers.Location.OriginalString);
+            Assert.Contains("Current password is incorrect", ChangePassword("admin", "wrong", "secret"));
+            try
+            {
+                Assert.Equal("/Default", ChangePassword("admin", "admin", "secret"));
+                Assert.Contains("Username/Password is incorrect", Login("admin", "admin").Html);
+                Assert.Equal("/Mainmenu", Login("admin", "secret").Last.Headers.Location.OriginalString);
+            }
+            finally
+            {
+                ChangePassword("admin", "secret", "admin");
+            }
+        }
+
+        [Fact]
+        public void MainmenuShowsTheMasterMenuToAnAdmin()
+        {
+            Assert.Equal((HttpStatusCode.OK, "{\"d\":\"A\"}"), new Browser().Json("Mainmenu.aspx/getadmin_data", "{\"username\":\"admin\"}"));
+        }
+
+        [Fact]
+        public void MenusRedirectToTheirPages()
+        {
+            var browser = Login("admin", "admin");
+            Assert.Equal("/checkinput/Machine_check_item?para=L1", Press(browser, "CheckItemSelect?para=L1", "btnmcc"));
+            Assert.Equal("/checkinput/Machine_condition_check?para=L1", Press(browser, "CheckItemSelect?para=L1", "btnback"));
+            Assert.Equal("/approve/Machine_inspection_result", Press(browser, "CheckItemResultSelect", "btnmcc"));
+            Assert.Equal("/setting/RegisterLine", Press(browser, "setting/Menusetting", "btnsetting1"));
+            Assert.Equal("/Mainmenu", Press(browser, "setting/Menusetting", "btnback"));
+            Assert.Equal("/setting/Menusetting", Press(browser, "setting/RegisterJig", "ctl00$MainContent$btnback"));
+            Assert.Equal("/Mainmenu", Press(browser, "CheckItemResultApprove", "ctl00$MainContent$btnback"));
+            Assert.Equal("/Default", Press(browser, "Mainmenu", "btnlogout"));
+        }
+
+        [Fact]
+        public void CalldataPagesTheRowsOfATableAndItsFilterNarrowsThem()
+        {
+            var browser = new Browser();
+            string[] Call(string page, string filter)
+            {
+                var (status, body) = browser.Json("frmCallData.aspx/calldata", JsonSerializer.Serialize(new { ctl = "txt_inspection", colid = "inspectionid",
+                    colname = "inspectionname", tbl = "mst_Inspection", currentpage = page, pagesize = "3", filter }));
+                Assert.Equal(HttpStatusCode.OK, status);
+                string xml = JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
+                return Regex.Matches(xml, "<ValueID>(.*?)</ValueID>\\s*<ValueName>(.*?)</ValueName>").Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value).ToArray();
+            }
+            Assert.Equal(new[] { "1=Machine", "2=X-R Chart", "3=Jig" }, Call("1", ""));
+            Assert.Equal(new[] { "4=4M1E" }, Call("2", ""));
+            Assert.Equal(new[] { "3=Jig" }, Call("1", "jig"));
+        }
+    }
+}
