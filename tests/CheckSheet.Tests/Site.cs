@@ -33,6 +33,9 @@ namespace CheckSheet.Tests
             info.Environment["DATA_DIR"] = data;
             info.Environment["NO_BUILD"] = "1";
             start = Process.Start(info);
+            var log = new StringBuilder();
+            start.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+            start.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
             start.BeginOutputReadLine();
             start.BeginErrorReadLine();
             using var http = new HttpClient();
@@ -47,7 +50,8 @@ namespace CheckSheet.Tests
                 catch (AggregateException) { }
                 Thread.Sleep(1000);
             }
-            throw new Exception("the sites did not start");
+            Dispose();
+            throw new Exception("the sites did not start:\n" + log);
         }
 
         public void Dispose()
