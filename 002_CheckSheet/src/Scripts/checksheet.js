@@ -113,3 +113,7 @@ document.addEventListener('DOMContentLoaded', function () {
         f.oninput = function () { pop.page = 1; popload(0); };
     }
 });
+
+// report_type of an inspection item (chosen on the item edit page) -> the round check sheet in checkinput/ that shows it.
+var reportsheets = { '1': 'Machine_check_sheet', '2': 'Condition_check_sheet', '3': 'Accumulation_check_sheet', '4': 'Controlchart_check_sheet',
+    '5': 'Dummy_check_sheet', '6': 'Tooling_check_sheet', '7': 'Torque_check_sheet', '8': 'Jig_check_sheet' };
