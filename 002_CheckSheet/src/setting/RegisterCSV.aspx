@@ -16,7 +16,7 @@
             <td><a href="Upload_jig_CSV">Upload_jig_CSV</a></td><td></td></tr>
     </table>
     <p><asp:Button ID="btnCSVUpload" runat="server" Text="Upload the chosen data" OnClientClick="return go(0)" /></p>
-    <h3><asp:Label ID="lbldt1" runat="server" Text="Report of a line" /></h3>
+    <h3><asp:Label ID="lbldt1" runat="server" Text="Report (the line below goes to the report filter page as lamp, linename, model, partnumber)" /></h3>
     <table>
         <tr><td><asp:Label ID="lbl_lamp" runat="server" Text="Lamp" /></td>
             <td><asp:TextBox ID="txt_lamp" runat="server" /> <asp:Button ID="btnfil_lamp" runat="server" Text="..." OnClientClick="return lookup(this, 'lamp', 'lamp', 'LineGroupMaster')" /></td></tr>

@@ -24,7 +24,7 @@
         <tr><td><asp:Label ID="Label1" runat="server" Text="Approver" /></td>
             <td><asp:TextBox ID="txt_empname" runat="server" ReadOnly="true" />
                 <asp:Button ID="btnfil_empid" runat="server" Text="..." OnClientClick="return lookup(this, 'empid', 'empname', 'view_UserControl', '', function (r) { set('txt_empid', r.ValueID); set('txt_empname', r.ValueName); })" />
-                code <asp:TextBox ID="txt_empid" runat="server" ReadOnly="true" /></td></tr>
+                user code/id <asp:TextBox ID="txt_empid" runat="server" ReadOnly="true" /></td></tr>
         <tr><td><asp:Label ID="Label2" runat="server" Text="Authority" /></td>
             <td><asp:TextBox ID="txt_authorityname" runat="server" ReadOnly="true" />
                 <asp:Button ID="btnfil_authority" runat="server" Text="..." OnClientClick="return lookup(this, 'approvalid', 'approvalname', 'mst_Approval_Level', '', function (r) { set('txt_authorityid', r.ValueID); set('txt_authorityname', r.ValueName); })" />
