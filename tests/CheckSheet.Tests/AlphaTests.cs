@@ -48,6 +48,14 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void TheSiteFolderAnswersTheLoginPageAndItsNameWithoutASlashRedirectsThereOnTheSamePort()
+        {
+            Assert.Contains("ALPHA - Login", browser.Get("Alpha/"));
+            browser.Get("Alpha");
+            Assert.Equal(Site.Root + "Alpha/", browser.Last.Headers.Location.OriginalString);
+        }
+
+        [Fact]
         public void LoginWithTheFirstUserGoesToUserMasterAndAWrongPasswordIsRefused()
         {
             browser.Get("Alpha/UserMaster");

@@ -12,14 +12,14 @@ using Xunit;
 namespace CheckSheet.Tests
 {
     // Starts both sites with ./start (already built by `dotnet test CheckSheet.slnx`) on the tests' own
-    // ports and a fresh data folder, and stops them when the tests end.
+    // ports and a fresh data folder, points CheckSheet's mail at the start's mail stand-in, and stops them when the tests end.
     public class Site : IDisposable
     {
-        // TEST_PORT (18080) is the site's port; the FastCGI server and the SQL Server stand-in take the next two.
+        // TEST_PORT (18080) is the site's port; the FastCGI server, the SQL Server and the mail stand-ins take the next three.
         public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("TEST_PORT") ?? "18080");
         public static readonly string Root = "http://127.0.0.1:" + Port + "/";
         private readonly Process start;
-        private readonly string data = Path.Combine(Path.GetTempPath(), "checksheet-tests-" + Guid.NewGuid().ToString("N"));
+        private static readonly string data = Path.Combine(Path.GetTempPath(), "checksheet-tests-" + Guid.NewGuid().ToString("N"));
 
         public Site()
         {
@@ -30,6 +30,7 @@ namespace CheckSheet.Tests
             info.Environment["PORT"] = Port.ToString();
             info.Environment["FASTCGI_PORT"] = (Port + 1).ToString();
             info.Environment["SQL_PORT"] = (Port + 2).ToString();
+            info.Environment["SMTP_PORT"] = (Port + 3).ToString();
             info.Environment["DATA_DIR"] = data;
             info.Environment["NO_BUILD"] = "1";
             start = Process.Start(info);
@@ -45,13 +46,30 @@ namespace CheckSheet.Tests
                 {
                     if (http.GetAsync(Root + "Default.aspx").Result.StatusCode == HttpStatusCode.OK
                         && http.GetAsync(Root + "Alpha/MngInfo.aspx").Result.StatusCode == HttpStatusCode.OK)
+                    {
+                        new Browser().Json("setting/Setup.aspx/save", "{\"docno\":\"\",\"hostip\":\"http://127.0.0.1:" + Port + "\",\"smtp\":\"127.0.0.1\","
+                            + "\"email\":\"checksheet@localhost\",\"password\":\"\",\"port\":\"" + (Port + 3) + "\"}");
                         return;
+                    }
                 }
                 catch (AggregateException) { }
                 Thread.Sleep(1000);
             }
             Dispose();
             throw new Exception("the sites did not start:\n" + log);
+        }
+
+        // Waits for a message that contains text to reach the mail stand-in; returns it.
+        public static string WaitForMail(string text)
+        {
+            for (int i = 0; i < 60; i++, Thread.Sleep(500))
+                foreach (string file in Directory.Exists(data + "/mail/new") ? Directory.GetFiles(data + "/mail/new") : new string[0])
+                {
+                    string mail = File.ReadAllText(file);
+                    if (mail.Contains(text))
+                        return mail;
+                }
+            throw new Exception("no mail with " + text);
         }
 
         public void Dispose()
