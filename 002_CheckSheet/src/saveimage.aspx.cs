@@ -41,6 +41,7 @@ namespace CheckSheet
                     return;
                 }
                 imageBytes2 = Convert.FromBase64String(imagebase64);
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 File.WriteAllBytes(FilePath, imageBytes2);
 
                 // 儲存到Page.Cookies

@@ -46,6 +46,7 @@ namespace CheckSheet
                 string _filepath = Server.MapPath(_path) + name + ".jpg";
 
                 byte[] imageBytes = Convert.FromBase64String(_imgs);
+                Directory.CreateDirectory(Server.MapPath(_path));
 
                 System.IO.File.WriteAllBytes(_filepath, imageBytes);
                 HttpCookie _c = Response.Cookies["pizinfo"];
