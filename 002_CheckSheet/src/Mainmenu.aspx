@@ -11,7 +11,7 @@
         <p><asp:Button ID="btninput" runat="server" Text="Check input" OnClientClick="location='checkinput/Machine_condition_check'; return false;" /></p>
         <p><asp:Button ID="btnresult" runat="server" Text="Check result" OnClientClick="location='CheckItemResultSelect'; return false;" /></p>
         <p><asp:Button ID="btnmaster" runat="server" Text="Master setting" OnClientClick="location='setting/Menusetting'; return false;" style="display:none" /></p>
-        <p><asp:Button ID="btnreport" runat="server" Text="Report" OnClientClick="location='setting/rptMachineCSV_filter'; return false;" /></p>
+        <p><asp:Button ID="btnreport" runat="server" Text="Report" OnClientClick="location='rptReport_filter'; return false;" /></p>
         <p><asp:Button ID="btnlogout" runat="server" Text="Logout" OnClick="btnlogout_Click" /></p>
     </form>
     <script src="Scripts/checksheet.js"></script>

@@ -117,3 +117,87 @@ document.addEventListener('DOMContentLoaded', function () {
 // report_type of an inspection item (chosen on the item edit page) -> the round check sheet in checkinput/ that shows it.
 var reportsheets = { '1': 'Machine_check_sheet', '2': 'Condition_check_sheet', '3': 'Accumulation_check_sheet', '4': 'Controlchart_check_sheet',
     '5': 'Dummy_check_sheet', '6': 'Tooling_check_sheet', '7': 'Torque_check_sheet', '8': 'Jig_check_sheet' };
+
+// Inspection items, reports and photos: the item edit form (setting/Machine_ and XR_inspection_item_edit), the report filters' line boxes and the camera popup (Opencamera, checkinput/Opencamera_takephoto, _takephoto1).
+// The item edit form: boxes = the ids of the save's parahd fields in order ('eq.x' = the equipment kept in sessionStorage
+// 'equipment' by RegisterEquipment_inspection_item, 'user', 'id' = the item of ?id=, else '' for a new one); the boxes'
+// data-col names the item's column that getm fills them from; need = the ids that must not be empty.
+function itemform(page, getm, savem, boxes, need) {
+    var eq = JSON.parse(sessionStorage.getItem('equipment') || '{}'), id = new URLSearchParams(location.search).get('id') || '';
+    function box(b) { return document.getElementById(b); }
+    if (id) callpage(page + '/' + getm, { value: id }, function (xml) {
+        var r = xmlrows(xml)[0] || {};
+        boxes.forEach(function (b) { var e = box(b); if (e && e.getAttribute('data-col')) e.value = (r[e.getAttribute('data-col')] || '').replace(/\.00$/, ''); });
+    });
+    box('btnsave').onclick = function () {
+        for (var i = 0; i < need.length; i++) {
+            var e = box(need[i]);
+            if (!e.value.trim()) { alert('Please input ' + e.getAttribute('data-name') + '.'); e.focus(); return false; }
+        }
+        var f = boxes.map(function (b) { return b == 'user' ? cookie('userid') : b == 'id' ? id : b.indexOf('eq.') == 0 ? eq[b.substr(3)] || '' : box(b).value.trim(); });
+        callpage(page + '/' + savem, { parahd: b64(f.join('|')) }, function (err) {
+            if (err) return alert(err);
+            alert('Saved.');
+            location = 'RegisterEquipment_inspection_item';
+        });
+        return false;
+    };
+}
+
+// The report filters' line boxes: " and <prefix>col='value'" for each col whose box txt_col is filled (narrows the
+// lookups of the next boxes, and filters the reports).
+function linewhere(cols, prefix) {
+    return cols.map(function (k) { return [k, document.getElementById('txt_' + k).value.trim().replace(/'/g, "''")]; })
+        .filter(function (c) { return c[1]; }).map(function (c) { return ' and ' + (prefix || '') + c[0] + "='" + c[1] + "'"; }).join('');
+}
+
+// Opens a camera page (url with its query, see the camera pages) in a popup; when the popup is closed, done(path)
+// gets the stored photo's path ('../piz/<folder>/<name>.jpg', from the cookie pizinfo) if a photo was taken.
+function camera(url, done) {
+    document.cookie = 'pizinfo=; path=/; max-age=0';
+    var w = window.open(url, 'camera', 'width=700,height=640');
+    var t = setInterval(function () {
+        if (!w || w.closed) { clearInterval(t); var p = cookie('pizinfo'); if (p) done(p); }
+    }, 300);
+    return false;
+}
+
+// A camera page: the browser's camera (video#camvideo) or a file (input#camfile) gives the picture; it is posted as
+// a Base64 JPEG with the '*'-joined fields to save (saveimage or saveimage1), which stores it and sets pizinfo; the
+// stored photo is shown in img#campiz and the popup closes back to its opener.
+function camerapage(save, fields) {
+    var video = document.getElementById('camvideo'), img = document.getElementById('campiz'), msg = document.getElementById('cammsg');
+    if (navigator.mediaDevices && navigator.mediaDevices.getUserMedia)
+        navigator.mediaDevices.getUserMedia({ video: true }).then(function (s) { video.srcObject = s; video.play(); },
+            function () { video.style.display = 'none'; msg.textContent = 'No camera: choose a picture file.'; });
+    else { video.style.display = 'none'; msg.textContent = 'No camera: choose a picture file.'; }
+    function post(src, w, h) {
+        var c = document.createElement('canvas');
+        c.width = w; c.height = h;
+        c.getContext('2d').drawImage(src, 0, 0, w, h);
+        var x = new XMLHttpRequest();
+        x.open('POST', approot + save);
+        x.setRequestHeader('Content-Type', 'application/x-www-form-urlencoded');
+        x.onload = function () {
+            var p = cookie('pizinfo');
+            if (x.status != 200 || !p) { msg.textContent = 'The photo was not saved.'; return; }
+            img.src = approot + p.replace(/^(\.\.\/)+/, '');
+            img.style.display = '';
+            msg.textContent = 'Saved: ' + p;
+            if (video.srcObject) video.srcObject.getTracks().forEach(function (t) { t.stop(); });
+            if (window.opener) setTimeout(function () { window.close(); }, 1500);
+        };
+        x.send('image=' + encodeURIComponent([c.toDataURL('image/jpeg', 0.85).split(',')[1]].concat(fields).join('*')));
+    }
+    document.getElementById('camshot').onclick = function () {
+        if (video.videoWidth) post(video, video.videoWidth, video.videoHeight); else msg.textContent = 'No camera picture yet.';
+        return false;
+    };
+    document.getElementById('camfile').onchange = function () {
+        var f = this.files[0], pic = new Image();
+        if (!f) return;
+        pic.onload = function () { post(pic, pic.naturalWidth, pic.naturalHeight); };
+        pic.src = URL.createObjectURL(f);
+    };
+    document.cookie = 'pizinfo=; path=/; max-age=0';
+}

@@ -1,0 +1,11 @@
+namespace CheckSheet
+{
+    public partial class rpt4MCSV
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm frm;
+        protected global::AjaxControlToolkit.ToolkitScriptManager ToolkitScriptManager1;
+        protected global::System.Web.UI.UpdatePanel UpdatePanel1;
+        protected global::System.Web.UI.UpdateProgress UpdateProgress1;
+        protected global::Microsoft.Reporting.WebForms.ReportViewer rptview;
+    }
+}

@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="saveimage.aspx.cs" Inherits="CheckSheet.saveimage" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Check Sheet - Save photo</title>
+</head>
+<body>
+    <form id="form1" runat="server"></form>
+</body>
+</html>
