@@ -127,7 +127,7 @@ function itemform(page, getm, savem, boxes, need) {
     function box(b) { return document.getElementById(b); }
     if (id) callpage(page + '/' + getm, { value: id }, function (xml) {
         var r = xmlrows(xml)[0] || {};
-        boxes.forEach(function (b) { var e = box(b); if (e && e.getAttribute('data-col')) e.value = (r[e.getAttribute('data-col')] || '').replace(/\.00$/, ''); });
+        boxes.forEach(function (b) { var e = box(b); if (e && e.getAttribute('data-col')) e.value = (r[e.getAttribute('data-col')] || '').replace(/^(-?\d+\.\d*?)0+$/, '$1').replace(/^(-?\d+)\.$/, '$1'); });
     });
     box('btnsave').onclick = function () {
         for (var i = 0; i < need.length; i++) {

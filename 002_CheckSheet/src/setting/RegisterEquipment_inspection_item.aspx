@@ -1,52 +1,52 @@
 <%@ Page Language="C#" MasterPageFile="~/setting/Setting.Master" AutoEventWireup="true" CodeBehind="RegisterEquipment_inspection_item.aspx.cs" Inherits="CheckSheet.setting.RegisterEquipment_inspection_item" %>
-<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server" ClientIDMode="Static">
-    <h2><asp:Label ID="lblhd" runat="server" Text="Inspection items of an equipment" /></h2>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <h2><asp:Label ID="lblhd" runat="server" ClientIDMode="Static" Text="Inspection items of an equipment" /></h2>
     <p>
-        <asp:Label ID="lbl_lamp" runat="server" Text="Lamp" /> <b><asp:Label ID="txt_lamp" runat="server" /></b> &nbsp;
-        <asp:Label ID="lbl_linename" runat="server" Text="Line" /> <b><asp:Label ID="txt_linename" runat="server" /></b>
-        <asp:Label ID="txt_linegroup" runat="server" style="display:none" /> &nbsp;
-        <asp:Label ID="lbl_model" runat="server" Text="Model / part" /> <b><asp:Label ID="txt_model" runat="server" /></b> / <b><asp:Label ID="txt_partnumber" runat="server" /></b> &nbsp;
-        <asp:Label ID="lbl_machine" runat="server" Text="Machine" /> <b><asp:Label ID="txt_machine" runat="server" /></b>
+        <asp:Label ID="lbl_lamp" runat="server" ClientIDMode="Static" Text="Lamp" /> <b><asp:Label ID="txt_lamp" runat="server" ClientIDMode="Static" /></b> &nbsp;
+        <asp:Label ID="lbl_linename" runat="server" ClientIDMode="Static" Text="Line" /> <b><asp:Label ID="txt_linename" runat="server" ClientIDMode="Static" /></b>
+        <asp:Label ID="txt_linegroup" runat="server" ClientIDMode="Static" style="display:none" /> &nbsp;
+        <asp:Label ID="lbl_model" runat="server" ClientIDMode="Static" Text="Model / part" /> <b><asp:Label ID="txt_model" runat="server" ClientIDMode="Static" /></b> / <b><asp:Label ID="txt_partnumber" runat="server" ClientIDMode="Static" /></b> &nbsp;
+        <asp:Label ID="lbl_machine" runat="server" ClientIDMode="Static" Text="Machine" /> <b><asp:Label ID="txt_machine" runat="server" ClientIDMode="Static" /></b>
     </p>
 
-    <h3><asp:Label ID="lblmachine" runat="server" Text="Machine check items" /></h3>
+    <h3><asp:Label ID="lblmachine" runat="server" ClientIDMode="Static" Text="Machine check items" /></h3>
     <p>
-        <asp:Button ID="btnaddmachine" runat="server" Text="Add machine item" OnClick="btnaddmachine_Click" /> &nbsp;
-        <asp:Label ID="lbl_filter" runat="server" Text="Find item" /> <asp:TextBox ID="txt_filter" runat="server" />
+        <asp:Button ID="btnaddmachine" runat="server" ClientIDMode="Static" Text="Add machine item" OnClick="btnaddmachine_Click" /> &nbsp;
+        <asp:Label ID="lbl_filter" runat="server" ClientIDMode="Static" Text="Find item" /> <asp:TextBox ID="txt_filter" runat="server" ClientIDMode="Static" />
     </p>
     <table border="1" cellspacing="0" cellpadding="2">
         <tr><th>No.</th><th>Check item</th><th>Who</th><th>Frequency</th><th>How to check</th><th>Criteria</th><th>Unit</th><th></th></tr>
         <tr id="row_0" style="display:none">
-            <td><asp:TextBox ID="txt_SeqNo_0" runat="server" ReadOnly="true" Width="30" data-col="RowNum" /></td>
-            <td><asp:TextBox ID="txt_Item_0" runat="server" ReadOnly="true" data-col="itemname" /></td>
-            <td><asp:TextBox ID="txt_Who_0" runat="server" ReadOnly="true" Width="90" data-col="whochecklist" /></td>
-            <td><asp:TextBox ID="txt_Freq_0" runat="server" ReadOnly="true" Width="60" data-col="frequency" /></td>
-            <td><asp:TextBox ID="txt_How_0" runat="server" ReadOnly="true" data-col="howcheck" /></td>
-            <td><asp:TextBox ID="txt_Crit_0" runat="server" ReadOnly="true" Width="110" data-col="criteriatext" /></td>
-            <td><asp:TextBox ID="txt_Unit_0" runat="server" ReadOnly="true" Width="50" data-col="unit" /></td>
-            <td><asp:Button ID="edit_0" runat="server" Text="Edit" UseSubmitBehavior="false" /> <asp:Button ID="del_0" runat="server" Text="Delete" UseSubmitBehavior="false" /></td>
+            <td><asp:TextBox ID="txt_SeqNo_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="30" data-col="RowNum" /></td>
+            <td><asp:TextBox ID="txt_Item_0" runat="server" ClientIDMode="Static" ReadOnly="true" data-col="itemname" /></td>
+            <td><asp:TextBox ID="txt_Who_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="90" data-col="whochecklist" /></td>
+            <td><asp:TextBox ID="txt_Freq_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="60" data-col="frequency" /></td>
+            <td><asp:TextBox ID="txt_How_0" runat="server" ClientIDMode="Static" ReadOnly="true" data-col="howcheck" /></td>
+            <td><asp:TextBox ID="txt_Crit_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="110" data-col="criteriatext" /></td>
+            <td><asp:TextBox ID="txt_Unit_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="50" data-col="unit" /></td>
+            <td><asp:Button ID="edit_0" runat="server" ClientIDMode="Static" Text="Edit" UseSubmitBehavior="false" /> <asp:Button ID="del_0" runat="server" ClientIDMode="Static" Text="Delete" UseSubmitBehavior="false" /></td>
         </tr>
     </table>
     <p><button type="button" onclick="items.load('m', -1)">&lt;</button> <span id="page_m"></span> <button type="button" onclick="items.load('m', 1)">&gt;</button></p>
 
-    <h3><asp:Label ID="lblXR" runat="server" Text="X-R chart items" /></h3>
-    <p><asp:Button ID="btnaddxr" runat="server" Text="Add X-R item" OnClick="btnaddxr_Click" /></p>
+    <h3><asp:Label ID="lblXR" runat="server" ClientIDMode="Static" Text="X-R chart items" /></h3>
+    <p><asp:Button ID="btnaddxr" runat="server" ClientIDMode="Static" Text="Add X-R item" OnClick="btnaddxr_Click" /></p>
     <table border="1" cellspacing="0" cellpadding="2">
         <tr><th>No.</th><th>Check item</th><th>Who</th><th>Frequency</th><th>How to check</th><th>Criteria</th><th>Unit</th><th></th></tr>
         <tr id="row1_0" style="display:none">
-            <td><asp:TextBox ID="txt_SeqNo1_0" runat="server" ReadOnly="true" Width="30" data-col="RowNum" /></td>
-            <td><asp:TextBox ID="txt_Item1_0" runat="server" ReadOnly="true" data-col="itemname" /></td>
-            <td><asp:TextBox ID="txt_Who1_0" runat="server" ReadOnly="true" Width="90" data-col="whochecklist" /></td>
-            <td><asp:TextBox ID="txt_Freq1_0" runat="server" ReadOnly="true" Width="60" data-col="frequency" /></td>
-            <td><asp:TextBox ID="txt_How1_0" runat="server" ReadOnly="true" data-col="howcheck" /></td>
-            <td><asp:TextBox ID="txt_Crit1_0" runat="server" ReadOnly="true" Width="110" data-col="criteriatext" /></td>
-            <td><asp:TextBox ID="txt_Unit1_0" runat="server" ReadOnly="true" Width="50" data-col="unit" /></td>
-            <td><asp:Button ID="edit1_0" runat="server" Text="Edit" UseSubmitBehavior="false" /> <asp:Button ID="del1_0" runat="server" Text="Delete" UseSubmitBehavior="false" /></td>
+            <td><asp:TextBox ID="txt_SeqNo1_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="30" data-col="RowNum" /></td>
+            <td><asp:TextBox ID="txt_Item1_0" runat="server" ClientIDMode="Static" ReadOnly="true" data-col="itemname" /></td>
+            <td><asp:TextBox ID="txt_Who1_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="90" data-col="whochecklist" /></td>
+            <td><asp:TextBox ID="txt_Freq1_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="60" data-col="frequency" /></td>
+            <td><asp:TextBox ID="txt_How1_0" runat="server" ClientIDMode="Static" ReadOnly="true" data-col="howcheck" /></td>
+            <td><asp:TextBox ID="txt_Crit1_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="110" data-col="criteriatext" /></td>
+            <td><asp:TextBox ID="txt_Unit1_0" runat="server" ClientIDMode="Static" ReadOnly="true" Width="50" data-col="unit" /></td>
+            <td><asp:Button ID="edit1_0" runat="server" ClientIDMode="Static" Text="Edit" UseSubmitBehavior="false" /> <asp:Button ID="del1_0" runat="server" ClientIDMode="Static" Text="Delete" UseSubmitBehavior="false" /></td>
         </tr>
     </table>
     <p><button type="button" onclick="items.load('x', -1)">&lt;</button> <span id="page_x"></span> <button type="button" onclick="items.load('x', 1)">&gt;</button></p>
 
-    <p><asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" /></p>
+    <p><asp:Button ID="btnback" runat="server" ClientIDMode="Static" Text="Back" OnClick="btnback_Click" /></p>
 
     <script>
         // The equipment comes from the opener's query string (RegisterEquipment's machine row) and is kept in

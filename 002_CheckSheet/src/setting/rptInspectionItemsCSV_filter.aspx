@@ -1,19 +1,19 @@
 <%@ Page Language="C#" MasterPageFile="~/setting/Setting.Master" AutoEventWireup="true" CodeBehind="rptInspectionItemsCSV_filter.aspx.cs" Inherits="CheckSheet.setting.rptInspectionItemsCSV_filter" %>
-<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server" ClientIDMode="Static">
-    <asp:Panel ID="Panel1" runat="server">
-        <h2><asp:Label ID="lblPageName" runat="server" Text="Inspection item report" /></h2>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <asp:Panel ID="Panel1" runat="server" ClientIDMode="Static">
+        <h2><asp:Label ID="lblPageName" runat="server" ClientIDMode="Static" Text="Inspection item report" /></h2>
         <table>
-            <tr><td><asp:Label ID="lbl_lamp" runat="server" Text="Lamp" /></td>
-                <td><asp:TextBox ID="txt_lamp" runat="server" /> <asp:Button ID="btnfil_lamp" runat="server" Text="..." OnClientClick="return lookup(this, 'lamp', 'lamp', 'LineGroupMaster')" /></td></tr>
-            <tr><td><asp:Label ID="lbl_linename" runat="server" Text="Line" /></td>
-                <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', linewhere(['lamp']))" />
-                    <asp:TextBox ID="txt_linegroup" runat="server" style="display:none" /></td></tr>
-            <tr><td><asp:Label ID="lbl_model" runat="server" Text="Model / part" /></td>
-                <td><asp:TextBox ID="txt_model" runat="server" /> <asp:Button ID="btnfil_model" runat="server" Text="..." OnClientClick="return lookup(this, 'partnumber', 'model', 'LineGroupMaster', linewhere(['lamp', 'linename']), function (r) { txt_model.value = r.ValueName; txt_partnumber.value = r.ValueID; })" />
-                    <asp:TextBox ID="txt_partnumber" runat="server" /></td></tr>
+            <tr><td><asp:Label ID="lbl_lamp" runat="server" ClientIDMode="Static" Text="Lamp" /></td>
+                <td><asp:TextBox ID="txt_lamp" runat="server" ClientIDMode="Static" /> <asp:Button ID="btnfil_lamp" runat="server" ClientIDMode="Static" Text="..." OnClientClick="return lookup(this, 'lamp', 'lamp', 'LineGroupMaster')" /></td></tr>
+            <tr><td><asp:Label ID="lbl_linename" runat="server" ClientIDMode="Static" Text="Line" /></td>
+                <td><asp:TextBox ID="txt_linename" runat="server" ClientIDMode="Static" /> <asp:Button ID="btnfil_linename" runat="server" ClientIDMode="Static" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', linewhere(['lamp']))" />
+                    <asp:TextBox ID="txt_linegroup" runat="server" ClientIDMode="Static" style="display:none" /></td></tr>
+            <tr><td><asp:Label ID="lbl_model" runat="server" ClientIDMode="Static" Text="Model / part" /></td>
+                <td><asp:TextBox ID="txt_model" runat="server" ClientIDMode="Static" /> <asp:Button ID="btnfil_model" runat="server" ClientIDMode="Static" Text="..." OnClientClick="return lookup(this, 'partnumber', 'model', 'LineGroupMaster', linewhere(['lamp', 'linename']), function (r) { txt_model.value = r.ValueName; txt_partnumber.value = r.ValueID; })" />
+                    <asp:TextBox ID="txt_partnumber" runat="server" ClientIDMode="Static" /></td></tr>
         </table>
-        <p><asp:Button ID="btnshow" runat="server" Text="Show" OnClientClick="return show()" />
-           <asp:Button ID="btnreload" runat="server" Text="Clear" OnClientClick="return clearall()" /></p>
+        <p><asp:Button ID="btnshow" runat="server" ClientIDMode="Static" Text="Show" OnClientClick="return show()" />
+           <asp:Button ID="btnreload" runat="server" ClientIDMode="Static" Text="Clear" OnClientClick="return clearall()" /></p>
         <p><a href="../Mainmenu">Main menu</a></p>
     </asp:Panel>
     <script>

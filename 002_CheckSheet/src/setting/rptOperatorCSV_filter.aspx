@@ -1,9 +1,9 @@
 <%@ Page Language="C#" MasterPageFile="~/setting/Setting.Master" AutoEventWireup="true" CodeBehind="rptOperatorCSV_filter.aspx.cs" Inherits="CheckSheet.setting.rptOperatorCSV_filter" %>
-<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server" ClientIDMode="Static">
-    <asp:Panel ID="Panel1" runat="server">
-        <h2><asp:Label ID="lblPageName" runat="server" Text="Operator (approver) report" /></h2>
-        <p><asp:Button ID="btnshow" runat="server" Text="Show" OnClientClick="window.open('rptOperatorCSV?filter=&amp;item='); return false;" />
-           <asp:Button ID="btnreload" runat="server" Text="Clear" OnClientClick="location.reload(); return false;" /></p>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <asp:Panel ID="Panel1" runat="server" ClientIDMode="Static">
+        <h2><asp:Label ID="lblPageName" runat="server" ClientIDMode="Static" Text="Operator (approver) report" /></h2>
+        <p><asp:Button ID="btnshow" runat="server" ClientIDMode="Static" Text="Show" OnClientClick="window.open('rptOperatorCSV?filter=&amp;item='); return false;" />
+           <asp:Button ID="btnreload" runat="server" ClientIDMode="Static" Text="Clear" OnClientClick="location.reload(); return false;" /></p>
         <p><a href="../Mainmenu">Main menu</a></p>
     </asp:Panel>
 </asp:Content>
