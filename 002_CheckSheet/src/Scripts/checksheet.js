@@ -185,6 +185,7 @@ function camerapage(save, fields) {
             img.style.display = '';
             msg.textContent = 'Saved: ' + p;
             if (video.srcObject) video.srcObject.getTracks().forEach(function (t) { t.stop(); });
+            video.style.display = 'none';
             if (window.opener) setTimeout(function () { window.close(); }, 1500);
         };
         x.send('image=' + encodeURIComponent([c.toDataURL('image/jpeg', 0.85).split(',')[1]].concat(fields).join('*')));
