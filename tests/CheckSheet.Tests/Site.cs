@@ -20,6 +20,8 @@ namespace CheckSheet.Tests
         public static readonly string Root = "http://127.0.0.1:" + Port + "/";
         private readonly Process start;
         private static readonly string data = Path.Combine(Path.GetTempPath(), "checksheet-tests-" + Guid.NewGuid().ToString("N"));
+        // The start's DATA_DIR: the SQL Server stand-in's database files, the mail.
+        public static string Data => data;
 
         public Site()
         {
