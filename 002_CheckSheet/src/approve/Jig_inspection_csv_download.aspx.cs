@@ -30,6 +30,10 @@ namespace CheckSheet.approve {
         protected void Page_Load(object sender, System.EventArgs e) {
         }
 
+        protected void btncsvdownload_Click(object sender, System.EventArgs e) {
+            ApproveCsv.Write(Response, "3", txt_linegroup.Text, txt_linename.Text, txt_partnumber.Text, txt_MachineName.Text, Request.Form["txt_RDate"], Request.Form["txt_RDate1"]);
+        }
+
         protected void btnback_Click(object sender, System.EventArgs e) {
             Response.Redirect("Jig_inspection_result");
         }

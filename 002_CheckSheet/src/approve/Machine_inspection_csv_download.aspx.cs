@@ -17,6 +17,11 @@ namespace CheckSheet.approve
         {
         }
 
+        protected void btncsvdownload_Click(object sender, EventArgs e)
+        {
+            ApproveCsv.Write(Response, "1", txt_linegroup.Text, txt_linename.Text, txt_partnumber.Text, txt_MachineName.Text, Request.Form["txt_RDate"], Request.Form["txt_RDate1"]);
+        }
+
         protected void btnback_Click(object sender, EventArgs e)
         {
             Response.Redirect("Machine_inspection_result");

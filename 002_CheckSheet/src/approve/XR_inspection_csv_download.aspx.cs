@@ -15,6 +15,11 @@ namespace CheckSheet.approve
         {
         }
 
+        protected void btncsvdownload_Click(object sender, EventArgs e)
+        {
+            ApproveCsv.Write(Response, "2", txt_linegroup.Text, txt_linename.Text, txt_partnumber.Text, txt_MachineName.Text, Request.Form["txt_RDate"], Request.Form["txt_RDate1"]);
+        }
+
         protected void btnback_Click(object sender, EventArgs e)
         {
             Response.Redirect("XR_inspection_result");

@@ -1,0 +1,31 @@
+<%@ Page Language="C#" MasterPageFile="~/approve/Approve_forCircular.Master" AutoEventWireup="true" ClientIDMode="Static" CodeBehind="Machine_inspection_result.aspx.cs" Inherits="CheckSheet.approve.Machine_inspection_result" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <h2><asp:Label ID="lblPageName" runat="server" ClientIDMode="Predictable" Text="Machine check result" /></h2>
+    <p>
+        <asp:Button ID="btnconfirm" runat="server" Text="Confirm" OnClientClick="apkeep()" OnClick="btnconfirm_Click" />
+        <asp:Button ID="btnapprove" runat="server" Text="Check / Approve" OnClientClick="apkeep()" OnClick="btnapprove_Click" />
+        <asp:Button ID="btncsvdownload" runat="server" Text="CSV download" OnClientClick="apkeep()" OnClick="btncsvdownload_Click" />
+        <span id="apstatus"></span>
+    </p>
+    <p>
+        <asp:Label ID="lbl_lamp" runat="server" Text="Lamp" /> <asp:TextBox ID="txt_lamp" runat="server" /> <asp:Button ID="btnfil_lamp" runat="server" Text="..." OnClientClick="return aplamp(this)" />
+        <asp:Label ID="lbl_line" runat="server" Text="Line" /> <asp:TextBox ID="txt_line" runat="server" /> <asp:Button ID="btnfil_line" runat="server" Text="..." OnClientClick="return apline(this)" />
+        <asp:Label ID="lbl_model" runat="server" Text="Model" /> <asp:TextBox ID="txt_model" runat="server" /> <asp:Button ID="btnfil_model" runat="server" Text="..." OnClientClick="return apmodel(this)" />
+        Part number <asp:TextBox ID="txt_partnumber" runat="server" />
+        <span style="display:none"><asp:Label ID="lbl_process" runat="server" Text="Process" /> <asp:TextBox ID="txt_process" runat="server" /> <asp:Button ID="btnfil_process" runat="server" Text="..." OnClientClick="return false" />
+        <asp:Label ID="lbl_doctype" runat="server" Text="Doc type" /> <asp:TextBox ID="txt_doctype" runat="server" /> <asp:Button ID="btnfil_doctype" runat="server" Text="..." OnClientClick="return false" />
+        <asp:TextBox ID="txt_grouptype" runat="server" /></span>
+        <asp:Label ID="lbl_month" runat="server" Text="Month" /> <asp:DropDownList ID="txt_checkmonth" runat="server" />
+        <asp:Label ID="lbl_year" runat="server" Text="Year" /> <asp:DropDownList ID="txt_checkyear" runat="server" />
+        <asp:Button ID="btnselect" runat="server" Text="Select" OnClientClick="appage = 1; return apshow('Machine', 0)" />
+    </p>
+    <table id="apgrid" border="1" style="border-collapse:collapse;font-size:small"></table>
+    <p><button type="button" onclick="apshow('Machine', -1)">&lt;</button> <span id="appageno"></span> <button type="button" onclick="apshow('Machine', 1)">&gt;</button>
+        OK/NG of the day's records; C confirmed, K checked, A approved. Click a machine for its items.</p>
+    <p>
+        <asp:Button ID="btncreatenextmonth" runat="server" Text="Plan the next month" OnClientClick="apkeep()" OnClick="btncreatenextmonth_Click" />
+        <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" />
+    </p>
+    <script src="<%= ResolveUrl("~/Scripts/approve.js") %>"></script>
+    <script>document.addEventListener('DOMContentLoaded', function () { apresult('Machine'); });</script>
+</asp:Content>

@@ -1,0 +1,19 @@
+<%@ Page Language="C#" MasterPageFile="~/approve/Approve_forCircular.Master" AutoEventWireup="true" ClientIDMode="Static" CodeBehind="XR_inspection_sub_result.aspx.cs" Inherits="CheckSheet.approve.XR_inspection_sub_result" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <h2><asp:Label ID="lblPageName" runat="server" ClientIDMode="Predictable" Text="X-R chart result of one machine" /></h2>
+    <p>
+        <asp:Label ID="lbl_lamp" runat="server" Text="Lamp" /> <asp:Label ID="txt_lamp" runat="server" />
+        <asp:Label ID="lbl_linename" runat="server" Text="Line" /> <asp:Label ID="txt_linename" runat="server" /> (<asp:Label ID="txt_linegroup" runat="server" />)
+        <asp:Label ID="lbl_model" runat="server" Text="Model" /> <asp:Label ID="txt_model" runat="server" /> <asp:Label ID="txt_partnumber" runat="server" />
+        <asp:Label ID="lbl_machine" runat="server" Text="Machine" /> <asp:Label ID="txt_machinename" runat="server" />
+        Month <span id="apmonth"></span>
+    </p>
+    <table id="apgrid" border="1" style="border-collapse:collapse;font-size:small"></table>
+    <p><button type="button" onclick="apsubpage('XR', -1)">&lt;</button> <span id="appageno"></span> <button type="button" onclick="apsubpage('XR', 1)">&gt;</button></p>
+    <p>
+        <asp:Button ID="btnconfirm" runat="server" Text="Confirm" OnClick="btnconfirm_Click" />
+        <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" />
+    </p>
+    <script src="<%= ResolveUrl("~/Scripts/approve.js") %>"></script>
+    <script>document.addEventListener('DOMContentLoaded', function () { apsub('XR'); });</script>
+</asp:Content>
