@@ -1,0 +1,158 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace CheckSheet.Tests
+{
+    // The approve pages of the four kinds: the month result (opened from the approval mail's ?user), the plan of
+    // days off and the CSV download; data entered through the settings' and check input's page methods.
+    [Collection("site")]
+    public class ApproveResultTests
+    {
+        private static readonly Browser B = new Browser();
+        private static readonly Lazy<(string Lg, string MachineId, string User1Id)> Data = new Lazy<(string, string, string)>(Setup);
+
+        private static string Call(string url, object args)
+        {
+            var (status, body) = B.Json(url, JsonSerializer.Serialize(args));
+            Assert.True(status == HttpStatusCode.OK, body);
+            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
+        }
+
+        // The inspection day of records saved now (before 08:00 they count for the day before).
+        private static DateTime Day => DateTime.Now.AddHours(-8).Date;
+
+        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
+
+        private static string[] Col(string xml, string col) => Regex.Matches(xml, "<" + col + ">(.*?)</" + col + ">").Select(m => m.Groups[1].Value).ToArray();
+
+        // The first ValueID/ValueName of tbl where ..., as the lookup popup reads it.
+        private static (string, string) Row(string tbl, string colid, string colname, string where)
+        {
+            string xml = Call("frmCallData.aspx/calldata", new { ctl = "", colid, colname, tbl, currentpage = "1", pagesize = "10", filter = "*" + where });
+            return (Col(xml, "ValueID").First(), Col(xml, "ValueName").First());
+        }
+
+        // Two approvers of Machine checks (levels 1 and 2), a line with one machine, and today's records OK and NG.
+        private static (string, string, string) Setup()
+        {
+            foreach (var (n, pos) in new[] { ("1", "Leader"), ("2", "Manager") })
+                Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = "AAu" + n, password = "p", repassword = "p", name = "AA" + n, surname = "Approver",
+                    position = pos, email = "aau" + n + "@localhost", code = "AAU" + n, useridcreate = "admin", type = "0", admintype = "N" }));
+            Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "admin", "") }));
+            Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "AAMachine", "admin", "") }));
+            var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", " and model='AAModel'");
+            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "'");
+            foreach (var (n, level, auth) in new[] { ("1", "1", "Check"), ("2", "2", "Approve") })
+                Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("1", level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
+            Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9001", "AA oil level", "", "OK", "AA full", "AAinspector", "") }));
+            Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9002", "AA air, pressure", "", "NG", "AA low", "AAinspector", "") }));
+            return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1);
+        }
+
+        [Fact]
+        public void TheMailLinkOpensTheResultPageAndItsFilterShowsTheMonthToTheApprover()
+        {
+            var (lg, machineid, user1) = Data.Value;
+            var now = Day;
+            // the link as clsControlUI builds it: approve_userid (Users.userid)|name|position|linegroup|linename|partnumber|MM|yyyy|
+            string user = B64(user1, "AA1 Approver", "Leader", lg, "AALine", "AAPN", now.ToString("MM"), now.ToString("yyyy"), "");
+            string html = B.Get("approve/Machine_inspection_result?user=" + user);
+            Assert.Equal(HttpStatusCode.OK, B.Last.StatusCode);
+            Assert.Contains("apresult('Machine')", html);
+            Assert.Contains("id=\"txt_line\"", html);
+            Assert.Contains("<option selected=\"selected\" value=\"" + DateTime.Now.Month + "\">", html);
+
+            // the script turns the link's Users.userid into the usercode the page methods take
+            Assert.Equal(("AAU1", user1), Row("Users", "usercode", "userid", " and userid='" + user1 + "'"));
+            Assert.Equal(("AALamp", "AAModel"), Row("LineGroupMaster", "lamp", "model", " and linegroupid='" + lg + "'"));
+            string Month(string usercode) => Call("approve/Machine_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", now.Month.ToString(), now.Year.ToString(), machineid, usercode) });
+            Assert.Equal(new[] { now.Day.ToString(), now.Day.ToString() }, Col(Month("AAU1"), "daytocheck"));
+            Assert.Equal(new[] { "NG", "OK" }, Col(Month("AAU1"), "resultstatus").OrderBy(s => s));
+            Assert.Empty(Col(Month("AAU2"), "daytocheck"));   // level 2 sees the month once it is checked
+            Assert.Equal(new[] { "AAMachine" }, Col(Call("approve/Machine_inspection_result.aspx/GetMachineMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN" }), "machinename"));
+            Assert.Equal(new[] { lg }, Col(Call("approve/Machine_inspection_result.aspx/Get_linggroupid", new { lamp = "AALamp", model = "AAModel", linename = "AALine" }), "linegroupid"));
+        }
+
+        // Presses a button of a content page of the approve master; returns where it redirects.
+        private static string Press(string url, string button)
+        {
+            B.Get(url);
+            B.Post(url, ("ctl00$MainContent$" + button, "x"));
+            Assert.Equal(HttpStatusCode.Found, B.Last.StatusCode);
+            return B.Last.Headers.Location.OriginalString;
+        }
+
+        [Fact]
+        public void TheResultPagesButtonsOpenTheKindsPagesWhereTheCodeSendsThem()
+        {
+            foreach (var kind in new[] { "Machine", "XR", "Jig", "4m1e" })
+            {
+                string result = "approve/" + kind + "_inspection_result";
+                foreach (var (button, to) in new[] { ("btncsvdownload", kind + "_inspection_csv_download"), ("btncreatenextmonth", kind == "Jig" ? "jig_checklist_create" : kind + "_checklist_create") })
+                {
+                    string target = Press(result, button);
+                    Assert.EndsWith(to, target);
+                    Assert.Contains("approve.js", B.Get("approve/" + to));
+                    Assert.Equal(HttpStatusCode.OK, B.Last.StatusCode);
+                }
+                Assert.Contains("apsub('" + kind + "')", B.Get("approve/" + kind + "_inspection_sub_result"));
+                Assert.EndsWith("CheckItemResultSelect", Press(result, "btnback"));
+            }
+        }
+
+        [Fact]
+        public void ThePlanOfAnEmptyMonthHasItsWeekendsOffAndAClickTogglesADay()
+        {
+            var (lg, _, _) = Data.Value;
+            int year = DateTime.Now.Year + 1;
+            string[] weekends = Enumerable.Range(1, 28).Select(d => new DateTime(year, 2, d)).Where(d => d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday)
+                .Select(d => d.ToString("yyyy-MM-dd")).ToArray();
+            string monday = Enumerable.Range(1, 7).Select(d => new DateTime(year, 2, d)).First(d => d.DayOfWeek == DayOfWeek.Monday).ToString("yyyy-MM-dd");
+            foreach (var page in new[] { "Machine_checklist_create", "XR_checklist_create", "jig_checklist_create", "4m1e_checklist_create" })
+            {
+                string url = "approve/" + page + ".aspx/";
+                string[] Off() => Col(Call(url + "GetDayOff", new { year = year.ToString(), month = "2", lineid = lg, partnumber = "AAPN", user = "AAU1" }), "dayoff").Select(s => s.Substring(0, 10)).OrderBy(s => s).ToArray();
+                Assert.Equal(weekends, Off());
+                Assert.Equal(28, Col(Call(url + "GetAllDay", new { year = year.ToString(), month = "2" }), "listday").Length);
+                Assert.Equal("", Call(url + "save", new { dayoff = monday + " 00:00:00", type = "add", month = "2", year = year.ToString(), lineid = lg, partnumber = "AAPN", user = "AAU1" }));
+                Assert.Equal(weekends.Append(monday).OrderBy(s => s), Off());
+                Assert.Equal("", Call(url + "save", new { dayoff = weekends[0] + " 00:00:00", type = "del", month = "2", year = year.ToString(), lineid = lg, partnumber = "AAPN", user = "AAU1" }));
+                Assert.Equal(weekends.Skip(1).Append(monday).OrderBy(s => s), Off());
+            }
+        }
+
+        // Downloads the CSV of a kind's page for the filter and dates.
+        private static string Csv(string kind, string linegroup, string machine, string from, string to)
+        {
+            string url = "approve/" + kind + "_inspection_csv_download";
+            B.Get(url);
+            B.Post(url, ("ctl00$MainContent$txt_linegroup", linegroup), ("ctl00$MainContent$txt_linename", ""), ("ctl00$MainContent$txt_partnumber", "AAPN"),
+                ("ctl00$MainContent$txt_MachineName", machine), ("txt_RDate", from), ("txt_RDate1", to), ("ctl00$MainContent$btncsvdownload", "CSV download"));
+            Assert.Equal(HttpStatusCode.OK, B.Last.StatusCode);
+            Assert.Equal("text/csv", B.Last.Content.Headers.ContentType.MediaType);
+            Assert.StartsWith("attachment", B.Last.Content.Headers.ContentDisposition.ToString());
+            return B.Html;
+        }
+
+        [Fact]
+        public void TheCsvHoldsTheRecordsOfTheKindTheFilterAndTheDates()
+        {
+            var (lg, _, _) = Data.Value;
+            string today = Day.ToString("yyyy-MM-dd"), tomorrow = Day.AddDays(1).ToString("yyyy-MM-dd");
+            var lines = Csv("Machine", lg, "AAMachine", today, today).Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
+            Assert.StartsWith("linegroupid,linename,partnumber,machinename,itemno,itemname,inspectiondate,resultstatus", lines[0]);
+            Assert.Equal(2, lines.Length - 1);
+            Assert.Contains(lines, l => l.StartsWith(lg + ",AALine,AAPN,AAMachine,") && l.Contains(",AA oil level,") && l.Contains(",OK,") && l.Contains(",AA full,"));
+            Assert.Contains(lines, l => l.Contains(",\"AA air, pressure\",") && l.Contains(",NG,"));
+            Assert.Equal(3, Csv("Machine", lg, "", "", "").Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);   // no dates: all of them
+            Assert.Single(Csv("Machine", lg, "AAMachine", tomorrow, tomorrow).Split("\r\n", StringSplitOptions.RemoveEmptyEntries));
+            Assert.Single(Csv("Machine", lg, "AAOther", today, today).Split("\r\n", StringSplitOptions.RemoveEmptyEntries));
+            Assert.Single(Csv("XR", lg, "", today, today).Split("\r\n", StringSplitOptions.RemoveEmptyEntries));   // another kind
+        }
+    }
+}
