@@ -14,7 +14,7 @@ namespace CheckSheet.Tests
     public class ApproveResultTests
     {
         private static readonly Browser B = new Browser();
-        private static readonly Lazy<(string Lg, string MachineId, string User1Id)> Data = new Lazy<(string, string, string)>(Setup);
+        private static readonly Lazy<(string Lg, string MachineId, string User1Id, string ItemId)> Data = new Lazy<(string, string, string, string)>(Setup);
 
         private static string Call(string url, object args)
         {
@@ -37,8 +37,8 @@ namespace CheckSheet.Tests
             return (Col(xml, "ValueID").First(), Col(xml, "ValueName").First());
         }
 
-        // Two approvers of Machine checks (levels 1 and 2), a line with one machine, and today's records OK and NG.
-        private static (string, string, string) Setup()
+        // Two approvers of Machine checks (levels 1 and 2), a line with one machine and its item, and today's records OK (of the item) and NG.
+        private static (string, string, string, string) Setup()
         {
             foreach (var (n, pos) in new[] { ("1", "Leader"), ("2", "Manager") })
                 Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = "AAu" + n, password = "p", repassword = "p", name = "AA" + n, surname = "Approver",
@@ -49,15 +49,18 @@ namespace CheckSheet.Tests
             var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "'");
             foreach (var (n, level, auth) in new[] { ("1", "1", "Check"), ("2", "2", "Approve") })
                 Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("1", level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
-            Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9001", "AA oil level", "", "OK", "AA full", "AAinspector", "") }));
+            Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(lg, machineid, "AAPN", "AA oil level", "1", "Operator", "1", "Daily", "Look",
+                "1", "", "", "", "", "", "", "admin", "", "", "", "1") }));
+            var (item, _) = Row("InspectionItem", "inspectid", "itemname", " and itemname='AA oil level'");
+            Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, item, "AA oil level", "", "OK", "AA full", "AAinspector", "") }));
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9002", "AA air, pressure", "", "NG", "AA low", "AAinspector", "") }));
-            return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1);
+            return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1, item);
         }
 
         [Fact]
         public void TheMailLinkOpensTheResultPageAndItsFilterShowsTheMonthToTheApprover()
         {
-            var (lg, machineid, user1) = Data.Value;
+            var (lg, machineid, user1, _) = Data.Value;
             var now = Day;
             // the link as clsControlUI builds it: approve_userid (Users.userid)|name|position|linegroup|linename|partnumber|MM|yyyy|
             string user = B64(user1, "AA1 Approver", "Leader", lg, "AALine", "AAPN", now.ToString("MM"), now.ToString("yyyy"), "");
@@ -76,6 +79,18 @@ namespace CheckSheet.Tests
             Assert.Empty(Col(Month("AAU2"), "daytocheck"));   // level 2 sees the month once it is checked
             Assert.Equal(new[] { "AAMachine" }, Col(Call("approve/Machine_inspection_result.aspx/GetMachineMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN" }), "machinename"));
             Assert.Equal(new[] { lg }, Col(Call("approve/Machine_inspection_result.aspx/Get_linggroupid", new { lamp = "AALamp", model = "AAModel", linename = "AALine" }), "linegroupid"));
+        }
+
+        [Fact]
+        public void TheSubResultShowsOneItemOfTheMachineAcrossTheMonth()
+        {
+            var (lg, _, _, item) = Data.Value;
+            string items = Call("approve/Machine_inspection_sub_result.aspx/GetInspectionMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN", machinename = "AAMachine" });
+            Assert.Equal(new[] { item }, Col(items, "inspectid"));
+            Assert.Equal(new[] { "AA oil level" }, Col(items, "itemname"));
+            string month = Call("approve/Machine_inspection_sub_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", Day.Month.ToString(), Day.Year.ToString(), "AAMachine", item, "AAU1") });
+            Assert.Equal(new[] { Day.Day.ToString() }, Col(month, "daytocheck"));
+            Assert.Equal(new[] { "OK" }, Col(month, "resultstatus"));
         }
 
         // Presses a button of a content page of the approve master; returns where it redirects.
@@ -108,7 +123,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void ThePlanOfAnEmptyMonthHasItsWeekendsOffAndAClickTogglesADay()
         {
-            var (lg, _, _) = Data.Value;
+            var (lg, _, _, _) = Data.Value;
             int year = DateTime.Now.Year + 1;
             string[] weekends = Enumerable.Range(1, 28).Select(d => new DateTime(year, 2, d)).Where(d => d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday)
                 .Select(d => d.ToString("yyyy-MM-dd")).ToArray();
@@ -142,7 +157,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void TheCsvHoldsTheRecordsOfTheKindTheFilterAndTheDates()
         {
-            var (lg, _, _) = Data.Value;
+            var (lg, _, _, _) = Data.Value;
             string today = Day.ToString("yyyy-MM-dd"), tomorrow = Day.AddDays(1).ToString("yyyy-MM-dd");
             var lines = Csv("Machine", lg, "AAMachine", today, today).Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
             Assert.StartsWith("linegroupid,linename,partnumber,machinename,itemno,itemname,inspectiondate,resultstatus", lines[0]);

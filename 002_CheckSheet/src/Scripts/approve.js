@@ -97,7 +97,7 @@ function apdays(tbl, f, rows, server) {
         tbl.innerHTML = '';
         var h = tbl.insertRow();
         h.insertCell().textContent = '';
-        days.forEach(function (d) { var c = h.insertCell(); c.textContent = d; if (offs.indexOf(d) >= 0) c.style.background = '#ccc'; });
+        days.forEach(function (d) { var c = h.insertCell(); c.textContent = d; c.style.minWidth = '3em'; if (offs.indexOf(d) >= 0) c.style.background = '#ccc'; });
         rows(function (label, recs, click) {
             var tr = tbl.insertRow(), l = tr.insertCell();
             l.textContent = label;

@@ -8,8 +8,8 @@
         <asp:Label ID="lbl_machinename" runat="server" Text="Machine" /> <asp:TextBox ID="txt_MachineName" runat="server" /> <asp:Button ID="btnfil_machine" runat="server" Text="..." OnClientClick="return apmachine(this)" />
     </p>
     <p>
-        From <input type="date" id="txt_RDate" name="txt_RDate" /> <asp:ImageButton ID="imb_RDate" runat="server" AlternateText="pick" OnClientClick="return apdate('txt_RDate')" />
-        to <input type="date" id="txt_RDate1" name="txt_RDate1" /> <asp:ImageButton ID="imb_RDate1" runat="server" AlternateText="pick" OnClientClick="return apdate('txt_RDate1')" />
+        From <input type="date" id="txt_RDate" name="txt_RDate" /> <asp:ImageButton ID="imb_RDate" runat="server" AlternateText="pick" ImageUrl="data:image/svg+xml,%3Csvg xmlns='http://www.w3.org/2000/svg' width='16' height='16'%3E%3Crect x='1' y='3' width='14' height='12' fill='white' stroke='black'/%3E%3Crect x='1' y='3' width='14' height='3'/%3E%3C/svg%3E" OnClientClick="return apdate('txt_RDate')" />
+        to <input type="date" id="txt_RDate1" name="txt_RDate1" /> <asp:ImageButton ID="imb_RDate1" runat="server" AlternateText="pick" ImageUrl="data:image/svg+xml,%3Csvg xmlns='http://www.w3.org/2000/svg' width='16' height='16'%3E%3Crect x='1' y='3' width='14' height='12' fill='white' stroke='black'/%3E%3Crect x='1' y='3' width='14' height='3'/%3E%3C/svg%3E" OnClientClick="return apdate('txt_RDate1')" />
     </p>
     <p>
         <asp:Button ID="btncsvdownload" runat="server" Text="CSV download" OnClientClick="apkeep()" OnClick="btncsvdownload_Click" />
