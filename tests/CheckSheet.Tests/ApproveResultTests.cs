@@ -40,20 +40,23 @@ namespace CheckSheet.Tests
         // Two approvers of Machine checks (levels 1 and 2), a line with one machine and its item, and today's records OK (of the item) and NG.
         private static (string, string, string, string) Setup()
         {
-            foreach (var (n, pos) in new[] { ("1", "Leader"), ("2", "Manager") })
+            foreach (var (n, pos) in new[] { ("1", "Leader"), ("2", "Manager"), ("3", "Jig leader") })
                 Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = "AAu" + n, password = "p", repassword = "p", name = "AA" + n, surname = "Approver",
                     position = pos, email = "aau" + n + "@localhost", code = "AAU" + n, useridcreate = "admin", type = "0", admintype = "N" }));
             Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "admin", "") }));
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "AAMachine", "admin", "") }));
             var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", " and model='AAModel'");
             var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "'");
-            foreach (var (n, level, auth) in new[] { ("1", "1", "Check"), ("2", "2", "Approve") })
-                Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("1", level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
+            foreach (var (n, type, level, auth) in new[] { ("1", "1", "1", "Check"), ("2", "1", "2", "Approve"), ("3", "3", "1", "Check") })
+                Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64(type, level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
             Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(lg, machineid, "AAPN", "AA oil level", "1", "Operator", "1", "Daily", "Look",
                 "1", "", "", "", "", "", "", "admin", "", "", "", "1") }));
             var (item, _) = Row("InspectionItem", "inspectid", "itemname", " and itemname='AA oil level'");
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, item, "AA oil level", "", "OK", "AA full", "AAinspector", "") }));
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9002", "AA air, pressure", "", "NG", "AA low", "AAinspector", "") }));
+            // a jig record (type 3) of the machine's item, through a round check sheet
+            Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/savedetail", new { parahd = B64(item, "1", "AAinspector", "OK", "Day", "AALOT", "") }));
+            Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/saveall", new { parahd = B64(item, "AA jig notice", "AAinspector", "") }));
             return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1, item);
         }
 
@@ -91,6 +94,19 @@ namespace CheckSheet.Tests
             string month = Call("approve/Machine_inspection_sub_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", Day.Month.ToString(), Day.Year.ToString(), "AAMachine", item, "AAU1") });
             Assert.Equal(new[] { Day.Day.ToString() }, Col(month, "daytocheck"));
             Assert.Equal(new[] { "OK" }, Col(month, "resultstatus"));
+        }
+
+        [Fact]
+        public void TheJigResultTakesThePartNumberFirstAndItsSubResultListsTheRecords()
+        {
+            var (lg, _, _, _) = Data.Value;
+            string m = Day.Month.ToString(), y = Day.Year.ToString();
+            string month = Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64("AAPN", lg, m, y, "", "AAU3") });
+            Assert.Equal(new[] { Day.Day.ToString() }, Col(month, "daytocheck"));
+            Assert.Empty(Col(Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", m, y, "", "AAU3") }), "daytocheck"));
+            string rows = Call("approve/Jig_inspection_sub_result.aspx/getinspection", new { parahd = "", currentpage = "1", linegroup = lg, partnumber = "AAPN", machinename = "AAMachine", month = m, year = y, userid = "AAU3" });
+            Assert.Equal(new[] { "AA oil level" }, Col(rows, "itemname"));
+            Assert.Equal(new[] { "AA jig notice" }, Col(rows, "notice"));
         }
 
         // Presses a button of a content page of the approve master; returns where it redirects.

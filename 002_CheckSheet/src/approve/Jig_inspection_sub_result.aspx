@@ -12,7 +12,7 @@
         <tr><th>Date</th><th>No.</th><th>Item</th><th>Jig / tool</th><th>Serial</th><th>Result</th><th>Notice</th></tr>
         <tr id="aprow_0" style="display:none"><td></td><td><asp:Label ID="txt_No_0" runat="server" data-col="itemno" /></td><td><asp:Label ID="txt_Items_0" runat="server" data-col="itemname" /></td>
             <td><asp:Label ID="txt_Tool_0" runat="server" data-col="toolname" /></td><td><asp:Label ID="txt_Serial_0" runat="server" data-col="serialnumber" /></td>
-            <td><asp:Label ID="txt_Result_0" runat="server" data-col="resultstatus" /></td><td><asp:Label ID="txt_Comment_0" runat="server" data-col="noticeshort" /></td></tr>
+            <td><asp:Label ID="txt_Result_0" runat="server" data-col="resultstatus" /></td><td><asp:Label ID="txt_Comment_0" runat="server" data-col="notice" /></td></tr>
     </table>
     <p><button type="button" onclick="apsubpage('Jig', -1)">&lt;</button> <span id="appageno"></span> <button type="button" onclick="apsubpage('Jig', 1)">&gt;</button></p>
     <p>
