@@ -21,7 +21,7 @@
     <p><button type="button" onclick="apshow('XR', -1)">&lt;</button> <span id="appageno"></span> <button type="button" onclick="apshow('XR', 1)">&gt;</button>
         OK/NG of the day's records; C confirmed, K checked, A approved. Click a machine for its items.</p>
     <p>
-        <asp:Button ID="btncreatenextmonth" runat="server" Text="Plan the next month" OnClientClick="apkeep()" OnClick="btncreatenextmonth_Click" />
+        <asp:Button ID="btncreatenextmonth" runat="server" Text="Plan days off" OnClientClick="apkeep()" OnClick="btncreatenextmonth_Click" />
         <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" />
     </p>
     <script src="<%= ResolveUrl("~/Scripts/approve.js") %>"></script>
