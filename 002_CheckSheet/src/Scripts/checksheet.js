@@ -117,3 +117,11 @@ document.addEventListener('DOMContentLoaded', function () {
 // report_type of an inspection item (chosen on the item edit page) -> the round check sheet in checkinput/ that shows it.
 var reportsheets = { '1': 'Machine_check_sheet', '2': 'Condition_check_sheet', '3': 'Accumulation_check_sheet', '4': 'Controlchart_check_sheet',
     '5': 'Dummy_check_sheet', '6': 'Tooling_check_sheet', '7': 'Torque_check_sheet', '8': 'Jig_check_sheet' };
+
+// The camera page of a photo field: opens url (the values its saveimage reads) and, once it has closed, gives done the stored path from the pizinfo cookie.
+function takephoto(url, done) {
+    document.cookie = 'pizinfo=; path=/; expires=Thu, 01 Jan 1970 00:00:00 GMT';
+    var w = window.open(url, 'camera');
+    var t = setInterval(function () { if (!w || w.closed) { clearInterval(t); if (cookie('pizinfo')) done(cookie('pizinfo')); } }, 500);
+    return false;
+}
