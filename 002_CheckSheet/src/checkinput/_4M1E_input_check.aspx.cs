@@ -136,7 +136,7 @@ namespace CheckSheet.checkinput
                         linename = dt.Rows[0]["linename"].ToString();
                         equid = dt.Rows[0]["equid"].ToString();
                     }
-                    string sqlx = "select inspidid from InspectionItem as a inner join EquipmentList as b on a.equid=b.equid inner join LineGroupMaster as c on b.partnumber=c.partnumber Where partnumber='{0}' and equid='0' and   itemno='{1}'  and inspectiontype='4' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
+                    string sqlx = "select inspidid from InspectionInput Where partnumber='{0}' and   itemno='{1}'  and inspectiontype='4' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
                     string sqls = string.Format(sqlx, partnumber, itemno, DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
                     DataTable dts = f_sql.SQL_DataTable(sqls.ToString());
                     if (dts.Rows.Count > 0)
@@ -195,7 +195,7 @@ namespace CheckSheet.checkinput
                         shift_name = "Day";
                     }
                     string inspectid = string.Empty;
-                    string sqlid = string.Format("select inspectid,equid from InspectionItem  Where itemno='{0}' and inspectiontype='4' ", itemno);
+                    string sqlid = string.Format("select inspectid,equid from InspectionItem  Where itemno='{0}' and inspection_type='4' ", itemno);
                     DataTable dtid = f_sql.SQL_DataTable(sqlid);
                     if (dtid.Rows.Count > 0)
                     {
@@ -383,8 +383,8 @@ namespace CheckSheet.checkinput
                     }
 
 
-                    string sql2 = " insert into InspectionInput (inspidid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype, result1,action1,result2,action2, notice, flagdel, create_user, create_datetime,insp_piz,detailchangepoint,insp_status,shift_id,shift_name,lotno,orderqty,wasteqty,idrefno,resultstatus) " +
-                       " VALUES ('" + inspidid + "','" + inspectid + "', '" + itemno + "','" + itemname + "','" + partnumber + "', '" + inspdatetime + "','4','" + result1 + "','" + action1 + "','" + result2 + "','" + action2 + "','" + notice + "',0,'" + update_user + "'," +
+                    string sql2 = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype, result1,action1,result2,action2, notice, flagdel, create_user, create_datetime,insp_piz,detailchangepoint,insp_status,shift_id,shift_name,lotno,orderqty,wasteqty,idrefno,resultstatus) " +
+                       " VALUES ('" + inspidid + "','" + equid + "','" + inspectid + "', '" + itemno + "','" + itemname + "','" + partnumber + "', '" + inspdatetime + "','4','" + result1 + "','" + action1 + "','" + result2 + "','" + action2 + "','" + notice + "',0,'" + update_user + "'," +
                        "'" + insp_datetime + "','" + insp_piz + "','" + detailchange + "','W'," + shift_id + ",'" + shift_name + "','" + lotno + "','" + orderqty + "','" + wasteqty + "','" + idrefno + "','" + result1 + "')";
                     string sql3 = " update InspectionInput SET equid='" + equid + "', inspectid='" + inspectid + "',itemno='" + itemno + "',itemname='" + itemname + "', partnumber= '" + partnumber + "',inspectiondate= '" + inspdatetime + "',inspectiontype= '4',result1= '" + result1 + "',action1='" + action1 + "',result2='" + result2 + "',action2='" + action2 + "',notice= '" + notice + "',flagdel=0," +
                         "Update_user= '" + update_user + "',Update_Datetime= '" + insp_datetime + "',insp_piz='" + insp_piz + "',detailchangepoint='" + detailchange + "',insp_status='W',shift_id=" + shift_id + ",shift_name='" + shift_name + "',lotno='" + lotno + "',orderqty='" + orderqty + "',wasteqty='" + wasteqty + "',idrefno='" + idrefno + "',resultstatus='" + result1 + "' Where inspidid= '" + inspidid + "' ";
