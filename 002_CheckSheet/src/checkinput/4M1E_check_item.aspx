@@ -20,8 +20,9 @@
     <p><asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" /></p>
     <input type="hidden" name="para" value="<%: Request.QueryString["para"] %>" />
     <script>
-        var model = cookie('model'), machine = cookie('machineid'), page = 1;
+        var model, machine, page = 1;
         document.addEventListener('DOMContentLoaded', function () {
+            model = cookie('model'); machine = cookie('machineid');
             document.getElementById('lblmachine').textContent = 'Model ' + model + (machine ? ', machine ' + machine : '');
             load(0);
         });

@@ -5,7 +5,7 @@
         &nbsp; Machine <input id="txt_machine" readonly="readonly" /> <button type="button" id="btnfil_machine" onclick="return machinelist(this)">...</button></p>
     <p><asp:Label ID="lbl_typename" runat="server" Text="Change point" /> <asp:TextBox ID="txt_typeno" runat="server" ClientIDMode="Static" ReadOnly="true" Width="60" />
         <asp:TextBox ID="txt_typename" runat="server" ClientIDMode="Static" ReadOnly="true" />
-        <asp:Button ID="btnfil_type" runat="server" ClientIDMode="Static" Text="..." OnClientClick="return lookup(this, 'itemno', 'itemname', 'InspectionItem', main4m1e, type)" /></p>
+        <asp:Button ID="btnfil_type" runat="server" ClientIDMode="Static" Text="..." OnClientClick="return lookup(this, 'itemno', 'itemname', 'InspectionItem', main4m1e, picktype)" /></p>
     <p><asp:Label ID="lbl_detail" runat="server" Text="Detail of the change" /><br /><asp:TextBox ID="txt_detail" runat="server" ClientIDMode="Static" TextMode="MultiLine" Columns="60" /></p>
     <p><asp:Label ID="lbl_lot" runat="server" Text="Lot no." /> <asp:TextBox ID="txt_lot" runat="server" ClientIDMode="Static" />
         <asp:Label ID="lbl_orderqty" runat="server" Text="Order qty" /> <asp:TextBox ID="txt_orderqty" runat="server" ClientIDMode="Static" Width="60" />
@@ -29,11 +29,11 @@
         <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" /> <span id="msg"></span></p>
     <input type="hidden" name="para" value="<%: Request.QueryString["para"] %>" />
     <script>
-        var q = new URLSearchParams(location.search), pn = cookie('partnumber'), model = cookie('model'), user = cookie('empid') || cookie('userid'),
-            machine = q.get('machineid') || cookie('machineid'), idrefno = q.get('idrefno') || '', res = { 1: '', 2: '' }, pizpath = '', subs = [], sent = false;
+        var q = new URLSearchParams(location.search), pn, model, user, machine, idrefno = q.get('idrefno') || '', res = { 1: '', 2: '' }, pizpath = '', subs = [], sent = false;
         function val(id) { return document.getElementById(id).value; }
         function set(id, v) { document.getElementById(id).value = v || ''; }
         document.addEventListener('DOMContentLoaded', function () {
+            pn = cookie('partnumber'); model = cookie('model'); user = cookie('empid') || cookie('userid'); machine = q.get('machineid') || cookie('machineid');
             document.getElementById('txt_partnumber').textContent = pn;
             document.getElementById('txt_model').textContent = model;
             set('txt_machine', machine);
@@ -51,7 +51,7 @@
                 function (r) { machine = r.ValueID; set('txt_machine', machine); document.cookie = 'machineid=' + encodeURIComponent(machine) + '; path=/'; });
         }
         var main4m1e = " and inspection_type=4 and charindex('.',itemno)=0";
-        function type(r) { set('txt_typeno', r.ValueID); set('txt_typename', r.ValueName); loadsubs(); }
+        function picktype(r) { set('txt_typeno', r.ValueID); set('txt_typename', r.ValueName); loadsubs(); }
         function result(n, st) {
             res[n] = st || '';
             document.getElementById('btnok' + n).style.background = st == 'OK' ? '#6c6' : '';

@@ -18,8 +18,9 @@
         <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" /> <span id="msg"></span></p>
     <input type="hidden" name="para" value="<%: Request.QueryString["para"] %>" />
     <script>
-        var pn = cookie('partnumber'), user = cookie('empid') || cookie('userid'), page = 1, jigs = [];
+        var pn, user, page = 1, jigs = [];
         document.addEventListener('DOMContentLoaded', function () {
+            pn = cookie('partnumber'); user = cookie('empid') || cookie('userid');
             document.getElementById('txt_partnumber').textContent = pn;
             document.getElementById('txt_model').textContent = cookie('model');
             load(0);

@@ -117,7 +117,7 @@ namespace CheckSheet.checkinput
                          linename = dt.Rows[0]["linename"].ToString();
                     }
            
-                    string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and equid='0' and   itemno='{1}'  and inspectiontype='3' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
+                    string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and   itemno='{1}'  and inspectiontype='3' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
                     string str = string.Format(strcheck, partnumber, itemno, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                   
                     DataTable dt_inspresult = conn.SQL_DataTable(str.ToString());

@@ -26,8 +26,9 @@
         <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" /> <span id="msg"></span></p>
     <input type="hidden" name="para" value="<%: Request.QueryString["para"] %>" />
     <script>
-        var pn = cookie('partnumber'), model = cookie('model'), user = cookie('empid') || cookie('userid'), page = 1, jig = null, items = [], photo = '';
+        var pn, model, user, page = 1, jig = null, items = [], photo = '';
         document.addEventListener('DOMContentLoaded', function () {
+            pn = cookie('partnumber'); model = cookie('model'); user = cookie('empid') || cookie('userid');
             document.getElementById('txt_partnumber').textContent = pn;
             document.getElementById('txt_model').textContent = model;
             jiglist(0);
