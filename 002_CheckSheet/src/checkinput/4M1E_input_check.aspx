@@ -64,7 +64,7 @@
             l.innerHTML = pizpath ? '<a href="#">view photo</a>' : '';
             if (pizpath) l.firstChild.onclick = function () { return piz(pizpath); };
         }
-        function photo() { return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(machine) + '&item=' + encodeURIComponent(val('txt_typeno')) + '&serial=' + encodeURIComponent(model), shown); }
+        function photo() { return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(machine) + '&item=' + encodeURIComponent(val('txt_typeno')) + '&serial=' + encodeURIComponent(pn), shown); }
         // The check items of the change point (getsubdata) with what was entered for them (getdata_sub); each OK/NG is saved at once (savedetail).
         function loadsubs() {
             callpage('4M1E_input_check.aspx/getsubdata', { id: val('txt_typeno'), model: model }, function (xml) {
