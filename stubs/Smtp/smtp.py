@@ -16,6 +16,7 @@ args = parser.parse_args()
 tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
 tls.set_ciphers('DEFAULT:@SECLEVEL=0')
 tls.load_cert_chain(args.cert, args.key)
+SMTP.line_length_limit = 1 << 20  # Mono's SmtpClient sends an HTML body unwrapped, on one line longer than RFC 5321's 1000
 handler = Mailbox(args.dir)
 loop = asyncio.new_event_loop()
 loop.run_until_complete(loop.create_server(lambda: SMTP(handler, hostname='127.0.0.1', tls_context=tls, require_starttls=True,

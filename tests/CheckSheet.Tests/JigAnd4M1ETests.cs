@@ -106,6 +106,9 @@ namespace CheckSheet.Tests
             Assert.Equal(("JG sent", "../piz/JGS1/a.jpg"), (row.Element("notice").Value, row.Element("insp_piz").Value));
             Assert.Equal(new[] { "JGS1=W" }, Lookup("InspectionInput", "serialnumber", "insp_status", "JGS1"));
             Assert.Equal("", Call(Jig + "sendmail", new { partnumber = "JGPN1" }));
+            string mail = Site.WaitForMail("<jga31@jg.test>");
+            Assert.Contains("JGTOOL1", mail);
+            Assert.Contains("JG sent", mail);
         }
 
         [Fact]
@@ -133,6 +136,9 @@ namespace CheckSheet.Tests
             Assert.Equal("", Call(M4 + "saverequest", new { parahd = B64(Change("JG4A", "JG material change", "OK")) }));
             // resultvalue 1 on the change point and its items; both carry the machine's equipment, which the mail and the approval pages join on.
             Assert.Equal(new[] { "JG4A.1=1 JGPN4", "JG4A=1 JGPN4" }, Lookup("InspectionInput", "itemno", "resultvalue+' '+(select partnumber from EquipmentList as e where e.equid=InspectionInput.equid)", "JG4A").OrderBy(s => s));
+            string mail = Site.WaitForMail("<jga4@jg.test>");
+            Assert.Contains("JG material change", mail);
+            Assert.Contains("new supplier", mail);
         }
 
         [Fact]
