@@ -53,7 +53,7 @@
             ok.onclick = function () { return save('OK'); };
             ng.onclick = function () { return save('NG'); };
             el.querySelector('[id^=btnfil_takephoto_]').onclick = function () {
-                return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(r.jigid) + '&item=' + encodeURIComponent(r.toolname) + '&serial=' + encodeURIComponent(r.serial), shown);
+                return camera('Opencamera_takephoto1?equid=' + encodeURIComponent(r.jigid) + '&item=' + encodeURIComponent(r.toolname) + '&serial=' + encodeURIComponent(r.serial), shown);
             };
         }
         // Request approval: the entered jigs to waiting with the notice and photo (saveall), then the mail (sendmail).

@@ -85,7 +85,7 @@
             el.querySelector('[id^=btnsaveserialno_]').onclick = function () { return save(r.status); };
             el.querySelector('[id^=btnduedate_]').onclick = function () { el.querySelector('[id^=txt_duedate_]').value = jig.expiredate; return false; };
             el.querySelector('[id^=btnfil_takephoto_]').onclick = function () {
-                return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(jig.jigid) + '&item=' + encodeURIComponent(r.inspectid) + '&serial=' + encodeURIComponent(jig.serial), shown);
+                return camera('Opencamera_takephoto1?equid=' + encodeURIComponent(jig.jigid) + '&item=' + encodeURIComponent(r.inspectid) + '&serial=' + encodeURIComponent(jig.serial), shown);
             };
         }
         // Request approval: the jig's own result (NG if an item is NG) with the notice (save), its items to waiting (saveall), the mail (sendmail).
