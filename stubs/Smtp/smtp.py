@@ -16,6 +16,7 @@ args = parser.parse_args()
 tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
 tls.set_ciphers('DEFAULT:@SECLEVEL=0')
 tls.load_cert_chain(args.cert, args.key)
+SMTP.line_length_limit = 1 << 20  # Mono's SmtpClient sends an HTML body unwrapped, on one line longer than RFC 5321's 1000
 handler = Mailbox(args.dir)
 SMTP.line_length_limit = 1 << 20   # Mono's SmtpClient sends an HTML body of 7-bit text as one line, as Postfix takes it
 loop = asyncio.new_event_loop()
