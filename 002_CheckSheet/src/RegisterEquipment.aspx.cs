@@ -82,7 +82,7 @@ namespace CheckSheet
                     }
 
 
-                    var Statement = String.Format(@"select * from (Select  ROW_NUMBER() OVER (order by linegroupid,jigid)  as RowNum,* from (select distinct '' as expdate, b.linegroupid,b.linename,c.toolname,c.serial,a.partnumber,c.expire_date,b.model,b.lamp,c.jigid from EquipmentList as a inner join LineGroupMaster as b on a.linegroupid=b.linegroupid inner join JigMaster as c on b.lamp=c.lamp and b.linename=c.linename and b.model=c.model and b.partnumber=c.partnumber Where c.flagdel=0 )as tmp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", int.Parse(currentpage), pagination, filtercmd.ToString());
+                    var Statement = String.Format(@"select * from (Select  ROW_NUMBER() OVER (order by linegroupid,jigid)  as RowNum,* from (select distinct '' as expdate, b.linegroupid,b.linename,c.toolname,c.serial,a.partnumber,c.expire_date,b.model,b.lamp,c.jigid from EquipmentList as a inner join LineGroupMaster as b on a.linegroupid=b.linegroupid inner join JigMaster as c on b.lamp=c.lamp and b.linename=c.linename and b.model=c.model and b.partnumber=c.partnumber Where c.flagdel=0 {2})as tmp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", int.Parse(currentpage), pagination, filtercmd.ToString());
                     ds = fs.SQL_DataSet(Statement.ToString());
 
                     foreach (DataRow dr in ds.Tables[0].Rows)

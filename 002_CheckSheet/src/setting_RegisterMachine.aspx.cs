@@ -80,6 +80,15 @@ namespace CheckSheet
                         {
                             linegroupcode = dtb_a.Rows[0]["linegroupcode"].ToString().Replace("'", "''");
                         }
+                        else // the line's first machine: the code of the line itself
+                        {
+                            using (SqlConnection cn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionStringMaster"].ConnectionString))
+                            using (SqlCommand cmd = new SqlCommand("select linegroupcode from LineGroupMaster Where model=@model and lamp=@lamp", cn))
+                            {
+                                cmd.Parameters.AddWithValue("@model", arrpara[2]); cmd.Parameters.AddWithValue("@lamp", arrpara[0]);
+                                cn.Open(); linegroupcode = Convert.ToString(cmd.ExecuteScalar()).Replace("'", "''");
+                            }
+                        }
 
 
 
