@@ -1,0 +1,130 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Xml.Linq;
+using Xunit;
+
+namespace CheckSheet.Tests
+{
+    // Master data of lines, machines and jigs: setting/RegisterLine, RegisterMachine, RegisterEquipment, Jig_inspection_item_edit.
+    [Collection("site")]
+    public class SettingsLinesTests
+    {
+        private readonly Browser browser = new Browser();
+
+        // Calls a page method of setting/ as the page's script does; returns its "d".
+        private string Call(string page, string method, object args)
+        {
+            var (status, body) = browser.Json("setting/" + page + ".aspx/" + method, JsonSerializer.Serialize(args));
+            Assert.Equal(HttpStatusCode.OK, status);
+            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
+        }
+
+        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
+
+        private static XElement[] Rows(string xml) => XElement.Parse(xml).Elements("Table").ToArray();
+
+        private XElement[] Lines() => Rows(Call("RegisterLine", "getdata", new { parahd = B64(""), currentpage = "1" }));
+
+        private string LineId(string linename) => (string)Lines().Single(r => (string)r.Element("linename") == linename).Element("linegroupid");
+
+        private XElement[] List(string method, string linename) =>
+            Rows(Call("RegisterEquipment", method, new { parahd = B64(""), currentpage = "1", linegroup = linename, partnumber = "", userid = "admin" }));
+
+        private string SaveLine(string lamp, string linename, string model, string pn) => Call("RegisterLine", "save", new { parahd = B64(lamp, linename, model, pn, "admin", "../piz/SB/line.jpg") });
+
+        private string SaveMachine(string lamp, string linename, string model, string pn, string machine) =>
+            Call("RegisterMachine", "save", new { parahd = B64(lamp, linename, model, pn, machine, "admin", "") });
+
+        private string SaveJig(string tool, string serial, string expire, string linegroupid, string linename, string pn, string lamp, string model) =>
+            Call("Jig_inspection_item_edit", "save", new { parahd = B64(tool, serial, expire, "admin", linegroupid, linename, pn, lamp, model) });
+
+        [Fact]
+        public void ALineIsSavedListedAndDeleted()
+        {
+            Assert.Equal("", SaveLine("SBA", "SB line A", "SBMA GA", "SBPN-A"));
+            var line = Lines().Single(r => (string)r.Element("linename") == "SB line A");
+            Assert.Equal(("SBA", "SBMA GA", "SBPN-A", "GA"), ((string)line.Element("lamp"), (string)line.Element("model"), (string)line.Element("partnumber"), (string)line.Element("linegroupcode")));
+
+            Assert.Equal("", Call("RegisterLine", "DeleteRow", new { linegroupid = (string)line.Element("linegroupid"), partnumber = "SBPN-A" }));
+            Assert.DoesNotContain(Lines(), r => (string)r.Element("linename") == "SB line A");
+        }
+
+        [Fact]
+        public void SavingTheLampAndModelOfALineAgainChangesThatLine()
+        {
+            SaveLine("SBB", "SB line B", "SBMB GB", "SBPN-B");
+            SaveLine("SBB", "SB line B2", "SBMB GB", "SBPN-B2");
+            var line = Lines().Single(r => (string)r.Element("model") == "SBMB GB");
+            Assert.Equal(("SB line B2", "SBPN-B2"), ((string)line.Element("linename"), (string)line.Element("partnumber")));
+        }
+
+        [Fact]
+        public void MachinesSavedOntoALineAppearInItsEquipmentListEachUnderItsOwnId()
+        {
+            SaveLine("SBC", "SB line C", "SBMC GC", "SBPN-C");
+            Assert.Equal("", SaveMachine("SBC", "SB line C", "SBMC GC", "SBPN-C", "SB press C1"));
+            Assert.Equal("", SaveMachine("SBC", "SB line C", "SBMC GC", "SBPN-C", "SB press C2"));
+
+            var machines = List("getdata_equipment", "SB line C");
+            Assert.Equal(new[] { ("GC1", "SB press C1"), ("GC2", "SB press C2") },
+                machines.Select(r => ((string)r.Element("machineid"), (string)r.Element("machinename"))).ToArray());
+            Assert.All(machines, r => Assert.Equal(("SBPN-C", "SBMC GC", "SBC"), ((string)r.Element("partnumber"), (string)r.Element("model"), (string)r.Element("lamp"))));
+        }
+
+        [Fact]
+        public void AJigSavedForALineIsInThatLinesJigListAndDeljigRemovesIt()
+        {
+            SaveLine("SBD", "SB line D", "SBMD GD", "SBPN-D");
+            SaveLine("SBD", "SB line D2", "SBMD2 GD2", "SBPN-D2");
+            string id = LineId("SB line D");
+            Assert.Equal("", SaveJig("SB gauge", "SBD-1", "2027/03/15", id, "SB line D", "SBPN-D", "SBD", "SBMD GD"));
+            SaveJig("SB gauge", "SBD-2", "2027/03/15", LineId("SB line D2"), "SB line D2", "SBPN-D2", "SBD", "SBMD2 GD2");
+
+            var jig = List("getdata_equipment_jig", "SB line D").Single();
+            Assert.Equal(("SB gauge", "SBD-1", "15/03/2027", id, "SBPN-D"),
+                ((string)jig.Element("toolname"), (string)jig.Element("serial"), (string)jig.Element("expdate"), (string)jig.Element("linegroupid"), (string)jig.Element("partnumber")));
+
+            Assert.Equal("", Call("RegisterEquipment", "deljig", new { linegroupid = id, partnumber = "SBPN-D", toolname = "SB gauge", serial = "SBD-1" }));
+            Assert.Empty(List("getdata_equipment_jig", "SB line D"));
+            Assert.Single(List("getdata_equipment_jig", "SB line D2"));
+        }
+
+        [Fact]
+        public void ABuddhistEraExpireYearIsTakenLess543AndSavingTheJigAgainChangesIt()
+        {
+            SaveLine("SBE", "SB line E", "SBME GE", "SBPN-E");
+            string id = LineId("SB line E");
+            SaveJig("SB caliper", "SBE-1", "2570/01/31", id, "SB line E", "SBPN-E", "SBE", "SBME GE");
+            Assert.Equal("31/01/2027", (string)List("getdata_equipment_jig", "SB line E").Single().Element("expdate"));
+
+            SaveJig("SB caliper", "SBE-1", "2500/06/30", id, "SB line E", "SBPN-E", "SBE", "SBME GE");
+            Assert.Equal("30/06/2500", (string)List("getdata_equipment_jig", "SB line E").Single().Element("expdate"));
+        }
+
+        // Presses a server button of a setting page; returns where it redirects.
+        private string Press(string page, string button)
+        {
+            browser.Get("setting/" + page);
+            Assert.Equal(HttpStatusCode.OK, browser.Last.StatusCode);
+            browser.Post("setting/" + page, ("ctl00$MainContent$" + button, "x"));
+            Assert.Equal(HttpStatusCode.Found, browser.Last.StatusCode);
+            return browser.Last.Headers.Location.OriginalString;
+        }
+
+        [Fact]
+        public void ThePagesButtonsLeadToTheirPages()
+        {
+            Assert.Equal("/setting/RegisterLine", Press("RegisterEquipment", "btnaddline"));
+            Assert.Equal("/setting/RegisterMachine", Press("RegisterEquipment", "btnaddmachine"));
+            Assert.Equal("/setting/RegisterMachine", Press("RegisterEquipment", "btninspection"));
+            Assert.Equal("/setting/Jig_inspection_item_edit", Press("RegisterEquipment", "btnaddjig"));
+            Assert.Equal("/setting/Menusetting", Press("RegisterEquipment", "btnback"));
+            Assert.Equal("/setting/Menusetting", Press("RegisterLine", "btnback"));
+            Assert.Equal("/setting/Menusetting", Press("RegisterMachine", "btnback"));
+            Assert.Equal("/setting/RegisterEquipment", Press("Jig_inspection_item_edit", "btnback"));
+        }
+    }
+}
