@@ -118,12 +118,12 @@ document.addEventListener('DOMContentLoaded', function () {
 var reportsheets = { '1': 'Machine_check_sheet', '2': 'Condition_check_sheet', '3': 'Accumulation_check_sheet', '4': 'Controlchart_check_sheet',
     '5': 'Dummy_check_sheet', '6': 'Tooling_check_sheet', '7': 'Torque_check_sheet', '8': 'Jig_check_sheet' };
 
-// Settings pages (line, machine, jig): the photo button and the quoting of values put into a lookup's where.
-// Opens the camera page at url; when it closes, the pizinfo cookie (the stored photo's path) goes into txt_x beside btnfil_x.
-function takephoto(btn, url) {
+// Settings pages (line, machine, jig): the photo button's camera popup and the quoting of values put into a lookup's where.
+// Opens the camera page (url with its query) and gives done the stored photo's path (cookie pizinfo) once it closes.
+function takephoto(url, done) {
     document.cookie = 'pizinfo=; path=/; max-age=0';
-    var box = document.getElementById(btn.id.replace('btnfil_', 'txt_')), w = window.open(url, 'camera');
-    var t = setInterval(function () { if (!w || w.closed) { clearInterval(t); if (cookie('pizinfo')) box.value = cookie('pizinfo'); } }, 500);
+    var w = window.open(url, 'camera');
+    var t = setInterval(function () { if (!w || w.closed) { clearInterval(t); if (cookie('pizinfo')) done(cookie('pizinfo')); } }, 500);
     return false;
 }
 function sqlstr(s) { return "'" + String(s).replace(/'/g, "''") + "'"; }

@@ -70,19 +70,19 @@
                 fillrows(document.getElementById(tmpl), rows, fill);
             });
         }
-        function query(r, names) { return '?' + names.map(function (n) { return n + '=' + encodeURIComponent(r[n] || ''); }).join('&'); }
+        function rowquery(r, names) { return '?' + names.map(function (n) { return n + '=' + encodeURIComponent(r[n] || ''); }).join('&'); }
         var machinefields = ['linegroupid', 'linename', 'partnumber', 'machineid', 'machinename', 'lamp', 'model'];
         function loadmachines(step, p) {
             loadlist('getdata_equipment', 'mpage', 'mrow_0', step, p, function (tr, r) {
-                tr.querySelector('[id^=add_]').onclick = function () { location = 'RegisterEquipment_inspection_item' + query(r, machinefields); return false; };
-                tr.querySelector('[id^=del_]').onclick = function () { location = 'setting_Register_equipment_delete' + query(r, machinefields); return false; };
+                tr.querySelector('[id^=add_]').onclick = function () { location = 'RegisterEquipment_inspection_item' + rowquery(r, machinefields); return false; };
+                tr.querySelector('[id^=del_]').onclick = function () { location = 'setting_Register_equipment_delete' + rowquery(r, machinefields); return false; };
             });
         }
         function loadjigs(step, p) {
             loadlist('getdata_equipment_jig', 'jpage', 'jrow_0', step, p, function (tr, r) {
                 r.expire = (r.expire_date || '').slice(0, 10).replace(/-/g, '/');
                 tr.querySelector('[id^=editjig_]').onclick = function () {
-                    location = 'Jig_inspection_item_edit' + query(r, ['lamp', 'linename', 'model', 'partnumber', 'linegroupid', 'toolname', 'serial', 'expire']);
+                    location = 'Jig_inspection_item_edit' + rowquery(r, ['lamp', 'linename', 'model', 'partnumber', 'linegroupid', 'toolname', 'serial', 'expire']);
                     return false;
                 };
                 tr.querySelector('[id^=del1_]').onclick = function () {

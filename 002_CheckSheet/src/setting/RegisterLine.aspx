@@ -13,7 +13,7 @@
         <tr><td><asp:Label ID="lbl_model" runat="server" Text="Model" /></td><td><asp:TextBox ID="txt_model" runat="server" /></td></tr>
         <tr><td><asp:Label ID="lbl_partnumber" runat="server" Text="Part number" /></td><td><asp:TextBox ID="txt_partnumber" runat="server" /></td></tr>
         <tr><td><asp:Label ID="lbl_img" runat="server" Text="Photo" /></td>
-            <td><input type="text" id="txt_takephoto" size="40" /> <asp:Button ID="btnfil_takephoto" runat="server" Text="Take photo" OnClientClick="return takephoto(this, '../Opencamera')" /></td></tr>
+            <td><input type="text" id="txt_takephoto" size="40" /> <asp:Button ID="btnfil_takephoto" runat="server" Text="Take photo" OnClientClick="return photo()" /></td></tr>
     </table>
     <p><asp:Button ID="btnsave" runat="server" Text="Save" OnClientClick="return saveline()" /> <span id="msg"></span></p>
     <table border="1" cellspacing="0" cellpadding="3">
@@ -33,6 +33,10 @@
     <script>
         var pageno = 1;
         function val(id) { return document.getElementById(id).value.trim(); }
+        function photo() {
+            return takephoto('../Opencamera?model=' + encodeURIComponent(val('txt_model')) + '&station=' + encodeURIComponent(val('txt_linename')) + '&api=line',
+                function (p) { document.getElementById('txt_takephoto').value = p; });
+        }
         function loadlines(step) {
             var p = Math.max(1, pageno + step);
             callpage('RegisterLine.aspx/getdata', { parahd: b64(''), currentpage: String(p) }, function (xml) {
@@ -57,7 +61,10 @@
         function saveline() {
             var f = ['txt_lamp', 'txt_linename', 'txt_model', 'txt_partnumber'].map(val);
             if (f.indexOf('') != -1) { done('Please input lamp, line name, model and part number.'); return false; }
-            callpage('RegisterLine.aspx/save', { parahd: b64(f.concat([cookie('userid'), val('txt_takephoto')]).join('|')) }, function (e) { done(e, 'Saved ' + f[1] + '.'); });
+            callpage('RegisterLine.aspx/save', { parahd: b64(f.concat([cookie('userid'), val('txt_takephoto')]).join('|')) }, function (e) {
+                if (!e) document.getElementById('txt_takephoto').value = '';
+                done(e, 'Saved ' + f[1] + '.');
+            });
             return false;
         }
         document.addEventListener('DOMContentLoaded', function () { loadlines(0); });

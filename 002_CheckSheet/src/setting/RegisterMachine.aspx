@@ -15,12 +15,16 @@
                 <asp:TextBox ID="txt_partnumber" runat="server" /></td></tr>
         <tr><td><asp:Label ID="lbl_machinename" runat="server" Text="Machine name" /></td><td><asp:TextBox ID="txt_MachineName" runat="server" /></td></tr>
         <tr><td><asp:Label ID="lbl_img" runat="server" Text="Photo" /></td>
-            <td><input type="text" id="txt_takephoto" size="40" /> <asp:Button ID="btnfil_takephoto" runat="server" Text="Take photo" OnClientClick="return takephoto(this, '../Opencamera')" /></td></tr>
+            <td><input type="text" id="txt_takephoto" size="40" /> <asp:Button ID="btnfil_takephoto" runat="server" Text="Take photo" OnClientClick="return photo()" /></td></tr>
     </table>
     <p><asp:Button ID="btnsave" runat="server" Text="Save" OnClientClick="return savemachine()" /> <span id="msg"></span></p>
     <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" />
     <script>
         function val(id) { return document.getElementById(id).value.trim(); }
+        function photo() {
+            return takephoto('../Opencamera?model=' + encodeURIComponent(val('txt_model')) + '&station=' + encodeURIComponent(val('txt_MachineName')) + '&api=machine',
+                function (p) { document.getElementById('txt_takephoto').value = p; });
+        }
         function pickmodel(btn) {
             return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')) + ' and linename=' + sqlstr(val('txt_linename')), function (r) {
                 document.getElementById('txt_model').value = r.ValueID;
@@ -34,6 +38,7 @@
             callpage('RegisterMachine.aspx/save', { parahd: b64(f.concat([cookie('userid'), val('txt_takephoto')]).join('|')) }, function (e) {
                 msg.style.color = e ? 'red' : 'green';
                 msg.textContent = e || 'Saved ' + f[4] + ' on ' + f[1] + ' (' + f[3] + ').';
+                if (!e) document.getElementById('txt_takephoto').value = '';
             });
             return false;
         }
