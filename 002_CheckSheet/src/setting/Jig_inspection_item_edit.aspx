@@ -24,15 +24,18 @@
     <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" />
     <script>
         function val(id) { return document.getElementById(id).value.trim(); }
-        // The model picked for the lamp and line gives the part number, and the line group id of that lamp and model.
+        // The model picked for the lamp and line gives the part number.
         function pickmodel(btn) {
             return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')) + ' and linename=' + sqlstr(val('txt_linename')), function (r) {
                 document.getElementById('txt_model').value = r.ValueID;
                 document.getElementById('txt_partnumber').value = r.ValueName;
-                callpage(approot + 'frmCallData.aspx/calldata', { ctl: 'txt_linegroup', colid: 'linegroupid', colname: 'partnumber', tbl: 'LineGroupMaster', currentpage: '1', pagesize: '1',
-                    filter: '* and lamp=' + sqlstr(val('txt_lamp')) + ' and model=' + sqlstr(r.ValueID) }, function (xml) {
-                    document.getElementById('txt_linegroup').value = (xmlrows(xml)[0] || {}).ValueID || '';
-                });
+            });
+        }
+        // The line group id saved with the jig: that of the lamp and model.
+        function lineid(done) {
+            callpage(approot + 'frmCallData.aspx/calldata', { ctl: 'txt_linegroup', colid: 'linegroupid', colname: 'partnumber', tbl: 'LineGroupMaster', currentpage: '1', pagesize: '1',
+                filter: '* and lamp=' + sqlstr(val('txt_lamp')) + ' and model=' + sqlstr(val('txt_model')) }, function (xml) {
+                done(document.getElementById('txt_linegroup').value = (xmlrows(xml)[0] || {}).ValueID || '');
             });
         }
         function savejig() {
@@ -40,9 +43,11 @@
             msg.style.color = 'red';
             if (f.indexOf('') != -1) { msg.textContent = 'Please input lamp, line name, model, part number, jig name, serial and expire date.'; return false; }
             if (!/^\d{4}\/\d{1,2}\/\d{1,2}$/.test(f[2])) { msg.textContent = 'Please input the expire date as yyyy/mm/dd.'; return false; }
-            callpage('Jig_inspection_item_edit.aspx/save', { parahd: b64([f[0], f[1], f[2], cookie('userid'), val('txt_linegroup'), f[3], f[4], f[5], f[6]].join('|')) }, function (e) {
-                msg.style.color = e ? 'red' : 'green';
-                msg.textContent = e || 'Saved jig ' + f[0] + ' ' + f[1] + '.';
+            lineid(function (id) {
+                callpage('Jig_inspection_item_edit.aspx/save', { parahd: b64([f[0], f[1], f[2], cookie('userid'), id, f[3], f[4], f[5], f[6]].join('|')) }, function (e) {
+                    msg.style.color = e ? 'red' : 'green';
+                    msg.textContent = e || 'Saved jig ' + f[0] + ' ' + f[1] + '.';
+                });
             });
             return false;
         }
