@@ -6,7 +6,7 @@
         <tr><td><asp:Label ID="lbl_lamp" runat="server" Text="Lamp (factory)" /></td>
             <td><asp:TextBox ID="txt_lamp" runat="server" /> <asp:Button ID="btnfil_lamp" runat="server" Text="..." OnClientClick="return lookup(this, 'lamp', 'lampid', 'LineGroupMaster')" /></td></tr>
         <tr><td><asp:Label ID="lbl_linename" runat="server" Text="Line name" /></td>
-            <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')))" />
+            <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', linewhere(['lamp']))" />
                 <asp:TextBox ID="txt_linegroup" runat="server" style="display:none" /></td></tr>
         <tr><td><asp:Label ID="lbl_model" runat="server" Text="Model / part number" /></td>
             <td><asp:TextBox ID="txt_model" runat="server" /> <asp:Button ID="btnfil_model" runat="server" Text="..." OnClientClick="return pickmodel(this)" />
@@ -26,7 +26,7 @@
         function val(id) { return document.getElementById(id).value.trim(); }
         // The model picked for the lamp and line gives the part number.
         function pickmodel(btn) {
-            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')) + ' and linename=' + sqlstr(val('txt_linename')), function (r) {
+            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', linewhere(['lamp', 'linename']), function (r) {
                 document.getElementById('txt_model').value = r.ValueID;
                 document.getElementById('txt_partnumber').value = r.ValueName;
             });
@@ -34,7 +34,7 @@
         // The line group id saved with the jig: that of the lamp and model.
         function lineid(done) {
             callpage(approot + 'frmCallData.aspx/calldata', { ctl: 'txt_linegroup', colid: 'linegroupid', colname: 'partnumber', tbl: 'LineGroupMaster', currentpage: '1', pagesize: '1',
-                filter: '* and lamp=' + sqlstr(val('txt_lamp')) + ' and model=' + sqlstr(val('txt_model')) }, function (xml) {
+                filter: '*' + linewhere(['lamp', 'model']) }, function (xml) {
                 done(document.getElementById('txt_linegroup').value = (xmlrows(xml)[0] || {}).ValueID || '');
             });
         }

@@ -9,7 +9,7 @@
         <tr><td><asp:Label ID="lbl_lamp" runat="server" Text="Lamp (factory)" /></td>
             <td><asp:TextBox ID="txt_lamp" runat="server" /> <asp:Button ID="btnfil_lamp" runat="server" Text="..." OnClientClick="return lookup(this, 'lamp', 'lampid', 'LineGroupMaster')" /></td></tr>
         <tr><td><asp:Label ID="lbl_linename" runat="server" Text="Line name" /></td>
-            <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')))" />
+            <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', linewhere(['lamp']))" />
                 <asp:TextBox ID="txt_linegroup" runat="server" style="display:none" /></td></tr>
         <tr><td><asp:Label ID="lbl_model" runat="server" Text="Model / part number" /></td>
             <td><asp:TextBox ID="txt_model" runat="server" /> <asp:Button ID="btnfil_model" runat="server" Text="..." OnClientClick="return pickmodel(this)" />
@@ -54,7 +54,7 @@
         var pages = { mpage: 1, jpage: 1 };
         function val(id) { return document.getElementById(id).value.trim(); }
         function pickmodel(btn) {
-            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')) + ' and linename=' + sqlstr(val('txt_linename')), function (r) {
+            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', linewhere(['lamp', 'linename']), function (r) {
                 document.getElementById('txt_model').value = r.ValueID;
                 document.getElementById('txt_partnumber').value = r.ValueName;
             });

@@ -34,7 +34,7 @@
         var pageno = 1;
         function val(id) { return document.getElementById(id).value.trim(); }
         function photo() {
-            return takephoto('../Opencamera?model=' + encodeURIComponent(val('txt_model')) + '&station=' + encodeURIComponent(val('txt_linename')) + '&api=line',
+            return camera('../Opencamera?model=' + encodeURIComponent(val('txt_model')) + '&station=' + encodeURIComponent(val('txt_linename')) + '&api=line',
                 function (p) { document.getElementById('txt_takephoto').value = p; });
         }
         function loadlines(step) {

@@ -9,7 +9,7 @@
         <tr><td><asp:Label ID="lbl_lamp" runat="server" Text="Lamp (factory)" /></td>
             <td><asp:TextBox ID="txt_lamp" runat="server" /> <asp:Button ID="btnfil_lamp" runat="server" Text="..." OnClientClick="return lookup(this, 'lamp', 'lampid', 'LineGroupMaster')" /></td></tr>
         <tr><td><asp:Label ID="lbl_linename" runat="server" Text="Line name" /></td>
-            <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')))" /></td></tr>
+            <td><asp:TextBox ID="txt_linename" runat="server" /> <asp:Button ID="btnfil_linename" runat="server" Text="..." OnClientClick="return lookup(this, 'linename', 'linename', 'LineGroupMaster', linewhere(['lamp']))" /></td></tr>
         <tr><td><asp:Label ID="lbl_model" runat="server" Text="Model / part number" /></td>
             <td><asp:TextBox ID="txt_model" runat="server" /> <asp:Button ID="btnfil_model" runat="server" Text="..." OnClientClick="return pickmodel(this)" />
                 <asp:TextBox ID="txt_partnumber" runat="server" /></td></tr>
@@ -22,11 +22,11 @@
     <script>
         function val(id) { return document.getElementById(id).value.trim(); }
         function photo() {
-            return takephoto('../Opencamera?model=' + encodeURIComponent(val('txt_model')) + '&station=' + encodeURIComponent(val('txt_MachineName')) + '&api=machine',
+            return camera('../Opencamera?model=' + encodeURIComponent(val('txt_model')) + '&station=' + encodeURIComponent(val('txt_MachineName')) + '&api=machine',
                 function (p) { document.getElementById('txt_takephoto').value = p; });
         }
         function pickmodel(btn) {
-            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', ' and lamp=' + sqlstr(val('txt_lamp')) + ' and linename=' + sqlstr(val('txt_linename')), function (r) {
+            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', linewhere(['lamp', 'linename']), function (r) {
                 document.getElementById('txt_model').value = r.ValueID;
                 document.getElementById('txt_partnumber').value = r.ValueName;
             });
