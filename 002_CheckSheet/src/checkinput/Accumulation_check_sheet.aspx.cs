@@ -362,7 +362,7 @@ namespace CheckSheet.checkinput
             {
                 // freqid 3 items: Y when a result exists on a day of the current week up to today.
                 // This is stored in halfmonth.
-                string strweek = " select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE() ";
+                string strweek = " select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE()) ";
                 string strSQLweek = string.Format(strweek, DateTime.Now.ToString("yyyy", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable dtweek = CF.SQL_DataTable(strSQLweek.ToString());
                 if (dtweek.Rows.Count > 0)

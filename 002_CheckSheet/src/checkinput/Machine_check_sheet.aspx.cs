@@ -347,7 +347,7 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fn = new FcSql.Function())
             {
 
-                string sqlmonth = @" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE() ";
+                string sqlmonth = @" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE()) ";
                 string sqlmonth2 = string.Format(sqlmonth, DateTime.Now.ToString("yyyy", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable dts = fn.SQL_DataTable(sqlmonth2.ToString());
                 if (dts.Rows.Count > 0)

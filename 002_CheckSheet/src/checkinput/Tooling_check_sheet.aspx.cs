@@ -409,7 +409,7 @@ namespace CheckSheet.checkinput
 
 
 
-                string strsql = " select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE() ";
+                string strsql = " select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE()) ";
                 string sql = string.Format(strsql, DateTime.Now.ToString("yyyy", new System.Globalization.CultureInfo("en-US")), equid,SqlNumber(report_type));
                 DataTable dt = Fc.SQL_DataTable(sql.ToString());
                 if (dt.Rows.Count > 0)
