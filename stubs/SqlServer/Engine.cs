@@ -549,7 +549,7 @@ public sealed class Session : IDisposable
         var whereToks = where >= 0 ? Range(t, where + 1, t.Count) : null;
         var tgt = fromToks != null ? Target(target, fromToks) : null;
         string table = tgt?.table ?? target;
-        var sets = new List<string>();
+        var sets = new List<string>(); var vals = new List<string>();
         foreach (var a in Lexer.SplitComma(Range(t, set + 1, setEnd)))
         {
             int eq = a.FindIndex(x => x.Kind == K.Op && x.S is "=" or "+=" or "-=" or "*=" or "/=");
@@ -558,13 +558,17 @@ public sealed class Session : IDisposable
             var e = Range(a, 2, a.Count);
             if (a[1].S != "=") { e = new List<Tok> { a[0], new Tok(K.Op, a[1].S[..1]), Tok.Group(e) }; }
             var expr = Lexer.Emit(rw.Rw(e));
-            if (tgt != null)
-                expr = $"(SELECT {expr} FROM {Lexer.Emit(rw.Rw(fromToks))} WHERE {Lexer.Q(tgt.Value.alias)}.rowid = \"__u\".rowid" + (whereToks != null ? $" AND ({Lexer.Emit(rw.Rw(whereToks))})" : "") + " LIMIT 1)";
+            if (tgt != null) { vals.Add(expr + " AS __v" + vals.Count); expr = $"(SELECT __v{vals.Count - 1} FROM temp.__upd WHERE __rid = \"__u\".rowid)"; }
             sets.Add($"{Lexer.Q(col)} = {expr}");
         }
         string sql;
         if (tgt != null)
-            sql = $"UPDATE {Lexer.Q(table)} AS \"__u\" SET {string.Join(", ", sets)} WHERE rowid IN (SELECT {Lexer.Q(tgt.Value.alias)}.rowid FROM {Lexer.Emit(rw.Rw(fromToks))}" + (whereToks != null ? $" WHERE {Lexer.Emit(rw.Rw(whereToks))}" : "") + ")";
+        {
+            // SQL Server takes the new values from the rows as they were before the update: snapshot them first.
+            Exec("DROP TABLE IF EXISTS temp.__upd");
+            Exec($"CREATE TEMP TABLE __upd AS SELECT {Lexer.Q(tgt.Value.alias)}.rowid AS __rid, {string.Join(", ", vals)} FROM {Lexer.Emit(rw.Rw(fromToks))}" + (whereToks != null ? $" WHERE {Lexer.Emit(rw.Rw(whereToks))}" : ""));
+            sql = $"UPDATE {Lexer.Q(table)} AS \"__u\" SET {string.Join(", ", sets)} WHERE rowid IN (SELECT __rid FROM temp.__upd)";
+        }
         else
             sql = $"UPDATE {Lexer.Q(table)} SET {string.Join(", ", sets)}" + (fromToks != null ? " FROM " + Lexer.Emit(rw.Rw(fromToks)) : "") + (whereToks != null ? " WHERE " + Lexer.Emit(rw.Rw(whereToks)) : "");
         Dml(sql, o, 0xC5);

@@ -5,7 +5,7 @@
 // The sheet is opened as <sheet>?para=&equid=&report_type=&partnumber=&model=&line=&machine=&lotno= (the last four
 // only fill the header; model also picks the items of Torque and Tooling). para_fil, from Controlchart_show_sheet's
 // Back, carries the same fields after para joined by '|'.
-var sheet = { name: location.pathname.split('/').pop().replace(/\.aspx$/i, ''), page: 1, piz: 1,
+var sheet = { name: location.pathname.split('/').pop().replace(/\.aspx$/i, ''), page: 1, piz: 1, names: {},
     keys: ['para', 'equid', 'report_type', 'partnumber', 'model', 'line', 'machine', 'lotno'] };
 sheet.bymodel = /^(Torque|Tooling)_/.test(sheet.name);
 sheet.nopiz = /^(Condition|Dummy)_/.test(sheet.name);
@@ -31,8 +31,8 @@ document.addEventListener('DOMContentLoaded', function () {
     // Today's rounds and the picture of the sheet, built here rather than in each page's markup.
     var box = document.createElement('div');
     box.innerHTML = '<p>Round <select id="selround" onchange="sheetround()"></select> of <span id="lblrounds">0</span> today</p>' +
-        '<table border="1" style="border-collapse:collapse"><tr><th>Item</th><th>Check</th><th>Result</th><th>Notice</th><th>Photo</th></tr>' +
-        '<tr id="res_0"><td data-col="inspectid"></td><td data-col="howcheck"></td><td data-col="resultstatus"></td><td data-col="notice"></td><td><a id="respiz_0" href="#">photo</a></td></tr></table>';
+        '<table border="1" style="border-collapse:collapse"><tr><th>Item no.</th><th>Item</th><th>Check</th><th>Result</th><th>Notice</th><th>Photo</th></tr>' +
+        '<tr id="res_0"><td data-col="inspectid"></td><td id="resname_0"></td><td data-col="howcheck"></td><td data-col="resultstatus"></td><td data-col="notice"></td><td><a id="respiz_0" href="#">photo</a></td></tr></table>';
     el('btnremove').parentNode.appendChild(box);
     var pic = document.createElement('p');
     pic.innerHTML = '<img id="imgsheet" alt="sheet picture" style="display:none;max-width:100%;max-height:320px" />';
@@ -42,16 +42,17 @@ document.addEventListener('DOMContentLoaded', function () {
     sheetrounds();
 });
 
-// A page of the sheet's items (step -1 / +1 from the current page).
+// A page of the sheet's items (step -1 / +1 from the current page; null: only their weekly/monthly notes again).
 function sheetitems(step) {
     var p = sheet.p;
-    sheet.page = Math.max(1, sheet.page + step);
+    sheet.page = Math.max(1, sheet.page + (step || 0));
     var args = sheet.bymodel ? { report_type: p.report_type, modelno: p.model, currentpage: String(sheet.page) }
         : { equid: p.equid, report_type: p.report_type, currentpage: String(sheet.page) };
     if (el('txt_idno')) args.toolname = el('txt_idno').value;
     sheetcall('getinspectiondetail', args, function (xml) {
         var rows = xmlrows(xml);
         if (!rows.length && step > 0) return sheetitems(-1);
+        if (step === null) return rows.forEach(function (r, i) { el('row_' + i).querySelector('.due').textContent = sheetdue(r); });
         fillrows(el('row_0'), rows, sheetitem);
         el('lbl_navi').textContent = 'Page ' + sheet.page;
         if (rows.length) {
@@ -68,14 +69,12 @@ function sheetitem(tr, r, i) {
     tr.dataset.id = r.inspectid;
     tr.dataset.piz = '';
     set('txt_seqno', r.seqno);
-    set('txt_id', r.itemno);
+    set('txt_id', r.itemno || r.inspectid);
+    sheet.names[r.inspectid] = r.itemname;
     set('txt_standard', (r.detail_std || r.itemname || '').replace(/<br\s*\/?>/gi, '\n'));
     set('txt_criteria', r.criteria || r.criteriatext || '');
     set('txt_sampleno', r.itemno);
-    // A weekly (freqid 3) or monthly (freqid 4) item says whether it was checked this week / month already.
-    var due = r.freqid == '3' ? 'weekly: ' + (r.inputweek == 'Y' ? 'done this week' : 'not yet this week')
-        : r.freqid == '4' ? 'monthly: ' + (r.inputmonth == 'Y' ? 'done this month' : 'not yet this month') : '';
-    tr.querySelector('.due').textContent = due;
+    tr.querySelector('.due').textContent = sheetdue(r);
     tr.querySelector('.saved').textContent = '';
     Array.prototype.slice.call(tr.querySelectorAll('input[type=text],input[type=date]')).forEach(function (e) { e.value = ''; });
     if (el('txt_nname_' + i)) el('txt_nname_' + i).value = '5';
@@ -83,6 +82,12 @@ function sheetitem(tr, r, i) {
     var okng = r.input_type == '1' || !el('txt_result_' + i);
     ['btnok_', 'btnng_'].forEach(function (b) { if (el(b + i)) el(b + i).style.display = okng ? '' : 'none'; });
     ['txt_result_', 'btnsavereault_'].forEach(function (b) { if (el(b + i)) el(b + i).style.display = okng ? 'none' : ''; });
+}
+
+// A weekly (freqid 3) or monthly (freqid 4) item says whether it was checked this week / month already.
+function sheetdue(r) {
+    return r.freqid == '3' ? 'weekly: ' + (r.inputweek == 'Y' ? 'done this week' : 'not yet this week')
+        : r.freqid == '4' ? 'monthly: ' + (r.inputmonth == 'Y' ? 'done this month' : 'not yet this month') : '';
 }
 
 // Saves one entry of the row of btn: value, or the text of the box just before btn. An empty entry is refused.
@@ -94,6 +99,7 @@ function sheetsave(btn, value) {
     sheetcall('savedetail', { parahd: b64([tr.dataset.id, value, sheetuser(), '', sheet.shift, lot, tr.dataset.piz].join('|')) }, function (d) {
         if (d) return alert(d);
         tr.querySelector('.saved').textContent = 'saved: ' + value;
+        sheetitems(null);
         sheetrounds();
     });
     return false;
@@ -161,6 +167,7 @@ function sheetround(done) {
     sheetcall('getresultdatainput', { user: sheetuser(), input_round: r, report_type: sheet.p.report_type }, function (xml) {
         var rows = xmlrows(xml);
         fillrows(el('res_0'), rows, function (tr, row, i) {
+            el('resname_' + i).textContent = sheet.names[row.inspectid] || '';
             var a = el('respiz_' + i);
             a.style.display = row.insp_piz ? '' : 'none';
             a.onclick = function () { return piz(row.insp_piz); };

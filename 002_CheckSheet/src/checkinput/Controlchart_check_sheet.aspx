@@ -13,7 +13,7 @@
     <p><asp:Button ID="btnnew" runat="server" Text="New round" OnClientClick="return sheetnew()" />
         <asp:Button ID="btnremove" runat="server" Text="Delete round" OnClientClick="return sheetdelete()" /></p>
     <table border="1" style="border-collapse:collapse">
-        <tr><th>No.</th><th>Item</th><th>Check</th><th>Spec</th><th>Result</th><th>Chart</th></tr>
+        <tr><th>No.</th><th>Item no.</th><th>Item</th><th>Spec</th><th>Result</th><th>Chart</th></tr>
         <tr id="row_0"><td><asp:Label ID="txt_seqno_0" runat="server" /></td><td><asp:Label ID="txt_id_0" runat="server" /></td>
             <td style="white-space:pre-line"><asp:Label ID="txt_standard_0" runat="server" /><br /><small class="due"></small></td>
             <td><asp:Label ID="txt_criteria_0" runat="server" /></td>

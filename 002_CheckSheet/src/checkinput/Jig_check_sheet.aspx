@@ -15,7 +15,7 @@
     <p><asp:Button ID="pizback" runat="server" Text="&lt; Picture" OnClientClick="return sheetpiz(-1)" /> <asp:Label ID="lblpizpage" runat="server" />
         <asp:Button ID="piznext" runat="server" Text="Picture &gt;" OnClientClick="return sheetpiz(1)" /></p>
     <table border="1" style="border-collapse:collapse">
-        <tr><th>No.</th><th>Item</th><th>Check</th><th>Criteria</th><th>Result</th></tr>
+        <tr><th>No.</th><th>Item no.</th><th>Item</th><th>Criteria</th><th>Result</th></tr>
         <tr id="row_0"><td><asp:Label ID="txt_seqno_0" runat="server" /></td><td><asp:Label ID="txt_id_0" runat="server" /></td>
             <td style="white-space:pre-line"><asp:Label ID="txt_standard_0" runat="server" /><br /><small class="due"></small></td>
             <td><asp:Label ID="txt_criteria_0" runat="server" /></td>

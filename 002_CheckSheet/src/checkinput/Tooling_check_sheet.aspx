@@ -16,7 +16,7 @@
         <asp:Button ID="btnfil_line" runat="server" Text="..." OnClientClick="return lookup(this, 'item_main_name', 'item_main_name', 'InspectionItem', ' and report_type=' + Number(sheet.p.report_type), function (r) { el('txt_idno').value = r.ValueID; sheet.page = 1; sheetitems(0); })" />
         <asp:Button ID="btn_view" runat="server" Text="View" OnClientClick="sheet.page = 1; return sheetitems(0)" /></p>
     <table border="1" style="border-collapse:collapse">
-        <tr><th>No.</th><th>Item</th><th>Check</th><th>Criteria</th><th>Result</th><th>Due date</th></tr>
+        <tr><th>No.</th><th>Item no.</th><th>Item</th><th>Criteria</th><th>Result</th><th>Due date</th></tr>
         <tr id="row_0"><td><asp:Label ID="txt_seqno_0" runat="server" /></td><td><asp:Label ID="txt_id_0" runat="server" /></td>
             <td style="white-space:pre-line"><asp:Label ID="txt_standard_0" runat="server" /><br /><small class="due"></small></td>
             <td><asp:Label ID="txt_criteria_0" runat="server" /></td>

@@ -17,7 +17,7 @@
     <p><asp:Button ID="btn_showpiz" runat="server" Text="Show picture" OnClientClick="return sheetshowpiz(true)" />
         <asp:Button ID="btn_hidepiz" runat="server" Text="Hide picture" OnClientClick="return sheetshowpiz(false)" /></p>
     <table border="1" style="border-collapse:collapse">
-        <tr><th>No.</th><th>Item</th><th>Check</th><th>Criteria</th><th>Result</th><th>Photo</th></tr>
+        <tr><th>No.</th><th>Item no.</th><th>Item</th><th>Criteria</th><th>Result</th><th>Photo</th></tr>
         <tr id="row_0"><td><asp:Label ID="txt_seqno_0" runat="server" /></td><td><asp:Label ID="txt_id_0" runat="server" /></td>
             <td style="white-space:pre-line"><asp:Label ID="txt_standard_0" runat="server" /><br /><small class="due"></small></td>
             <td><asp:Label ID="txt_criteria_0" runat="server" /></td>
