@@ -2,8 +2,9 @@
 // Jig _check_sheet): the items of an equipment for a report_type, an entry per item into today's draft round,
 // today's rounds (shown, deleted), and the round sent for approval. Loaded by each sheet after its controls;
 // uses checksheet.js (callpage, b64, xmlrows, fillrows, cookie, lookup, piz).
-// The sheet is opened as <sheet>?para=&equid=&report_type=&partnumber=&model=&line=&machine=&lotno= (the last four
-// only fill the header; model also picks the items of Torque and Tooling). para_fil, from Controlchart_show_sheet's
+// The sheet reads its fields from the URL (?equid=&report_type=&partnumber=&model=&line=&machine=&lotno=&shift=D|N),
+// else from the check-input context that para carries (ctx(): equid, grouptype, partnumber, model, line, machinename,
+// lotno, shift 1|2, empid); model also picks the items of Torque and Tooling. para_fil, from Controlchart_show_sheet's
 // Back, carries the same fields after para joined by '|'.
 var sheet = { name: location.pathname.split('/').pop().replace(/\.aspx$/i, ''), page: 1, piz: 1, names: {},
     keys: ['para', 'equid', 'report_type', 'partnumber', 'model', 'line', 'machine', 'lotno'] };
@@ -12,18 +13,19 @@ sheet.nopiz = /^(Condition|Dummy)_/.test(sheet.name);
 
 function el(id) { return document.getElementById(id); }
 function sheetcall(method, args, done) { callpage(sheet.name + '.aspx/' + method, args, done); }
-function sheetuser() { return cookie('userid'); }
+function sheetuser() { return sheet.c.empid || cookie('userid'); }
 
 // The sheet's fields after para, joined by '|' (what para_fil carries).
 function sheetfil() { return sheet.keys.slice(1).map(function (k) { return sheet.p[k]; }).join('|'); }
 
 document.addEventListener('DOMContentLoaded', function () {
-    var q = new URLSearchParams(location.search), p = sheet.p = {};
-    sheet.keys.forEach(function (k) { p[k] = q.get(k) || ''; });
+    var q = new URLSearchParams(location.search), p = sheet.p = {}, c = sheet.c = typeof ctx == 'function' ? ctx() : {};
+    var from = { report_type: 'grouptype', machine: 'machinename' };
+    sheet.keys.forEach(function (k) { p[k] = q.get(k) || c[from[k] || k] || ''; });
     if (q.get('para_fil')) q.get('para_fil').split('|').forEach(function (v, i) { p[sheet.keys[i + 1]] = v; });
-    // The inspection day runs 08:00 to 07:59; the day shift 08:00 to 19:59.
+    // The inspection day runs 08:00 to 07:59; the day shift, unless given, 08:00 to 19:59.
     var now = new Date(), day = new Date(now.getTime() - 8 * 3600000);
-    sheet.shift = now.getHours() >= 8 && now.getHours() < 20 ? 'D' : 'N';
+    sheet.shift = q.get('shift') || { '1': 'D', '2': 'N' }[c.shift] || (now.getHours() >= 8 && now.getHours() < 20 ? 'D' : 'N');
     [['txt_line', p.line], ['txt_modelno', p.model], ['txt_machine', p.machine], ['txt_lotno', p.lotno], ['txt_type', p.report_type],
         ['txt_doctype', document.title], ['txt_shift', sheet.shift],
         ['txt_date', day.getFullYear() + '-' + ('0' + (day.getMonth() + 1)).slice(-2) + '-' + ('0' + day.getDate()).slice(-2)]
@@ -105,18 +107,11 @@ function sheetsave(btn, value) {
     return false;
 }
 
-// The photo of the row of btn: the camera page saves it and hands its path back in the pizinfo cookie.
+// The photo of the row of btn, from the camera page (takephoto: the stored path comes back in the pizinfo cookie).
 function sheetphoto(btn) {
     var tr = btn.closest('tr');
-    document.cookie = 'pizinfo=; path=/; max-age=0';
-    var w = window.open('Opencamera_takephoto1?equid=' + encodeURIComponent(sheet.p.equid) + '&inspectid=' + encodeURIComponent(tr.dataset.id) + '&serial=', 'camera', 'width=680,height=600');
-    var t = setInterval(function () {
-        var got = cookie('pizinfo');
-        if (!got && w && !w.closed) return;
-        clearInterval(t);
-        if (got) { tr.dataset.piz = got; btn.value = 'Photo \u2713'; }
-    }, 500);
-    return false;
+    return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(sheet.p.equid) + '&item=' + encodeURIComponent(tr.dataset.id) + '&serial=',
+        function (got) { tr.dataset.piz = got; btn.value = 'Photo \u2713'; });
 }
 
 // Clears the entries for the next round.
@@ -141,7 +136,7 @@ function sheetpiz(step) {
         sheet.piz = next;
         img.src = a[0].replace(/^~\//, approot);
         img.style.display = a[0] ? '' : 'none';
-        if (el('lblpizpage')) el('lblpizpage').textContent = a[1] + ' / ' + a[2];
+        if (el('lblpizpage')) el('lblpizpage').textContent = a[2] == '0' ? 'no picture' : a[1] + ' / ' + a[2];
     });
     return false;
 }

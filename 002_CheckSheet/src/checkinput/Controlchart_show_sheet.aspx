@@ -20,7 +20,7 @@
                 txt_date: now.toISOString().slice(0, 10), txt_shift: now.getHours() >= 8 && now.getHours() < 20 ? 'D' : 'N' };
             for (var id in show) document.getElementById(id).textContent = show[id] || '';
             ['x', 'r'].forEach(function (type) {
-                callpage(approot + 'XR_chart_input_check_number.aspx/get_xrchart_value', { equid: f[0], point: q.get('point') || '', nvalue: q.get('nvalue') || '', type: type },
+                callpage('XR_chart_input_check_number.aspx/get_xrchart_value', { equid: f[0], point: q.get('point') || '', nvalue: q.get('nvalue') || '', type: type },
                     function (answer) { xrchart(document.getElementById('chart' + type), answer); });
             });
         });
