@@ -107,10 +107,10 @@ function sheetsave(btn, value) {
     return false;
 }
 
-// The photo of the row of btn, from the camera page (takephoto: the stored path comes back in the pizinfo cookie).
+// The photo of the row of btn, from the camera page (camera(): the stored path comes back in the pizinfo cookie).
 function sheetphoto(btn) {
     var tr = btn.closest('tr');
-    return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(sheet.p.equid) + '&item=' + encodeURIComponent(tr.dataset.id) + '&serial=',
+    return camera('Opencamera_takephoto1?equid=' + encodeURIComponent(sheet.p.equid) + '&item=' + encodeURIComponent(tr.dataset.id) + '&serial=',
         function (got) { tr.dataset.piz = got; btn.value = 'Photo \u2713'; });
 }
 
