@@ -56,6 +56,7 @@ function sheetitems(step) {
         if (!rows.length && step > 0) return sheetitems(-1);
         if (step === null) return rows.forEach(function (r, i) { el('row_' + i).querySelector('.due').textContent = sheetdue(r); });
         fillrows(el('row_0'), rows, sheetitem);
+        if (el('selround').value) sheetround();   // the round shown names its items
         el('lbl_navi').textContent = 'Page ' + sheet.page;
         if (rows.length) {
             if (el('txt_docversion')) el('txt_docversion').textContent = rows[0].docno || '';
