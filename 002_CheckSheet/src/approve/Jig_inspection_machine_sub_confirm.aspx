@@ -1,0 +1,19 @@
+<%@ Page Title="Jig / tool: confirm one item" Language="C#" MasterPageFile="~/approve/Approve_forCircular.Master" AutoEventWireup="true" CodeBehind="Jig_inspection_machine_sub_confirm.aspx.cs" Inherits="CheckSheet.approve.Jig_inspection_machine_sub_confirm" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <h2><asp:Label ID="lblPageName" runat="server" Text="Jig / tool: confirm one item" /></h2>
+    <p><asp:Label ID="lbl_lamp" runat="server" Text="Lamp" /> <asp:Label ID="txt_lamp" runat="server" ClientIDMode="Static" />
+        <asp:Label ID="lbl_linename" runat="server" Text="Line" /> <asp:Label ID="txt_linename" runat="server" ClientIDMode="Static" /> <asp:Label ID="txt_linegroup" runat="server" ClientIDMode="Static" style="color:#888" />
+        <asp:Label ID="lbl_model" runat="server" Text="Model" /> <asp:Label ID="txt_model" runat="server" ClientIDMode="Static" />
+        Part number <asp:Label ID="txt_partnumber" runat="server" ClientIDMode="Static" />
+        <asp:Label ID="lbl_machine" runat="server" Text="Machine" /> <asp:Label ID="txt_machine" runat="server" ClientIDMode="Static" /></p>
+    <table border="1" style="border-collapse:collapse">
+        <tr><th>Photo</th><th>Tool</th><th>Serial</th><th>Expire date</th><th>Date</th><th>Notice</th><th></th><th></th></tr>
+        <tr id="row_0"><td><button type="button" id="btn_piz_0">Photo</button></td><td><asp:Label ID="txt_Tool_0" runat="server" ClientIDMode="Static" data-col="itemname" /></td><td><asp:Label ID="txt_Serial_0" runat="server" ClientIDMode="Static" data-col="serialnumber" /></td><td><asp:Label ID="txt_Expridate_0" runat="server" ClientIDMode="Static" data-col="expire_date" /></td><td><span id="txt_Date_0" data-col="recdate"></span></td><td><asp:Label ID="txt_Comment_0" runat="server" ClientIDMode="Static" data-col="noticeshort" /></td><td><button type="button" id="btn_check_0">Confirm</button></td><td><button type="button" id="btn_reject_0">Reject</button></td></tr>
+    </table>
+    <p id="norows">No records waiting.</p>
+    <p><button type="button" onclick="return o.load(-1)">&lt;</button> <span id="pageno"></span> <button type="button" onclick="return o.load(1)">&gt;</button>
+        <asp:Button ID="btnback" runat="server" Text="Back" OnClick="btnback_Click" /></p>
+    <script src="<%= ResolveUrl("~/Scripts/confirm.js") %>"></script>
+    <script>var o = { page: 'Jig_inspection_machine_sub_confirm', type: 3, rejectown: true };
+        document.addEventListener('DOMContentLoaded', function () { confirmpage(o); });</script>
+</asp:Content>
