@@ -32,7 +32,8 @@ namespace CheckSheet.approve
             {
                 try
                 {
-                    string sSql = string.Format("update InspectionInput set confirm_status='{0}',confirm_notice='{1}',confirm_date='{2}',confirm_userid='{3}' Where inspidid='{4}'", SqlText(status), SqlText(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(id));
+                    string level = fc.SQL_DataTable(string.Format(" select approve_userid,approve_level from mst_Approve  Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='4' ", SqlText(userid))).Rows[0]["approve_level"].ToString();
+                    string sSql = string.Format("update InspectionInput set confirm{5}_status='{0}',confirm{5}_notice='{1}',confirm{5}_date='{2}',confirm{5}_userid='{3}' Where inspidid='{4}'", SqlText(status), SqlText(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(id), level);
                     result = fc.ExecSQLStatement(sSql);
                     fc.closeconnection();
                 }

@@ -43,7 +43,8 @@ namespace CheckSheet.approve {
             string ret = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
                 try {
-                    string value = string.Format("update InspectionInput set confirm_status='{0}',confirm_notice='{1}',confirm_date='{2}',confirm_userid='{3}' Where inspidid='{4}'", SqlEscape(status), SqlEscape(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlEscape(userid), SqlEscape(id));
+                    string level = fc.SQL_DataTable(string.Format(" select approve_userid,approve_level from mst_Approve  Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='3' ", SqlEscape(userid))).Rows[0]["approve_level"].ToString();
+                    string value = string.Format("update InspectionInput set confirm{5}_status='{0}',confirm{5}_notice='{1}',confirm{5}_date='{2}',confirm{5}_userid='{3}' Where idrefno='{4}'", SqlEscape(status), SqlEscape(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlEscape(userid), SqlEscape(id), level);
                     ret = fc.ExecSQLStatement(value);
 
                     fc.closeconnection();

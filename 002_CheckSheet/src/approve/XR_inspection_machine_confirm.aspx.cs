@@ -33,8 +33,9 @@ namespace CheckSheet.approve
                 try
                 {
                     string strSQL;
-                    strSQL= string.Format("update InspectionInput set confirm_status='{1}',confirm_notice='{2}',confirm_date='{3}',confirm_userid='{4}' Where inspidid='{0}'", 
-                        SqlText(id), SqlText(status), SqlText(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid));
+                    string level = sql.SQL_DataTable(string.Format(" select approve_userid,approve_level from mst_Approve  Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='2' ", SqlText(userid))).Rows[0]["approve_level"].ToString();
+                    strSQL= string.Format("update InspectionInput set confirm{5}_status='{1}',confirm{5}_notice='{2}',confirm{5}_date='{3}',confirm{5}_userid='{4}' Where inspidid='{0}'", 
+                        SqlText(id), SqlText(status), SqlText(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), level);
                     result = sql.ExecSQLStatement(strSQL);
                     sql.closeconnection();
                 }
