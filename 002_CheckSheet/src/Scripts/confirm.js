@@ -23,9 +23,8 @@ function sqlq(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
 
 // The WHERE fragment (parahd) of getinspection; joined: the query has EquipmentList as b.
 function approvewhere(c, joined) {
-    var w = '';
-    if (c.partnumber) w += ' and ' + (joined ? 'b.' : '') + 'partnumber=' + sqlq(c.partnumber);
-    if (c.linegroup) w += joined ? ' and b.linegroupid=' + sqlq(c.linegroup) : ' and equid in (select equid from EquipmentList where linegroupid=' + sqlq(c.linegroup) + ')';
+    var w = (c.partnumber ? ' and b.partnumber=' + sqlq(c.partnumber) : '') + (c.linegroup ? ' and b.linegroupid=' + sqlq(c.linegroup) : '');
+    if (w && !joined) w = ' and equid in (select equid from EquipmentList as b where flagdel=0' + w + ')';
     if (!c.days) w += ' and month(inspectiondate)=' + (parseInt(c.month, 10) || 0) + ' and year(inspectiondate)=' + (parseInt(c.year, 10) || 0);
     return w;
 }

@@ -85,7 +85,7 @@ namespace CheckSheet.approve
                             else
                             {
                                 string create_user =string.Empty;
-                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where check{2}_status='N' and approve{2}_status is NULL and inspectiontype='{0}'", SqlText(insp_type), checkseq);
+                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where check{1}_status='N' and approve{1}_status is NULL and inspectiontype='{0}'", SqlText(insp_type), checkseq);
                                 DataTable dt0 = func.SQL_DataTable(str0);
                                 if (dt0.Rows.Count > 0)
                                 {

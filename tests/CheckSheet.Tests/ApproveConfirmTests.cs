@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Xml.Linq;
+using Xunit;
+
+namespace CheckSheet.Tests
+{
+    // The approve pages that confirm records and check/approve a machine's month (approve/<Kind>_inspection_machine_confirm,
+    // _machine_sub_confirm, _inspection_approval, ConfirmMessage, ConfirmApprove), through their page methods as
+    // Scripts/confirm.js calls them. Records come from the check input pages, approvers (levels 1 and 2, one pair per
+    // kind) from the settings pages.
+    [Collection("site")]
+    public class ApproveConfirmTests
+    {
+        private const string Lamp = "AB lamp", Line = "AB line", Model = "ABMODEL", Part = "AB-PN1", Inspector = "AB-insp";
+        private static readonly Browser B = new Browser();
+        private static readonly DateTime Day = DateTime.Now.Hour < 8 ? DateTime.Now.AddDays(-1) : DateTime.Now;
+        private static readonly object Once = new object();
+        private static bool ready;
+
+        // Kind as the pages spell it -> inspection type.
+        private static string Type(string kind) => kind == "Machine" ? "1" : kind == "XR" ? "2" : kind == "Jig" ? "3" : "4";
+        private static string Approver(string kind, int level) => "AB-" + kind + level;
+
+        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
+
+        private static string Call(string url, object args)
+        {
+            var (status, body) = B.Json(url, JsonSerializer.Serialize(args));
+            Assert.True(status == HttpStatusCode.OK, url + ": " + body);
+            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
+        }
+
+        private static XElement[] Rows(string xml) => XDocument.Parse(xml).Root.Elements().ToArray();
+        private static string V(XElement row, string col) => (string)row.Element(col) ?? "";
+        private static string Lookup(string tbl, string colid, string colname, string filter) =>
+            V(Rows(Call("frmCallData.aspx/calldata", new { ctl = "", colid, colname, tbl, currentpage = "1", pagesize = "10", filter })).Single(), "ValueID");
+
+        // The inspector, the line, and for each kind a level-1 and a level-2 approver (the level-2 one registered on
+        // another line name, so that Register_operator gives it approve_seq 1 as well).
+        private static void Setup()
+        {
+            lock (Once)
+            {
+                if (ready) return;
+                foreach (var code in new[] { Inspector }.Concat(new[] { "Machine", "XR", "Jig", "4m1e" }.SelectMany(k => new[] { Approver(k, 1), Approver(k, 2) })))
+                    Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = code, password = "pw", repassword = "pw", name = code, surname = "AB",
+                        position = "Staff", email = code.ToLower() + "@localhost", code, useridcreate = "admin", type = "0", admintype = "N" }));
+                Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64(Lamp, Line, Model, Part, "admin", "") }));
+                foreach (var kind in new[] { "Machine", "XR", "Jig", "4m1e" })
+                    for (int level = 1; level <= 2; level++)
+                        Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64(Type(kind), "", "", level == 1 ? Line : Line + " L2", Part,
+                            Approver(kind, level), Approver(kind, level) + " AB", level.ToString(), "", "admin", "Staff", Model) }));
+                ready = true;
+            }
+        }
+
+        // A new machine on the line and one waiting record of kind on it, entered through that kind's check input.
+        private static string Enter(string kind, string machine, string item, string notice = "AB notice")
+        {
+            Setup();
+            Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64(Lamp, Line, Model, Part, machine, "admin", "") }));
+            string machineid = Lookup("MachineMaster", "machineid", "machinename", machine);
+            string equid = Lookup("EquipmentList", "equid", "machineid", "* and machineid='" + machineid + "'");
+            if (kind == "Machine" || kind == "XR")
+                Assert.Equal("", Call(kind == "XR" ? "checkinput/XR_chart_input_check_number.aspx/save" : "checkinput/Machine_input_check_number.aspx/save",
+                    new { parahd = B64("_", equid, "9" + machineid, item, "_", kind == "XR" ? "10.2" : "OK", notice, Inspector, "") }));
+            else if (kind == "4m1e")
+                Assert.Equal("", Call("checkinput/4M1E_input_check.aspx/savedetail", new { parahd = B64("_", Part, Inspector, notice, Model, "1", item, "OK", Inspector, machineid) }));
+            else
+            {
+                string linegroupid = Lookup("LineGroupMaster", "linegroupid", "linename", Line);
+                Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(linegroupid, machineid, Part, item, "", "", "1", "1/D", "gauge",
+                    "2", "", "", "mm", "", "20", "0", "admin", "", "", "", "8") }));
+                string inspectid = Lookup("InspectionItem", "inspectid", "itemname", item);
+                Assert.Equal("", Call("checkinput/Jig_check_sheet.aspx/savedetail", new { parahd = B64(inspectid, "12", Inspector, Model, "D", "LOT1", "") }));
+                Assert.Equal("", Call("checkinput/Jig_check_sheet.aspx/saveall", new { parahd = B64(inspectid, notice, Inspector, "") }));
+            }
+            return machineid;
+        }
+
+        // A list page's getinspection with the filter confirm.js builds (the line's part number, this month).
+        private static XElement[] List(string page, string user, bool joined = true)
+        {
+            string where = joined ? " and b.partnumber='" + Part + "'" : " and equid in (select equid from EquipmentList as b where flagdel=0 and b.partnumber='" + Part + "')";
+            where += " and month(inspectiondate)=" + Day.Month + " and year(inspectiondate)=" + Day.Year;
+            return Rows(Call("approve/" + page + ".aspx/getinspection", new { parahd = B64(where), currentpage = "1", dayvalue = "", itemvalue = "",
+                month = Day.Month.ToString(), year = Day.Year.ToString(), userid = user }));
+        }
+
+        private static XElement Find(XElement[] rows, string col, string value) => rows.SingleOrDefault(r => V(r, col) == value);
+        private static string ConfirmPage(string kind) => kind + "_inspection_machine_confirm";
+        private static string Confirm(string page, string id, string user) => Call("approve/" + page + ".aspx/saveconfirm", new { id, status = "Y", notice = "", userid = user });
+        private static string Approve(string kind, string machineid, string status, string notice, int level) =>
+            Call("approve/ConfirmApprove.aspx/saveconfirm", new { id = machineid + "*", status, notice, insp_type = Type(kind), checktype = level == 1 ? "0" : "1", userid = Approver(kind, level) });
+
+        [Theory]
+        [InlineData("Machine")]
+        [InlineData("XR")]
+        [InlineData("Jig")]
+        [InlineData("4m1e")]
+        public void AWaitingRecordIsListedForLevel1AndLeavesTheListWhenConfirmed(string kind)
+        {
+            string machine = "AB " + kind + " confirm";
+            Enter(kind, machine, "AB " + kind + " item c");
+            var row = Find(List(ConfirmPage(kind), Approver(kind, 1)), "machinename", machine);
+            Assert.NotNull(row);
+            Assert.Null(Find(List(ConfirmPage(kind), Approver(kind, 2)), "machinename", machine));
+            Assert.Empty(List(ConfirmPage(kind), "admin"));
+
+            Assert.Equal("", Confirm(ConfirmPage(kind), V(row, "inspidid"), "admin"));
+            Assert.NotNull(Find(List(ConfirmPage(kind), Approver(kind, 1)), "machinename", machine));
+            Assert.Equal("", Confirm(ConfirmPage(kind), V(row, "inspidid"), Approver(kind, 1)));
+            Assert.Null(Find(List(ConfirmPage(kind), Approver(kind, 1)), "machinename", machine));
+        }
+
+        [Theory]
+        [InlineData("Machine")]
+        [InlineData("XR")]
+        [InlineData("Jig")]
+        [InlineData("4m1e")]
+        public void ALevel1CheckThenALevel2ApproveClosesTheMachinesMonth(string kind)
+        {
+            string machine = "AB " + kind + " approve";
+            string machineid = Enter(kind, machine, "AB " + kind + " item a");
+            string approval = kind + "_inspection_approval";
+            Assert.Equal("", Confirm(ConfirmPage(kind), V(Find(List(ConfirmPage(kind), Approver(kind, 1)), "machinename", machine), "inspidid"), Approver(kind, 1)));
+            var row = Find(List(approval, Approver(kind, 1)), "machinename", machine);
+            Assert.Equal(("1", machineid, ""), (V(row, "level"), V(row, "machineid"), V(row, "check1_status")));
+            Assert.Null(Find(List(approval, Approver(kind, 2)), "machinename", machine));
+
+            Assert.Equal("", Approve(kind, machineid, "Y", "", 1));
+            var waiting = Find(List(ConfirmPage(kind), Approver(kind, 2)), "machinename", machine);
+            Assert.Equal("", Confirm(ConfirmPage(kind), V(waiting, "inspidid"), Approver(kind, 2)));
+            row = Find(List(approval, Approver(kind, 2)), "machinename", machine);
+            Assert.Equal(("2", "Y", Approver(kind, 1) + "/" + Approver(kind, 1) + " AB"), (V(row, "level"), V(row, "check1_status"), V(row, "check1_userid")));
+
+            Assert.Equal("", Approve(kind, machineid, "Y", "", 2));
+            // 'S': the records have left the waiting state, so the machine is off the level-1 list.
+            Assert.Null(Find(List(approval, Approver(kind, 1)), "machinename", machine));
+            if (kind == "Machine")
+                Assert.Equal("Y", V(Find(List(approval, Approver(kind, 2)), "machinename", machine), "approve1_status"));
+            else
+                Assert.Null(Find(List(approval, Approver(kind, 2)), "machinename", machine));
+        }
+
+        [Theory]
+        [InlineData("Machine")]
+        [InlineData("XR")]
+        [InlineData("Jig")]
+        [InlineData("4m1e")]
+        public void TheSubConfirmPageConfirmsOneItemsRecord(string kind)
+        {
+            string item = "AB " + kind + " item s";
+            Enter(kind, "AB " + kind + " sub", item);
+            string page = kind + "_inspection_machine_sub_confirm";
+            var row = Find(List(page, Approver(kind, 1), false), "itemname", item);
+            Assert.Equal("", V(row, "confirm_status"));
+            Assert.Equal("", Confirm(page, V(row, "inspidid"), Approver(kind, 1)));
+            Assert.Equal("Y", V(Find(List(page, Approver(kind, 1), false), "itemname", item), "confirm_status"));
+        }
+
+        [Fact]
+        public void ARejectedRecordIsReturnedAndLeavesTheLists()
+        {
+            string machine = "AB Machine reject";
+            Enter("Machine", machine, "AB Machine item r", "AB reading");
+            var row = Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine);
+            Assert.Equal("", Call("approve/ConfirmMessage.aspx/saveconfirm", new { id = V(row, "inspidid"), status = "N", notice = "AB confirm rejected",
+                userid = Approver("Machine", 1), insp_type = "1" }));
+            Assert.Null(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine));
+            Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
+        }
+
+        [Fact]
+        public void ARejectedCheckReturnsTheMachinesRecords()
+        {
+            string machine = "AB Machine check reject";
+            string machineid = Enter("Machine", machine, "AB Machine item k");
+            Assert.Equal("", Confirm(ConfirmPage("Machine"), V(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine), "inspidid"), Approver("Machine", 1)));
+            Assert.Equal("", Approve("Machine", machineid, "N", "AB check rejected", 1));
+            // 'R': off the level-1 approval list, and nothing reaches level 2.
+            Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
+            Assert.Null(Find(List(ConfirmPage("Machine"), Approver("Machine", 2)), "machinename", machine));
+        }
+    }
+}
