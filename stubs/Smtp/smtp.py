@@ -17,6 +17,8 @@ tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
 tls.set_ciphers('DEFAULT:@SECLEVEL=0')
 tls.load_cert_chain(args.cert, args.key)
 handler = Mailbox(args.dir)
+# Mono's SmtpClient sends an HTML body as it is, on lines longer than RFC 5321's 1000 (the approval mails' tables).
+SMTP.line_length_limit = 1 << 20
 loop = asyncio.new_event_loop()
 loop.run_until_complete(loop.create_server(lambda: SMTP(handler, hostname='127.0.0.1', tls_context=tls, require_starttls=True,
     authenticator=lambda *login: AuthResult(success=True)), '127.0.0.1', args.port))
