@@ -133,6 +133,7 @@ namespace CheckSheet.Tests
             Assert.Null(Find(List(approval, Approver(kind, 2)), "machinename", machine));
 
             Assert.Equal("", Approve(kind, machineid, "Y", "", 1));
+            Assert.Contains("approve/" + kind + "_inspection_result?user=", Site.WaitForMail("<" + Approver(kind, 2).ToLower() + "@localhost>"));
             var waiting = Find(List(ConfirmPage(kind), Approver(kind, 2)), "machinename", machine);
             Assert.Equal("", Confirm(ConfirmPage(kind), V(waiting, "inspidid"), Approver(kind, 2)));
             row = Find(List(approval, Approver(kind, 2)), "machinename", machine);
@@ -173,6 +174,10 @@ namespace CheckSheet.Tests
                 userid = Approver("Machine", 1), insp_type = "1" }));
             Assert.Null(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine));
             Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
+            string mail = Site.WaitForMail("AB confirm rejected");
+            Assert.Contains("To: \"AB-insp AB\" <ab-insp@localhost>", mail);
+            Assert.Contains("Check sheet document have been Reject.", mail);
+            Assert.Contains(machine, mail);
         }
 
         [Fact]
@@ -185,6 +190,22 @@ namespace CheckSheet.Tests
             // 'R': off the level-1 approval list, and nothing reaches level 2.
             Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
             Assert.Null(Find(List(ConfirmPage("Machine"), Approver("Machine", 2)), "machinename", machine));
+            Assert.Contains("<ab-insp@localhost>", Site.WaitForMail("AB check rejected"));
+        }
+
+        [Fact]
+        public void ARejectedApprovalReturnsTheMachinesRecords()
+        {
+            string machine = "AB Machine approve reject";
+            string machineid = Enter("Machine", machine, "AB Machine item p");
+            Assert.Equal("", Confirm(ConfirmPage("Machine"), V(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine), "inspidid"), Approver("Machine", 1)));
+            Assert.Equal("", Approve("Machine", machineid, "Y", "", 1));
+            Assert.Equal("", Confirm(ConfirmPage("Machine"), V(Find(List(ConfirmPage("Machine"), Approver("Machine", 2)), "machinename", machine), "inspidid"), Approver("Machine", 2)));
+            Assert.Equal("", Approve("Machine", machineid, "N", "AB approve rejected", 2));
+            // 'R': the records are no longer waiting for the level-1 check.
+            Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
+            Assert.Equal("N", V(Find(List("Machine_inspection_approval", Approver("Machine", 2)), "machinename", machine), "approve1_status"));
+            Assert.Contains("<ab-insp@localhost>", Site.WaitForMail("AB approve rejected"));
         }
     }
 }

@@ -98,7 +98,7 @@ namespace CheckSheet.approve
                                     string str1 = string.Format("update InspectionInput SET insp_status='R' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
                                 }
-                                clsControlUI.sendreturnemail("1", "Check sheet document have been Reject.", create_user, insp_type,userid);
+                                clsControlUI.sendreturnemail("1", "Check sheet document have been Reject.", create_user, insp_type,dt.Rows[0]["approve_userid"].ToString());
 
                             }
 
@@ -158,7 +158,7 @@ namespace CheckSheet.approve
                                     string result1 = func.ExecSQLStatement(str1);
 
                                 }
-                                clsControlUI.sendreturnemail("2", "Check sheet document have been Reject.", create_user, insp_type,userid);
+                                clsControlUI.sendreturnemail("2", "Check sheet document have been Reject.", create_user, insp_type,dt.Rows[0]["approve_userid"].ToString());
 
 
 
