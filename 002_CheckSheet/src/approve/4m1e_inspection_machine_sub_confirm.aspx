@@ -7,8 +7,8 @@
         Part number <asp:Label ID="txt_partnumber" runat="server" ClientIDMode="Static" />
         <asp:Label ID="lbl_machine" runat="server" Text="Machine" /> <asp:Label ID="txt_machine" runat="server" ClientIDMode="Static" /></p>
     <table border="1" style="border-collapse:collapse">
-        <tr><th>Photo</th><th>Item</th><th>Date</th><th>Notice</th><th></th><th></th></tr>
-        <tr id="row_0"><td><button type="button" id="btn_piz_0">Photo</button></td><td><span id="txt_Item_0" data-col="itemname"></span></td><td><span id="txt_Date_0" data-col="recdate"></span></td><td><span id="txt_Comment_0" data-col="noticeshort"></span></td><td><button type="button" id="btn_check_0">Confirm</button></td><td><button type="button" id="btn_reject_0">Reject</button></td></tr>
+        <tr><th>Photo</th><th>Item</th><th>Date</th><th>Notice</th><th>Confirmed</th><th></th><th></th></tr>
+        <tr id="row_0"><td><button type="button" id="btn_piz_0">Photo</button></td><td><span id="txt_Item_0" data-col="itemname"></span></td><td><span id="txt_Date_0" data-col="recdate"></span></td><td><span id="txt_Comment_0" data-col="noticeshort"></span></td><td><span id="txt_Status_0" data-col="confirm_status"></span></td><td><button type="button" id="btn_check_0">Confirm</button></td><td><button type="button" id="btn_reject_0">Reject</button></td></tr>
     </table>
     <p id="norows">No records waiting.</p>
     <p><button type="button" onclick="return o.load(-1)">&lt;</button> <span id="pageno"></span> <button type="button" onclick="return o.load(1)">&gt;</button>

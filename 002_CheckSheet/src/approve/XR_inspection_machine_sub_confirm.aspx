@@ -7,8 +7,8 @@
         Part number <asp:Label ID="txt_partnumber" runat="server" ClientIDMode="Static" />
         <asp:Label ID="lbl_machine" runat="server" Text="Machine" /> <asp:Label ID="txt_machine" runat="server" ClientIDMode="Static" /></p>
     <table border="1" style="border-collapse:collapse">
-        <tr><th>Photo</th><th>Item</th><th>Date</th><th>Notice</th><th></th><th></th></tr>
-        <tr id="row_0"><td><button type="button" id="btn_piz_0">Photo</button></td><td><asp:Label ID="txt_Item_0" runat="server" ClientIDMode="Static" data-col="itemname" /></td><td><asp:Label ID="txt_Date_0" runat="server" ClientIDMode="Static" data-col="recdate" /></td><td><asp:Label ID="txt_Comment_0" runat="server" ClientIDMode="Static" data-col="noticeshort" /></td><td><asp:Button ID="btn_check_0" runat="server" ClientIDMode="Static" Text="Confirm" UseSubmitBehavior="false" /></td><td><asp:Button ID="btn_reject_0" runat="server" ClientIDMode="Static" Text="Reject" UseSubmitBehavior="false" /></td></tr>
+        <tr><th>Photo</th><th>Item</th><th>Date</th><th>Notice</th><th>Confirmed</th><th></th><th></th></tr>
+        <tr id="row_0"><td><button type="button" id="btn_piz_0">Photo</button></td><td><asp:Label ID="txt_Item_0" runat="server" ClientIDMode="Static" data-col="itemname" /></td><td><asp:Label ID="txt_Date_0" runat="server" ClientIDMode="Static" data-col="recdate" /></td><td><asp:Label ID="txt_Comment_0" runat="server" ClientIDMode="Static" data-col="noticeshort" /></td><td><span id="txt_Status_0" data-col="confirm_status"></span></td><td><asp:Button ID="btn_check_0" runat="server" ClientIDMode="Static" Text="Confirm" UseSubmitBehavior="false" /></td><td><asp:Button ID="btn_reject_0" runat="server" ClientIDMode="Static" Text="Reject" UseSubmitBehavior="false" /></td></tr>
     </table>
     <p id="norows">No records waiting.</p>
     <p><button type="button" onclick="return o.load(-1)">&lt;</button> <span id="pageno"></span> <button type="button" onclick="return o.load(1)">&gt;</button>
