@@ -39,8 +39,11 @@ namespace CheckSheet.Tests
         private static string Lookup(string tbl, string colid, string colname, string filter) =>
             V(Rows(Call("frmCallData.aspx/calldata", new { ctl = "", colid, colname, tbl, currentpage = "1", pagesize = "10", filter })).Single(), "ValueID");
 
-        // The inspector, the line, and for each kind a level-1 and a level-2 approver (the level-2 one registered on
-        // another line name, so that Register_operator gives it approve_seq 1 as well).
+        // The inspector, the line, and for each kind a level-1 and a level-2 approver. ConfirmApprove writes and reads
+        // check{seq}/approve{seq} by the approver's approve_seq, and Register_operator gives seq 2 to every approver after
+        // the first of a line name: the level-2 one is registered on another line name, so that both have seq 1.
+        // The model has no space: RegisterMachine then numbers the line's machines 1, 2, ... (with a line group code
+        // taken from a second word, every machine of a new line would get id "1").
         private static void Setup()
         {
             lock (Once)
