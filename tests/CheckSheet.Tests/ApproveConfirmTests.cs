@@ -42,7 +42,7 @@ namespace CheckSheet.Tests
         // The inspector, the line, and for each kind a level-1 and a level-2 approver. ConfirmApprove writes and reads
         // check{seq}/approve{seq} by the approver's approve_seq, and Register_operator gives seq 2 to every approver after
         // the first of a line name: the level-2 one is registered on another line name, so that both have seq 1.
-        // The model has no space: RegisterMachine then numbers the line's machines 1, 2, ... (with a line group code
+        // The model has no space: RegisterMachine then gives each new machine the next number (with a line group code
         // taken from a second word, every machine of a new line would get id "1").
         private static void Setup()
         {
