@@ -72,7 +72,7 @@ namespace CheckSheet.Tests
                 Assert.Equal("", Call(kind == "XR" ? "checkinput/XR_chart_input_check_number.aspx/save" : "checkinput/Machine_input_check_number.aspx/save",
                     new { parahd = B64("_", equid, "9" + machineid, item, "_", kind == "XR" ? "10.2" : "OK", notice, Inspector, "") }));
             else if (kind == "4m1e")
-                Assert.Equal("", Call("checkinput/4M1E_input_check.aspx/savedetail", new { parahd = B64("_", Part, Inspector, notice, Model, "1", item, "OK", Inspector, machineid) }));
+                Assert.Equal("", Call("checkinput/4M1E_input_check.aspx/savedetail", new { parahd = B64("_", Part, Inspector, notice, Model, machineid, item, "OK", Inspector, machineid) }));
             else
             {
                 string linegroupid = Lookup("LineGroupMaster", "linegroupid", "linename", Line);
