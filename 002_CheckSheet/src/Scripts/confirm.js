@@ -1,10 +1,10 @@
 // The approve pages' confirm and approval lists, shared by the four kinds (Machine, XR, Jig, 4M1E).
-// The filter comes from sessionStorage 'approve' (JSON, written by the result pages) and the query string
-// (same names): linegroup, linename, lamp, model, partnumber, machine, month, year, days ("d*d*"),
-// items ("id*id*": machine ids, or inspection item ids on the sub pages), user (usercode; default: the login).
+// The filter is the one the result pages keep in cookies (linegroupid, linename, partnumber, lamp, model, checkmonth,
+// checkyear; machinename and machineid on the sub pages), and the query string may give any of them (same names as
+// in c below, plus days "d*d*" and items "id*id*": machine ids, or inspection item ids on the sub pages, and user).
 function approvectx() {
-    var c = {}, now = new Date();
-    try { c = JSON.parse(sessionStorage.getItem('approve') || '{}'); } catch (e) { }
+    var c = { linegroup: cookie('linegroupid'), linename: cookie('linename'), partnumber: cookie('partnumber'), lamp: cookie('lamp'),
+        model: cookie('model'), month: cookie('checkmonth'), year: cookie('checkyear'), machine: cookie('machinename'), machineid: cookie('machineid') }, now = new Date();
     location.search.slice(1).split('&').forEach(function (kv) {
         var p = kv.split('=');
         if (p[0]) c[decodeURIComponent(p[0])] = decodeURIComponent((p[1] || '').replace(/\+/g, ' '));
@@ -24,6 +24,7 @@ function sqlq(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
 // The WHERE fragment (parahd) of getinspection; joined: the query has EquipmentList as b.
 function approvewhere(c, joined) {
     var w = (c.partnumber ? ' and b.partnumber=' + sqlq(c.partnumber) : '') + (c.linegroup ? ' and b.linegroupid=' + sqlq(c.linegroup) : '');
+    if (!joined && c.machineid) w += ' and b.machineid=' + sqlq(c.machineid);
     if (w && !joined) w = ' and equid in (select equid from EquipmentList as b where flagdel=0' + w + ')';
     if (!c.days) w += ' and month(inspectiondate)=' + (parseInt(c.month, 10) || 0) + ' and year(inspectiondate)=' + (parseInt(c.year, 10) || 0);
     return w;
