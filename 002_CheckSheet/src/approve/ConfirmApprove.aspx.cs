@@ -85,7 +85,7 @@ namespace CheckSheet.approve
                             else
                             {
                                 string create_user =string.Empty;
-                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where check{2}_status='N' and approve{2}_status is NULL and inspectiontype='{0}'", SqlText(insp_type), checkseq);
+                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where check{1}_status='N' and approve{1}_status is NULL and inspectiontype='{0}'", SqlText(insp_type), checkseq);
                                 DataTable dt0 = func.SQL_DataTable(str0);
                                 if (dt0.Rows.Count > 0)
                                 {
@@ -98,7 +98,7 @@ namespace CheckSheet.approve
                                     string str1 = string.Format("update InspectionInput SET insp_status='R' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
                                 }
-                                clsControlUI.sendreturnemail("1", "Check sheet document have been Reject.", create_user, insp_type,userid);
+                                clsControlUI.sendreturnemail("1", "Check sheet document have been Reject.", create_user, insp_type,dt.Rows[0]["approve_userid"].ToString());
 
                             }
 
@@ -158,7 +158,7 @@ namespace CheckSheet.approve
                                     string result1 = func.ExecSQLStatement(str1);
 
                                 }
-                                clsControlUI.sendreturnemail("2", "Check sheet document have been Reject.", create_user, insp_type,userid);
+                                clsControlUI.sendreturnemail("2", "Check sheet document have been Reject.", create_user, insp_type,dt.Rows[0]["approve_userid"].ToString());
 
 
 
