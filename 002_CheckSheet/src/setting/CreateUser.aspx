@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="../CreateUser.aspx.cs" Inherits="CheckSheet.CreateUser" %>

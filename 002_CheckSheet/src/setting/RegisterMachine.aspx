@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="../setting_RegisterMachine.aspx.cs" Inherits="CheckSheet.RegisterMachine" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="setting_Register_operator.aspx.cs" Inherits="CheckSheet.setting.Register_operator" %>
