@@ -475,7 +475,7 @@ namespace CheckSheet
                         SqlNumber(reading.Replace(",", "")),
                         average.ToString(),
                         0,
-                        total.ToString());
+                        total.ToString(), SqlText(pubequid));
                     db.ExecSQLStatement(sql);
                     sequence++;
                 }

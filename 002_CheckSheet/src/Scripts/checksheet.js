@@ -117,3 +117,62 @@ document.addEventListener('DOMContentLoaded', function () {
 // report_type of an inspection item (chosen on the item edit page) -> the round check sheet in checkinput/ that shows it.
 var reportsheets = { '1': 'Machine_check_sheet', '2': 'Condition_check_sheet', '3': 'Accumulation_check_sheet', '4': 'Controlchart_check_sheet',
     '5': 'Dummy_check_sheet', '6': 'Tooling_check_sheet', '7': 'Torque_check_sheet', '8': 'Jig_check_sheet' };
+
+// Check input: the inspector/part/machine context (para) the check-input pages carry, the camera page's photo, the X-R chart.
+// para = URL-safe Base64 of the context's JSON; the scan pages keep it in the cookie "para" too, for redirects that drop it.
+function paraenc(o) { return b64(JSON.stringify(o)).replace(/\+/g, '-').replace(/\//g, '_').replace(/=+$/, ''); }
+function paradec(s) {
+    try { s = s.replace(/-/g, '+').replace(/_/g, '/'); return JSON.parse(decodeURIComponent(escape(atob(s + '==='.slice((s.length + 3) % 4))))); } catch (e) { return {}; }
+}
+// The context: the page's ?para= if given, else the cookie's; ctxset(o) adds o to it and returns the new para.
+function ctx() { var m = location.search.match(/[?&]para=([^&]*)/); return paradec(m && m[1] ? m[1] : cookie('para')); }
+function ctxset(o) {
+    var c = ctx();
+    for (var k in o) c[k] = o[k];
+    var p = paraenc(c);
+    document.cookie = 'para=' + p + '; path=/';
+    return p;
+}
+function query(name) { var m = location.search.match(new RegExp('[?&]' + name + '=([^&]*)')); return m ? decodeURIComponent(m[1].replace(/\+/g, ' ')) : ''; }
+
+// Opens the camera page (url with its query) and gives done the stored photo's path (cookie pizinfo) once it closes.
+function takephoto(url, done) {
+    document.cookie = 'pizinfo=; path=/; expires=Thu, 01 Jan 1970 00:00:00 GMT';
+    var w = window.open(url, 'takephoto', 'width=700,height=600');
+    var t = setInterval(function () {
+        if (w && !w.closed) return;
+        clearInterval(t);
+        if (cookie('pizinfo')) done(cookie('pizinfo'));
+    }, 500);
+    return false;
+}
+
+// Draws into el an SVG line chart of a get_xrchart_value answer "captions|UCL|values|LCL|header|point"
+// (comma lists): the values with their UCL and LCL lines, the captions along the bottom, the header on top.
+function xrchart(el, answer) {
+    var a = (answer || '').split('|'), list = function (s) { return s ? s.split(',').map(Number) : []; };
+    var cap = a[0] ? a[0].split(',') : [], ucl = list(a[1]), val = list(a[2]), lcl = list(a[3]);
+    var W = 600, H = 260, L = 50, R = 70, T = 30, B = 40, all = ucl.concat(val, lcl);
+    var lo = Math.min.apply(null, all.concat([0])), hi = Math.max.apply(null, all.concat([1]));
+    if (hi == lo) hi = lo + 1;
+    var pad = (hi - lo) * 0.1; lo -= pad; hi += pad;
+    var x = function (i) { return L + (cap.length > 1 ? i * (W - L - R) / (cap.length - 1) : (W - L - R) / 2); };
+    var y = function (v) { return T + (hi - v) * (H - T - B) / (hi - lo); };
+    var esc = function (s) { return String(s).replace(/&/g, '&amp;').replace(/</g, '&lt;'); };
+    var line = function (vs, color, dash, name) {
+        if (!vs.length) return '';
+        var pts = vs.map(function (v, i) { return x(i).toFixed(1) + ',' + y(v).toFixed(1); }).join(' ');
+        return '<polyline fill="none" stroke="' + color + '" stroke-width="1.5"' + (dash ? ' stroke-dasharray="5,4"' : '') + ' points="' + pts + '"/>' +
+            '<text x="' + (x(vs.length - 1) + 6) + '" y="' + (y(vs[vs.length - 1]) + 4) + '" font-size="11" fill="' + color + '">' + name + ' ' + vs[vs.length - 1] + '</text>';
+    };
+    var s = '<svg xmlns="http://www.w3.org/2000/svg" width="' + W + '" height="' + H + '" style="border:1px solid #ccc;background:#fff">' +
+        '<text x="' + L + '" y="18" font-size="12">' + esc(a[4] || '') + (a[5] ? ' / ' + esc(a[5]) : '') + '</text>' +
+        '<line x1="' + L + '" y1="' + T + '" x2="' + L + '" y2="' + (H - B) + '" stroke="#888"/><line x1="' + L + '" y1="' + (H - B) + '" x2="' + (W - R) + '" y2="' + (H - B) + '" stroke="#888"/>' +
+        '<text x="' + (L - 4) + '" y="' + (y(hi - pad) + 4) + '" font-size="10" text-anchor="end">' + +(hi - pad).toFixed(2) + '</text>' +
+        '<text x="' + (L - 4) + '" y="' + (y(lo + pad) + 4) + '" font-size="10" text-anchor="end">' + +(lo + pad).toFixed(2) + '</text>' +
+        cap.map(function (c, i) { return '<text x="' + x(i) + '" y="' + (H - B + 16) + '" font-size="10" text-anchor="middle">' + esc(c) + '</text>'; }).join('') +
+        line(ucl, '#d00', true, 'UCL') + line(lcl, '#d00', true, 'LCL') + line(val, '#06c', false, '') +
+        val.map(function (v, i) { return '<circle cx="' + x(i) + '" cy="' + y(v) + '" r="3" fill="#06c"/>'; }).join('') +
+        (val.length ? '' : '<text x="' + (W / 2) + '" y="' + (H / 2) + '" text-anchor="middle" font-size="12">no points</text>') + '</svg>';
+    el.innerHTML = s;
+}
