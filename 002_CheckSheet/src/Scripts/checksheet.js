@@ -119,13 +119,17 @@ var reportsheets = { '1': 'Machine_check_sheet', '2': 'Condition_check_sheet', '
     '5': 'Dummy_check_sheet', '6': 'Tooling_check_sheet', '7': 'Torque_check_sheet', '8': 'Jig_check_sheet' };
 
 // Check input: the inspector/part/machine context (para) the check-input pages carry, the camera page's photo, the X-R chart.
-// para = URL-safe Base64 of the context's JSON; the scan pages keep it in the cookie "para" too, for redirects that drop it.
+// para = URL-safe Base64 of the context's JSON; the scan pages keep it in the cookie "para" too, for redirects that drop it
+// (Request["para"] of the code's Back buttons reads that cookie when the URL has no para).
 function paraenc(o) { return b64(JSON.stringify(o)).replace(/\+/g, '-').replace(/\//g, '_').replace(/=+$/, ''); }
 function paradec(s) {
     try { s = s.replace(/-/g, '+').replace(/_/g, '/'); return JSON.parse(decodeURIComponent(escape(atob(s + '==='.slice((s.length + 3) % 4))))); } catch (e) { return {}; }
 }
 // The context: the page's ?para= if given, else the cookie's; ctxset(o) adds o to it and returns the new para.
-function ctx() { var m = location.search.match(/[?&]para=([^&]*)/); return paradec(m && m[1] ? m[1] : cookie('para')); }
+function ctx() {
+    var m = location.search.match(/[?&]para=([^&]*)/), c = paradec(m ? m[1] : '');
+    return Object.keys(c).length ? c : paradec(cookie('para'));
+}
 function ctxset(o) {
     var c = ctx();
     for (var k in o) c[k] = o[k];
@@ -148,10 +152,12 @@ function takephoto(url, done) {
 }
 
 // Draws into el an SVG line chart of a get_xrchart_value answer "captions|UCL|values|LCL|header|point"
-// (comma lists): the values with their UCL and LCL lines, the captions along the bottom, the header on top.
+// (comma lists): the values with their UCL and LCL lines (none drawn when both are all 0: no limits known yet),
+// the captions along the bottom, the header on top.
 function xrchart(el, answer) {
     var a = (answer || '').split('|'), list = function (s) { return s ? s.split(',').map(Number) : []; };
     var cap = a[0] ? a[0].split(',') : [], ucl = list(a[1]), val = list(a[2]), lcl = list(a[3]);
+    if (ucl.concat(lcl).every(function (v) { return v == 0; })) { ucl = []; lcl = []; }
     var W = 600, H = 260, L = 50, R = 70, T = 30, B = 40, all = ucl.concat(val, lcl);
     var lo = Math.min.apply(null, all.concat([0])), hi = Math.max.apply(null, all.concat([1]));
     if (hi == lo) hi = lo + 1;

@@ -23,19 +23,16 @@
         function txt(id) { return document.getElementById(id); }
         function showpiz(src) { txt('lbl_img').innerHTML = src ? '<img alt="" style="max-height:120px;cursor:pointer" onclick="return piz(this.src)">' : ''; if (src) txt('lbl_img').firstChild.src = src; }
         function photo() { return takephoto('Opencamera_takephoto?equid=' + encodeURIComponent(equid) + '&item=' + encodeURIComponent(inspectid) + '&serial=', function (p) { pic = p; showpiz(p); }); }
-        // n must be one of XR_Table_value's subgroup sizes (checkvalue_xrchart answers "Y"; without readings it saves none).
+        // n readings per sample (XR_Table_value's constants for n are checked when a sample is saved).
         function setn(done) {
             var v = txt('txt_nvalue').value.trim();
-            callpage('XR_chart_input_check_number.aspx/checkvalue_xrchart', { point: inspectid, nvalue: v, xvalue: '0', readtime: '', rvalue: '0', valuepern: '', pubequid: equid }, function (d) {
-                if (d != 'Y') { alert('No X-R constants for n = ' + v + '.'); return; }
-                n = +v;
-                txt('txt_nname').value = n + ' readings';
-                var h = '';
-                for (var i = 1; i <= n; i++) h += '<input id="x' + i + '" size="6" placeholder="' + i + '"> ';
-                txt('readings').innerHTML = h;
-                txt('x1').focus();
-                if (typeof done == 'function') done();
-            });
+            if (!/^\d+$/.test(v) || +v < 2) { alert('Please input n (2 or more).'); return false; }
+            n = +v;
+            txt('txt_nname').value = n + ' readings';
+            var h = '';
+            for (var i = 1; i <= n; i++) h += '<input id="x' + i + '" size="6" placeholder="' + i + '"> ';
+            txt('readings').innerHTML = h;
+            if (typeof done == 'function') done();
             return false;
         }
         function chart() {
@@ -52,10 +49,14 @@
             var c = ctx(), user = c.empid || cookie('userid');
             callpage('XR_chart_input_check_number.aspx/save', { parahd: b64(['', equid, inspectid, item.itemname || '', '', xs.join('*'), txt('txt_notice').value.replace(/\|/g, '/'), user, pic].join('|')) }, function (d) {
                 if (d) { alert(d); return; }
-                callpage('XR_chart_input_check_number.aspx/calxrchart', { point: inspectid, nvalue: String(n), xvalue: '0', readtime: '', rvalue: '0', valuepern: xs.join('|'), pubequid: equid }, function () {
-                    txt('msg').textContent = 'Saved sample ' + xs.join(', ') + ' (average ' + (xs.reduce(function (a, b) { return a + +b; }, 0) / n) + ').';
-                    for (var i = 1; i <= n; i++) txt('x' + i).value = '';
-                    chart();
+                // checkvalue_xrchart stores the readings (XR_Value) and answers "Y" when n has constants; calxrchart then adds the chart point.
+                callpage('XR_chart_input_check_number.aspx/checkvalue_xrchart', { point: inspectid, nvalue: String(n), xvalue: '0', readtime: '', rvalue: '0', valuepern: xs.join('|'), pubequid: equid }, function (y) {
+                    if (y != 'Y') { alert('No X-R constants for n = ' + n + '.'); return; }
+                    callpage('XR_chart_input_check_number.aspx/calxrchart', { point: inspectid, nvalue: String(n), xvalue: '0', readtime: '', rvalue: '0', valuepern: '', pubequid: equid }, function () {
+                        txt('msg').textContent = 'Saved sample ' + xs.join(', ') + ' (average ' + (xs.reduce(function (a, b) { return a + +b; }, 0) / n) + ').';
+                        for (var i = 1; i <= n; i++) txt('x' + i).value = '';
+                        chart();
+                    });
                 });
             });
         }
