@@ -22,7 +22,7 @@
             return false;
         }
         function showpiz(src) { txt('lbl_img').innerHTML = src ? '<img alt="" style="max-height:120px;cursor:pointer" onclick="return piz(this.src)">' : ''; if (src) txt('lbl_img').firstChild.src = src; }
-        function photo() { return takephoto('Opencamera_takephoto?equid=' + encodeURIComponent(equid) + '&item=' + encodeURIComponent(inspectid) + '&serial=', function (p) { pic = p; showpiz(p); }); }
+        function photo() { return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(equid) + '&item=' + encodeURIComponent(inspectid) + '&serial=', function (p) { pic = p; showpiz(p); }); }
         function save() {
             if (!result) { alert('Please choose OK or NG.'); return false; }
             var c = ctx(), user = c.empid || cookie('userid');

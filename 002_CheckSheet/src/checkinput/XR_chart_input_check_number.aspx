@@ -22,7 +22,7 @@
         var equid = query('equid'), inspectid = query('inspectid'), pic = '', item = {}, n = 0;
         function txt(id) { return document.getElementById(id); }
         function showpiz(src) { txt('lbl_img').innerHTML = src ? '<img alt="" style="max-height:120px;cursor:pointer" onclick="return piz(this.src)">' : ''; if (src) txt('lbl_img').firstChild.src = src; }
-        function photo() { return takephoto('Opencamera_takephoto?equid=' + encodeURIComponent(equid) + '&item=' + encodeURIComponent(inspectid) + '&serial=', function (p) { pic = p; showpiz(p); }); }
+        function photo() { return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(equid) + '&item=' + encodeURIComponent(inspectid) + '&serial=', function (p) { pic = p; showpiz(p); }); }
         // n readings per sample (XR_Table_value's constants for n are checked when a sample is saved).
         function setn(done) {
             var v = txt('txt_nvalue').value.trim();
