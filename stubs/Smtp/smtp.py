@@ -12,6 +12,7 @@ parser.add_argument('--dir', required=True)
 parser.add_argument('--cert', required=True)
 parser.add_argument('--key', required=True)
 args = parser.parse_args()
+SMTP.line_length_limit = 1 << 20  # Mono's SmtpClient sends an HTML body unwrapped: approval mails have lines over RFC 5321's 1000
 
 tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
 tls.set_ciphers('DEFAULT:@SECLEVEL=0')

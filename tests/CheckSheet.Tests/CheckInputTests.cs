@@ -173,13 +173,16 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
-        public void SendrequestAnswersEmptyForTheDaysRows()
+        public void SendrequestMailsTheDaysWaitingRowsToTheApproverOfThePart()
         {
             User("I1-APPR", "I1Approver", "i1-appr@localhost");
             var e = Make("mail", ("I1 Mail item", "1", "", ""), ("I1 Mail bore", "x", "1", "2"));
             Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("1", "1", e.Line, "I1LINE-mail", e.Part, "I1-APPR", "I1Approver Test", "1", "Check", "admin", "Inspector", "I1M-mail I1Gmail") }));
             Assert.Equal("", SaveStatus(e, "I1 Mail item", "NG", "I1 mail notice", ""));
             Assert.Equal("", Call("checkinput/Machine_check_item.aspx/sendrequest", new { partnumber = e.Part }));
+            string mail = Site.WaitForMail("i1-appr@localhost");
+            Assert.Contains("Check sheet document waiting for approval.", mail);
+            Assert.Contains("I1 mail notice", mail);
             Assert.Equal("", Call("checkinput/XR_check_item.aspx/sendrequest", new { partnumber = e.Part }));
         }
 
