@@ -100,11 +100,11 @@ namespace CheckSheet.Tests
         [Fact]
         public void AMachineWithItemsIsListedForItsPartAndTurnsEnteredAfterASave()
         {
-            var e = Make("list", ("I1 List pressure", "2", "4.5", "5.5"));
+            var e = Make("list", ("I1 List oil", "1", "", ""));
             Assert.Equal("1", Rows(Call("checkinput/Machine_check_item.aspx/totalitem", new { partnumber = e.Part, machineid = "", grouptype = "1" })).Single()["totalitem"]);
             Assert.Empty(Rows(Call("checkinput/Machine_check_item.aspx/getItem", new { currentpage = "1", filterstring = "", partnumber = e.Part, machineid = "", grouptype = "2" })));
             Assert.Equal("#E3BC08", Color(e));
-            Assert.Equal("", SaveNumber(e, "I1 List pressure", "5.0"));
+            Assert.Equal("", SaveStatus(e, "I1 List oil", "OK", "", ""));
             Assert.Equal("#77A9F9", Color(e));
         }
 

@@ -159,8 +159,8 @@ function xrchart(el, answer) {
     var cap = a[0] ? a[0].split(',') : [], ucl = list(a[1]), val = list(a[2]), lcl = list(a[3]);
     if (ucl.concat(lcl).every(function (v) { return v == 0; })) { ucl = []; lcl = []; }
     var W = 600, H = 260, L = 50, R = 70, T = 30, B = 40, all = ucl.concat(val, lcl);
-    var lo = Math.min.apply(null, all.concat([0])), hi = Math.max.apply(null, all.concat([1]));
-    if (hi == lo) hi = lo + 1;
+    var lo = Math.min.apply(null, all.length ? all : [0]), hi = Math.max.apply(null, all.length ? all : [1]);
+    if (hi == lo) { hi += 0.5; lo -= 0.5; }
     var pad = (hi - lo) * 0.1; lo -= pad; hi += pad;
     var x = function (i) { return L + (cap.length > 1 ? i * (W - L - R) / (cap.length - 1) : (W - L - R) / 2); };
     var y = function (v) { return T + (hi - v) * (H - T - B) / (hi - lo); };

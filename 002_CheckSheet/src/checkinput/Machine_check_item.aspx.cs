@@ -94,7 +94,7 @@ namespace CheckSheet.checkinput
                     DataTable dtitem = sql.SQL_DataTable(sqlitemstatement);
                     if (dtitem.Rows.Count > 0)
                     {
-                        if (dtitem.Rows[0]["resultvalue"].ToString().ToLower() != "")
+                        if ((dtitem.Rows[0]["resultvalue"].ToString() + dtitem.Rows[0]["resultstatus"]).ToLower() != "")
                         { rs["item_color"] = "#77A9F9"; }
                         else { rs["item_color"] = "#E3BC08"; }
                     }

@@ -12,7 +12,7 @@
     </table>
     <p><asp:Button ID="btnrequestapprove" runat="server" Text="Save" OnClick="btnrequestapprove_Click" OnClientClick="return save(this)" /> <a id="lnkback" href="Machine_check_item">Back</a></p>
     <script>
-        var equid = query('equid'), inspectid = query('inspectid'), pic = '', item = {}, saved = false;
+        var equid, inspectid, pic = '', item = {}, saved = false;
         function txt(id) { return document.getElementById(id); }
         // OK inside criteriamin..criteriamax, else NG (an item with both 0 has no range).
         function grade() {
@@ -36,6 +36,7 @@
             return false;
         }
         document.addEventListener('DOMContentLoaded', function () {
+            equid = query('equid'); inspectid = query('inspectid');
             txt('lnkback').href = 'Machine_check_item?para=' + (query('para') || cookie('para'));
             callpage('Machine_input_check_number.aspx/getinspectiondetail', { equid: equid, inspectionid: inspectid }, function (xml) {
                 item = xmlrows(xml)[0] || {};

@@ -13,7 +13,7 @@
     </table>
     <p><asp:Button ID="btnrequestapprove" runat="server" Text="Save" OnClientClick="return save()" /> <a id="lnkback" href="Machine_check_item">Back</a></p>
     <script>
-        var equid = query('equid'), inspectid = query('inspectid'), pic = '', item = {}, result = '';
+        var equid, inspectid, pic = '', item = {}, result = '';
         function txt(id) { return document.getElementById(id); }
         function status(s) {
             result = s;
@@ -32,6 +32,7 @@
             return false;
         }
         document.addEventListener('DOMContentLoaded', function () {
+            equid = query('equid'); inspectid = query('inspectid');
             txt('lnkback').href = 'Machine_check_item?para=' + (query('para') || cookie('para'));
             callpage('Machine_input_check_status.aspx/getinspectiondetail', { equid: equid, inspectionid: inspectid }, function (xml) {
                 item = xmlrows(xml)[0] || {};

@@ -19,7 +19,7 @@
     <h3>X&#772; chart</h3><div id="chartx"></div>
     <h3>R chart</h3><div id="chartr"></div>
     <script>
-        var equid = query('equid'), inspectid = query('inspectid'), pic = '', item = {}, n = 0;
+        var equid, inspectid, pic = '', item = {}, n = 0;
         function txt(id) { return document.getElementById(id); }
         function showpiz(src) { txt('lbl_img').innerHTML = src ? '<img alt="" style="max-height:120px;cursor:pointer" onclick="return piz(this.src)">' : ''; if (src) txt('lbl_img').firstChild.src = src; }
         function photo() { return takephoto('Opencamera_takephoto1?equid=' + encodeURIComponent(equid) + '&item=' + encodeURIComponent(inspectid) + '&serial=', function (p) { pic = p; showpiz(p); }); }
@@ -53,7 +53,7 @@
                 callpage('XR_chart_input_check_number.aspx/checkvalue_xrchart', { point: inspectid, nvalue: String(n), xvalue: '0', readtime: '', rvalue: '0', valuepern: xs.join('|'), pubequid: equid }, function (y) {
                     if (y != 'Y') { alert('No X-R constants for n = ' + n + '.'); return; }
                     callpage('XR_chart_input_check_number.aspx/calxrchart', { point: inspectid, nvalue: String(n), xvalue: '0', readtime: '', rvalue: '0', valuepern: '', pubequid: equid }, function () {
-                        txt('msg').textContent = 'Saved sample ' + xs.join(', ') + ' (average ' + (xs.reduce(function (a, b) { return a + +b; }, 0) / n) + ').';
+                        txt('msg').textContent = 'Saved sample ' + xs.join(', ') + ' (average ' + +(xs.reduce(function (a, b) { return a + +b; }, 0) / n).toFixed(4) + ').';
                         for (var i = 1; i <= n; i++) txt('x' + i).value = '';
                         chart();
                     });
@@ -61,6 +61,7 @@
             });
         }
         document.addEventListener('DOMContentLoaded', function () {
+            equid = query('equid'); inspectid = query('inspectid');
             callpage('XR_chart_input_check_number.aspx/getinspectiondetail', { equid: equid, inspectionid: inspectid }, function (xml) {
                 item = xmlrows(xml)[0] || {};
                 txt('txt_checkitem').textContent = (item.itemno || '') + ' ' + (item.itemname || '');
