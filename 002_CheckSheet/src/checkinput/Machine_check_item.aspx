@@ -64,8 +64,7 @@
             });
         }
         function scanned() {
-            var id = txt('txt_machineid').value, rows = document.querySelectorAll('#row_0, [data-copy]');
-            c.machineid = id; machine = null;
+            c.machineid = txt('txt_machineid').value; machine = null;
             load(1);
         }
         function opensheet() { location = reportsheets[c.grouptype || '1'] + '?para=' + ctxset({}); }
