@@ -67,7 +67,7 @@
             c.machineid = txt('txt_machineid').value; machine = null;
             load(1);
         }
-        function opensheet() { location = reportsheets[c.grouptype || '1'] + '?para=' + ctxset({}); }
+        function opensheet() { location = reportsheets[c.grouptype || '1'] + '?para=' + ctxset({ machineid: machine.itemno, machinename: machine.itemname, equid: machine.equid }); }
         function request() {
             if (!confirm('Request approval of today\'s checks of ' + c.partnumber + '?')) return false;
             callpage('Machine_check_item.aspx/sendrequest', { partnumber: c.partnumber || '' }, function (d) { alert(d || 'Approval requested.'); load(page); });
