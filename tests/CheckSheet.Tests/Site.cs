@@ -35,6 +35,10 @@ namespace CheckSheet.Tests
             info.Environment["SMTP_PORT"] = (Port + 3).ToString();
             info.Environment["DATA_DIR"] = data;
             info.Environment["NO_BUILD"] = "1";
+            // The sites' clock reads noon of today's date, whatever the hour: the code dates what is entered before
+            // 08:00 as the previous day's night shift, while its lists read the calendar day.
+            int hours = 12 - DateTime.UtcNow.Hour;
+            info.Environment["TZ"] = "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours);
             start = Process.Start(info);
             var log = new StringBuilder();
             start.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
