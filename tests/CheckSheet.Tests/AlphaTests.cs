@@ -15,12 +15,7 @@ namespace CheckSheet.Tests
         private readonly Browser browser = new Browser();
 
         // Calls a page method; returns its "d".
-        private string Call(string page, string method, object args)
-        {
-            var (status, body) = browser.Json("Alpha/" + page + ".aspx/" + method, JsonSerializer.Serialize(args));
-            Assert.Equal(HttpStatusCode.OK, status);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private string Call(string page, string method, object args) => browser.Call("Alpha/" + page + ".aspx/" + method, args);
 
         private string SaveUser(string id, string password, string name, string leader = "false")
         {

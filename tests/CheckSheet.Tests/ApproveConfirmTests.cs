@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -25,14 +26,8 @@ namespace CheckSheet.Tests
         private static string Type(string kind) => kind == "Machine" ? "1" : kind == "XR" ? "2" : kind == "Jig" ? "3" : "4";
         private static string Approver(string kind, int level) => "AB-" + kind + level;
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
-        private static string Call(string url, object args)
-        {
-            var (status, body) = B.Json(url, JsonSerializer.Serialize(args));
-            Assert.True(status == HttpStatusCode.OK, url + ": " + body);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private static string Call(string url, object args) => B.Call(url, args);
 
         private static XElement[] Rows(string xml) => XDocument.Parse(xml).Root.Elements().ToArray();
         private static string V(XElement row, string col) => (string)row.Element(col) ?? "";

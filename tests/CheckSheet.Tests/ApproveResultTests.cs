@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -16,17 +17,11 @@ namespace CheckSheet.Tests
         private static readonly Browser B = new Browser();
         private static readonly Lazy<(string Lg, string MachineId, string User1Id, string ItemId)> Data = new Lazy<(string, string, string, string)>(Setup);
 
-        private static string Call(string url, object args)
-        {
-            var (status, body) = B.Json(url, JsonSerializer.Serialize(args));
-            Assert.True(status == HttpStatusCode.OK, body);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private static string Call(string url, object args) => B.Call(url, args);
 
         // The inspection day of records saved now (before 08:00 they count for the day before).
         private static DateTime Day => DateTime.Now.AddHours(-8).Date;
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
         private static string[] Col(string xml, string col) => Regex.Matches(xml, "<" + col + ">(.*?)</" + col + ">").Select(m => m.Groups[1].Value).ToArray();
 
@@ -110,13 +105,7 @@ namespace CheckSheet.Tests
         }
 
         // Presses a button of a content page of the approve master; returns where it redirects.
-        private static string Press(string url, string button)
-        {
-            B.Get(url);
-            B.Post(url, ("ctl00$MainContent$" + button, "x"));
-            Assert.Equal(HttpStatusCode.Found, B.Last.StatusCode);
-            return B.Last.Headers.Location.OriginalString;
-        }
+        private static string Press(string url, string button) => B.Press(url, "ctl00$MainContent$" + button);
 
         [Fact]
         public void TheResultPagesButtonsOpenTheKindsPagesWhereTheCodeSendsThem()

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -18,14 +19,8 @@ namespace CheckSheet.Tests
     {
         private static readonly Browser browser = new Browser();
 
-        private static string Call(string url, object args)
-        {
-            var (status, body) = browser.Json(url, JsonSerializer.Serialize(args));
-            Assert.True(status == HttpStatusCode.OK, url + ": " + body);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private static string Call(string url, object args) => browser.Call(url, args);
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
         private static List<Dictionary<string, string>> Rows(string xml) =>
             XDocument.Parse(xml).Root.Elements().Select(r => r.Elements().ToDictionary(c => c.Name.LocalName, c => c.Value)).ToList();
@@ -190,13 +185,7 @@ namespace CheckSheet.Tests
         public void TheButtonsGoWhereTheCodeSends()
         {
             var b = new Browser();
-            string Press(string url, string button)
-            {
-                b.Get(url);
-                b.Post(url, ("ctl00$MainContent$" + button, "x"));
-                Assert.Equal(HttpStatusCode.Found, b.Last.StatusCode);
-                return b.Last.Headers.Location.OriginalString;
-            }
+            string Press(string url, string button) => b.Press(url, "ctl00$MainContent$" + button);
             Assert.Equal("/checkinput/Machine_check_item", Press("checkinput/Machine_condition_check", "btninspection"));
             Assert.Equal("/Mainmenu", Press("checkinput/Machine_condition_check", "btnback"));
             Assert.Equal("/checkinput/Machine_check_item", Press("checkinput/Condition_check", "btninspection"));

@@ -18,15 +18,6 @@ namespace CheckSheet.Tests
             return browser;
         }
 
-        // Presses a button of the page at url; returns where the page redirects.
-        private static string Press(Browser browser, string url, string button)
-        {
-            browser.Get(url);
-            browser.Post(url, (button, "x"));
-            Assert.Equal(HttpStatusCode.Found, browser.Last.StatusCode);
-            return browser.Last.Headers.Location.OriginalString;
-        }
-
         private static string ChangePassword(string user, string current, string next)
         {
             var browser = new Browser();
@@ -84,14 +75,14 @@ namespace CheckSheet.Tests
         public void MenusRedirectToTheirPages()
         {
             var browser = Login("admin", "admin");
-            Assert.Equal("/checkinput/Machine_check_item?para=L1", Press(browser, "CheckItemSelect?para=L1", "btnmcc"));
-            Assert.Equal("/checkinput/Machine_condition_check?para=L1", Press(browser, "CheckItemSelect?para=L1", "btnback"));
-            Assert.Equal("/approve/Machine_inspection_result", Press(browser, "CheckItemResultSelect", "btnmcc"));
-            Assert.Equal("/setting/RegisterLine", Press(browser, "setting/Menusetting", "btnsetting1"));
-            Assert.Equal("/Mainmenu", Press(browser, "setting/Menusetting", "btnback"));
-            Assert.Equal("/setting/Menusetting", Press(browser, "setting/RegisterJig", "ctl00$MainContent$btnback"));
-            Assert.Equal("/Mainmenu", Press(browser, "CheckItemResultApprove", "ctl00$MainContent$btnback"));
-            Assert.Equal("/Default", Press(browser, "Mainmenu", "btnlogout"));
+            Assert.Equal("/checkinput/Machine_check_item?para=L1", browser.Press("CheckItemSelect?para=L1", "btnmcc"));
+            Assert.Equal("/checkinput/Machine_condition_check?para=L1", browser.Press("CheckItemSelect?para=L1", "btnback"));
+            Assert.Equal("/approve/Machine_inspection_result", browser.Press("CheckItemResultSelect", "btnmcc"));
+            Assert.Equal("/setting/RegisterLine", browser.Press("setting/Menusetting", "btnsetting1"));
+            Assert.Equal("/Mainmenu", browser.Press("setting/Menusetting", "btnback"));
+            Assert.Equal("/setting/Menusetting", browser.Press("setting/RegisterJig", "ctl00$MainContent$btnback"));
+            Assert.Equal("/Mainmenu", browser.Press("CheckItemResultApprove", "ctl00$MainContent$btnback"));
+            Assert.Equal("/Default", browser.Press("Mainmenu", "btnlogout"));
         }
 
         [Fact]

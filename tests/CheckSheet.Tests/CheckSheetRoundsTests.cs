@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -25,14 +26,8 @@ namespace CheckSheet.Tests
             return Lookup("linegroupid", "LineGroupMaster", "lamp='SHTLAMP'").Single();
         });
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
-        private static string Call(string url, object args)
-        {
-            var (status, body) = browser.Json(url, JsonSerializer.Serialize(args));
-            Assert.Equal(HttpStatusCode.OK, status);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private static string Call(string url, object args) => browser.Call(url, args);
 
         private static string[] Col(string xml, string col) => Regex.Matches(xml, "<" + col + ">(.*?)</" + col + ">").Select(m => m.Groups[1].Value).ToArray();
 

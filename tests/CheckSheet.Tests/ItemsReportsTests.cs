@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -17,14 +18,8 @@ namespace CheckSheet.Tests
     {
         private readonly Browser web = new Browser();
 
-        private string Call(string url, object args)
-        {
-            var (status, body) = web.Json(url, JsonSerializer.Serialize(args));
-            Assert.True(status == HttpStatusCode.OK, body);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private string Call(string url, object args) => web.Call(url, args);
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
         private static List<Dictionary<string, string>> Rows(string xml) =>
             XDocument.Parse(xml).Root.Elements().Select(r => r.Elements().ToDictionary(c => c.Name.LocalName, c => c.Value)).ToList();
@@ -111,13 +106,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void ItemPagesButtonsGoToTheEditPagesAndBack()
         {
-            string Press(string url, string button)
-            {
-                web.Get(url);
-                web.Post(url, ("ctl00$MainContent$" + button, "x"));
-                Assert.Equal(HttpStatusCode.Found, web.Last.StatusCode);
-                return web.Last.Headers.Location.OriginalString;
-            }
+            string Press(string url, string button) => web.Press(url, "ctl00$MainContent$" + button);
             Assert.EndsWith("setting/Machine_inspection_item_edit", Press("setting/RegisterEquipment_inspection_item", "btnaddmachine"));
             Assert.EndsWith("setting/XR_inspection_item_edit", Press("setting/RegisterEquipment_inspection_item", "btnaddxr"));
             Assert.EndsWith("setting/RegisterEquipment", Press("setting/RegisterEquipment_inspection_item", "btnback"));

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -16,17 +17,8 @@ namespace CheckSheet.Tests
         private static readonly Browser browser = new Browser();
         private static readonly string Today = DateTime.Now.ToString("yyyy-MM-dd");
 
-        private static string Call(string url, object args)
-        {
-            var (status, body) = browser.Json(url, JsonSerializer.Serialize(args));
-            Assert.Equal(HttpStatusCode.OK, status);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private static string Call(string url, object args) => browser.Call(url, args);
 
-        private static string B64(params string[] fields)
-        {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
-        }
 
         private static XElement[] Rows(string xml)
         {
@@ -151,15 +143,7 @@ namespace CheckSheet.Tests
         }
 
         // Presses a button of the page at url (with the page's hidden fields and extra form fields); returns where it redirects.
-        private static string Press(string url, string button, params (string, string)[] fields)
-        {
-            var b = new Browser();
-            b.Get(url);
-            Assert.Equal(HttpStatusCode.OK, b.Last.StatusCode);
-            b.Post(url, fields.Append((button, "x")).ToArray());
-            Assert.Equal(HttpStatusCode.Found, b.Last.StatusCode);
-            return b.Last.Headers.Location.OriginalString;
-        }
+        private static string Press(string url, string button, params (string, string)[] fields) => new Browser().Press(url, button, fields);
 
         [Fact]
         public void ButtonsLeadToThePagesTheCodeNames()

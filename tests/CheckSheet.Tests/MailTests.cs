@@ -8,6 +8,7 @@ using System.Threading;
 using System.Xml.Linq;
 using Microsoft.Data.Sqlite;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -17,17 +18,8 @@ namespace CheckSheet.Tests
     {
         private readonly Browser browser = new Browser();
 
-        private string Call(string page, string method, object args)
-        {
-            var (status, body) = browser.Json(page + ".aspx/" + method, JsonSerializer.Serialize(args));
-            Assert.Equal(HttpStatusCode.OK, status);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private string Call(string page, string method, object args) => browser.Call(page + ".aspx/" + method, args);
 
-        private static string B64(params string[] fields)
-        {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
-        }
 
         // The line ML-LINE, part ML-PN with the machine of the given name, and its level-2 approver ml2 (ml2@localhost).
         private XElement Equipment(string machine)

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -15,14 +16,8 @@ namespace CheckSheet.Tests
         private readonly Browser browser = new Browser();
 
         // Calls a page method of setting/ as the page's script does; returns its "d".
-        private string Call(string page, string method, object args)
-        {
-            var (status, body) = browser.Json("setting/" + page + ".aspx/" + method, JsonSerializer.Serialize(args));
-            Assert.Equal(HttpStatusCode.OK, status);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private string Call(string page, string method, object args) => browser.Call("setting/" + page + ".aspx/" + method, args);
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
         private static XElement[] Rows(string xml) => XElement.Parse(xml).Elements("Table").ToArray();
 
@@ -105,14 +100,7 @@ namespace CheckSheet.Tests
         }
 
         // Presses a server button of a setting page; returns where it redirects.
-        private string Press(string page, string button)
-        {
-            browser.Get("setting/" + page);
-            Assert.Equal(HttpStatusCode.OK, browser.Last.StatusCode);
-            browser.Post("setting/" + page, ("ctl00$MainContent$" + button, "x"));
-            Assert.Equal(HttpStatusCode.Found, browser.Last.StatusCode);
-            return browser.Last.Headers.Location.OriginalString;
-        }
+        private string Press(string page, string button) => browser.Press("setting/" + page, "ctl00$MainContent$" + button);
 
         [Fact]
         public void ThePagesButtonsLeadToTheirPages()

@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
+using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
@@ -21,14 +22,8 @@ namespace CheckSheet.Tests
         private readonly Browser browser = new Browser();
 
         // Calls a page method of setting/ and returns its answer (the "d").
-        private string Call(string method, object args)
-        {
-            var (status, body) = browser.Json("setting/" + method, JsonSerializer.Serialize(args));
-            Assert.Equal(HttpStatusCode.OK, status);
-            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
-        }
+        private string Call(string method, object args) => browser.Call("setting/" + method, args);
 
-        private static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
 
         private static string Col(string xml, string col) => Regex.Match(xml, "<" + col + ">(.*?)</" + col + ">").Groups[1].Value;
 

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -65,6 +67,9 @@ namespace CheckSheet.Tests
             throw new Exception("the sites did not start:\n" + log);
         }
 
+        // Base64 of the UTF-8 of the fields joined by '|': the pages' parahd.
+        public static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
+
         // Waits for a message that contains text to reach the mail stand-in; returns it.
         public static string WaitForMail(string text)
         {
@@ -118,6 +123,24 @@ namespace CheckSheet.Tests
                 form.Add(new KeyValuePair<string, string>(name, value));
             Last = Http.PostAsync(url, new FormUrlEncodedContent(form)).Result;
             return Html = Last.Content.ReadAsStringAsync().Result;
+        }
+
+        // Presses the button (its form name) of the page at url, with the given fields; returns where the page redirects.
+        public string Press(string url, string button, params (string, string)[] fields)
+        {
+            Get(url);
+            Assert.Equal(HttpStatusCode.OK, Last.StatusCode);
+            Post(url, fields.Append((button, "x")).ToArray());
+            Assert.Equal(HttpStatusCode.Found, Last.StatusCode);
+            return Last.Headers.Location.OriginalString;
+        }
+
+        // Calls a page method (url = 'Page.aspx/method') with args as JSON; returns its answer (the "d").
+        public string Call(string url, object args)
+        {
+            var (status, body) = Json(url, JsonSerializer.Serialize(args));
+            Assert.True(status == HttpStatusCode.OK, url + ": " + body);
+            return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
         }
 
         // POSTs JSON to a page method or API route; returns the status and the body.
