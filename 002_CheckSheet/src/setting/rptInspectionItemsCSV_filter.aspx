@@ -22,6 +22,8 @@
             window.open('rptInspectionItemsCSV?filter=' + encodeURIComponent(filter) + '&item=' + encodeURIComponent(txt_linename.value.trim() + '|' + txt_model.value.trim()));
             return false;
         }
+        // The line that RegisterCSV's report button passes (?lamp=&linename=&model=&partnumber=).
+        new URLSearchParams(location.search).forEach(function (v, k) { var e = document.getElementById('txt_' + k); if (e) e.value = v; });
         function clearall() {
             ['lamp', 'linename', 'linegroup', 'model', 'partnumber'].forEach(function (k) { document.getElementById('txt_' + k).value = ''; });
             return false;
