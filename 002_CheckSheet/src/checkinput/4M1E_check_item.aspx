@@ -22,6 +22,8 @@
     <script>
         var model, machine, page = 1;
         document.addEventListener('DOMContentLoaded', function () {
+            // CheckItemSelect passes the check-input context (para: part, model, inspector); the jig/4M1E pages read them from cookies.
+            var c = query('para') ? ctx() : {}; ['partnumber', 'model', 'empid'].forEach(function (k) { if (c[k]) document.cookie = k + '=' + encodeURIComponent(c[k]) + '; path=/'; });
             model = cookie('model'); machine = cookie('machineid');
             document.getElementById('lblmachine').textContent = 'Model ' + model + (machine ? ', machine ' + machine : '');
             load(0);

@@ -28,6 +28,8 @@
     <script>
         var pn, model, user, page = 1, jig = null, items = [], photo = '';
         document.addEventListener('DOMContentLoaded', function () {
+            // CheckItemSelect passes the check-input context (para: part, model, inspector); the jig/4M1E pages read them from cookies.
+            var c = query('para') ? ctx() : {}; ['partnumber', 'model', 'empid'].forEach(function (k) { if (c[k]) document.cookie = k + '=' + encodeURIComponent(c[k]) + '; path=/'; });
             pn = cookie('partnumber'); model = cookie('model'); user = cookie('empid') || cookie('userid');
             document.getElementById('txt_partnumber').textContent = pn;
             document.getElementById('txt_model').textContent = model;
