@@ -22,9 +22,6 @@ namespace CheckSheet.Tests
         private static string Call(string url, object args) => browser.Call(url, args);
 
 
-        private static List<Dictionary<string, string>> Rows(string xml) =>
-            XDocument.Parse(xml).Root.Elements().Select(r => r.Elements().ToDictionary(c => c.Name.LocalName, c => c.Value)).ToList();
-
         // A line "I1-<tag>" with its part number and one machine, and the machine's items (name, input type, min, max);
         // X-R items (input type "x") are saved through the X-R item edit page, n = 5.
         private class Equipment

@@ -21,9 +21,6 @@ namespace CheckSheet.Tests
         private string Call(string url, object args) => web.Call(url, args);
 
 
-        private static List<Dictionary<string, string>> Rows(string xml) =>
-            XDocument.Parse(xml).Root.Elements().Select(r => r.Elements().ToDictionary(c => c.Name.LocalName, c => c.Value)).ToList();
-
         private string Pick(string colid, string colname, string tbl, string where) =>
             Rows(Call("frmCallData.aspx/calldata", new { ctl = "", colid, colname, tbl, currentpage = "1", pagesize = "10", filter = "*" + where })).Single()["ValueID"];
 

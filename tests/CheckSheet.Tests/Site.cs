@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml.Linq;
 using Xunit;
 
 namespace CheckSheet.Tests
@@ -69,6 +70,10 @@ namespace CheckSheet.Tests
 
         // Base64 of the UTF-8 of the fields joined by '|': the pages' parahd.
         public static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
+
+        // The rows of a DataSet.GetXml() answer: one dictionary per row, column name -> text.
+        public static List<Dictionary<string, string>> Rows(string xml) =>
+            XDocument.Parse(xml).Root.Elements().Select(r => r.Elements().ToDictionary(c => c.Name.LocalName, c => c.Value)).ToList();
 
         // Waits for a message that contains text to reach the mail stand-in; returns it.
         public static string WaitForMail(string text)
