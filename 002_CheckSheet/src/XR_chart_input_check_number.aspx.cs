@@ -126,7 +126,7 @@ namespace CheckSheet
                 using (FcSql.Function db = new FcSql.Function())
                 {
                     double count = 0d;
-                    string sql = string.Format("select sum(x_sum) as x_sum_total,sum(r_sum) as r_sum_total,count(a.id) as counttime from XR_VAlue as a inner join (select max(n_readseq) as n_readseq,id from XR_VAlue group by id) as b on a.id=b.id and a.n_readseq=b.n_readseq\t Where   month(xr_date)=month(GETDATE()) and year(xr_date)=year(GETDATE()) and equid='{0}'", SqlText(pubequid));
+                    string sql = string.Format("select sum(x_sum) as x_sum_total,sum(r_sum) as r_sum_total,count(a.id) as counttime from XR_VAlue as a inner join (select max(n_readseq) as n_readseq,id from XR_VAlue group by id) as b on a.id=b.id and a.n_readseq=b.n_readseq\t Where   month(xr_date)=month(GETDATE()) and year(xr_date)=year(GETDATE()) and equid='{0}' and chart_type='{1}'", SqlText(pubequid), SqlText(point));
                     DataTable totals = db.SQL_DataTable(sql);
                     if (totals.Rows.Count > 0)
                     {

@@ -129,7 +129,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void XrReadingsSavedAndChartedGiveTheMeanTheRangeAndTheLimitsOfTheTableConstants()
         {
-            var e = Make("xr", ("I1 Bore", "x", "9.5", "10.5"));
+            var e = Make("xr", ("I1 Bore", "x", "9.5", "10.5"), ("I1 Shaft", "x", "49", "51"));
             string point = e.Items["I1 Bore"];
             string[][] samples = { new[] { "10.0", "10.2", "9.9", "10.1", "10.3" }, new[] { "9.8", "10.0", "10.4", "10.2", "10.1" } };
             string Check(string equid, string readings) => Call("checkinput/XR_chart_input_check_number.aspx/checkvalue_xrchart",
@@ -162,6 +162,12 @@ namespace CheckSheet.Tests
             r = Get("r").Split('|');
             Assert.Equal((R1(xbar + 0.577 * rbar) + "," + R1(xbar + 0.577 * rbar), R1(xbar - 0.577 * rbar) + "," + R1(xbar - 0.577 * rbar)), (x[1], x[3]));
             Assert.Equal((R1(2.114 * rbar) + "," + R1(2.114 * rbar), "0,0"), (r[1], r[3]));
+
+            // A second X-R item of the same machine is charted from its own readings only, not from the first item's.
+            point = e.Items["I1 Shaft"];
+            Assert.Equal("Y", Check(e.Equid, "49.9|50.1|50.0|50.2|49.8"));
+            Assert.Equal("", Chart(e.Equid));
+            Assert.Equal(("50", "0.4"), (Get("x").Split('|')[2], Get("r").Split('|')[2]));
         }
 
         [Fact]

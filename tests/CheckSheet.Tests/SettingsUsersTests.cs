@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -139,68 +138,28 @@ namespace CheckSheet.Tests
         }
 
         // Posting a file to an upload page saves it under Uploads with the page's prefix, then the import's Jet OLE DB
-        // connection throws (Mono has no OLE DB): the user gets an error page, and moments later the finalizer of that
-        // connection throws again on Mono's finalizer thread, which ends the FastCGI server and with it ./start.
-        // Because that takes the whole site down, this test runs its own ./start on ports of its own.
+        // connection throws (Mono has no OLE DB): the user gets an error page. Moments later the finalizer of that
+        // connection throws again on Mono's finalizer thread, which the start's Mono lets pass: both sites go on serving.
         [Fact]
-        public async Task AnUploadIsSavedUnderUploadsAndItsJetImportTakesTheSiteDown()
+        public async Task AnUploadIsSavedUnderUploadsAnswersItsJetErrorAndTheSitesGoOnServing()
         {
-            int port = Site.Port + 50;
-            string root = "http://127.0.0.1:" + port + "/", data = Path.Combine(Path.GetTempPath(), "checksheet-upload-" + Guid.NewGuid().ToString("N"));
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "start")))
-                repo = Path.GetDirectoryName(repo);
-            var info = new ProcessStartInfo("bash", "start") { WorkingDirectory = repo, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var (name, value) in new[] { ("PORT", port), ("FASTCGI_PORT", port + 1), ("SQL_PORT", port + 2), ("SMTP_PORT", port + 3) })
-                info.Environment[name] = value.ToString();
-            info.Environment["DATA_DIR"] = data;
-            info.Environment["NO_BUILD"] = "1";
-            using var start = Process.Start(info);
-            start.BeginOutputReadLine();
-            start.BeginErrorReadLine();
-            try
-            {
-                var user = new Browser();
-                bool Up() { try { return user.Http.GetAsync(root + "Default.aspx").Result.StatusCode == HttpStatusCode.OK; } catch (AggregateException) { return false; } }
-                for (int i = 0; i < 120 && !Up(); i++)
-                    Thread.Sleep(1000);
-                Assert.True(Up(), "the upload test's site did not start");
+            var user = new Browser();
+            string page = "setting/Upload_machine_CSV";
+            string html = user.Get(page);
+            Assert.Contains("enctype=\"multipart/form-data\"", html);
+            var form = new MultipartFormDataContent();
+            form.Add(new StringContent(Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value), "__VIEWSTATE");
+            form.Add(new ByteArrayContent(Encoding.UTF8.GetBytes("SA upload")), "AsyncFileUpload2", "machines.xls");
+            var answer = await user.Http.PostAsync(page, form);
+            Assert.Equal(HttpStatusCode.InternalServerError, answer.StatusCode);
+            Assert.Contains("OleDb is not implemented", await answer.Content.ReadAsStringAsync());
+            string saved = Assert.Single(Directory.GetFiles(Path.Combine(Site.Data, "CheckSheet", "Uploads")));
+            Assert.Matches("^machine_[0-9]{14}$", Path.GetFileName(saved));
+            Assert.Equal("SA upload", File.ReadAllText(saved));
 
-                string page = root + "setting/Upload_machine_CSV";
-                string html = user.Get(page);
-                Assert.Contains("enctype=\"multipart/form-data\"", html);
-                var form = new MultipartFormDataContent();
-                form.Add(new StringContent(Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value), "__VIEWSTATE");
-                form.Add(new ByteArrayContent(Encoding.UTF8.GetBytes("SA upload")), "AsyncFileUpload2", "machines.xls");
-                var answer = await user.Http.PostAsync(page, form);
-                // The error page, unless the finalizer's throw has already ended the server (nginx then answers 502).
-                if (answer.StatusCode != HttpStatusCode.BadGateway)
-                {
-                    Assert.Equal(HttpStatusCode.InternalServerError, answer.StatusCode);
-                    Assert.Contains("OleDb is not implemented", await answer.Content.ReadAsStringAsync());
-                }
-                string saved = Assert.Single(Directory.GetFiles(Path.Combine(data, "CheckSheet", "Uploads")));
-                Assert.Matches("^machine_[0-9]{14}$", Path.GetFileName(saved));
-                Assert.Equal("SA upload", File.ReadAllText(saved));
-
-                // Requests go on until a garbage collection runs the connection's finalizer; then the start ends.
-                for (int i = 0; i < 240 && !start.HasExited; i++)
-                {
-                    Up();
-                    start.WaitForExit(250);
-                }
-                Assert.True(start.HasExited, "the site survived the upload");
-                Assert.False(Up());
-            }
-            finally
-            {
-                if (!start.HasExited)
-                {
-                    Process.Start("kill", "-TERM " + start.Id).WaitForExit();
-                    start.WaitForExit(20000);
-                }
-                Directory.Delete(data, true);
-            }
+            // Requests go on for a minute, while garbage collections run the connection's finalizer.
+            for (int i = 0; i < 240; i++, Thread.Sleep(250))
+                Assert.Equal(HttpStatusCode.OK, (await user.Http.GetAsync(i % 2 == 0 ? "Default.aspx" : "Alpha/MngInfo.aspx")).StatusCode);
         }
     }
 }

@@ -219,7 +219,7 @@ function apnext() {
 // <Kind>_inspection_csv_download: lookups for its filter; the date buttons open the date boxes' pickers.
 function apmachine(btn) {
     var lg = apel('txt_linegroup').value;
-    return lookup(btn, 'machinename', 'machineid', 'MachineMaster', lg ? " and machineid in (select machineid from EquipmentList where linegroupid='" + apq(lg) + "')" : '');
+    return lookup(btn, 'machinename', 'machineid', 'MachineMaster', lg ? " and machineid in (select machineid from EquipmentList where linegroupid='" + apq(lg) + "')" : '', function (r) { apel('txt_MachineName').value = r.ValueID; });
 }
 function appart(btn) {
     var lg = apel('txt_linegroup').value;
