@@ -18,7 +18,8 @@ namespace CheckSheet.Tests
     {
         private const string Lamp = "AB lamp", Line = "AB line", Model = "ABMODEL", Part = "AB-PN1", Inspector = "AB-insp";
         private static readonly Browser B = new Browser();
-        private static readonly DateTime Day = DateTime.Now.Hour < 8 ? DateTime.Now.AddDays(-1) : DateTime.Now;
+        // The sites' clock reads noon of today (Site), so records saved now count for today.
+        private static readonly DateTime Day = DateTime.UtcNow.Date;
         private static readonly object Once = new object();
         private static bool ready;
 

@@ -19,8 +19,8 @@ namespace CheckSheet.Tests
 
         private static string Call(string url, object args) => B.Call(url, args);
 
-        // The inspection day of records saved now (before 08:00 they count for the day before).
-        private static DateTime Day => DateTime.Now.AddHours(-8).Date;
+        // The inspection day of records saved now: the sites' clock reads noon of today (Site).
+        private static DateTime Day => DateTime.UtcNow.Date;
 
 
         private static string[] Col(string xml, string col) => Regex.Matches(xml, "<" + col + ">(.*?)</" + col + ">").Select(m => m.Groups[1].Value).ToArray();
