@@ -84,8 +84,13 @@ namespace CheckSheet
                             Response.Cookies["linegroupid"].Value = tbl.Rows[0]["linegroupid"].ToString();
                             Response.Cookies["linename"].Value = tbl.Rows[0]["linename"].ToString();
                             Response.Cookies["partnumber"].Value = tbl.Rows[0]["partnumber"].ToString();
+                            // Who is signed in, as the page methods read it: the cookies above only show it.
+                            Session["userid"] = tbl.Rows[0]["usercode"].ToString();
+                            Session["position"] = tbl.Rows[0]["approve_position"].ToString();
 
-                            Response.Redirect("Mainmenu");
+                            // Back to the page that sent here for the login (an approval mail's link), if on this site.
+                            string back = Request.QueryString["ReturnUrl"] ?? string.Empty;
+                            Response.Redirect(back.StartsWith("/") && !back.StartsWith("//") && !back.StartsWith("/\\") ? back : "Mainmenu");
 
 
 

@@ -62,13 +62,14 @@ namespace FcSql
 				var connectionString = ConfigurationManager.ConnectionStrings["ConnectionStringMaster"].ConnectionString;
 				oleconn = new SqlConnection(connectionString);
 			}
-            public string ExecSQLStatement(string sqlString)
+            public string ExecSQLStatement(string sqlString, params SqlParameter[] parameters)
 			{
 				string pResult = string.Empty;
 				Connect();
 				try
 				{
 					olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+					olecomm.Parameters.AddRange(parameters);
 					oleconn.Open();
 					olecomm.ExecuteNonQuery();
 				}
@@ -80,12 +81,13 @@ namespace FcSql
 				olecomm.Dispose();
 				return pResult;
 			}
-			public DataSet SQL_DataSet(string sqlString)
+			public DataSet SQL_DataSet(string sqlString, params SqlParameter[] parameters)
 			{
 				Connect();
 				try
 				{
 					olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+					olecomm.Parameters.AddRange(parameters);
 					oleda = new SqlDataAdapter(olecomm);
 					ds = new DataSet();
 					try
@@ -104,7 +106,7 @@ namespace FcSql
 				oleda.Dispose();
 				return ds;
 			}
-			public DataTable SQL_DataTable(string sqlString)
+			public DataTable SQL_DataTable(string sqlString, params SqlParameter[] parameters)
 			{
 				Connect();
 				if (sqlString.Length > 0)
@@ -112,6 +114,7 @@ namespace FcSql
 					try
 					{
 						olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+						olecomm.Parameters.AddRange(parameters);
 						oleda = new SqlDataAdapter(olecomm);
 						dt = new DataTable();
 						oleda.Fill(dt);
@@ -125,7 +128,7 @@ namespace FcSql
 				}
 				return dt;
 			}
-			public DataTable SQL_DataReader(string sqlString)
+			public DataTable SQL_DataReader(string sqlString, params SqlParameter[] parameters)
 			{
 				Connect();
 				try
@@ -136,6 +139,7 @@ namespace FcSql
 						oleconn.Open();
 					}
 					olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+					olecomm.Parameters.AddRange(parameters);
 					oledr = olecomm.ExecuteReader();
 					if (oledr.HasRows)
 					{

@@ -25,22 +25,28 @@ namespace CheckSheet.Tests
         private static readonly string data = Path.Combine(Path.GetTempPath(), "checksheet-tests-" + Guid.NewGuid().ToString("N"));
         // The start's DATA_DIR: the SQL Server stand-in's database files, the mail.
         public static string Data => data;
+        private readonly string dataDir;
 
-        public Site()
+        public Site() : this(Port, data, 12) { }
+
+        // A start on port (and the next three) with its own data folder, its clock at hour:00 of the date Clock gives.
+        protected Site(int port, string dataDir, int hour)
         {
+            this.dataDir = dataDir;
+            string root = "http://127.0.0.1:" + port + "/";
             string repo = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "start")))
                 repo = Path.GetDirectoryName(repo);
             var info = new ProcessStartInfo("bash", "start") { WorkingDirectory = repo, RedirectStandardOutput = true, RedirectStandardError = true };
-            info.Environment["PORT"] = Port.ToString();
-            info.Environment["FASTCGI_PORT"] = (Port + 1).ToString();
-            info.Environment["SQL_PORT"] = (Port + 2).ToString();
-            info.Environment["SMTP_PORT"] = (Port + 3).ToString();
-            info.Environment["DATA_DIR"] = data;
+            info.Environment["PORT"] = port.ToString();
+            info.Environment["FASTCGI_PORT"] = (port + 1).ToString();
+            info.Environment["SQL_PORT"] = (port + 2).ToString();
+            info.Environment["SMTP_PORT"] = (port + 3).ToString();
+            info.Environment["DATA_DIR"] = dataDir;
             info.Environment["NO_BUILD"] = "1";
-            // The sites' clock reads noon of today's date, whatever the hour: the code dates what is entered before
-            // 08:00 as the previous day's night shift, while its lists read the calendar day.
-            int hours = 12 - DateTime.UtcNow.Hour;
+            // The sites' clock reads noon of today's date, whatever the hour: what is entered before 08:00 counts
+            // for the previous day's night shift, while the lists read the calendar day.
+            int hours = Offset(hour);
             info.Environment["TZ"] = "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours);
             start = Process.Start(info);
             var log = new StringBuilder();
@@ -53,11 +59,11 @@ namespace CheckSheet.Tests
             {
                 try
                 {
-                    if (http.GetAsync(Root + "Default.aspx").Result.StatusCode == HttpStatusCode.OK
-                        && http.GetAsync(Root + "Alpha/MngInfo.aspx").Result.StatusCode == HttpStatusCode.OK)
+                    if (http.GetAsync(root + "Default.aspx").Result.StatusCode == HttpStatusCode.OK
+                        && http.GetAsync(root + "Alpha/MngInfo.aspx").Result.StatusCode == HttpStatusCode.OK)
                     {
-                        new Browser().Json("setting/Setup.aspx/save", "{\"docno\":\"\",\"hostip\":\"http://127.0.0.1:" + Port + "\",\"smtp\":\"127.0.0.1\","
-                            + "\"email\":\"checksheet@localhost\",\"password\":\"\",\"port\":\"" + (Port + 3) + "\"}");
+                        new Browser(root).Json("setting/Setup.aspx/save", "{\"docno\":\"\",\"hostip\":\"http://127.0.0.1:" + port + "\",\"smtp\":\"127.0.0.1\","
+                            + "\"email\":\"checksheet@localhost\",\"password\":\"\",\"port\":\"" + (port + 3) + "\"}");
                         return;
                     }
                 }
@@ -67,6 +73,16 @@ namespace CheckSheet.Tests
             Dispose();
             throw new Exception("the sites did not start:\n" + log);
         }
+
+        // The hours from UTC of a zone whose clock now reads hour:00 to hour:59 (Etc/GMT zones reach -12 to +14).
+        private static int Offset(int hour)
+        {
+            int hours = ((hour - DateTime.UtcNow.Hour) % 24 + 24) % 24;
+            return hours > 14 ? hours - 24 : hours;
+        }
+
+        // The date on the clock of a site started at hour.
+        public static DateTime Clock(int hour) => DateTime.UtcNow.AddHours(Offset(hour)).Date;
 
         // Base64 of the UTF-8 of the fields joined by '|': the pages' parahd.
         public static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
@@ -92,12 +108,25 @@ namespace CheckSheet.Tests
         {
             Process.Start("kill", "-TERM " + start.Id).WaitForExit();
             start.WaitForExit(20000);
-            Directory.Delete(data, true);
+            Directory.Delete(dataDir, true);
         }
     }
 
     [CollectionDefinition("site")]
     public class SiteCollection : ICollectionFixture<Site> { }
+
+    // A second start (TEST_PORT + 10 and the next three), its clock at 03:00: the night shift after midnight.
+    public class NightSite : Site
+    {
+        public static new readonly string Root = "http://127.0.0.1:" + (Port + 10) + "/";
+        // The calendar date on the night site's clock; its shift began at 08:00 of the day before.
+        public static DateTime Today => Clock(3);
+
+        public NightSite() : base(Port + 10, Path.Combine(Path.GetTempPath(), "checksheet-night-" + Guid.NewGuid().ToString("N")), 3) { }
+    }
+
+    [CollectionDefinition("night")]
+    public class NightCollection : ICollectionFixture<NightSite> { }
 
     // A browser: cookies, no automatic redirects, and WebForms postbacks with the page's hidden fields.
     public class Browser
@@ -107,9 +136,18 @@ namespace CheckSheet.Tests
         public HttpResponseMessage Last;
         public string Html;
 
-        public Browser()
+        public Browser(string root = null)
         {
-            Http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(Site.Root) };
+            Http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(root ?? Site.Root) };
+        }
+
+        // A browser signed in to CheckSheet (the login page) as user.
+        public static Browser Login(string user, string password, string root = null)
+        {
+            var browser = new Browser(root);
+            browser.Get("Default");
+            browser.Post("Default", ("txtUserName", user), ("txtPassword", password), ("btnOK", "Login"));
+            return browser;
         }
 
         public string Get(string url)
@@ -157,7 +195,7 @@ namespace CheckSheet.Tests
 
         public string Cookie(string name)
         {
-            return Cookies.GetCookies(new Uri(Site.Root))[name]?.Value;
+            return Cookies.GetCookies(Http.BaseAddress)[name]?.Value;
         }
     }
 }

@@ -9,7 +9,9 @@ namespace CheckSheet.approve
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-
+            // The approve pages' methods act for the signed-in user (Session["userid"]): sign in first, then come back.
+            if (Session["userid"] == null)
+                Response.Redirect("~/Default.aspx?ReturnUrl=" + HttpUtility.UrlEncode(Request.RawUrl));
         }
 
     }
