@@ -10,14 +10,18 @@ using static CheckSheet.Tests.Site;
 namespace CheckSheet.Tests
 {
     // The approve pages of the four kinds: the month result (opened from the approval mail's ?user), the plan of
-    // days off and the CSV download; data entered through the settings' and check input's page methods.
+    // days off and the CSV download; data entered through the settings' and check input's page methods. The approve
+    // pages ask for the login; their methods act for the signed-in user.
     [Collection("site")]
     public class ApproveResultTests
     {
-        private static readonly Browser B = new Browser();
+        private static readonly Browser B = Browser.Login("admin", "admin");
         private static readonly Lazy<(string Lg, string MachineId, string User1Id, string ItemId)> Data = new Lazy<(string, string, string, string)>(Setup);
 
         private static string Call(string url, object args) => B.Call(url, args);
+
+        // A browser signed in as the approver AAu<n>.
+        private static Browser As(string n) => Browser.Login("AAu" + n, "p");
 
         // The inspection day of records saved now: the sites' clock reads noon of today (Site).
         private static DateTime Day => DateTime.UtcNow.Date;
@@ -32,17 +36,19 @@ namespace CheckSheet.Tests
             return (Col(xml, "ValueID").First(), Col(xml, "ValueName").First());
         }
 
-        // Two approvers of Machine checks (levels 1 and 2), a line with one machine and its item, and today's records OK (of the item) and NG.
+        // Two approvers of Machine checks (levels 1 and 2), a line with one machine and its item, and today's records OK (of the item) and NG;
+        // a machine of another part of the line; a jig record; a 4M1E approver and today's change points OK and NG, sent for approval.
         private static (string, string, string, string) Setup()
         {
-            foreach (var (n, pos) in new[] { ("1", "Leader"), ("2", "Manager"), ("3", "Jig leader") })
+            foreach (var (n, pos) in new[] { ("1", "Leader"), ("2", "Manager"), ("3", "Jig leader"), ("4", "4M1E leader") })
                 Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = "AAu" + n, password = "p", repassword = "p", name = "AA" + n, surname = "Approver",
                     position = pos, email = "aau" + n + "@localhost", code = "AAU" + n, useridcreate = "admin", type = "0", admintype = "N" }));
             Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "admin", "") }));
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "AAMachine", "admin", "") }));
+            Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN2", "AAMachine2", "admin", "") }));
             var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", " and model='AAModel'");
-            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "'");
-            foreach (var (n, type, level, auth) in new[] { ("1", "1", "1", "Check"), ("2", "1", "2", "Approve"), ("3", "3", "1", "Check") })
+            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "' and partnumber='AAPN'");
+            foreach (var (n, type, level, auth) in new[] { ("1", "1", "1", "Check"), ("2", "1", "2", "Approve"), ("3", "3", "1", "Check"), ("4", "4", "1", "Check") })
                 Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64(type, level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
             Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(lg, machineid, "AAPN", "AA oil level", "1", "Operator", "1", "Daily", "Look",
                 "1", "", "", "", "", "", "", "admin", "", "", "", "1") }));
@@ -52,56 +58,98 @@ namespace CheckSheet.Tests
             // a jig record (type 3) of the machine's item, through a round check sheet
             Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/savedetail", new { parahd = B64(item, "1", "AAinspector", "OK", "Day", "AALOT", "") }));
             Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/saveall", new { parahd = B64(item, "AA jig notice", "AAinspector", "") }));
+            foreach (var (no, result) in new[] { ("AA4A", "OK"), ("AA4B", "NG") })
+                foreach (var method in new[] { "save", "saverequest" })
+                    Assert.Equal("", Call("checkinput/4M1E_input_check.aspx/" + method, new { parahd = B64("", "AAPN", no, "AA change " + no, "AA supplier", "AAinspector", result, "checked",
+                        "", "", "AA notice", "AAinspector", "", "AALOT", "10", "0", machineid) }));
             return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1, item);
         }
 
         [Fact]
-        public void TheMailLinkOpensTheResultPageAndItsFilterShowsTheMonthToTheApprover()
+        public void TheMailLinkSignsInFirstThenTheResultPageShowsTheMonthToTheSignedInApprover()
         {
             var (lg, machineid, user1, _) = Data.Value;
             var now = Day;
             // the link as clsControlUI builds it: approve_userid (Users.userid)|name|position|linegroup|linename|partnumber|MM|yyyy|
-            string user = B64(user1, "AA1 Approver", "Leader", lg, "AALine", "AAPN", now.ToString("MM"), now.ToString("yyyy"), "");
-            string html = B.Get("approve/Machine_inspection_result?user=" + user);
-            Assert.Equal(HttpStatusCode.OK, B.Last.StatusCode);
+            string link = "approve/Machine_inspection_result?user=" + B64(user1, "AA1 Approver", "Leader", lg, "AALine", "AAPN", now.ToString("MM"), now.ToString("yyyy"), "");
+            var a1 = new Browser();
+            a1.Get(link);
+            Assert.Equal(HttpStatusCode.Found, a1.Last.StatusCode);
+            string login = a1.Last.Headers.Location.OriginalString;
+            Assert.StartsWith("/Default.aspx?ReturnUrl=", login);
+            a1.Get(login);
+            a1.Post(login, ("txtUserName", "AAu1"), ("txtPassword", "p"), ("btnOK", "Login"));
+            Assert.Equal(HttpStatusCode.Found, a1.Last.StatusCode);
+            Assert.Equal("/" + link, Uri.UnescapeDataString(a1.Last.Headers.Location.OriginalString));
+            string html = a1.Get(link);
+            Assert.Equal(HttpStatusCode.OK, a1.Last.StatusCode);
             Assert.Contains("apresult('Machine')", html);
             Assert.Contains("id=\"txt_line\"", html);
             Assert.Contains("<option selected=\"selected\" value=\"" + DateTime.Now.Month + "\">", html);
+            Assert.Equal("AAU1", a1.Cookie("userid"));
 
-            // the script turns the link's Users.userid into the usercode the page methods take
-            Assert.Equal(("AAU1", user1), Row("Users", "usercode", "userid", " and userid='" + user1 + "'"));
             Assert.Equal(("AALamp", "AAModel"), Row("LineGroupMaster", "lamp", "model", " and linegroupid='" + lg + "'"));
-            string Month(string usercode) => Call("approve/Machine_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", now.Month.ToString(), now.Year.ToString(), machineid, usercode) });
-            Assert.Equal(new[] { now.Day.ToString(), now.Day.ToString() }, Col(Month("AAU1"), "daytocheck"));
-            Assert.Equal(new[] { "NG", "OK" }, Col(Month("AAU1"), "resultstatus").OrderBy(s => s));
-            Assert.Empty(Col(Month("AAU2"), "daytocheck"));   // level 2 sees the month once it is checked
-            Assert.Equal(new[] { "AAMachine" }, Col(Call("approve/Machine_inspection_result.aspx/GetMachineMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN" }), "machinename"));
-            Assert.Equal(new[] { lg }, Col(Call("approve/Machine_inspection_result.aspx/Get_linggroupid", new { lamp = "AALamp", model = "AAModel", linename = "AALine" }), "linegroupid"));
+            // the month as the signed-in user's level shows it, whatever user the parameters name
+            string Month(Browser b, string usercode) => b.Call("approve/Machine_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", now.Month.ToString(), now.Year.ToString(), machineid, usercode) });
+            Assert.Equal(new[] { now.Day.ToString(), now.Day.ToString() }, Col(Month(a1, "AAU1"), "daytocheck"));
+            Assert.Equal(new[] { "NG", "OK" }, Col(Month(a1, "AAU1"), "resultstatus").OrderBy(s => s));
+            Assert.Equal(2, Col(Month(a1, "AAU2"), "daytocheck").Length);
+            var a2 = As("2");
+            Assert.Empty(Col(Month(a2, "AAU2"), "daytocheck"));   // level 2 sees the month once it is checked
+            Assert.Empty(Col(Month(a2, "AAU1"), "daytocheck"));
+            Assert.Empty(Col(Month(new Browser(), "AAU1"), "daytocheck"));   // signed out: no approver
+            Assert.Equal(new[] { "AAMachine" }, Col(a1.Call("approve/Machine_inspection_result.aspx/GetMachineMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN" }), "machinename"));
+            Assert.Equal(new[] { lg }, Col(a1.Call("approve/Machine_inspection_result.aspx/Get_linggroupid", new { lamp = "AALamp", model = "AAModel", linename = "AALine" }), "linegroupid"));
+        }
+
+        [Fact]
+        public void TheMachineListOfEachKindsResultHoldsThePartsMachinesOnly()
+        {
+            var (lg, _, _, _) = Data.Value;
+            foreach (var kind in new[] { "Machine", "XR", "Jig", "4m1e" })
+                foreach (var (pn, machine) in new[] { ("AAPN", "AAMachine"), ("AAPN2", "AAMachine2") })
+                    Assert.Equal(new[] { machine }, Col(Call("approve/" + kind + "_inspection_result.aspx/GetMachineMaster", new { currentpage = "1", linegroup = lg, partnumber = pn }), "machinename"));
+        }
+
+        [Fact]
+        public void The4M1EResultShowsTheChangePointsOKAndNGToTheSignedInApprover()
+        {
+            var (lg, machineid, _, _) = Data.Value;
+            string month = As("4").Call("approve/4m1e_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", Day.Month.ToString(), Day.Year.ToString(), machineid, "AAU4") });
+            Assert.Equal(new[] { "NG", "OK" }, Col(month, "resultstatus").OrderBy(s => s));
+            Assert.Equal(new[] { Day.Day.ToString(), Day.Day.ToString() }, Col(month, "daytocheck"));
+            Assert.Empty(Col(As("1").Call("approve/4m1e_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", Day.Month.ToString(), Day.Year.ToString(), machineid, "AAU4") }), "daytocheck"));
         }
 
         [Fact]
         public void TheSubResultShowsOneItemOfTheMachineAcrossTheMonth()
         {
             var (lg, _, _, item) = Data.Value;
-            string items = Call("approve/Machine_inspection_sub_result.aspx/GetInspectionMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN", machinename = "AAMachine" });
+            var a1 = As("1");
+            string items = a1.Call("approve/Machine_inspection_sub_result.aspx/GetInspectionMaster", new { currentpage = "1", linegroup = lg, partnumber = "AAPN", machinename = "AAMachine" });
             Assert.Equal(new[] { item }, Col(items, "inspectid"));
             Assert.Equal(new[] { "AA oil level" }, Col(items, "itemname"));
-            string month = Call("approve/Machine_inspection_sub_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", Day.Month.ToString(), Day.Year.ToString(), "AAMachine", item, "AAU1") });
-            Assert.Equal(new[] { Day.Day.ToString() }, Col(month, "daytocheck"));
-            Assert.Equal(new[] { "OK" }, Col(month, "resultstatus"));
+            string Month(Browser b) => b.Call("approve/Machine_inspection_sub_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", Day.Month.ToString(), Day.Year.ToString(), "AAMachine", item, "AAU1") });
+            Assert.Equal(new[] { Day.Day.ToString() }, Col(Month(a1), "daytocheck"));
+            Assert.Equal(new[] { "OK" }, Col(Month(a1), "resultstatus"));
+            Assert.Empty(Col(Month(As("2")), "daytocheck"));   // the signed-in level 2, not the AAU1 of the parameters
         }
 
         [Fact]
         public void TheJigResultTakesThePartNumberFirstAndItsSubResultListsTheRecords()
         {
             var (lg, _, _, _) = Data.Value;
+            var a3 = As("3");
             string m = Day.Month.ToString(), y = Day.Year.ToString();
-            string month = Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64("AAPN", lg, m, y, "", "AAU3") });
+            string month = a3.Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64("AAPN", lg, m, y, "", "AAU3") });
             Assert.Equal(new[] { Day.Day.ToString() }, Col(month, "daytocheck"));
-            Assert.Empty(Col(Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", m, y, "", "AAU3") }), "daytocheck"));
-            string rows = Call("approve/Jig_inspection_sub_result.aspx/getinspection", new { parahd = "", currentpage = "1", linegroup = lg, partnumber = "AAPN", machinename = "AAMachine", month = m, year = y, userid = "AAU3" });
-            Assert.Equal(new[] { "AA oil level" }, Col(rows, "itemname"));
-            Assert.Equal(new[] { "AA jig notice" }, Col(rows, "notice"));
+            Assert.Empty(Col(a3.Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", m, y, "", "AAU3") }), "daytocheck"));
+            Assert.Empty(Col(As("1").Call("approve/Jig_inspection_result.aspx/getinspection", new { parahd = B64("AAPN", lg, m, y, "", "AAU3") }), "daytocheck"));
+            var rows = Rows(a3.Call("approve/Jig_inspection_sub_result.aspx/getinspection", new { parahd = "", currentpage = "1", linegroup = lg, partnumber = "AAPN", machinename = "AAMachine", month = m, year = y, userid = "AAU3" }));
+            Assert.Equal(new[] { "AA oil level" }, rows.Select(r => r["itemname"]));
+            Assert.Equal(new[] { "AA jig notice" }, rows.Select(r => r["notice"]));
+            Assert.Equal(new[] { "AA jig notice" }, rows.Select(r => r["noticeshort"]));
+            Assert.Equal(new[] { Day.ToString("dd/MM/yy") }, rows.Select(r => r["recdate"]));
         }
 
         // Presses a button of a content page of the approve master; returns where it redirects.

@@ -12,7 +12,7 @@ using static CheckSheet.Tests.Site;
 
 namespace CheckSheet.Tests
 {
-    // Mail through the mail stand-in: the equipment-deletion request, its approval link, and a failed send.
+    // Mail through the mail stand-in: the equipment-deletion request, its approval link (signed in first), and a failed send.
     [Collection("site")]
     public class MailTests
     {
@@ -47,7 +47,7 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
-        public void TheDeletionRequestMailsTheLevel2ApproverAndTheMailLinkDeletesTheMachine()
+        public void TheDeletionRequestMailsTheLevel2ApproverAndTheMailLinkSignsInThenDeletesTheMachine()
         {
             var row = Equipment("ML-PRESS");
             Assert.Equal("", RequestDeletion(row, "worn out ML-1"));
@@ -56,9 +56,34 @@ namespace CheckSheet.Tests
             Assert.Contains("Machine name : ML-PRESS", mail);
             string link = Regex.Match(mail, "href='(http://[^']*/approve/Confirm_delete_equ\\?user=([^']*))'").Groups[1].Value;
             Assert.StartsWith(Site.Root + "approve/Confirm_delete_equ?user=", link);
-            Assert.Contains("confirmdelete", browser.Get(link));
-            Assert.Equal("", Call("approve/Confirm_delete_equ", "confirmdelete", new { parahd = WebUtility.UrlDecode(link.Split("user=")[1]) }));
+            // signed out, the link goes to the login, which comes back to it
+            var approver = new Browser();
+            approver.Get(link);
+            Assert.Equal(HttpStatusCode.Found, approver.Last.StatusCode);
+            string login = approver.Last.Headers.Location.OriginalString;
+            approver.Get(login);
+            approver.Post(login, ("txtUserName", "ml2"), ("txtPassword", "p"), ("btnOK", "Login"));
+            Assert.Equal(link, Site.Root.TrimEnd('/') + Uri.UnescapeDataString(approver.Last.Headers.Location.OriginalString));
+            Assert.Contains("confirmdelete", approver.Get(link));
+            Assert.Equal("", approver.Call("approve/Confirm_delete_equ.aspx/confirmdelete", new { parahd = WebUtility.UrlDecode(link.Split("user=")[1]) }));
             Assert.Null(Listed("ML-PRESS"));
+            Assert.Equal("Mail Approver", UpdatedBy(row));
+        }
+
+        [Fact]
+        public void TheLinksDeletionIsRecordedUnderTheSignedInUserAndALinkCutShortFails()
+        {
+            var row = Equipment("ML-LATHE");
+            Assert.Equal("", RequestDeletion(row, "replaced ML-3"));
+            string user = WebUtility.UrlDecode(Regex.Match(Site.WaitForMail("replaced ML-3"), "Confirm_delete_equ\\?user=([^']*)'").Groups[1].Value);
+            string[] fields = Encoding.UTF8.GetString(Convert.FromBase64String(user)).Split('|');
+            var admin = Browser.Login("admin", "admin");
+            var (status, _) = admin.Json("approve/Confirm_delete_equ.aspx/confirmdelete", JsonSerializer.Serialize(new { parahd = B64(fields[0], fields[1]) }));
+            Assert.Equal(HttpStatusCode.InternalServerError, status);   // not "deleted"
+            Assert.NotNull(Listed("ML-LATHE"));
+            Assert.Equal("", admin.Call("approve/Confirm_delete_equ.aspx/confirmdelete", new { parahd = user }));
+            Assert.Null(Listed("ML-LATHE"));
+            Assert.Equal("System Administrator", UpdatedBy(row));   // who deleted it, not the approver the link names
         }
 
         [Fact]
@@ -82,6 +107,20 @@ namespace CheckSheet.Tests
                 Call("setting/Setup", "save", new { docno = "", hostip = f[1], smtp = f[2], email = f[3], password = f[4], port = f[5] });
             }
             Assert.Equal(setup, Call("setting/Setup", "getdata", new { }));
+        }
+
+        // update_user of the equipment's machine, as the deletion records it.
+        private static string UpdatedBy(XElement row)
+        {
+            using var db = new SqliteConnection("Data Source=" + Site.Data + "/CheckSheet.db;Mode=ReadOnly");
+            db.Open();
+            using var read = db.CreateCommand();
+            read.CommandText = "select machineid, update_user from MachineMaster";
+            using var r = read.ExecuteReader();
+            while (r.Read())
+                if (r.GetString(0) == row.Element("machineid").Value)
+                    return r.GetString(1);
+            return null;
         }
 
         private static int Logged()

@@ -1,6 +1,7 @@
 // The approve pages of the four kinds (month result, one item's month, plan, CSV download): the filter kept in
 // cookies between them (linegroupid, linename, partnumber as the login sets them; lamp, model, checkmonth,
-// checkyear, machinename, machineid), and the approval mail's ?user, which signs the page in as that approver.
+// checkyear, machinename, machineid), and the approval mail's ?user, which gives the line, part and month (the page acts
+// for the signed-in user: the master sends to the login first).
 var apkinds = {
     Machine: { result: 'Machine_inspection_result', sub: 'Machine_inspection_sub_result' },
     XR: { result: 'XR_inspection_result', sub: 'XR_inspection_sub_result' },
@@ -22,24 +23,19 @@ function aprow(tbl, colid, colname, where, done) {
         function (xml) { done(xmlrows(xml)[0]); });
 }
 
-// Reads ?user=<Base64 "approve_userid|name|position|linegroup|linename|partnumber|MM|yyyy|"> into the cookies
-// (the approver's Users.userid becomes the usercode the page methods take), then calls done.
+// Reads the line, part and month of ?user=<Base64 "approve_userid|name|position|linegroup|linename|partnumber|MM|yyyy|">
+// into the cookies (the user's are the login's), then calls done.
 function apinit(done) {
     var m = location.search.match(/[?&]user=([^&]*)/);
     if (!m) return done();
     var f;
     try { f = decodeURIComponent(escape(atob(decodeURIComponent(m[1]).replace(/ /g, '+')))).split('|'); } catch (e) { return done(); }
-    apsetcookie('fullname', f[1]); apsetcookie('position', f[2]);
     apsetcookie('linegroupid', f[3]); apsetcookie('linename', f[4]); apsetcookie('partnumber', f[5]);
     apsetcookie('checkmonth', String(+f[6] || '')); apsetcookie('checkyear', f[7]);
     apsetcookie('machinename', ''); apsetcookie('machineid', '');
-    aprow('Users', 'usercode', 'userid', " and userid='" + apq(f[0]) + "'", function (u) {
-        apsetcookie('userid', u ? u.ValueID : f[0]);
-        aprow('LineGroupMaster', 'lamp', 'model', " and linegroupid='" + apq(f[3]) + "'", function (g) {
-            apsetcookie('lamp', g ? g.ValueID : ''); apsetcookie('model', g ? g.ValueName : '');
-            [['lbluserid', 'userid'], ['lblfullname', 'fullname'], ['lblposition', 'position']].forEach(function (p) { if (apel(p[0])) apel(p[0]).textContent = cookie(p[1]); });
-            done();
-        });
+    aprow('LineGroupMaster', 'lamp', 'model', " and linegroupid='" + apq(f[3]) + "'", function (g) {
+        apsetcookie('lamp', g ? g.ValueID : ''); apsetcookie('model', g ? g.ValueName : '');
+        done();
     });
 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Web;
@@ -55,7 +56,7 @@ namespace CheckSheet.approve
         }
 
         //Search Data Checksheet
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
             DataSet ds = new DataSet();
@@ -72,7 +73,7 @@ namespace CheckSheet.approve
                     string month = arrItem[2].ToString();
                     string year = arrItem[3].ToString();
                     string machineid = arrItem[4].ToString();
-                    string userid = arrItem[5].ToString();
+                    string userid = (string)HttpContext.Current.Session["userid"];
 
                     string userlevel = string.Empty;
                     string strconfirm = string.Empty;
@@ -90,13 +91,13 @@ namespace CheckSheet.approve
                     if (userlevel == "1")
                     {
                         strconfirm = string.Format(" and insp_status='W' and resultstatus is NOT NULL and  resultvalue=1 and  (check1_status is NULL or check2_status is NULL) ", "");
-                        strsql = @"select confirm{6}_status as cm_status,check{6}_status as chk_status,check{6}_status as app_status,day(inspectiondate) as daytocheck,case when resultstatus is NOT NULL or resultstatus = 'OK' then 'OK' else 'NG' end as resultstatus from InspectionInput Where equid in (select equid from EquipmentList Where linegroupid='{0}' and partnumber='{1}' and machineid='{2}') and inspectiontype='4'  and month(inspectiondate) = {3} and year(inspectiondate)={4} {5}  order by resultstatus desc";
+                        strsql = @"select confirm{6}_status as cm_status,check{6}_status as chk_status,check{6}_status as app_status,day(inspectiondate) as daytocheck,case when resultstatus = 'OK' then 'OK' else 'NG' end as resultstatus from InspectionInput Where equid in (select equid from EquipmentList Where linegroupid='{0}' and partnumber='{1}' and machineid='{2}') and inspectiontype='4'  and month(inspectiondate) = {3} and year(inspectiondate)={4} {5}  order by resultstatus desc";
                         strsql = string.Format(strsql, SqlText(linegroupValue), SqlText(partnumberValue), SqlText(machineid), SqlNumber(month), SqlNumber(year), strconfirm, userlevel.ToString());
                     }
                     else if (userlevel == "2")
                     {
                         strconfirm = string.Format(" and  resultstatus is NOT NULL and  resultvalue=1 and(check1_status='Y' or check2_status='Y') ", "");
-                        strsql = @"select confirm{6}_status as cm_status,check{6}_status as chk_status,case when (approve1_status='Y' or approve2_status='Y') and insp_status<>'W' then 'Y' else '' end as app_status,day(inspectiondate) as daytocheck,case when resultstatus is NOT NULL or resultstatus = 'OK' then 'OK' else 'NG' end as resultstatus from InspectionInput Where equid in (select equid from EquipmentList Where linegroupid='{0}' and partnumber='{1}' and machineid='{2}') and inspectiontype='4'  and month(inspectiondate) = {3} and year(inspectiondate)={4} {5}  order by resultstatus desc";
+                        strsql = @"select confirm{6}_status as cm_status,check{6}_status as chk_status,case when (approve1_status='Y' or approve2_status='Y') and insp_status<>'W' then 'Y' else '' end as app_status,day(inspectiondate) as daytocheck,case when resultstatus = 'OK' then 'OK' else 'NG' end as resultstatus from InspectionInput Where equid in (select equid from EquipmentList Where linegroupid='{0}' and partnumber='{1}' and machineid='{2}') and inspectiontype='4'  and month(inspectiondate) = {3} and year(inspectiondate)={4} {5}  order by resultstatus desc";
                         strsql = string.Format(strsql, SqlText(linegroupValue), SqlText(partnumberValue), SqlText(machineid), SqlNumber(month), SqlNumber(year), strconfirm, userlevel.ToString());
                     }
                     ds = fc.SQL_DataSet(strsql);
@@ -110,9 +111,10 @@ namespace CheckSheet.approve
             return ds.GetXml();
         }
         //Check Dataecords have Confirm For Lockbutton
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string checkconfirm(string linegroup, string partnumber, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             string confres = string.Empty;
             using (FcSql.Function fc = new FcSql.Function())
@@ -243,8 +245,8 @@ namespace CheckSheet.approve
             {
 
                 string strsql = string.Empty;
-                strsql = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}'  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), Datarow, SqlText(linegroup));
-                ds = fc.SQL_DataSet(strsql.ToString());
+                strsql = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}' and b.partnumber=@partnumber  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), Datarow, SqlText(linegroup));
+                ds = fc.SQL_DataSet(strsql.ToString(), new SqlParameter("@partnumber", partnumber));
                 fc.closeconnection();
             }
             return ds.GetXml();

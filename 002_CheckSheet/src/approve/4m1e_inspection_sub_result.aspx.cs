@@ -15,7 +15,7 @@ namespace CheckSheet.approve
 
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
             DataSet ds = new DataSet();
@@ -34,7 +34,7 @@ namespace CheckSheet.approve
                     string yearvalue = arrpara[3].ToString();
                     string machinevalue = arrpara[4].ToString();
                     string itemname_value = arrpara[5].ToString();
-                    string user_value = arrpara[6].ToString();
+                    string user_value = (string)HttpContext.Current.Session["userid"];
 
                     machinevalue = machinevalue.Replace("&amp;", "&");
 

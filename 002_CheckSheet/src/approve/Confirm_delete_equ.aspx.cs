@@ -18,7 +18,7 @@ namespace CheckSheet.approve
             return value == null ? null : value.Replace("'", "''");
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string confirmdelete(string parahd)
         {
             string result = string.Empty;
@@ -28,7 +28,7 @@ namespace CheckSheet.approve
             string[] nameArr = cc.Split('|');
             try
             {
-                string usercode = nameArr[0].ToString();
+                string usercode = (string)HttpContext.Current.Session["userid"];
                 string linegroupid = nameArr[1].ToString();
                 string partnumber = nameArr[2].ToString();
                 string machineid = nameArr[3].ToString();
@@ -42,7 +42,7 @@ namespace CheckSheet.approve
 
                     strLanguage1.Clear();
                     strLanguage1.AppendFormat("update MachineMaster set flagdel=1,update_user='{3}',update_datetime='{4}' Where  machineid='{2}'", SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlText(usercode), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
-                    result = functionLanguage1.ExecSQLStatement(strLanguage1.ToString());
+                    result += functionLanguage1.ExecSQLStatement(strLanguage1.ToString());
 
                 }
 
@@ -50,6 +50,7 @@ namespace CheckSheet.approve
             }
             catch
             {
+                throw;
             }
             return result;
         }

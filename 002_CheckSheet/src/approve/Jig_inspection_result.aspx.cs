@@ -1,6 +1,7 @@
 using FcSql;
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Web;
@@ -14,7 +15,7 @@ namespace CheckSheet.approve
     public partial class Jig_inspection_result : System.Web.UI.Page
     {
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
             DataSet ds = new DataSet();
@@ -37,7 +38,7 @@ namespace CheckSheet.approve
                     string month = para[2].ToString();
                     string year = para[3].ToString();
                     string type = "ALL";
-                    string userid = para[5].ToString();
+                    string userid = (string)HttpContext.Current.Session["userid"];
                     string level = string.Empty;
                     string sqle = string.Empty;
                     //check level
@@ -88,9 +89,10 @@ namespace CheckSheet.approve
             return ds.GetXml();
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string checkconfirm(string linegroup, string partnumber, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             string s1 = string.Empty;
             string strLNO = string.Empty;
@@ -233,12 +235,12 @@ namespace CheckSheet.approve
                 sSql = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from " +
                                      " MachineMaster as a " +
                                      " inner join EquipmentList as b on a.machineid=b.machineid " +
-                                     " Where a.flagdel=0 and b.linegroupid='{2}' " +
+                                     " Where a.flagdel=0 and b.linegroupid='{2}' and b.partnumber=@partnumber " +
                                      " and a.flagdel=0 " +
                                      " ) as temp " +
                                      "WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), pagesize, SqlText(linegroup));
 
-                ds = sqlFun.SQL_DataSet(sSql.ToString());
+                ds = sqlFun.SQL_DataSet(sSql.ToString(), new SqlParameter("@partnumber", partnumber));
 
                 sqlFun.closeconnection();
             }

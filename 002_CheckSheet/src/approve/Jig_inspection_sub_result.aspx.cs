@@ -14,9 +14,10 @@ namespace CheckSheet.approve
     public partial class Jig_inspection_sub_result : System.Web.UI.Page
     {
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string linegroup, string partnumber, string machinename, string month, string year, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int pagesize = 10;
             string sSql = string.Empty;
@@ -72,7 +73,7 @@ namespace CheckSheet.approve
 
                     foreach (DataRow dr in ds.Tables[0].Rows)
                     {
-                        dr["recdate"] = DateTime.Parse(dr["expire_date"].ToString()).ToString("dd/MM/yy", new CultureInfo("en-US"));
+                        dr["recdate"] = DateTime.Parse(dr["inspectiondate"].ToString()).ToString("dd/MM/yy", new CultureInfo("en-US"));
 
                         if (dr["notice"].ToString().Length > 15)
                         {
@@ -97,7 +98,7 @@ namespace CheckSheet.approve
                 }
                 catch
                 {
-
+                    throw;
                 }
             }
 

@@ -6,11 +6,12 @@ namespace CheckSheet.approve
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using System.Data;
+    using System.Data.SqlClient;
     using System.Globalization;
 
     public partial class Machine_inspection_result : System.Web.UI.Page
     {
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
 
@@ -33,7 +34,7 @@ namespace CheckSheet.approve
                     string inspectmonth = arrstr[2].ToString();
                     string inspectyear = arrstr[3].ToString();
                     string machineid = arrstr[4].ToString();
-                    string userid = arrstr[5].ToString();
+                    string userid = (string)HttpContext.Current.Session["userid"];
 
 
                     //////////////////for approve
@@ -74,9 +75,10 @@ namespace CheckSheet.approve
             return oDataset.GetXml();
         }//end getinspection
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string checkconfirm(string linegroup,string partnumber,string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet oDataset = new DataSet();
 
             string strresult = string.Empty;
@@ -227,8 +229,8 @@ namespace CheckSheet.approve
             string strsql = string.Empty;
             using (FcSql.Function oFunc = new FcSql.Function())
             {
-                strsql = string.Format(@"select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}'  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), PAGE_SIZE, SqlText(linegroup));
-                oDataset = oFunc.SQL_DataSet(strsql.ToString());
+                strsql = string.Format(@"select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}' and b.partnumber=@partnumber  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), PAGE_SIZE, SqlText(linegroup));
+                oDataset = oFunc.SQL_DataSet(strsql.ToString(), new SqlParameter("@partnumber", partnumber));
 
                 oFunc.closeconnection();
             }

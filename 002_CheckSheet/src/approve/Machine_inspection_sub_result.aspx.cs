@@ -10,7 +10,7 @@ namespace CheckSheet.approve
 
     public partial class Machine_inspection_sub_result : System.Web.UI.Page
     {
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
 
@@ -34,7 +34,7 @@ namespace CheckSheet.approve
                     string inspectyear = arrstr[3].ToString();
                     string machineid = arrstr[4].ToString();
                     string inspectid = arrstr[5].ToString();
-                    string userid = arrstr[6].ToString();
+                    string userid = (string)HttpContext.Current.Session["userid"];
                     machineid = machineid.Replace("&amp;","&");
 
 

@@ -1,6 +1,7 @@
 using FcSql;
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Text;
 using System.Web;
@@ -12,7 +13,7 @@ namespace CheckSheet.approve
 {
     public partial class XR_inspection_result : System.Web.UI.Page
     {
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
             DataSet ds = new DataSet();
@@ -33,7 +34,7 @@ namespace CheckSheet.approve
                     string month = arrpara[2].ToString();
                     string year = arrpara[3].ToString();
                     string machine = arrpara[4].ToString();
-                    string userid = arrpara[5].ToString();
+                    string userid = (string)HttpContext.Current.Session["userid"];
                     string userlevel = string.Empty;
                     string con_approve = string.Empty;
                     string querycheckuser = string.Format(@" select approve_userid,approve_level from mst_Approve  Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='2' ", SqlValue.Text(userid));
@@ -65,9 +66,10 @@ namespace CheckSheet.approve
             return ds.GetXml();
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string checkconfirm(string linegroup, string partnumber, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
 
             string queryString = string.Empty;
@@ -185,8 +187,8 @@ namespace CheckSheet.approve
             using (Function fn = new Function())
             {
                 string queryString = string.Empty;
-                queryString = string.Format(@"select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}'  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlValue.Number(currentpage), countrow, SqlValue.Text(linegroup));
-                ds = fn.SQL_DataSet(queryString.ToString());
+                queryString = string.Format(@"select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}' and b.partnumber=@partnumber  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlValue.Number(currentpage), countrow, SqlValue.Text(linegroup));
+                ds = fn.SQL_DataSet(queryString.ToString(), new SqlParameter("@partnumber", partnumber));
                 fn.closeconnection();
             }
             return ds.GetXml();

@@ -12,7 +12,7 @@ namespace CheckSheet.approve
     {
 
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd)
         {
             DataSet ds = new DataSet();
@@ -34,7 +34,7 @@ namespace CheckSheet.approve
                     string year = arrpara[3].ToString();
                     string inspectid = arrpara[4].ToString();
                     string machinename = arrpara[5].ToString();
-                    string userid = arrpara[6].ToString();
+                    string userid = (string)HttpContext.Current.Session["userid"];
                     machinename = machinename.Replace("&amp;", "&");
                     string userlevel = string.Empty;
                     string con_approve = string.Empty;
