@@ -30,7 +30,7 @@ namespace ALPHA
             {
                 string sSql = string.Empty;
 
-                sSql = string.Format("SELECT u.id, name, auth_id, dept_id, password, status,line_no,leader FROM Users u  INNER JOIN UserCredential uc  ON u.id = uc.id AND u.division = uc.division  WHERE u.id ='{0}' AND password = '{1}' ", SqlText(model.userid), SqlText(model.password));
+                sSql = string.Format("SELECT u.id, name, auth_id, dept_id, status,line_no,leader FROM Users u  INNER JOIN UserCredential uc  ON u.id = uc.id AND u.division = uc.division  WHERE u.id ='{0}' AND password = '{1}' ", SqlText(model.userid), SqlText(model.password));
 
                 DataSet ds = db.SQL_DataSet(sSql.ToString());
 
@@ -130,10 +130,10 @@ namespace ALPHA
 
                 if (strJsonData.Length==0)
                 {
-                    string sUpdateSerialNo = string.Format("update WorkHistory set serial_no = serial_no +'-'+ convert(varchar(10),id) Where jigid='{0}' and handy_id='{1}' and handy_ip='{2}' and send_status=0 and assembly_result is NULL  ", SqlText(model.jigid), SqlText(model.handyid), SqlText(model.handyip));
+                    string sUpdateSerialNo = string.Format("update WorkHistory set serial_no = serial_no +'-'+ convert(varchar(10),id) Where jigid='{0}' and handy_id='{1}' and handy_ip='{2}' and send_status=0 and assembly_result is NULL and serial_no not like '%-'+ convert(varchar(10),id) ", SqlText(model.jigid), SqlText(model.handyid), SqlText(model.handyip));
                     strJsonData = db.ExecSQLStatement(sUpdateSerialNo.ToString());
 
-                    sUpdateSerialNo = string.Format("update WorkHistory set qrcode = jigid+'#'+handy_id+'#{3}#'+part_no+'#'+ line_no +'#'+ serial_no  Where jigid='{0}' and handy_id='{1}' and handy_ip='{2}' and send_status=0 and assembly_result is NULL  ", SqlText(model.jigid), SqlText(model.handyid), SqlText(model.handyip), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    sUpdateSerialNo = string.Format("update WorkHistory set qrcode = jigid+'#'+handy_id+'#{3}#'+part_no+'#'+ line_no +'#'+ serial_no  Where jigid='{0}' and handy_id='{1}' and handy_ip='{2}' and send_status=0 and assembly_result is NULL and qrcode is NULL ", SqlText(model.jigid), SqlText(model.handyid), SqlText(model.handyip), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     strJsonData = db.ExecSQLStatement(sUpdateSerialNo.ToString());
                     
                     string sDt = string.Format("select id,serial_no,part_no,process_date from  WorkHistory Where serial_no = '{0}-'+ convert(varchar(10),id)  and handy_id='{1}' and handy_ip='{2}' and send_status=0 and assembly_result is NULL  ", SqlText(model.serialno), SqlText(model.handyid), SqlText(model.handyip));

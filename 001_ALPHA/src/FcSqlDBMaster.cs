@@ -68,13 +68,14 @@ namespace ALPHA
 
                 oleconn = new SqlConnection(mReturn);
             }
-            public string ExecSQLStatement(string sqlString)
+            public string ExecSQLStatement(string sqlString, params SqlParameter[] parameters)
             {
                 string msg = string.Empty;
                 Connect();
                 try
                 {
                     olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+                    olecomm.Parameters.AddRange(parameters);
                     oleconn.Open();
                     olecomm.ExecuteNonQuery();
                 }
@@ -87,7 +88,7 @@ namespace ALPHA
                 return msg;
             }
 
-            public DataSet SQL_DataSet(string sqlString)
+            public DataSet SQL_DataSet(string sqlString, params SqlParameter[] parameters)
             {
                 
                 Connect();
@@ -95,6 +96,7 @@ namespace ALPHA
                 try
                 {
                     olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+                    olecomm.Parameters.AddRange(parameters);
                     oleda = new SqlDataAdapter(olecomm);
                     ds = new DataSet();
                     try
@@ -103,11 +105,12 @@ namespace ALPHA
                     }
                     catch
                     {
+                        throw;
                     }
                 }
                 catch (SqlException ex)
                 {
-
+                    throw;
                 }
 
                 oleconn.Close();
@@ -117,7 +120,7 @@ namespace ALPHA
                 return ds;
             }
 
-            public DataTable SQL_DataTable(string sqlString)
+            public DataTable SQL_DataTable(string sqlString, params SqlParameter[] parameters)
             {
                 Connect();
                 
@@ -126,13 +129,14 @@ namespace ALPHA
                     try
                     {
                         olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+                        olecomm.Parameters.AddRange(parameters);
                         oleda = new SqlDataAdapter(olecomm);
                         dt = new DataTable();
                         oleda.Fill(dt);
                     }
                     catch (SqlException ex)
                     {
-
+                        throw;
                     }
                     oleconn.Close();
                     olecomm.Dispose();
@@ -142,7 +146,7 @@ namespace ALPHA
                 return dt;
             }
 
-            public DataTable SQL_DataReader(string sqlString)
+            public DataTable SQL_DataReader(string sqlString, params SqlParameter[] parameters)
             {
                 Connect();
                 try
@@ -154,6 +158,7 @@ namespace ALPHA
                     }
 
                     olecomm = new SqlCommand(sqlString.ToString(), oleconn);
+                    olecomm.Parameters.AddRange(parameters);
                     oledr = olecomm.ExecuteReader();
                     if (oledr.HasRows) {
                         dt.Load(oledr);
@@ -161,7 +166,8 @@ namespace ALPHA
                 }
                 catch (SqlException ex)
                 {
-
+                    oleconn.Close();
+                    throw;
                 }
                 oleconn.Close();
 
@@ -177,10 +183,12 @@ namespace ALPHA
                     dt = new DataTable();
                     olecomm = new SqlCommand(sqlString.ToString(), oleconn);
                     oleconn.Open();
-                    mRetursn = (Byte[])olecomm.ExecuteScalar();
+                    mRetursn = olecomm.ExecuteScalar() as Byte[];
                 }
                 catch (SqlException ex)
                 {
+                    oleconn.Close();
+                    throw;
                 }
 
                 oleconn.Close();
@@ -206,7 +214,7 @@ namespace ALPHA
             public string GetColumnStr(string tableName)
             {
                 string result = string.Empty;
-                result = string.Format("select COLUMN_NAME,DATA_TYPE,DATA_LENGTH from INFORMATION_SCHEMA.COLUMNS where [Table_Name] ='{0}' ", tableName);
+                result = string.Format("select COLUMN_NAME,DATA_TYPE,CHARACTER_MAXIMUM_LENGTH as DATA_LENGTH from INFORMATION_SCHEMA.COLUMNS where [Table_Name] ='{0}' ", tableName);
 
 
                 return result;

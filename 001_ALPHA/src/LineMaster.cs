@@ -35,9 +35,11 @@ namespace ALPHA
             return ds.GetXml();
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string Save(string paradt)
         {
+            if (HttpContext.Current.Session["username"] == null)
+                throw new UnauthorizedAccessException("Please sign in.");
             string result = string.Empty;
             using (FcSql.Function FN = new FcSql.Function())
             {

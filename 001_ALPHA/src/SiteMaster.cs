@@ -71,13 +71,13 @@ namespace ALPHA
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (Page.Request["user"] != null)
-                return;
             if (Session["username"] == null)
             {
                 Response.Redirect("Default.aspx");
                 return;
             }
+            if (Page.Request["user"] != null)
+                return;
 
             lbluserdetail.Text = Session["username"].ToString();
         }

@@ -20,9 +20,11 @@ namespace ALPHA
         {
 
         }
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string GetDataDetail()
         {
+            if (HttpContext.Current.Session["username"] == null)
+                throw new UnauthorizedAccessException("Please sign in.");
             DataSet ds;
 
             using (FcSql.Function db = new FcSql.Function())
@@ -62,9 +64,11 @@ namespace ALPHA
             return ds.GetXml();
         }
 
-        [WebMethod()]
+        [WebMethod(EnableSession = true)]
         public static string Save(string paradt)
         {
+            if (HttpContext.Current.Session["username"] == null)
+                throw new UnauthorizedAccessException("Please sign in.");
             string sresult = string.Empty;
 
             using (FcSql.Function db = new FcSql.Function())

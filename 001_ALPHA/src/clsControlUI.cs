@@ -420,19 +420,19 @@ namespace ALPHA
                                 var base64 = Convert.ToBase64String(aes);
                                 if (inspectiontype == "1")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/Machine_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/Machine_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                                 else if (inspectiontype == "2")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/XR_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/XR_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                                 else if (inspectiontype == "3")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/Jig_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/Jig_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                                 else if (inspectiontype == "4")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/4m1e_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/4m1e_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                             }
                         }
@@ -453,24 +453,24 @@ namespace ALPHA
                                 {
                                 }
 
-                                var param = row["approve_userid"].ToString() + "|" + row["approve_username"].ToString() + "|" + row["approve_position"].ToString() + "|" + group + "|" + partnumber + "|" + mounth + "|" + year + "|";
+                                var param = row["approve_userid"].ToString() + "|" + row["approve_username"].ToString() + "|" + row["approve_position"].ToString() + "|" + group + "|" + linename + "|" + partnumber + "|" + mounth + "|" + year + "|";
                                 byte[] aes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
                                 var base64 = Convert.ToBase64String(aes);
                                 if (inspectiontype == "1")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/Machine_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/Machine_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                                 else if (inspectiontype == "2")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/XR_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/XR_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                                 else if (inspectiontype == "3")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/Jig_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/Jig_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                                 else if (inspectiontype == "4")
                                 {
-                                    Comment = string.Format("<a href='{0}/approve/4m1e_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>{2}", webhost, base64, tableitem);
+                                    Comment += string.Format("{2}: <a href='{0}/approve/4m1e_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
                                 }
                             }
                         }
@@ -479,7 +479,7 @@ namespace ALPHA
 
                     msg2.From = new MailAddress(MailAdd, "Check Sheet System");
                     msg2.Subject = subject;
-                    msg2.Body = Comment;
+                    msg2.Body = Comment + tableitem;
                     msg2.IsBodyHtml = true;
 
                     using (SmtpClient smtp = new SmtpClient(SMTPhost))
@@ -1149,15 +1149,15 @@ namespace ALPHA
                     try
                     {
                         var checkdate_ = DateTime.Parse(para).Year;
-                        if (checkdate_ < 2500) { resultdate = DateTime.Parse(para).AddYears(543).ToString("yyMMdd", new CultureInfo("th-TH")); }
-                        else { resultdate = DateTime.Parse(para).ToString("yyMMdd", new CultureInfo("th-TH")); }
+                        if (checkdate_ < 2500) { resultdate = DateTime.Parse(para).AddYears(543).ToString("yyMMdd", new CultureInfo("en-US")); }
+                        else { resultdate = DateTime.Parse(para).ToString("yyMMdd", new CultureInfo("en-US")); }
 
                     }
                     catch
                     {
                         var checkdate_ = DateTime.Now.Year;
-                        if (checkdate_ < 2500) { resultdate = DateTime.Now.AddYears(543).ToString("yyMMdd", new CultureInfo("th-TH")); }
-                        else { resultdate = DateTime.Now.ToString("yyMMdd", new CultureInfo("th-TH")); }
+                        if (checkdate_ < 2500) { resultdate = DateTime.Now.AddYears(543).ToString("yyMMdd", new CultureInfo("en-US")); }
+                        else { resultdate = DateTime.Now.ToString("yyMMdd", new CultureInfo("en-US")); }
 
                     }
                 }
@@ -1165,7 +1165,7 @@ namespace ALPHA
                 {
                     var checkdate_ = DateTime.Now.Year;
                     if (checkdate_ < 2500) { resultdate = (DateTime.Now.Year + 543).ToString().Substring(2, 2) + DateTime.Now.ToString("MMdd", new CultureInfo("th-TH")); }
-                    else { resultdate = DateTime.Now.ToString("yyMMdd", new CultureInfo("th-TH")); }
+                    else { resultdate = DateTime.Now.ToString("yyMMdd", new CultureInfo("en-US")); }
                 }
             }
             else
@@ -1175,15 +1175,15 @@ namespace ALPHA
                     try
                     {
                         var checkdate_ = DateTime.Parse(para).Year;
-                        if (checkdate_ < 2500) { resultdate = DateTime.Parse(para).AddYears(543).ToString("yyMM", new CultureInfo("th-TH")); }
-                        else { resultdate = DateTime.Parse(para).ToString("yyMM", new CultureInfo("th-TH")); }
+                        if (checkdate_ < 2500) { resultdate = DateTime.Parse(para).AddYears(543).ToString("yyMM", new CultureInfo("en-US")); }
+                        else { resultdate = DateTime.Parse(para).ToString("yyMM", new CultureInfo("en-US")); }
 
                     }
                     catch
                     {
                         var checkdate_ = DateTime.Now.Year;
-                        if (checkdate_ < 2500) { resultdate = DateTime.Now.AddYears(543).ToString("yyMM", new CultureInfo("th-TH")); }
-                        else { resultdate = DateTime.Now.ToString("yyMM", new CultureInfo("th-TH")); }
+                        if (checkdate_ < 2500) { resultdate = DateTime.Now.AddYears(543).ToString("yyMM", new CultureInfo("en-US")); }
+                        else { resultdate = DateTime.Now.ToString("yyMM", new CultureInfo("en-US")); }
 
                     }
                 }
@@ -1191,7 +1191,7 @@ namespace ALPHA
                 {
                     var checkdate_ = DateTime.Now.Year;
                     if (checkdate_ < 2500) { resultdate = (DateTime.Now.Year + 543).ToString().Substring(2, 2) + DateTime.Now.ToString("MM", new CultureInfo("th-TH")); }
-                    else { resultdate = DateTime.Now.ToString("yyMM", new CultureInfo("th-TH")); }
+                    else { resultdate = DateTime.Now.ToString("yyMM", new CultureInfo("en-US")); }
                 }
             }
             return resultdate;

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -18,6 +21,10 @@ namespace ALPHA
         {
 
             ALPHA.FcSql.Function FN = new ALPHA.FcSql.Function();
+            // Names go into the statement bracket-quoted, the page numbers as numbers, the filter's values as parameters.
+            colid = SqlName(colid); colname = SqlName(colname);
+            currentpage = int.Parse(currentpage).ToString(); pagesize = int.Parse(pagesize).ToString();
+            List<SqlParameter> args = new List<SqlParameter>();
             string strSQL = string.Empty;
             string fielter2 = string.Empty;
             string[] splstr = null;
@@ -48,12 +55,19 @@ namespace ALPHA
 
             if (filter.Length > 0)
             {  
-                filter = string.Format(" and ({0} like '%{2}%' or {1} like '%{2}%')", colid, colname, filter);
+                args.Add(new SqlParameter("@filter", "%" + filter + "%"));
+                filter = string.Format(" and ({0} like @filter or {1} like @filter)", colid, colname);
             }
            
             if (fielter2.Length > 0)
             {
-                filter += fielter2.Replace("$","");
+                // The condition after '*' (or a filter with "$and"): column|value pairs, each " and [column]=value".
+                string[] pairs = fielter2.Replace("$and", "").Split('|');
+                for (int i = 0; i + 1 < pairs.Length; i += 2)
+                {
+                    filter += string.Format(" and {0}=@where{1}", SqlName(pairs[i].Trim()), i);
+                    args.Add(new SqlParameter("@where" + i, pairs[i + 1]));
+                }
                 
             }
 
@@ -64,8 +78,8 @@ namespace ALPHA
                 try
                 {
                     strSQL = string.Format(" Select * from (Select *,ROW_NUMBER() OVER (order by ValueID)  as RowNum from (Select distinct {2} as ValueID,  {5} as ValueName,'' as resultstatus from {3} Where flagdel=0 {4}) as subtemp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1}   ",
-                        currentpage, pagesize, colid, tbl, filter, colname);
-                    ds = FN.SQL_DataSet(strSQL.ToString());
+                        currentpage, pagesize, colid, SqlName(tbl), filter, colname);
+                    ds = FN.SQL_DataSet(strSQL.ToString(), args.ToArray());
 
                     foreach (DataRow dr in ds.Tables[0].Rows)
                     {
@@ -83,14 +97,14 @@ namespace ALPHA
                     if (ds.Tables[0].Rows.Count == 0)
                     {
                         strSQL = string.Format(" Select * from (Select *,ROW_NUMBER() OVER (order by ValueID)  as RowNum from (Select distinct {2} as ValueID,  {5} as ValueName from {3} Where flagdel=0 {4}) as subtemp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1}   ",
-                        currentpage, pagesize, colid, tbl, filter, colname);
-                        ds = FN.SQL_DataSet(strSQL.ToString());
+                        currentpage, pagesize, colid, SqlName(tbl), filter, colname);
+                        ds = FN.SQL_DataSet(strSQL.ToString(), args.Select(a => new SqlParameter(a.ParameterName, a.Value)).ToArray());
                     }
                 }
                 catch
                 {
                     strSQL = string.Format(" Select * from (Select *,ROW_NUMBER() OVER (order by convert(decimal(18,2),ValueID))  as RowNum from (Select distinct {2} as ValueID,  {5} as ValueName,'' as resultstatus from {3} Where flagdel=0) as subtemp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1}   ",
-                        currentpage, pagesize, colid, tbl, filter, colname);
+                        currentpage, pagesize, colid, SqlName(tbl), filter, colname);
                     ds = FN.SQL_DataSet(strSQL.ToString());
 
                     foreach (DataRow dr in ds.Tables[0].Rows)
@@ -109,14 +123,14 @@ namespace ALPHA
             else if (tbl == "view_UserControl")
             {
                 strSQL = string.Format(" Select * from (Select *,ROW_NUMBER() OVER (order by ValueName)  as RowNum from (Select distinct {2} as ValueID,  {5} as ValueName from {3} Where flagdel=0 {4}) as subtemp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1}   ",
-                        currentpage, pagesize, colid, tbl, filter, colname);
-                ds = FN.SQL_DataSet(strSQL.ToString());
+                        currentpage, pagesize, colid, SqlName(tbl), filter, colname);
+                ds = FN.SQL_DataSet(strSQL.ToString(), args.ToArray());
             }
             else  
             {
                 strSQL = string.Format(" Select * from (Select *,ROW_NUMBER() OVER (order by ValueID)  as RowNum from (Select distinct {2} as ValueID,  {5} as ValueName from {3} Where flagdel=0 {4}) as subtemp) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1}   ",
-                        currentpage, pagesize, colid, tbl, filter, colname);
-                ds = FN.SQL_DataSet(strSQL.ToString());
+                        currentpage, pagesize, colid, SqlName(tbl), filter, colname);
+                ds = FN.SQL_DataSet(strSQL.ToString(), args.ToArray());
             }
             
             return ds.GetXml();
@@ -125,6 +139,12 @@ namespace ALPHA
         protected void Page_Load(object sender, EventArgs e)
         {
 
+        }
+
+        // A table or column name as a bracket-quoted identifier.
+        private static string SqlName(string name)
+        {
+            return "[" + name.Replace("]", "]]") + "]";
         }
 
         

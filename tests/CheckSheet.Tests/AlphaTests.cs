@@ -63,8 +63,28 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void TheUserAndLinePagesAndTheirSaveAndListNeedASignIn()
+        {
+            browser.Get("Alpha/UserMaster?user=x");
+            Assert.EndsWith("/Alpha/Default.aspx", browser.Last.Headers.Location.ToString());
+
+            var (listed, _) = browser.Json("Alpha/UserMaster.aspx/GetDataDetail", "{}");
+            Assert.NotEqual(HttpStatusCode.OK, listed);
+            string paradt = Convert.ToBase64String(Encoding.UTF8.GetBytes("save|anon|pw|Anonymous||false|0"));
+            var (saved, _) = browser.Json("Alpha/UserMaster.aspx/Save", JsonSerializer.Serialize(new { paradt }));
+            Assert.NotEqual(HttpStatusCode.OK, saved);
+            var (line, _) = browser.Json("Alpha/LineMaster.aspx/Save", JsonSerializer.Serialize(new { paradt = Convert.ToBase64String(Encoding.UTF8.GetBytes("|LANON|Anonymous")) }));
+            Assert.NotEqual(HttpStatusCode.OK, line);
+
+            Login("admin", "admin");
+            Assert.DoesNotContain(Users(), u => (string)u.Element("userid") == "anon");
+            Assert.DoesNotContain(XElement.Parse(Call("LineMaster", "GetDataDetail", new { })).Elements("Table"), l => (string)l.Element("line_no") == "LANON");
+        }
+
+        [Fact]
         public void ChangePasswordRefusesAWrongCurrentPasswordThenTheNewOneSignsIn()
         {
+            Login("admin", "admin");
             Assert.Equal("", SaveUser("chpw", "old", "Change Password"));
             browser.Get("Alpha/Default.aspx");
             browser.Post("Alpha/Default.aspx", ("txtUserName", "chpw"), ("txtPassword", ""), ("btnChange", "Change password"));
@@ -84,6 +104,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void SavedUserIsListedAndSavingTheSameIdAgainUpdatesIt()
         {
+            Login("admin", "admin");
             Assert.Equal("", SaveUser("usave", "pw1", "First Name"));
             Assert.Equal("First Name", Users().Single(u => (string)u.Element("userid") == "usave").Element("name").Value);
 
@@ -96,6 +117,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void SavedLineIsListedAndSavingItsIdAgainUpdatesIt()
         {
+            Login("admin", "admin");
             string Save(string line) => Call("LineMaster", "Save", new { paradt = Convert.ToBase64String(Encoding.UTF8.GetBytes(line)) });
             string saved = Save("|LSAVE|Line one");
             Assert.Matches("^[0-9]+OK$", saved);
@@ -109,6 +131,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void CalldataPagesTheFilteredRowsOfATable()
         {
+            Login("admin", "admin");
             foreach (string line in new[] { "CD01|Pick one", "CD02|Pick two", "CD03|Pick three", "CD04|Pick four", "CD05|Pick five", "CD06|Other" })
                 Call("LineMaster", "Save", new { paradt = Convert.ToBase64String(Encoding.UTF8.GetBytes("|" + line)) });
 
@@ -120,9 +143,24 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void CalldataFindsANameWithAQuoteAndAFailingQueryIsAnError()
+        {
+            Login("admin", "admin");
+            Call("LineMaster", "Save", new { paradt = Convert.ToBase64String(Encoding.UTF8.GetBytes("|CDQ1|O'Neil line")) });
+            string xml = Call("frmCallData", "calldata", new { ctl = "", colid = "line_no", colname = "line_name", tbl = "Line", currentpage = "1", pagesize = "10", filter = "O'Neil" });
+            Assert.Equal("CDQ1", (string)XElement.Parse(xml).Elements("Table").Single().Element("ValueID"));
+
+            // Users has no flagdel column to list by: the query fails, and says so.
+            var (status, _) = browser.Json("Alpha/frmCallData.aspx/calldata", JsonSerializer.Serialize(new { ctl = "", colid = "id", colname = "name", tbl = "Users", currentpage = "1", pagesize = "10", filter = "" }));
+            Assert.Equal(HttpStatusCode.InternalServerError, status);
+        }
+
+        [Fact]
         public void ApiUserdataAnswersTheUserForAGoodLoginAndNoRowForABadOne()
         {
-            Assert.Equal("admin", Api("userdata", new { userid = "admin", password = "admin" }).Single().GetProperty("id").GetString());
+            var user = Api("userdata", new { userid = "admin", password = "admin" }).Single();
+            Assert.Equal("admin", user.GetProperty("id").GetString());
+            Assert.False(user.TryGetProperty("password", out _));
             Assert.Empty(Api("userdata", new { userid = "admin", password = "wrong" }));
         }
 
@@ -152,8 +190,21 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void ApiSavelogAppendsTheIdToTheNewSerialOnlyAndLeavesTheHandheldsEarlierOnes()
+        {
+            foreach (string serialno in new[] { "SONE", "STWO" })
+                browser.Json("Alpha/api/alpha/savelog", JsonSerializer.Serialize(new { jigid = "J3", handyid = "H3", handyip = "10.0.0.3", lineno = "LTWO", partno = "PTWO", serialno, result = "OK", pic = "admin" }));
+
+            var work = Api("workhistorydata", new { partno = "PTWO" }).OrderBy(w => w.GetProperty("id").GetInt32()).ToArray();
+            Assert.Equal(new[] { "SONE-" + work[0].GetProperty("id").GetInt32(), "STWO-" + work[1].GetProperty("id").GetInt32() },
+                work.Select(w => w.GetProperty("serial_no").GetString()));
+            Assert.All(work, w => Assert.EndsWith("#" + w.GetProperty("serial_no").GetString(), w.GetProperty("qrcode").GetString()));
+        }
+
+        [Fact]
         public void ApiLeaderdataSignsTheWorkForALeaderOnly()
         {
+            Login("admin", "admin");
             SaveUser("lead", "pw", "Leader", "true");
             SaveUser("nolead", "pw", "Not Leader", "false");
             browser.Json("Alpha/api/alpha/savelog", JsonSerializer.Serialize(new { jigid = "J2", handyid = "H2", handyip = "10.0.0.2", lineno = "LLEAD", partno = "PLEAD", serialno = "SLEAD", result = "OK", pic = "lead" }));
