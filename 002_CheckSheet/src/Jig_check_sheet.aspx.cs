@@ -23,7 +23,7 @@ namespace CheckSheet
                 using (FcSql.Function fc = new Function())
                 {
                     var sql = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    var sqlStatement = string.Format(sql, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type)); dt = fc.SQL_DataTable(sqlStatement);
+                    var sqlStatement = string.Format(sql, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type)); dt = fc.SQL_DataTable(sqlStatement);
 
                     if (dt.Rows.Count > 0)
                     {
@@ -66,12 +66,12 @@ namespace CheckSheet
                 using (FcSql.Function fc = new Function())
                 {
                     var sql = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    var sqlStatement = string.Format(sql, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
+                    var sqlStatement = string.Format(sql, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
                     result = fc.ExecSQLStatement(sqlStatement);
 
 
-                    var sql2 = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    var sqlStatement2 = string.Format(sql2, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                    var sql2 = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
+                    var sqlStatement2 = string.Format(sql2, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                     result = fc.ExecSQLStatement(sqlStatement2);
                     fc.closeconnection();
                 }
@@ -79,15 +79,15 @@ namespace CheckSheet
             }
             
             [System.Web.Services.WebMethod]
-            public static String getresultdatainput(string user, string input_round, string report_type)
+            public static String getresultdatainput(string user, string input_round, string report_type, string equid)
             {
                 var result = string.Empty;
                 DataSet dt = new DataSet();
                 string dq = string.Empty;
                 using (FcSql.Function fc = new Function())
                 {
-                    var sql = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4}   order by b.inspectid ";
-                    var sqlStatement = string.Format(sql, user, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type)); dt = fc.SQL_DataSet(sqlStatement);
+                    var sql = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid ";
+                    var sqlStatement = string.Format(sql, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type)); dt = fc.SQL_DataSet(sqlStatement, new System.Data.SqlClient.SqlParameter("@equid", equid));
                     fc.closeconnection();
                 }
                 return dt.GetXml(); ;
@@ -174,7 +174,7 @@ namespace CheckSheet
                             t_rs = "0";
                         }
                         var sql3 = "select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
-                        var sqlStatement3 = string.Format(sql3, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), t_id, t_create_user);
+                        var sqlStatement3 = string.Format(sql3, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), t_id, t_create_user);
                         DataTable dt3 = new DataTable();
                         dt3 = fc.SQL_DataTable(sqlStatement3.ToString());
                         if (dt3.Rows.Count > 0)
@@ -194,7 +194,7 @@ namespace CheckSheet
                         if (i_idrefno.Length == 0)
                         {
                             string t_t_id = string.Empty, t_newid = string.Empty;
-                            string strSql1 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ");
+                            string strSql1 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                             DataTable dtid = fc.SQL_DataTable(strSql1.ToString());
                             if (dtid.Rows.Count == 0)
                             {
@@ -222,7 +222,7 @@ namespace CheckSheet
 
                         if (DateTime.Now.Hour >= 0 && DateTime.Now.Hour < 8)
                         {
-                            date = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")) + ' ' + DateTime.Now.ToString("HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
+                            date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
                         }
                         else
                         {
@@ -231,7 +231,7 @@ namespace CheckSheet
                         string t_refno = i_idrefno + '|' + t_inspectid + '|' + DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"));
 
                         var sql = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                        var sqlStatement = string.Format(sql, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), t_id, t_inspectid);
+                        var sqlStatement = string.Format(sql, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), t_id, t_inspectid);
                         DataTable dt2 = fc.SQL_DataTable(sqlStatement);
                         if (dt2.Rows.Count > 0)
                         {
@@ -250,7 +250,7 @@ namespace CheckSheet
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
 
@@ -303,7 +303,7 @@ namespace CheckSheet
 
                     var total = string.Empty;
                     string totalsql = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    var totalsqlStatement = string.Format(totalsql, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                    var totalsqlStatement = string.Format(totalsql, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                     DataTable total_dtSql = fc.SQL_DataTable(totalsqlStatement.ToString());
                     if (total_dtSql.Rows.Count > 0)
                     {
@@ -350,7 +350,7 @@ namespace CheckSheet
                         string t_notice = SqlText(parameter[1].ToString());
                         string t_create_user = parameter[2].ToString();
                         string t_insp_piz = SqlText(parameter[3].ToString());
-                        var idsql = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", t_inspectid, t_create_user,DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
+                        var idsql = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", t_inspectid, t_create_user,DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
                         DataTable iddt = fc.SQL_DataTable(idsql.ToString());
                         foreach (DataRow iddr in iddt.Rows)
                         {
@@ -362,7 +362,7 @@ namespace CheckSheet
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
                 return result;

@@ -62,13 +62,12 @@ namespace CheckSheet.Tests
             Assert.Equal("", Call("checkinput/" + sheet + ".aspx/sendmail", new { partnumber = part }));
         }
 
-        // A round as "inspectid=result notice" (the result: the status of an OK/NG item, else the value).
-        private static string[] Round(string sheet, string rt, int round, string[] items)
+        // A round of the equipment as "inspectid=result notice" (the result: the status of an OK/NG item, else the value).
+        private static string[] Round(string sheet, string rt, int round, string equid)
         {
-            string xml = Call("checkinput/" + sheet + ".aspx/getresultdatainput", new { user = "SHTuser", input_round = round.ToString(), report_type = rt });
-            var rows = Regex.Matches(xml, "<Table>(.*?)</Table>", RegexOptions.Singleline).Select(m => m.Groups[1].Value)
-                .Select(r => (id: Col(r, "inspectid").Single(), text: Col(r, "inspectid").Single() + "=" + Col(r, "resultstatus").Single() + " " + Col(r, "notice").FirstOrDefault()));
-            return rows.Where(r => items.Contains(r.id)).Select(r => r.text.Trim()).ToArray();
+            string xml = Call("checkinput/" + sheet + ".aspx/getresultdatainput", new { user = "SHTuser", input_round = round.ToString(), report_type = rt, equid });
+            return Regex.Matches(xml, "<Table>(.*?)</Table>", RegexOptions.Singleline).Select(m => m.Groups[1].Value)
+                .Select(r => (Col(r, "inspectid").Single() + "=" + Col(r, "resultstatus").Single() + " " + Col(r, "notice").FirstOrDefault()).Trim()).ToArray();
         }
 
         private static string Total(string sheet, string equid, string rt) => Call("checkinput/" + sheet + ".aspx/gettotalinput", new { equid, report_type = rt });
@@ -80,9 +79,9 @@ namespace CheckSheet.Tests
             Assert.Equal(new[] { "1", "2" }, Col(Call("checkinput/Machine_check_sheet.aspx/getinspectiondetail", new { equid, report_type = "1", currentpage = "1" }), "seqno"));
             Assert.Equal("", Save("Machine_check_sheet", items[0], "7"));
             Assert.Equal("", Save("Machine_check_sheet", items[1], "15"));
-            Assert.Equal(new[] { items[0] + "=NG", items[1] + "=15" }, Round("Machine_check_sheet", "1", 1, items));
+            Assert.Equal(new[] { items[0] + "=NG", items[1] + "=15" }, Round("Machine_check_sheet", "1", 1, equid));
             Assert.Equal("", Save("Machine_check_sheet", items[0], "3"));   // the item's draft of the day is updated
-            Assert.Equal(new[] { items[0] + "=OK", items[1] + "=15" }, Round("Machine_check_sheet", "1", 1, items));
+            Assert.Equal(new[] { items[0] + "=OK", items[1] + "=15" }, Round("Machine_check_sheet", "1", 1, equid));
             Assert.Equal("1", Total("Machine_check_sheet", equid, "1"));
 
             Send("Machine_check_sheet", "SHT all fine", "SHT-P1", items);
@@ -91,8 +90,8 @@ namespace CheckSheet.Tests
 
             Assert.Equal("", Save("Machine_check_sheet", items[0], "4"));
             Assert.Equal("2", Total("Machine_check_sheet", equid, "1"));
-            Assert.Equal(new[] { items[0] + "=OK SHT all fine", items[1] + "=15 SHT all fine" }, Round("Machine_check_sheet", "1", 1, items));
-            Assert.Equal(new[] { items[0] + "=OK" }, Round("Machine_check_sheet", "1", 2, items));
+            Assert.Equal(new[] { items[0] + "=OK SHT all fine", items[1] + "=15 SHT all fine" }, Round("Machine_check_sheet", "1", 1, equid));
+            Assert.Equal(new[] { items[0] + "=OK" }, Round("Machine_check_sheet", "1", 2, equid));
         }
 
         [Fact]
@@ -109,23 +108,64 @@ namespace CheckSheet.Tests
 
             Assert.Equal("", Call("checkinput/Jig_check_sheet.aspx/deleteinput", new { equid, report_type = "8", round_input = "2" }));
             Assert.Equal("2", Total("Jig_check_sheet", equid, "8"));
-            Assert.Equal(new[] { items[0] + "=1 SHT round 1", items[1] + "=1 SHT round 1" }, Round("Jig_check_sheet", "8", 1, items));
-            Assert.Equal(new[] { items[0] + "=3 SHT round 3", items[1] + "=3 SHT round 3" }, Round("Jig_check_sheet", "8", 2, items));
+            Assert.Equal(new[] { items[0] + "=1 SHT round 1", items[1] + "=1 SHT round 1" }, Round("Jig_check_sheet", "8", 1, equid));
+            Assert.Equal(new[] { items[0] + "=3 SHT round 3", items[1] + "=3 SHT round 3" }, Round("Jig_check_sheet", "8", 2, equid));
         }
 
         [Fact]
         public void ANonNumericAnswerIsStoredAsTheStatusAndTheDummySheetStoresTheStatusAsGiven()
         {
-            var (_, items) = Equipment("SHT-P3", ("SHT cover", "2", "1", "1", "5"));
+            var (cover, items) = Equipment("SHT-P3", ("SHT cover", "2", "1", "1", "5"));
             Assert.Equal("", Save("Condition_check_sheet", items[0], "scratch", "../piz/x.jpg"));
-            string xml = Call("checkinput/Condition_check_sheet.aspx/getresultdatainput", new { user = "SHTuser", input_round = "1", report_type = "2" });
-            Assert.Equal(new[] { items[0] + "=scratch" }, Round("Condition_check_sheet", "2", 1, items));
+            string xml = Call("checkinput/Condition_check_sheet.aspx/getresultdatainput", new { user = "SHTuser", input_round = "1", report_type = "2", equid = cover });
+            Assert.Equal(new[] { items[0] + "=scratch" }, Round("Condition_check_sheet", "2", 1, cover));
             Assert.Contains("<insp_piz>../piz/x.jpg</insp_piz>", xml);
 
-            var (_, dummy) = Equipment("SHT-P4", ("SHT dummy passes", "5", "1", "1", "5"), ("SHT dummy fails", "5", "1", "1", "5"));
+            var (dummyequid, dummy) = Equipment("SHT-P4", ("SHT dummy passes", "5", "1", "1", "5"), ("SHT dummy fails", "5", "1", "1", "5"));
             Assert.Equal("", Save("Dummy_check_sheet", dummy[0], "NG"));
             Assert.Equal("", Save("Dummy_check_sheet", dummy[1], "3"));
-            Assert.Equal(new[] { dummy[0] + "=NG", dummy[1] + "=3" }, Round("Dummy_check_sheet", "5", 1, dummy));
+            Assert.Equal(new[] { dummy[0] + "=NG", dummy[1] + "=3" }, Round("Dummy_check_sheet", "5", 1, dummyequid));
+        }
+
+        [Fact]
+        public void ARoundShowsOnlyItsEquipmentAndDeletingARoundRenumbersOnlyItsReportType()
+        {
+            var (left, leftitem) = Equipment("SHT-P8", ("SHT seal left", "2", "2", "1", "9"));
+            var (_, rightitem) = Equipment("SHT-P9", ("SHT seal right", "2", "2", "1", "9"));
+            Assert.Equal("", Save("Condition_check_sheet", leftitem[0], "6"));
+            Assert.Equal("", Save("Condition_check_sheet", rightitem[0], "7"));
+            Assert.Equal(new[] { leftitem[0] + "=6" }, Round("Condition_check_sheet", "2", 1, left));
+
+            // One equipment with a machine item (report type 1) and a condition item (2): the condition draft takes
+            // round 2, as the machine's round 1 is sent; deleting the machine's round 1 leaves it round 2.
+            var (equid, machine) = Equipment("SHT-P7", ("SHT level", "1", "2", "1", "9"), ("SHT hose", "2", "2", "1", "9"));
+            string hose = Lookup("inspectid", "InspectionItem", "equid='" + equid + "' and report_type=2").Single();
+            Assert.Equal("", Save("Machine_check_sheet", machine[0], "1"));
+            Send("Machine_check_sheet", "SHT first", "SHT-P7", machine);
+            Assert.Equal("", Save("Condition_check_sheet", hose, "5"));
+            Assert.Equal("", Save("Machine_check_sheet", machine[0], "2"));
+            Send("Machine_check_sheet", "SHT second", "SHT-P7", machine);
+            Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/deleteinput", new { equid, report_type = "1", round_input = "1" }));
+            Assert.Equal(new[] { machine[0] + "=2 SHT second" }, Round("Machine_check_sheet", "1", 1, equid));
+            Assert.Equal("2", Total("Condition_check_sheet", equid, "2"));
+            Assert.Equal(new[] { hose + "=5" }, Round("Condition_check_sheet", "2", 2, equid));
+        }
+
+        [Fact]
+        public void AnEntryOrSendThatFailsIsReportedAndAnItemNamedWithAnApostropheIsSaved()
+        {
+            foreach (string sheet in new[] { "Accumulation", "Condition", "Controlchart", "Dummy", "Machine", "Tooling", "Torque", "Jig" })
+            {
+                // An entry without its photo field, a send without its photo field.
+                Assert.Equal(HttpStatusCode.InternalServerError, browser.Json("checkinput/" + sheet + "_check_sheet.aspx/savedetail", JsonSerializer.Serialize(new { parahd = B64("1", "5", "SHTuser", "", "D", "LOT1") })).Item1);
+                Assert.Equal(HttpStatusCode.InternalServerError, browser.Json("checkinput/" + sheet + "_check_sheet.aspx/saveall", JsonSerializer.Serialize(new { parahd = B64("1", "SHT notice", "SHTuser") })).Item1);
+            }
+            var (gauge, gauges) = Equipment("SHT-P10", ("SHT operator's gauge", "3", "2", "1", "9"));
+            Assert.Equal("", Save("Accumulation_check_sheet", gauges[0], "4"));
+            Assert.Equal(new[] { gauges[0] + "=4" }, Round("Accumulation_check_sheet", "3", 1, gauge));
+            var (tool, tools) = Equipment("SHT-P11", ("SHT tool's tip", "3", "2", "1", "9"));
+            Assert.Equal("", Save("Tooling_check_sheet", tools[0], "4"));
+            Assert.Equal(new[] { tools[0] + "=4" }, Round("Tooling_check_sheet", "3", 1, tool));
         }
 
         [Fact]
@@ -135,7 +175,7 @@ namespace CheckSheet.Tests
             string xml = Call("checkinput/Torque_check_sheet.aspx/getinspectiondetail", new { report_type = "7", modelno = Model, currentpage = "1" });
             Assert.Equal(items, Col(xml, "inspectid"));
             Assert.Equal("", Save("Torque_check_sheet", items[0], "25"));
-            Assert.Equal(new[] { items[0] + "=25" }, Round("Torque_check_sheet", "7", 1, items));
+            Assert.Equal(new[] { items[0] + "=25" }, Round("Torque_check_sheet", "7", 1, equid));
 
             var (_, tools) = Equipment("SHT-P6", ("SHT drill", "6", "1", "1", "5"));
             Assert.Equal(tools, Col(Call("checkinput/Tooling_check_sheet.aspx/getinspectiondetail", new { report_type = "6", modelno = Model, currentpage = "1", toolname = "" }), "inspectid"));

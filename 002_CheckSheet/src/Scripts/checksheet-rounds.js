@@ -160,7 +160,7 @@ function sheetrounds(pick) {
 function sheetround(done) {
     var r = el('selround').value;
     if (!r) { fillrows(el('res_0'), []); if (done) done([]); return; }
-    sheetcall('getresultdatainput', { user: sheetuser(), input_round: r, report_type: sheet.p.report_type }, function (xml) {
+    sheetcall('getresultdatainput', { user: sheetuser(), input_round: r, report_type: sheet.p.report_type, equid: sheet.p.equid }, function (xml) {
         var rows = xmlrows(xml);
         fillrows(el('res_0'), rows, function (tr, row, i) {
             el('resname_' + i).textContent = sheet.names[row.inspectid] || '';

@@ -88,10 +88,10 @@ namespace CheckSheet.checkinput
             string chk = string.Empty;
             using (FcSql.Function CF = new FcSql.Function())
             {
-                // The inspection day runs from 08:00 today to 07:59 tomorrow, so a call at 03:00
-                // looks at a window that starts five hours later.
+                // The inspection day runs from 08:00 of the shift's day to 07:59 of the next, so a
+                // call at 03:00 looks at the window that began at 08:00 the day before.
                 string strSQL = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                string strSQLComm = string.Format(strSQL, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string strSQLComm = string.Format(strSQL, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 dt = CF.SQL_DataTable(strSQLComm);
                 if (dt.Rows.Count > 0)
                 {
@@ -144,25 +144,25 @@ namespace CheckSheet.checkinput
             using (FcSql.Function CF = new FcSql.Function())
             {
                 string strSQLDel = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                string strSQLComm = string.Format(strSQLDel, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
+                string strSQLComm = string.Format(strSQLDel, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
                 // The delete runs before the renumbering so the removed round leaves a gap that
                 // the update closes. Only the result of the update is returned.
                 msg = CF.ExecSQLStatement(strSQLComm);
 
                 //Update round
-                string strupdate = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                string strSQLComm1 = string.Format(strupdate, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")),DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string strupdate = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
+                string strSQLComm1 = string.Format(strupdate, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")),DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 msg = CF.ExecSQLStatement(strSQLComm1);
                 CF.closeconnection();
             }
             return msg;
         }
         /// <summary>
-        /// Returns the items and results of one round as DataSet XML. The user argument fills slot
-        /// {0}, which the query never uses, so rows are not filtered by user.
+        /// Returns the items and results of one round of the equipment as DataSet XML. The user
+        /// argument fills slot {0}, which the query never uses, so rows are not filtered by user.
         /// </summary>
         [System.Web.Services.WebMethod]
-        public static string getresultdatainput(string user, string input_round, string report_type)
+        public static string getresultdatainput(string user, string input_round, string report_type, string equid)
         {
             DataSet dst = new DataSet();
             string chk = string.Empty;
@@ -170,9 +170,9 @@ namespace CheckSheet.checkinput
             {
                 // For input_type 1 the reported status is the stored OK/NG text; for other types
                 // it is the measured value.
-                string strSQL = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4}   order by b.inspectid ";
-                string strSQLComm = string.Format(strSQL, user, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
-                dst = CF.SQL_DataSet(strSQLComm);
+                string strSQL = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid ";
+                string strSQLComm = string.Format(strSQL, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
+                dst = CF.SQL_DataSet(strSQLComm, new SqlParameter("@equid", equid));
                 CF.closeconnection();
             }
             return dst.GetXml();
@@ -180,7 +180,7 @@ namespace CheckSheet.checkinput
         /// <summary>
         /// Saves one item answer. parahd is Base64 UTF-8 text split on '|' as
         /// inspectid|answer|userid|remark|shift|lotno|piz. Any failure, including a missing field,
-        /// is swallowed and an empty string is returned.
+        /// is thrown to the caller.
         /// </summary>
         [System.Web.Services.WebMethod]
         public static string savedetail(string parahd)
@@ -226,10 +226,10 @@ namespace CheckSheet.checkinput
                     DataTable dt = CF.SQL_DataTable(strSQLCdition.ToString());
                     if (dt.Rows.Count > 0)
                     {
-                        itemno = dt.Rows[0]["itemno"].ToString();
-                        itemname = dt.Rows[0]["itemname"].ToString();
-                        equid = dt.Rows[0]["equid"].ToString();
-                        partnumber = dt.Rows[0]["partnumber"].ToString();
+                        itemno = SqlText(dt.Rows[0]["itemno"].ToString());
+                        itemname = SqlText(dt.Rows[0]["itemname"].ToString());
+                        equid = SqlText(dt.Rows[0]["equid"].ToString());
+                        partnumber = SqlText(dt.Rows[0]["partnumber"].ToString());
                         lamp = dt.Rows[0]["lamp"].ToString();
                         linename = dt.Rows[0]["linename"].ToString();
                         docno = dt.Rows[0]["docno"].ToString();
@@ -264,7 +264,7 @@ namespace CheckSheet.checkinput
                     // equipment in the current day, or 1 when there is none. userid fills slot
                     // {3}, which the query does not use.
                     string strdt = " select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
-                    string strSQLComm = string.Format(strdt, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, userid);
+                    string strSQLComm = string.Format(strdt, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, userid);
                     DataTable dtchk = CF.SQL_DataTable(strSQLComm.ToString());
                     if (dtchk.Rows.Count > 0)
                     {
@@ -278,7 +278,7 @@ namespace CheckSheet.checkinput
                     {
                         string chk = string.Empty;
                         string inspID = string.Empty;
-                        string strSQL0 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ");
+                        string strSQL0 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                         DataTable dt0 = CF.SQL_DataTable(strSQL0.ToString());
                         if (dt0.Rows.Count == 0)
                         {
@@ -299,13 +299,12 @@ namespace CheckSheet.checkinput
 
                     string updatedate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     string inspectiondate = string.Empty;
-                    // Times before 08:00 are dated the previous day so they fall in the same
-                    // inspection day as the rest of the shift; for example 02:15 on the 10th is
-                    // stored as the 9th at 02:15.
+                    // Times before 08:00 are stored as they are; they fall in the inspection day
+                    // that began at 08:00 the day before, as the rest of the shift.
                     int h = DateTime.Now.Hour;
                     if (h >= 0 && h < 8)
                     {
-                        inspectiondate = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+                        inspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
                     else
                     {
@@ -320,7 +319,7 @@ namespace CheckSheet.checkinput
                     // An item that already has a draft row (status 0) in the current day is
                     // overwritten instead of inserted, so each item keeps one draft per day.
                     string strSQLinspectdetail0 = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    string strSQLinspectdetail = string.Format(strSQLinspectdetail0, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, inspectid);
+                    string strSQLinspectdetail = string.Format(strSQLinspectdetail0, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, inspectid);
                     DataTable dtinsp = CF.SQL_DataTable(strSQLinspectdetail);
                     if (dtinsp.Rows.Count > 0)
                     {
@@ -342,7 +341,7 @@ namespace CheckSheet.checkinput
                     }
                     CF.closeconnection();
                 }
-                catch { }
+                catch { throw; }
             }
             #endregion
 
@@ -398,7 +397,7 @@ namespace CheckSheet.checkinput
                 string total_page = string.Empty;
 
                 //total paging
-                string strTotalRoute = string.Format("select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'", DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string strTotalRoute = string.Format("select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'", DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable dtinittotal = CF.SQL_DataTable(strTotalRoute.ToString());
                 if (dtinittotal.Rows.Count > 0)
                 {
@@ -458,10 +457,9 @@ namespace CheckSheet.checkinput
                     string Equipmentid = strarrm[2].ToString();
                     string insp_piz_para = SqlText(strarrm[3].ToString());
 
-                    // Only drafts dated today from 00:00 to 23:59 are matched, unlike the 08:00
-                    // day window used elsewhere. Equipmentid fills slot {1}, which the query does
-                    // not use.
-                    string strSQLsel = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", inspectid, Equipmentid, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    // Only drafts of the current inspection day (08:00 to 07:59) are matched.
+                    // Equipmentid fills slot {1}, which the query does not use.
+                    string strSQLsel = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", inspectid, Equipmentid, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     DataTable dtCG = CF.SQL_DataTable(strSQLsel.ToString());
                     foreach (DataRow oRow in dtCG.Rows)
                     {
@@ -471,7 +469,7 @@ namespace CheckSheet.checkinput
                     }
                     CF.closeconnection();
                 }
-                catch { }
+                catch { throw; }
             }
             #endregion
 

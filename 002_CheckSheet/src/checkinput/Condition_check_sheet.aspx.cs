@@ -45,7 +45,7 @@ namespace CheckSheet.checkinput
             {
                 string SQLChk = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string QueryString;
-                QueryString = string.Format(SQLChk, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                QueryString = string.Format(SQLChk, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 resultTable = fc.SQL_DataTable(QueryString);
                 if (resultTable.Rows.Count > 0) { outValue = resultTable.Rows[0]["total"].ToString(); }
                 fc.closeconnection();
@@ -64,12 +64,12 @@ namespace CheckSheet.checkinput
             {
                 string SQLSave = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string QueryString;
-                QueryString = string.Format(SQLSave, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
+                QueryString = string.Format(SQLSave, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
                 outValue = fc.ExecSQLStatement(QueryString);
 
-                string SQLSavedOrder = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
+                string SQLSavedOrder = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
                        
-                QueryString = string.Format(SQLSavedOrder, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                QueryString = string.Format(SQLSavedOrder, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 outValue = fc.ExecSQLStatement(QueryString);
 
                 fc.closeconnection();
@@ -78,7 +78,7 @@ namespace CheckSheet.checkinput
             return outValue;
         }
         [System.Web.Services.WebMethod]
-        public static string getresultdatainput(string user,string input_round,string report_type)
+        public static string getresultdatainput(string user,string input_round,string report_type,string equid)
         {
             
             DataSet resultTable = new DataSet();
@@ -86,10 +86,10 @@ namespace CheckSheet.checkinput
 
             using (FcSql.Function fc = new FcSql.Function())
             {
-                string SQLChk = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4}  order by b.inspectid ";
+                string SQLChk = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid  order by b.inspectid ";
                 string QueryString;
-                QueryString = string.Format(SQLChk, user, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
-                resultTable = fc.SQL_DataSet(QueryString);
+                QueryString = string.Format(SQLChk, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
+                resultTable = fc.SQL_DataSet(QueryString, new SqlParameter("@equid", equid));
                 fc.closeconnection();
             }
 
@@ -197,7 +197,7 @@ namespace CheckSheet.checkinput
                     //-- หาค่า INPUT ROUND
                     string SQLChk = "select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
                     string QueryString;
-                    QueryString = string.Format(SQLChk, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, Create_User);
+                    QueryString = string.Format(SQLChk, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, Create_User);
                     DataTable dtrisu = fc.SQL_DataTable(QueryString.ToString());
                     if (dtrisu.Rows.Count > 0)
                     {
@@ -218,7 +218,7 @@ namespace CheckSheet.checkinput
                     {
                         string key = string.Empty;
                         string id = string.Empty;
-                        string SQL20 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ");
+                        string SQL20 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                         DataTable ResTable20 = fc.SQL_DataTable(SQL20.ToString());
                         if (ResTable20.Rows.Count == 0)
                         {
@@ -247,7 +247,7 @@ namespace CheckSheet.checkinput
                     if (timePart >= 00 && timePart < 08)
                     {
                         InspectionDateClose = string.Format("{0} {1}"
-                            , DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                            , DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))
                             , DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US")));
                     }
                     else
@@ -257,7 +257,7 @@ namespace CheckSheet.checkinput
 
                     string variablerefno = strResulit + '|' + inspectid + '|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
                     string SQLChk2 = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    QueryString = string.Format(SQLChk2, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, SqlNumber(inspectid));
+                    QueryString = string.Format(SQLChk2, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, SqlNumber(inspectid));
                     DataTable dt2 = fc.SQL_DataTable(QueryString);
                     if (dt2.Rows.Count > 0)
                     {
@@ -280,6 +280,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
+                    throw;
                 }
 
 
@@ -360,7 +361,7 @@ namespace CheckSheet.checkinput
                 vQueryCount1 = string.Empty;
                 string SQLChk3 = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string QueryString3;
-                QueryString3 = string.Format(SQLChk3, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                QueryString3 = string.Format(SQLChk3, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable resultTable3 = fc.SQL_DataTable(QueryString3);
                 if (resultTable3.Rows.Count > 0) { vQueryCount1 = resultTable3.Rows[0]["total"].ToString(); }
                 if (vQueryCount1.Length == 0) { vQueryCount1 = "0"; }
@@ -435,7 +436,7 @@ namespace CheckSheet.checkinput
                     string notice = datasplit[1].ToString();
                     string currentdate = datasplit[2].ToString();
                     string resultname =datasplit[3].ToString();
-                    string SQLListdata = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", SqlNumber(inspectid), currentdate, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))); DataTable dt2 = fc.SQL_DataTable(SQLListdata.ToString());
+                    string SQLListdata = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlNumber(inspectid), currentdate, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))); DataTable dt2 = fc.SQL_DataTable(SQLListdata.ToString());
                     foreach (DataRow item in dt2.Rows)
                     {
                         strResulit = item["idrefno"].ToString();
@@ -447,6 +448,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                {
+                   throw;
                }
           }
 

@@ -69,7 +69,7 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fnc = new FcSql.Function())
             {
                 string SQL = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid='{2}' and report_type='{3}' and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                SQL = string.Format(SQL.ToString(), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type));                
+                SQL = string.Format(SQL.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type));                
                 tmp = fnc.SQL_DataTable(SQL.ToString());
                 if (tmp.Rows.Count > 0)
                 {
@@ -117,11 +117,11 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fnc = new FcSql.Function())
             {
                 string SQL = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid='{2}' and report_type='{3}' and round_input='{4}' and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                SQL = string.Format(SQL.ToString(), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type), SqlText(round_input));
+                SQL = string.Format(SQL.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type), SqlText(round_input));
                 ret = fnc.ExecSQLStatement(SQL.ToString());
 
-                SQL = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid='{2}' and b.report_type='{3}' and a.inspectiondate between '{0} 08:00' and '{1} 07:59'\t) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid='{2}' and b.report_type='{3}' and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                SQL = string.Format(SQL.ToString(), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type));
+                SQL = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid='{2}' and b.report_type='{3}' and a.inspectiondate between '{0} 08:00' and '{1} 07:59'\t) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid='{2}' and b.report_type='{3}' and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type='{3}')";
+                SQL = string.Format(SQL.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type));
                 ret = fnc.ExecSQLStatement(SQL.ToString());
 
                 fnc.closeconnection();
@@ -130,7 +130,7 @@ namespace CheckSheet.checkinput
         }
 
         [WebMethod]
-        public static string getresultdatainput(string user, string input_round, string report_type)
+        public static string getresultdatainput(string user, string input_round, string report_type, string equid)
         {
            
             System.Data.DataSet ds = new System.Data.DataSet();
@@ -138,10 +138,10 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fnc = new FcSql.Function())
             {
 
-                string v_sql = "select distinct a.round_input,resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input='{3}' and b.report_type='{4}'   order by b.inspectid ";
-                SQL = string.Format(v_sql, user, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(input_round), SqlText(report_type));
+                string v_sql = "select distinct a.round_input,resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input='{3}' and b.report_type='{4}' and a.equid=@equid   order by b.inspectid ";
+                SQL = string.Format(v_sql, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(input_round), SqlText(report_type));
 
-                ds = fnc.SQL_DataSet(SQL);               
+                ds = fnc.SQL_DataSet(SQL, new SqlParameter("@equid", equid));               
 
                 fnc.closeconnection();
             }            
@@ -245,7 +245,7 @@ namespace CheckSheet.checkinput
 
                     string get_round = "select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid='{2}' and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
 
-                    get_round = string.Format(get_round.ToString(), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), inspectid);
+                    get_round = string.Format(get_round.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), inspectid);
                     System.Data.DataTable tm_round = fnc.SQL_DataTable(get_round.ToString());
 
                     if (tm_round.Rows.Count > 0)
@@ -274,7 +274,7 @@ namespace CheckSheet.checkinput
                         string vs1;
 
                         string v_new_id = string.Empty;
-                        vs1 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ");
+                        vs1 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                         System.Data.DataTable dtp = fnc.SQL_DataTable(vs1.ToString());
 
                         if (dtp.Rows.Count == 0)
@@ -311,7 +311,7 @@ namespace CheckSheet.checkinput
                     string now_date_time = "";
                     if ((nowHour >= 0) && (nowHour < 8))
                     {
-                        now_date_time = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US")); ;
+                        now_date_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")); ;
                     }
                     else
                     {
@@ -322,7 +322,7 @@ namespace CheckSheet.checkinput
                     string idref2 = insidres + '|' + inspectid + '|'+DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
 
                     string SQL_UPD = "select inspidid from \tInspectionInput  Where inspectid='{3}' and equid='{2}' and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    SQL_UPD = string.Format(SQL_UPD.ToString(), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(inspectid));
+                    SQL_UPD = string.Format(SQL_UPD.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(inspectid));
 
                     System.Data.DataTable ck_upd = fnc.SQL_DataTable(SQL_UPD);
                     if (ck_upd.Rows.Count > 0)
@@ -342,6 +342,7 @@ namespace CheckSheet.checkinput
                       }                   
        
               catch  {
+                  throw;
               }
             }
             return retV;
@@ -412,7 +413,7 @@ namespace CheckSheet.checkinput
 
 
                 string SQL1x = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid='{2}' and report_type='{3}' and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                SQL1x = string.Format(SQL1x.ToString(), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type));
+                SQL1x = string.Format(SQL1x.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(report_type));
                 tmp = fnc.SQL_DataTable(SQL1x.ToString());
 
                 if (tmp.Rows.Count > 0)
@@ -471,7 +472,7 @@ namespace CheckSheet.checkinput
                     string pindate = para[3].ToString();
 
 
-                    string s_sql = string.Format("select idrefno from InspectionInput Where inspectid='{0}'  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", SqlText(inspectid), putdate, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string s_sql = string.Format("select idrefno from InspectionInput Where inspectid='{0}'  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlText(inspectid), putdate, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     System.Data.DataTable p_ck = fnc.SQL_DataTable(s_sql.ToString());
 
                     foreach (DataRow pt in p_ck.Rows)
@@ -485,6 +486,7 @@ namespace CheckSheet.checkinput
 
                 }
                 catch {
+                    throw;
                 }
             }
 

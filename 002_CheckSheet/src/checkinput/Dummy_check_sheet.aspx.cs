@@ -48,8 +48,8 @@ namespace CheckSheet.checkinput
 
                 string strSQL = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string strSQL_Statement = string.Format(strSQL,
-                                                             DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
-                                                            , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
+                                                             DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
+                                                            , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
                                                             , SqlNumber(equid) //2
                                                             , SqlNumber(report_type) //3
                                                             );
@@ -86,8 +86,8 @@ namespace CheckSheet.checkinput
 
                 string strSQL = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string strSQL_Statement = string.Format(strSQL,
-                                                                DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
-                                                               , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
+                                                                DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
+                                                               , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
                                                                , SqlNumber(equid) //2
                                                                , SqlNumber(report_type) //3
                                                                , SqlNumber(round_input) //4
@@ -96,10 +96,10 @@ namespace CheckSheet.checkinput
                 rtn = objFunction.ExecSQLStatement(strSQL_Statement);
 
                 //renumber rounds
-                strSQL = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'\t) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
+                strSQL = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'\t) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
                 strSQL_Statement = string.Format(strSQL,
-                                                                DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
-                                                               , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
+                                                                DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
+                                                               , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
                                                                , SqlNumber(equid) //2
                                                                , SqlNumber(report_type) //3
                                                                );
@@ -117,7 +117,7 @@ namespace CheckSheet.checkinput
 
         // Method declaration.
         [System.Web.Services.WebMethod()]
-        public static string getresultdatainput(string user, string input_round, string report_type)
+        public static string getresultdatainput(string user, string input_round, string report_type, string equid)
         {
             DataSet ds = new DataSet();
             // Create return success result flag
@@ -126,16 +126,16 @@ namespace CheckSheet.checkinput
             // Create objFunction instance
             using (Function objFunction = new Function())
             {
-                string strSQL = "select distinct a.round_input,a.resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4}   order by b.inspectid "; // 0
+                string strSQL = "select distinct a.round_input,a.resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid "; // 0
                 string strSQL_Statement = string.Format(strSQL,
                                                             user //0
-                                                         , DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
-                                                         , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //2
+                                                         , DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
+                                                         , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //2
                                                          , SqlNumber(input_round) //3
                                                          , SqlNumber(report_type) //4
                                                          );
 
-                ds = objFunction.SQL_DataSet(strSQL_Statement);
+                ds = objFunction.SQL_DataSet(strSQL_Statement, new SqlParameter("@equid", equid));
                 objFunction.closeconnection();
             }
 
@@ -213,8 +213,8 @@ namespace CheckSheet.checkinput
                     //round
                     string strSQLround = "select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
                     string strSQL_Statementround = string.Format(strSQLround
-                                                             , DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
-                                                             , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1 
+                                                             , DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
+                                                             , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1 
                                                              , equid //2
                                                              , create_user //3 
                                                              );
@@ -241,7 +241,7 @@ namespace CheckSheet.checkinput
                         // Temp for code substitute
                         string strTmpColumnName = string.Empty;
                         // Generate only new code
-                        string strSQLSelect = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ");
+                        string strSQLSelect = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                         DataTable dt_select = objFunction.SQL_DataTable(strSQLSelect.ToString());
                         if (dt_select.Rows.Count == 0)
                         {
@@ -278,7 +278,7 @@ namespace CheckSheet.checkinput
                     if (nowHour >= 0 && nowHour < 8)
                     {
 
-                        inspectiondate = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+                        inspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
                     else
                     {
@@ -291,8 +291,8 @@ namespace CheckSheet.checkinput
 
                     string strSQLfind = "select inspidid from \tInspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
                     string strSQL_Statementfind = string.Format(strSQLfind
-                                                             , DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
-                                                            , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
+                                                             , DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
+                                                            , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
                                                              , equid //2
                                                              , SqlNumber(inspectid) //3 
                                                              );
@@ -336,6 +336,7 @@ namespace CheckSheet.checkinput
                 }
                 catch // Catch the exception. (Must Catch the Exception.)
                 {
+                    throw;
                 }
             }
             return result;
@@ -412,8 +413,8 @@ namespace CheckSheet.checkinput
                 //count total page
                 string strSQLtotalpage = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string strSQL_Statementtotalpage = string.Format(strSQLtotalpage
-                                                         , DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
-                                                         , DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
+                                                         , DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //0
+                                                         , DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //1
                                                          , SqlNumber(equid) //2
                                                          , SqlNumber(report_type) //3
                                                          );
@@ -491,12 +492,13 @@ namespace CheckSheet.checkinput
                  
 
                
-                    //update result all of today
-                    string strSQLselect = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' "
+                    //update result all of the current shift
+                    string strSQLselect = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' "
                                                         ,
                                                         SqlNumber(inspectid), //0
                                                         refno, //1
-                                                        DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")) //2
+                                                        DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), //2
+                                                        DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //3
                                                         );
 
 
@@ -523,6 +525,7 @@ namespace CheckSheet.checkinput
                 }
                 catch // Catch the exception. (Must Catch the Exception.)
                 {
+                    throw;
                 }
             }
             return result;

@@ -39,7 +39,7 @@ namespace CheckSheet.checkinput
             {
                 sql = @"select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
 
-                string sql2 = string.Format(sql, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string sql2 = string.Format(sql, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 dt = fn.SQL_DataTable(sql2.ToString());
                 if (dt.Rows.Count > 0)
                 {
@@ -92,14 +92,14 @@ namespace CheckSheet.checkinput
             {
                 sql = @"delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
 
-                string sql2 = string.Format(sql, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
+                string sql2 = string.Format(sql, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
                 results = fn.ExecSQLStatement(sql2);
 
 
                 //reset round input
-                string sqlre = @"update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
+                string sqlre = @"update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
 
-                string sql3 = string.Format(sqlre, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string sql3 = string.Format(sqlre, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 results = fn.ExecSQLStatement(sql3);
 
                 fn.closeconnection();
@@ -109,17 +109,17 @@ namespace CheckSheet.checkinput
         }
 
         [WebMethod]
-        public static string getresultdatainput(string user,string input_round,string report_type)
+        public static string getresultdatainput(string user,string input_round,string report_type,string equid)
         {
             DataSet ds = new DataSet();
 
             string results = string.Empty;
             using (FcSql.Function fn = new FcSql.Function())
             {
-                string sqlcom = @"select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4}   order by b.inspectid ";
+                string sqlcom = @"select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid ";
 
-                string sql = string.Format(sqlcom, user, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
-                ds = fn.SQL_DataSet(sql.ToString());
+                string sql = string.Format(sqlcom, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
+                ds = fn.SQL_DataSet(sql.ToString(), new System.Data.SqlClient.SqlParameter("@equid", equid));
                 fn.closeconnection();
             }
 
@@ -233,7 +233,7 @@ namespace CheckSheet.checkinput
 
 
                   
-                    string sqlm = string.Format(@"select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ", System.DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")),equid);
+                    string sqlm = string.Format(@"select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ", System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")),equid);
                     DataTable dtmax = fn.SQL_DataTable(sqlm.ToString());
                     if (dtmax.Rows.Count > 0)
                     {
@@ -258,7 +258,7 @@ namespace CheckSheet.checkinput
                         string refids = string.Empty;
                         string inspidid = string.Empty;
 
-                        string sqlrefid = string.Format(@" select max(convert(real,inspidid)) as id from InspectionInput ");
+                        string sqlrefid = string.Format(@" select max(convert(int,inspidid)) as id from InspectionInput ");
                         DataTable dtid = fn.SQL_DataTable(sqlrefid.ToString());
                         if (dtid.Rows.Count == 0)
                         {
@@ -288,7 +288,7 @@ namespace CheckSheet.checkinput
 
                     if (hour >= 0 && hour < 8)
                     {
-                        input_datetime2 = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")) + " " + System.DateTime.Now.ToString("HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
+                        input_datetime2 = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
                     }
                     else
                     {
@@ -298,7 +298,7 @@ namespace CheckSheet.checkinput
                     string idecode = idrefnos + '|' + inspectid + '|' + System.DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"));
 
 
-                    string sqlcheeck = string.Format(@"select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'", System.DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")),equid, SqlNumber(inspectid));
+                    string sqlcheeck = string.Format(@"select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'", System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")),equid, SqlNumber(inspectid));
                     DataTable dtcheeckdp = fn.SQL_DataTable(sqlcheeck);
                     if (dtcheeckdp.Rows.Count > 0)
                     {
@@ -327,7 +327,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
 
 
@@ -383,7 +383,7 @@ namespace CheckSheet.checkinput
                 }
                 string sqlcom = @"select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
 
-                string sql2 = string.Format(sqlcom, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string sql2 = string.Format(sqlcom, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable dt3 = fn.SQL_DataTable(sql2.ToString());
                 string totalpage = string.Empty;
                 if (dt3.Rows.Count > 0)
@@ -452,7 +452,7 @@ namespace CheckSheet.checkinput
                     string mailcs = para[3].ToString();
 
 
-                    string sqlcheeck = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", SqlNumber(inspectid), userid, System.DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
+                    string sqlcheeck = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlNumber(inspectid), userid, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
                     DataTable dtcheeckdp = fn.SQL_DataTable(sqlcheeck.ToString());
                     foreach (DataRow dr in dtcheeckdp.Rows)
                     {
@@ -466,7 +466,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
 
 

@@ -83,7 +83,7 @@ namespace CheckSheet.checkinput
             using (FcSql.Function Fc = new FcSql.Function())
             {
                 string strsql2 = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                string sql2 = string.Format(strsql2, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string sql2 = string.Format(strsql2, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 dt = Fc.SQL_DataTable(sql2);
                 if (dt.Rows.Count > 0)
                 {
@@ -142,13 +142,13 @@ namespace CheckSheet.checkinput
             using (FcSql.Function Fc = new FcSql.Function())
             {
                 string strsql3 = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                string sql3 = string.Format(strsql3, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
+                string sql3 = string.Format(strsql3, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
                 resultsql = Fc.ExecSQLStatement(sql3);
 
 
 
-                string strsql4 = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                string sql4 = string.Format(strsql4, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                string strsql4 = "update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b  on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
+                string sql4 = string.Format(strsql4, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 resultsql = Fc.ExecSQLStatement(sql4);
 
                 Fc.closeconnection();
@@ -163,15 +163,15 @@ namespace CheckSheet.checkinput
 
 
         [System.Web.Services.WebMethod]
-        public static string getresultdatainput(string user,string input_round, string report_type)
+        public static string getresultdatainput(string user,string input_round, string report_type, string equid)
         {
              DataSet ds = new DataSet();
             string rtn = string.Empty;
             using (FcSql.Function Fc = new FcSql.Function())
             {
-                string strsql = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4}   order by b.inspectid ";
-                string sqlstr = string.Format(strsql, user, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
-                ds = Fc.SQL_DataSet(sqlstr);
+                string strsql = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid ";
+                string sqlstr = string.Format(strsql, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
+                ds = Fc.SQL_DataSet(sqlstr, new SqlParameter("@equid", equid));
 
                 Fc.closeconnection();
 
@@ -234,10 +234,10 @@ namespace CheckSheet.checkinput
                     if (dt2.Rows.Count > 0)
                     {
 
-                        itemno = dt2.Rows[0]["itemno"].ToString();
-                        itemname = dt2.Rows[0]["itemname"].ToString();
-                        equid = dt2.Rows[0]["equid"].ToString();
-                        partnumber = dt2.Rows[0]["partnumber"].ToString();
+                        itemno = SqlText(dt2.Rows[0]["itemno"].ToString());
+                        itemname = SqlText(dt2.Rows[0]["itemname"].ToString());
+                        equid = SqlText(dt2.Rows[0]["equid"].ToString());
+                        partnumber = SqlText(dt2.Rows[0]["partnumber"].ToString());
                    
                         lamp = dt2.Rows[0]["lamp"].ToString();
                         linename = dt2.Rows[0]["linename"].ToString();
@@ -288,7 +288,7 @@ namespace CheckSheet.checkinput
 
 
                     string strsql3 = "select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
-                    string sql3 = string.Format(strsql3, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), equid, updateuser);
+                    string sql3 = string.Format(strsql3, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), equid, updateuser);
                     DataTable dt3 = Fc.SQL_DataTable(sql3.ToString());
                     if (dt3.Rows.Count > 0)
                     {
@@ -310,7 +310,7 @@ namespace CheckSheet.checkinput
                     if (id_run.Length == 0)
                     {
                         string id = string.Empty;
-                        string strsql2 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ",new object[0]);
+                        string strsql2 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ",new object[0]);
                         DataTable dt = Fc.SQL_DataTable(strsql2.ToString());
                         if (dt.Rows.Count == 0)
                         {
@@ -341,8 +341,7 @@ namespace CheckSheet.checkinput
                     int thishours = DateTime.Now.Hour;
                     if (thishours >= 0 && thishours < 8)
                     {
-                        string yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")) + " " +
-                             DateTime.Now.ToString("HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
+                        string yesterday = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
                             newinspectiondate = yesterday;
                     }else
                     {
@@ -352,7 +351,7 @@ namespace CheckSheet.checkinput
                     string idrefno = id_run + '|' + inspectidparameter + '|' + DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"));
 
                     string strsql4 = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    string sql4 = string.Format(strsql4, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), equid, SqlNumber(inspectidparameter));
+                    string sql4 = string.Format(strsql4, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), equid, SqlNumber(inspectidparameter));
                     DataTable dt4 = Fc.SQL_DataTable(sql4.ToString());
 
                     if (dt4.Rows.Count > 0)
@@ -376,7 +375,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
             }
             return rtn;
@@ -447,7 +446,7 @@ namespace CheckSheet.checkinput
                 string numtotalpage = string.Empty;
 
                 string strsql7 = "select max(round_input) as total from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid inner join InspectionItem as c on a.equid=c.equid inner join LineGroupMaster as d on  a.linegroupid=d.linegroupid Where inspectiondate between '{0} 08:00' and '{1} 07:59' and c.report_type={2} and model='{3}'";
-                string sql7 = string.Format(strsql7, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(report_type), SqlText(modelno));
+                string sql7 = string.Format(strsql7, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(report_type), SqlText(modelno));
                 DataTable dt7 = Fc.SQL_DataTable(sql7.ToString());
                 if (dt7.Rows.Count > 0)
                 {
@@ -515,7 +514,7 @@ namespace CheckSheet.checkinput
                     string createuser = para[2].ToString();
                     string pizlink = para[3].ToString();
 
-                    string strsql3 = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", SqlNumber(inspectid), createuser, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
+                    string strsql3 = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlNumber(inspectid), createuser, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
                     DataTable dt3 = Fc.SQL_DataTable(strsql3.ToString());
                     foreach (DataRow row3 in dt3.Rows)
                     {
@@ -532,7 +531,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
             }
             return resultsql;

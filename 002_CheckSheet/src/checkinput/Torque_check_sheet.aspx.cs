@@ -41,7 +41,7 @@ namespace CheckSheet.checkinput
             {
 
                 String strsql = @"select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                strsql = string.Format(strsql, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                strsql = string.Format(strsql, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 dt_input = _function.SQL_DataTable(strsql);
                 if (dt_input.Rows.Count > 0)
                 {
@@ -102,7 +102,7 @@ namespace CheckSheet.checkinput
 
                 String strsql = @"delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
 
-                strsql = string.Format(strsql, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
+                strsql = string.Format(strsql, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type), SqlNumber(round_input));
 
 
                 result = _function.ExecSQLStatement(strsql);
@@ -110,8 +110,8 @@ namespace CheckSheet.checkinput
                 string strsql2 = @"update InspectionInput set round_input = new_round from InspectionInput as a inner join (select ROW_NUMBER() over (order by round_input) as new_round
                 ,round_input,equid,report_type from (select distinct   round_input,a.equid,report_type from InspectionInput as a inner join 
                  InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'	) as temp) as b 
-                 on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                strsql2 = string.Format(strsql2, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                 on a.round_input=b.round_input and a.equid=b.equid  Where a.equid={2} and b.report_type={3} and a.inspectiondate between '{0} 08:00' and '{1} 07:59' and a.inspectid in (select inspectid from InspectionItem Where report_type={3})";
+                strsql2 = string.Format(strsql2, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 result = _function.ExecSQLStatement(strsql2);
 
                 _function.closeconnection();
@@ -122,7 +122,7 @@ namespace CheckSheet.checkinput
 
 
         [WebMethod]
-        public static string getresultdatainput(string user, string input_round, string report_type)
+        public static string getresultdatainput(string user, string input_round, string report_type, string equid)
         {
             DataSet dt = new DataSet();
             string _strsql = string.Empty;
@@ -132,15 +132,15 @@ namespace CheckSheet.checkinput
 
                 strsql.Append(string.Format("select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz "+
                                     " from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' "+
-                                    " and a.round_input={3} and b.report_type={4}   order by b.inspectid "
+                                    " and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid "
                                     , user
-                                    , System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))
-                                    , System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                                    , System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                                    , System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
                                     , SqlNumber(input_round)
                                     , SqlNumber(report_type)
                                     ));
 
-                dt = _function.SQL_DataSet(strsql.ToString());
+                dt = _function.SQL_DataSet(strsql.ToString(), new SqlParameter("@equid", equid));
 
                 _function.closeconnection();
             }
@@ -234,8 +234,8 @@ namespace CheckSheet.checkinput
                     }
                     StringBuilder _strsql2 = new StringBuilder();
                     _strsql2.Append(string.Format("select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  "
-                                                , System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))
-                                                , System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                                                , System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                                                , System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
                                                 , SqlNumber(_equid)
                                                 ));
                     DataTable dt2 = _function.SQL_DataTable(_strsql2.ToString());
@@ -260,7 +260,7 @@ namespace CheckSheet.checkinput
                     {
                         string strsql3 = String.Empty;
                         string _id = String.Empty;
-                        strsql3 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput "
+                        strsql3 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput "
                                                 );
                         DataTable dt3 = _function.SQL_DataTable(strsql3.ToString());
                         if (dt3.Rows.Count == 0)
@@ -292,7 +292,7 @@ namespace CheckSheet.checkinput
 
                     string _constraint_datetime = string.Empty;
                     if (System.DateTime.Now.Hour < 8 && System.DateTime.Now.Hour >= 0) {
-                        _constraint_datetime = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) +" "+ System.DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+                        _constraint_datetime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     } else {
                         _constraint_datetime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
@@ -300,8 +300,8 @@ namespace CheckSheet.checkinput
                     string _idrefno = _refnoheader + "|" + _inspectid + "|" + System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
 
                     string strsql_exist_deufalut_cursor = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
-                    strsql_exist_deufalut_cursor = string.Format(strsql_exist_deufalut_cursor, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))
-                                        , System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                    strsql_exist_deufalut_cursor = string.Format(strsql_exist_deufalut_cursor, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
+                                        , System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
                                         , SqlNumber(_equid)
                                         , SqlNumber(_inspectid)
                                         );
@@ -340,7 +340,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
             }
             return _result;
@@ -426,7 +426,7 @@ namespace CheckSheet.checkinput
                 inner join InspectionItem as c on a.equid=c.equid
                 inner join LineGroupMaster as d on  a.linegroupid=d.linegroupid
                 Where inspectiondate between '{0} 08:00' and '{1} 07:59' and c.report_type={2} and model='{3}'";
-                strsql4 = string.Format(strsql4, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(report_type), SqlText(modelno));
+                strsql4 = string.Format(strsql4, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(report_type), SqlText(modelno));
                 DataTable dt4 = db.SQL_DataTable(strsql4);
                 if (dt4.Rows.Count > 0)
                 {
@@ -494,8 +494,8 @@ namespace CheckSheet.checkinput
                     string _refnoheader = String.Empty;
                     StringBuilder _strsql = new StringBuilder();
                     _strsql.Append(string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' " +
-                                                    "and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' "
-                                                    , SqlNumber(_doctypeid), _user, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))));
+                                                    "and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' "
+                                                    , SqlNumber(_doctypeid), _user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))));
                     DataTable dt = _function.SQL_DataTable(_strsql.ToString());
 
 
@@ -514,7 +514,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
             }
             return result;
