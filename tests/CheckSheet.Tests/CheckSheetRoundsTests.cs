@@ -11,11 +11,12 @@ namespace CheckSheet.Tests
 {
     // The round check sheets of checkinput/ (inspection type 3): entries into today's draft round, the rounds sent,
     // deleted and renumbered, through the page methods as checksheet-rounds.js calls them. Data: line SHTLAMP /
-    // "SHTMODEL SHT", one equipment (part number) per test, made through the settings pages' page methods.
+    // "SHTMODEL SHT", each test's own equipment (part numbers), made through the settings pages' page methods.
     [Collection("site")]
     public class CheckSheetRoundsTests
     {
         private const string Model = "SHTMODEL SHT";
+        private static readonly string[] Sheets = { "Accumulation", "Condition", "Controlchart", "Dummy", "Machine", "Tooling", "Torque", "Jig" };
         private static readonly Browser browser = new Browser();
         private static readonly Lazy<string> line = new Lazy<string>(() =>
         {
@@ -134,7 +135,8 @@ namespace CheckSheet.Tests
             var (_, rightitem) = Equipment("SHT-P9", ("SHT seal right", "2", "2", "1", "9"));
             Assert.Equal("", Save("Condition_check_sheet", leftitem[0], "6"));
             Assert.Equal("", Save("Condition_check_sheet", rightitem[0], "7"));
-            Assert.Equal(new[] { leftitem[0] + "=6" }, Round("Condition_check_sheet", "2", 1, left));
+            foreach (string sheet in Sheets)
+                Assert.Equal(leftitem, Col(Call("checkinput/" + sheet + "_check_sheet.aspx/getresultdatainput", new { user = "SHTuser", input_round = "1", report_type = "2", equid = left }), "inspectid"));
 
             // One equipment with a machine item (report type 1) and a condition item (2): the condition draft takes
             // round 2, as the machine's round 1 is sent; deleting the machine's round 1 leaves it round 2.
@@ -154,7 +156,7 @@ namespace CheckSheet.Tests
         [Fact]
         public void AnEntryOrSendThatFailsIsReportedAndAnItemNamedWithAnApostropheIsSaved()
         {
-            foreach (string sheet in new[] { "Accumulation", "Condition", "Controlchart", "Dummy", "Machine", "Tooling", "Torque", "Jig" })
+            foreach (string sheet in Sheets)
             {
                 // An entry without its photo field, a send without its photo field.
                 Assert.Equal(HttpStatusCode.InternalServerError, browser.Json("checkinput/" + sheet + "_check_sheet.aspx/savedetail", JsonSerializer.Serialize(new { parahd = B64("1", "5", "SHTuser", "", "D", "LOT1") })).Item1);
