@@ -180,7 +180,7 @@ namespace CheckSheet
 
                             }
                         }
-                        string strDayOff = string.Format("insert into CalendarPlan (calenid, monthno, yearno, check_type, equid, dayoff, flagdel, create_user, create_datetime) values ('{0}',{1},{2},{3},'{4}','{5}',0,'{6}','{7}')", maxId, SqlNumber(month), SqlNumber(year), "3", equid, src["dayoff"].ToString(), SqlText(user), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
+                        string strDayOff = string.Format("insert into CalendarPlan (calenid, monthno, yearno, check_type, equid, dayoff, flagdel, create_user, create_datetime) values ('{0}',{1},{2},{3},'{4}','{5}',0,'{6}','{7}')", maxId, SqlNumber(month), SqlNumber(year), "3", equid, DateTime.Parse(src["dayoff"].ToString()).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(user), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
                         string result = func.ExecSQLStatement(strDayOff);
 
                         

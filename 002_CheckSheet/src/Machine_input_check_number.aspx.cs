@@ -19,6 +19,7 @@ namespace CheckSheet
             string pResult = string.Empty;
             string inspidid = string.Empty;
             string sqlStr = string.Empty;
+            lock (typeof(Machine_input_check_number))
             using (FcSql.Function fc = new FcSql.Function())
             {
 
@@ -31,7 +32,7 @@ namespace CheckSheet
                     string inspectid = para[2].ToString().Replace("'", "''");
                     string itemname = para[3].ToString().Replace("'", "''");
                     string inspidid_sql = "select inspidid from InspectionInput Where equid='{0}' and inspectid='{1}' and itemname='{2}' and inspectiontype='1'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    sqlStr = string.Format(inspidid_sql, new object[] { equid, inspectid, itemname, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) });
+                    sqlStr = string.Format(inspidid_sql, new object[] { equid, inspectid, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) });
                     DataTable dt = fc.SQL_DataTable(sqlStr.ToString());
                     if (dt.Rows.Count > 0)
                     {
@@ -62,9 +63,9 @@ namespace CheckSheet
 
                     string itemnoStr = string.Empty;
                     string partnumbStr = string.Empty;
-                    string sqlstr1 = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}'", itemname);
+                    string sqlstr1 = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}' and a.equid=@equid", itemname);
 
-                    DataTable dt1 = fc.SQL_DataTable(sqlstr1);
+                    DataTable dt1 = fc.SQL_DataTable(sqlstr1, new SqlParameter("@equid", para[1]));
                     if (dt1.Rows.Count > 0)
                     {
                         itemnoStr = dt1.Rows[0]["itemno"].ToString().Replace("'", "''");
@@ -105,7 +106,7 @@ namespace CheckSheet
                     string inspectiondate = string.Empty;
                     if (DateTime.Now.Hour >= 0 && DateTime.Now.Hour < 8)
                     {
-                        inspectiondate = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+                        inspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
                     else
                     {
@@ -135,6 +136,7 @@ namespace CheckSheet
                 }
                 catch
                 {
+                    throw;
                 }
             }
             return pResult;

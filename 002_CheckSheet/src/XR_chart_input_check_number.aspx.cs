@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Text;
 using System.Web.Services;
@@ -210,6 +211,7 @@ namespace CheckSheet
             }
             catch
             {
+                throw;
             }
             return "";
         }
@@ -261,7 +263,7 @@ namespace CheckSheet
                 {
                     string equid = parts[0];
                     string inspectId = parts[1];
-                    string sql = string.Format("select inspidid,resultstatus,resultvalue, insp_piz,notice from InspectionInput Where equid='{0}' and inspectid='{1}' and inspectiontype='2'  and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", SqlText(equid), SqlText(inspectId), DateTime.Now.ToString("yyyy-MM-dd", UsCulture));
+                    string sql = string.Format("select inspidid,resultstatus,resultvalue, insp_piz,notice from InspectionInput Where equid='{0}' and inspectid='{1}' and inspectiontype='2'  and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlText(equid), SqlText(inspectId), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", UsCulture), DateTime.Now.AddHours(-8).AddDays(1d).ToString("yyyy-MM-dd", UsCulture));
                     data = db.SQL_DataSet(sql);
                     db.closeconnection();
                 }
@@ -277,6 +279,7 @@ namespace CheckSheet
         {
             string result = string.Empty;
             string inspectionInputId = string.Empty;
+            lock (typeof(XR_chart_input_check_number))
             using (FcSql.Function db = new FcSql.Function())
             {
                 string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(parahd)).Split('|');
@@ -290,8 +293,8 @@ namespace CheckSheet
                         SqlText(equid),
                         SqlText(inspectId),
                         SqlText(itemName),
-                        DateTime.Now.ToString("yyyy-MM-dd", UsCulture),
-                        DateTime.Now.AddDays(1d).ToString("yyyy-MM-dd", UsCulture));
+                        DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", UsCulture),
+                        DateTime.Now.AddHours(-8).AddDays(1d).ToString("yyyy-MM-dd", UsCulture));
                     DataTable existing = db.SQL_DataTable(sql);
                     if (existing.Rows.Count > 0)
                     {
@@ -304,8 +307,8 @@ namespace CheckSheet
 
                     string itemNo = string.Empty;
                     string partNumber = string.Empty;
-                    sql = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}'", SqlText(itemName));
-                    DataTable item = db.SQL_DataTable(sql);
+                    sql = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}' and a.equid=@equid", SqlText(itemName));
+                    DataTable item = db.SQL_DataTable(sql, new SqlParameter("@equid", equid));
                     if (item.Rows.Count > 0)
                     {
                         itemNo = item.Rows[0]["itemno"].ToString();
@@ -363,7 +366,7 @@ namespace CheckSheet
                     int hour = DateTime.Now.Hour;
                     if (hour >= 0 && hour < 8)
                     {
-                        inspectionDate = DateTime.Now.AddDays(-1d).ToString("yyyy-MM-dd", UsCulture) + " " + DateTime.Now.ToString("HH:mm:ss", UsCulture);
+                        inspectionDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", UsCulture);
                     }
                     else
                     {

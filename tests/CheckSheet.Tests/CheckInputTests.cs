@@ -75,6 +75,11 @@ namespace CheckSheet.Tests
         private static Dictionary<string, string> Today(Equipment e, string item) =>
             Rows(Call("checkinput/Machine_input_check_status.aspx/getdata", new { parahd = B64(e.Equid, e.Items[item]) })).Single();
 
+        // A column of an InspectionInput row, read through the lookup popup's calldata.
+        private static string Column(string inspidid, string column) =>
+            Rows(Call("frmCallData.aspx/calldata", new { ctl = "", colid = "inspidid", colname = column, tbl = "InspectionInput", currentpage = "1", pagesize = "1000", filter = inspidid }))
+                .Single(r => r["ValueID"] == inspidid)["ValueName"];
+
         [Fact]
         public void TheInspectorAndTheMachineAreFoundByCode()
         {
@@ -182,6 +187,45 @@ namespace CheckSheet.Tests
             Assert.Contains("Check sheet document waiting for approval.", mail);
             Assert.Contains("I1 mail notice", mail);
             Assert.Equal("", Call("checkinput/XR_check_item.aspx/sendrequest", new { partnumber = e.Part }));
+        }
+
+        [Fact]
+        public void AnItemNamedAlikeOnTwoMachinesIsSavedWithItsOwnMachinesPart()
+        {
+            var items = new[] { ("I1 Twin oil", "1", "", ""), ("I1 Twin gauge", "2", "1", "9"), ("I1 Twin bore", "x", "9", "11") };
+            Make("twin-a", items);
+            var b = Make("twin-b", items);
+            Assert.Equal("", SaveStatus(b, "I1 Twin oil", "OK", "", ""));
+            Assert.Equal("", SaveNumber(b, "I1 Twin gauge", "5"));
+            Assert.Equal("", Call("checkinput/XR_chart_input_check_number.aspx/save", new { parahd = B64("", b.Equid, b.Items["I1 Twin bore"], "I1 Twin bore", "", "10.0*10.2", "", "I1-INSP", "") }));
+            string bore = Rows(Call("checkinput/XR_chart_input_check_number.aspx/getdata", new { parahd = B64(b.Equid, b.Items["I1 Twin bore"]) })).Single()["inspidid"];
+            foreach (string id in new[] { Today(b, "I1 Twin oil")["inspidid"], Today(b, "I1 Twin gauge")["inspidid"], bore })
+                Assert.Equal(b.Part, Column(id, "partnumber"));
+        }
+
+        [Fact]
+        public void ARequestForOnePartLeavesAnotherPartsReturnedRecordReturned()
+        {
+            User("I1-REJ", "I1Returner", "i1-rej@localhost");
+            var a = Make("req-a", ("I1 Req oil a", "1", "", ""));
+            var b = Make("req-b", ("I1 Req oil b", "1", "", ""));
+            Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("1", "1", b.Line, "I1LINE-req-b", b.Part, "I1-REJ", "I1Returner Test", "1", "Check", "admin", "Inspector", "I1M-req-b I1Greq-b") }));
+            Assert.Equal("", SaveStatus(b, "I1 Req oil b", "NG", "I1 req notice", ""));
+            string id = Today(b, "I1 Req oil b")["inspidid"];
+            Assert.Equal("", Browser.Login("I1-REJ", "pw").Call("approve/ConfirmMessage.aspx/saveconfirm", new { id, status = "N", notice = "I1 returned", userid = "I1-REJ", insp_type = "1" }));
+            Assert.Equal("R", Column(id, "insp_status"));
+            Assert.Equal("", Call("checkinput/Machine_check_item.aspx/sendrequest", new { partnumber = a.Part }));
+            Assert.Equal("R", Column(id, "insp_status"));
+        }
+
+        [Fact]
+        public void ASaveThatFailsAnswersAnErrorInsteadOfSuccess()
+        {
+            // A request without the page's fields, and an n that is no number: the failure reaches the page (callpage shows a 500).
+            foreach (string url in new[] { "checkinput/Machine_input_check_status.aspx/save", "checkinput/Machine_input_check_number.aspx/save" })
+                Assert.Equal(HttpStatusCode.InternalServerError, browser.Json(url, JsonSerializer.Serialize(new { parahd = B64("", "1") })).Item1);
+            Assert.Equal(HttpStatusCode.InternalServerError, browser.Json("checkinput/XR_chart_input_check_number.aspx/calxrchart", JsonSerializer.Serialize(
+                new { point = "1", nvalue = "n", xvalue = "0", readtime = "", rvalue = "0", valuepern = "1|2", pubequid = "1" })).Item1);
         }
 
         [Fact]

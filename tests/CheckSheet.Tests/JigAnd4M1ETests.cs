@@ -86,8 +86,12 @@ namespace CheckSheet.Tests
         public void JigCheckIsSavedAndSent()
         {
             Assert.True(Jigs.Value);
-            var jigs = Rows(Call(Jig + "getItem", new { currentpage = "1", filterstring = " and b.partnumber='JGPN1'" }));
-            Assert.Equal(new[] { "JGTOOL1 JGS1 2027/12/31" }, jigs.Select(r => r.Element("toolname").Value + " " + r.Element("serial").Value + " " + r.Element("expiredate").Value));
+            // The pages send the part number; the jig and tool pages list the part's jigs.
+            foreach (string page in new[] { Jig, "checkinput/Tool_input_check.aspx/" })
+            {
+                var jigs = Rows(Call(page + "getItem", new { currentpage = "1", filterstring = "JGPN1" }));
+                Assert.Equal(new[] { "JGTOOL1 JGS1 2027/12/31" }, jigs.Select(r => r.Element("toolname").Value + " " + r.Element("serial").Value + " " + r.Element("expiredate").Value));
+            }
 
             Assert.Equal("", Call(Jig + "save", new { parahd = B64("", "JGPN1", "JGS1", "JGTOOL1", "", "NG", "worn", "JGinsp", "") }));
             var row = JigToday("1");
@@ -140,6 +144,14 @@ namespace CheckSheet.Tests
             Assert.Equal("", SubItem("JG4B.1", "NG"));
             var sub = Rows(Call(M4 + "getdata_sub", new { parahd = B64("JGPN4", "JG4B", Ref4) })).Where(r => r.Element("itemno").Value == "JG4B.1");
             Assert.Equal(new[] { "NG" }, sub.Select(r => r.Element("resultstatus").Value));
+        }
+
+        [Fact]
+        public void AChangePointSaveThatFailsAnswersAnErrorInsteadOfSuccess()
+        {
+            // A request without the page's fields: the save, the check item and the request each fail, and say so.
+            foreach (string method in new[] { "savedetail", "save", "saverequest" })
+                Assert.Equal(HttpStatusCode.InternalServerError, browser.Json(M4 + method, JsonSerializer.Serialize(new { parahd = B64("", "JGPN4") })).Item1);
         }
 
         // Presses a button of the page at url (with the page's hidden fields and extra form fields); returns where it redirects.

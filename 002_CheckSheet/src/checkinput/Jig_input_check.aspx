@@ -27,7 +27,7 @@
         });
         function load(step) {
             var p = Math.max(1, page + step);
-            callpage('Jig_input_check.aspx/getItem', { currentpage: String(p), filterstring: " and b.partnumber='" + pn.replace(/'/g, "''") + "'" }, function (xml) {
+            callpage('Jig_input_check.aspx/getItem', { currentpage: String(p), filterstring: pn }, function (xml) {
                 var rows = xmlrows(xml);
                 if (!rows.length && step > 0) return;
                 page = p; jigs = rows;

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Globalization;
+using System.Data.SqlClient;
 using Microsoft.Reporting.WebForms;
 
 
@@ -36,7 +37,7 @@ namespace CheckSheet.checkinput
 
                     string sqlstatement2 = @"select inspidid, insp_piz,notice,partnumber, toolname, serialnumber, resultvalue, resultstatus from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and inspectiontype='3' and toolname='{2}'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
 
-                    string sqlresult2 = string.Format(sqlstatement2, partnumber,serial,toolname, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string sqlresult2 = string.Format(sqlstatement2, partnumber,serial,toolname, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     dt = sql.SQL_DataSet(sqlresult2);
 
                     sql.closeconnection();
@@ -55,6 +56,7 @@ namespace CheckSheet.checkinput
             string strsqlresult = string.Empty;
             string isinspid = string.Empty;
             string strinspidid = string.Empty;
+            lock (typeof(Jig_input_check))
             using (FcSql.Function sql = new FcSql.Function())
             {
                 byte[] outbtye = System.Convert.FromBase64String(parahd);
@@ -69,7 +71,7 @@ namespace CheckSheet.checkinput
 
                     string sqlstatement2 = @"select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
 
-                    string sqlresult2 = string.Format(sqlstatement2, partnumber, serial, toolname, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string sqlresult2 = string.Format(sqlstatement2, partnumber, serial, toolname, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     DataTable dtcnt2 = sql.SQL_DataTable(sqlresult2.ToString());
                     if (dtcnt2.Rows.Count > 0)
                     {
@@ -140,8 +142,7 @@ namespace CheckSheet.checkinput
                     string inspectiondate = string.Empty;
                     if (DateTime.Now.Hour > -1 && DateTime.Now.Hour < 8)
                     {
-                        inspectiondate = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))
-                            + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+                        inspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
                     else
                     {
@@ -214,9 +215,9 @@ namespace CheckSheet.checkinput
                     string notice = param[3].ToString().Replace("'", "''");
                     string piz = param[4].ToString().Replace("'", "''");
 
-                    string sqlstatement = @"select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and inspectiondate between '{3} 00:00:00' and '{3} 23:59:59' ";
+                    string sqlstatement = @"select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
 
-                    string sqlresult = string.Format(sqlstatement, partnumber, serial,toolname, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string sqlresult = string.Format(sqlstatement, partnumber, serial,toolname, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
                     DataTable dtcnt = sql.SQL_DataTable(sqlresult.ToString());
                     if (dtcnt.Rows.Count > 0)
@@ -259,9 +260,9 @@ namespace CheckSheet.checkinput
                 int page;
                 int.TryParse(currentpage, out page);
 
-                sqlstatement = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.jigid)  as RowNum,  a.jigid, toolname, serial, expire_date,'' as expiredate from JigMaster as a inner join EquipmentList as b on a.jigid=b.jigid Where 1=1 and a.FlagDel=0 {0}  ) as temp WHERE RowNum BETWEEN ({1} - 1) * {2} + 1 AND {1} * {2}     ", filterstring, page, showitem);
+                sqlstatement = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.jigid)  as RowNum,  a.jigid, toolname, serial, expire_date,'' as expiredate from JigMaster as a inner join EquipmentList as b on a.jigid=b.jigid Where 1=1 and a.FlagDel=0 {0}  ) as temp WHERE RowNum BETWEEN ({1} - 1) * {2} + 1 AND {1} * {2}     ", filterstring.Length > 0 ? "and b.partnumber=@partnumber" : "", page, showitem);
 
-                ds = sql.SQL_DataSet(sqlstatement.ToString());
+                ds = sql.SQL_DataSet(sqlstatement.ToString(), new SqlParameter("@partnumber", filterstring));
                 foreach (DataRow rs in ds.Tables[0].Rows)
                 {
 

@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Globalization;
 using System.Data;
+using System.Data.SqlClient;
 
 namespace CheckSheet.checkinput
 {
@@ -45,11 +46,11 @@ namespace CheckSheet.checkinput
             using (FcSql.Function sql = new FcSql.Function())
             {
 
-                string sqlstatementnd = @"update InspectionInput SET insp_status='W' Where inspectiontype='1'  and inspectiondate between '{0} 00:00:00' and '{0} 23:59:59' ";
+                string sqlstatementnd = @"update InspectionInput SET insp_status='W' Where inspectiontype='1' and partnumber=@partnumber and inspectiondate between '{0} 08:00:00' and '{1} 07:59:59' ";
 
 
-                string resultnd = string.Format(sqlstatementnd, System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
-                strsqlresult = sql.ExecSQLStatement(resultnd);
+                string resultnd = string.Format(sqlstatementnd, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                strsqlresult = sql.ExecSQLStatement(resultnd, new SqlParameter("@partnumber", partnumber));
 
                
                 sql.closeconnection();
@@ -90,7 +91,7 @@ namespace CheckSheet.checkinput
 
                 foreach (DataRow rs in ds.Tables[0].Rows)
                 {
-                    string sqlitemstatement = string.Format(@"select itemno,itemname,resultstatus,resultvalue from InspectionInput Where inspectiondate between '{0} 08:00:00' and '{1} 07:59:59' and equid='{2}' ", System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), rs["equid"].ToString());
+                    string sqlitemstatement = string.Format(@"select itemno,itemname,resultstatus,resultvalue from InspectionInput Where inspectiondate between '{0} 08:00:00' and '{1} 07:59:59' and equid='{2}' ", System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), rs["equid"].ToString());
                     DataTable dtitem = sql.SQL_DataTable(sqlitemstatement);
                     if (dtitem.Rows.Count > 0)
                     {

@@ -37,7 +37,7 @@ namespace CheckSheet.checkinput
                     
                     string equid = SqlText(sa[0].ToString()); String inspectid = SqlText(sa[1].ToString()); 
 
-                    string sql = string.Format("select inspidid,resultstatus,resultvalue, insp_piz,notice from InspectionInput Where equid='{0}' and inspectid='{1}' and inspectiontype='1'  and inspectiondate between '{2} 00:00:00' and '{2} 23:59:59' ", equid, inspectid, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"))); 
+                    string sql = string.Format("select inspidid,resultstatus,resultvalue, insp_piz,notice from InspectionInput Where equid='{0}' and inspectid='{1}' and inspectiontype='1'  and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", equid, inspectid, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"))); 
 
                     ds = fn1.SQL_DataSet(sql);
                     fn1.closeconnection();
@@ -56,6 +56,7 @@ namespace CheckSheet.checkinput
             string result = string.Empty;
             string pkid = string.Empty;
             string sql = string.Empty;
+            lock (typeof(Machine_input_check_status))
             using (FcSql.Function fn1 = new FcSql.Function())
             {
               
@@ -71,7 +72,7 @@ namespace CheckSheet.checkinput
                     string itemname = SqlText(sa[3].ToString());
 
                     sql = "select inspidid from InspectionInput Where equid='{0}' and inspectid='{1}' and itemname='{2}' and inspectiontype='1'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    sql = string.Format(sql, equid, inspectid, itemname, DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
+                    sql = string.Format(sql, equid, inspectid, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
                     System.Data.DataTable dt1_idempro = fn1.SQL_DataTable(sql.ToString());
                     if (dt1_idempro.Rows.Count > 0)
                     {
@@ -106,8 +107,8 @@ namespace CheckSheet.checkinput
                     result = SqlText(result);
                     string itemno = string.Empty;
                     string partnumber = string.Empty;
-                    string equip = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}'", itemname);
-                    System.Data.DataTable dt1_equip = fn1.SQL_DataTable(equip);
+                    string equip = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}' and a.equid=@equid", itemname);
+                    System.Data.DataTable dt1_equip = fn1.SQL_DataTable(equip, new System.Data.SqlClient.SqlParameter("@equid", sa[1]));
                     if (dt1_equip.Rows.Count > 0) {
 
                         itemno = SqlText(dt1_equip.Rows[0]["itemno"].ToString());
@@ -162,7 +163,7 @@ namespace CheckSheet.checkinput
 
                     if (DateTime.Now.Hour >= 0 && DateTime.Now.Hour < 8) {
 
-                        insptcdt = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"))+" "+ DateTime.Now.ToString("HH:mm:ss", new System.Globalization.CultureInfo("en-US")); 
+                        insptcdt = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")); 
 
                     } else {
 
@@ -186,7 +187,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
-
+                    throw;
                 }
 
             }

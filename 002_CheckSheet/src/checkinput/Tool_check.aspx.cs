@@ -7,6 +7,7 @@ using System.Data;
 using FcSql;
 using System.Text;
 using System.Globalization;
+using System.Data.SqlClient;
 
 namespace CheckSheet.checkinput
 {
@@ -71,7 +72,7 @@ namespace CheckSheet.checkinput
                 string strsql = @"
                 select distinct a.resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid inner join JigMaster as c on  b.item_main_no=c.jigid Where report_type='6' and inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and c.toolname='{0}'  order by b.inspectid 
                 ";
-                strsql = string.Format(strsql, EscapeSql(toolname), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                strsql = string.Format(strsql, EscapeSql(toolname), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                 dsDS = conn.SQL_DataSet(strsql);
                 conn.closeconnection();
             }
@@ -88,6 +89,7 @@ namespace CheckSheet.checkinput
 
             string inspid = string.Empty;
             string inspstatus = string.Empty;
+            lock (typeof(Tool_check))
             using (Function conn = new Function())
             {
                 byte[] todecode_byte = Convert.FromBase64String(parahd);
@@ -118,7 +120,7 @@ namespace CheckSheet.checkinput
                     }
            
                     string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and   itemno='{1}'  and inspectiontype='3' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
-                    string str = string.Format(strcheck, partnumber, itemno, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string str = string.Format(strcheck, partnumber, itemno, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                   
                     DataTable dt_inspresult = conn.SQL_DataTable(str.ToString());
                     if (dt_inspresult.Rows.Count > 0)
@@ -126,7 +128,7 @@ namespace CheckSheet.checkinput
                         inspid = dt_inspresult.Rows[0]["inspidid"].ToString();
                     }
 
-                    string idrefno = "3-"+lamp+"-"+linename+"-"+model+"-"+DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
+                    string idrefno = "3-"+lamp+"-"+linename+"-"+model+"-"+DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US"));
 
                     if (inspid.Length == 0)//first time
                     {
@@ -203,7 +205,7 @@ namespace CheckSheet.checkinput
                     Int64 hh = System.DateTime.Now.Hour;
                     if (hh >= 0 && hh < 8)
                     {
-            string daytimenow = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+            string daytimenow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                         inspdate = daytimenow;
                     }
                     else
@@ -259,7 +261,7 @@ namespace CheckSheet.checkinput
 
                   
                     string strselect = "select inspidid, insp_piz,notice,partnumber, toolname, serialnumber, resultvalue, resultstatus from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and inspectiontype='3' and toolname='{2}'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    string str = string.Format(strselect, partnumber, model, toolname, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string str = string.Format(strselect, partnumber, model, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
 
                     dsDS = conn.SQL_DataSet(str.ToString());
@@ -283,6 +285,7 @@ namespace CheckSheet.checkinput
 
             string inspid = string.Empty;
             string inspstatus = string.Empty;
+            lock (typeof(Tool_check))
             using (Function conn = new Function())
             {
                 byte[] todecode_byte = Convert.FromBase64String(parahd);
@@ -299,7 +302,7 @@ namespace CheckSheet.checkinput
 
 
                     string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    string str = string.Format(strcheck, partnumber, model, toolname, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));                   
+                    string str = string.Format(strcheck, partnumber, model, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));                   
                     DataTable dt_inspresult = conn.SQL_DataTable(str.ToString());
                     if (dt_inspresult.Rows.Count > 0)
                     {
@@ -385,7 +388,7 @@ namespace CheckSheet.checkinput
                   
                     if (hh >= 0 && hh < 8)
                     {
-                        string daytimenow = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US"));
+                        string daytimenow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                         inspdate = daytimenow;
                     }
                     else
@@ -463,7 +466,7 @@ namespace CheckSheet.checkinput
                     string notice = EscapeSql(data[4].ToString());
                     string piz = EscapeSql(data[5].ToString());
 
-                    string stridid = string.Format("select idrefno from InspectionInput Where partnumber='{0}'  and inspectiontype='3' and inspectiondate between '{1} 00:00:00' and '{1} 23:59:59' ", partnumber, DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string stridid = string.Format("select idrefno from InspectionInput Where partnumber='{0}'  and inspectiontype='3' and inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' ", partnumber, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
                     DataTable dt_idref = conn.SQL_DataTable(stridid.ToString());
                     if (dt_idref.Rows.Count > 0)
@@ -506,8 +509,8 @@ namespace CheckSheet.checkinput
                 int page;
                 int.TryParse(currentpage, out page);
 
-                strsql = string.Format(strsql, filterstring, page, pagesize);
-                dsDS = conn.SQL_DataSet(strsql.ToString());
+                strsql = string.Format(strsql, filterstring.Length > 0 ? "and b.partnumber=@partnumber" : "", page, pagesize);
+                dsDS = conn.SQL_DataSet(strsql.ToString(), new SqlParameter("@partnumber", filterstring));
                 foreach (DataRow dr in dsDS.Tables[0].Rows)
                 {
                     dr["expiredate"] = DateTime.Parse(dr["expire_date"].ToString()).ToString("yyyy/MM/dd", new CultureInfo("en-US"));

@@ -38,7 +38,7 @@
         // The jigs of the part (getItem), paged; a click picks one.
         function jiglist(step) {
             var p = Math.max(1, page + step);
-            callpage('Tool_input_check.aspx/getItem', { currentpage: String(p), filterstring: " and b.partnumber='" + pn.replace(/'/g, "''") + "'" }, function (xml) {
+            callpage('Tool_input_check.aspx/getItem', { currentpage: String(p), filterstring: pn }, function (xml) {
                 var rows = xmlrows(xml), t = document.getElementById('jigrows');
                 if (!rows.length && step > 0) return;
                 page = p; t.innerHTML = '';

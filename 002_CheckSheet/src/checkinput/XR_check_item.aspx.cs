@@ -42,10 +42,10 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fc = new FcSql.Function())
             {
 
-                string strsql = string.Format("update InspectionInput SET insp_status='W' Where inspectiontype='2'  and inspectiondate between '{0} 00:00:00' and '{0} 23:59:59' ",
-                                               DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                string strsql = string.Format("update InspectionInput SET insp_status='W' Where inspectiontype='2' and partnumber=@partnumber and inspectiondate between '{0} 08:00:00' and '{1} 07:59:59' ",
+                                               DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
-                getresult = fc.ExecSQLStatement(strsql);
+                getresult = fc.ExecSQLStatement(strsql, new SqlParameter("@partnumber", partnumber));
                 fc.closeconnection();
 
                 try
@@ -112,7 +112,7 @@ namespace CheckSheet.checkinput
                 string cmd = string.Empty;
 
                 string strsql = string.Empty;
-                cmd = string.Format("select * from (Select  ROW_NUMBER() OVER (order by convert(real,inspectid))  as RowNum,  itemno, itemname,input_type,a.equid,inspectid,'' as item_color from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid inner join InspectionItem as c on a.equid=c.equid Where 1=1 and inspection_type='2' and a.partnumber='{3}' and a.machineid='{4}' and c.FlagDel=0 {0}  ) as temp WHERE RowNum BETWEEN ({1} - 1) * {2} + 1 AND {1} * {2}     ",
+                cmd = string.Format("select * from (Select  ROW_NUMBER() OVER (order by convert(real,inspectid))  as RowNum,  itemno, itemname,input_type,a.equid,inspectid,'' as item_color from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid inner join InspectionItem as c on a.equid=c.equid Where 1=1 and inspection_type='2' and a.partnumber='{3}' and a.machineid='{4}' and c.FlagDel=0  ) as temp WHERE RowNum BETWEEN ({1} - 1) * {2} + 1 AND {1} * {2}     ",
                                     filterstring, page, pagesize, CenterFunction.sql_text(partnumber), CenterFunction.sql_text(machineid));
 
                 ds = fc.SQL_DataSet(cmd.ToString());
@@ -120,8 +120,8 @@ namespace CheckSheet.checkinput
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
                     strsql = string.Format("select itemno,itemname,resultstatus,resultvalue from InspectionInput Where inspectiondate between '{0} 08:00:00' and '{1} 07:59:59' and  inspectid='{2}' and inspectiontype='2' and equid='{3}' ",
-                                            DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")),
-                                            DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")),
+                                            DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")),
+                                            DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")),
                                             dr["inspectid"].ToString(),
                                             dr["equid"].ToString());
 

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -107,6 +108,7 @@ namespace CheckSheet.checkinput
             string result = string.Empty;
             string inspidid = string.Empty;
             string equid = string.Empty;
+            lock (typeof(_4M1E_input_check))
             using (Function f_sql = new Function())
             {
                 byte[] decbuff = Convert.FromBase64String(parahd);
@@ -137,14 +139,14 @@ namespace CheckSheet.checkinput
                         equid = dt.Rows[0]["equid"].ToString();
                     }
                     string sqlx = "select inspidid from InspectionInput Where partnumber='{0}' and   itemno='{1}'  and inspectiontype='4' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
-                    string sqls = string.Format(sqlx, partnumber, itemno, DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
+                    string sqls = string.Format(sqlx, partnumber, itemno, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
                     DataTable dts = f_sql.SQL_DataTable(sqls.ToString());
                     if (dts.Rows.Count > 0)
                     {
                         inspidid = dts.Rows[0]["inspidid"].ToString();
                     }
 
-                    string idrefno = "4-" + lampno + "-" + linename + "-" + model + "-" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US"));
+                    string idrefno = "4-" + lampno + "-" + linename + "-" + model + "-" + DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US"));
                     if (inspidid.Length == 0)
                     {
                         string id = string.Empty;
@@ -214,7 +216,7 @@ namespace CheckSheet.checkinput
                     int hh = DateTime.Now.Hour;
                     if (hh >= 0 && hh < 8)
                     {
-                        inspdatetime = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                        inspdatetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
 
                     }
                     else
@@ -240,6 +242,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
+                    throw;
                 }
             }
             return result;
@@ -250,6 +253,7 @@ namespace CheckSheet.checkinput
         {
             string result = string.Empty;
             string inspidid = string.Empty;
+            lock (typeof(_4M1E_input_check))
             using (Function f_sql = new Function())
             {
                 byte[] decbuff = Convert.FromBase64String(parahd);
@@ -275,7 +279,7 @@ namespace CheckSheet.checkinput
                     string insp_piz = arrSqlx[12].ToString();
                     string login_user = arrSqlx[5].ToString();
                     string sqlx = "select inspidid from InspectionInput Where partnumber='{0}' and itemno='{1}' and inspectiontype='4' and itemname='{2}' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    string sqls = string.Format(sqlx, partnumber, itemno, itemname, DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
+                    string sqls = string.Format(sqlx, partnumber, itemno, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
                     DataTable dts = f_sql.SQL_DataTable(sqls.ToString());
                     if (dts.Rows.Count > 0)
                     {
@@ -294,7 +298,7 @@ namespace CheckSheet.checkinput
                         linename = dtt.Rows[0]["linename"].ToString();
                         model = dtt.Rows[0]["model"].ToString();
                     }
-                    string idrefno = "4-" + lampno + "-" + linename + "-" + model + "-" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US"));
+                    string idrefno = "4-" + lampno + "-" + linename + "-" + model + "-" + DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US"));
                     if (inspidid.Length == 0)
                     {
                         string id = string.Empty;
@@ -346,9 +350,9 @@ namespace CheckSheet.checkinput
                     }
                     string shift_id = string.Empty;
                     string shift_name = string.Empty;
-                    string sqlt = "select  shift_id,shift_name from Work_shift as a inner join EquipmentList as b on a.linegroupid=b.linegroupid  Where '{1}' between shift_timestart and shift_timeend";
+                    string sqlt = "select  shift_id,shift_name from Work_shift as a inner join EquipmentList as b on a.linegroupid=b.linegroupid  Where b.equid=@equid and '{1}' between shift_timestart and shift_timeend";
                     string sqltime = string.Format(sqlt, equid, DateTime.Now.ToString("HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US")));
-                    DataTable dtTime = f_sql.SQL_DataTable(sqltime);
+                    DataTable dtTime = f_sql.SQL_DataTable(sqltime, new SqlParameter("@equid", equid));
                     if (dtTime.Rows.Count > 0)
                     {
                         shift_id = dtTime.Rows[0]["shift_id"].ToString();
@@ -374,7 +378,7 @@ namespace CheckSheet.checkinput
                     int hh = DateTime.Now.Hour;
                     if (hh >= 0 && hh < 8)
                     {
-                        inspdatetime = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                        inspdatetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
 
                     }
                     else
@@ -402,6 +406,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
+                    throw;
                 }
 
             }
@@ -439,7 +444,7 @@ namespace CheckSheet.checkinput
                     string insp_piz = arrSqlx[12].ToString();
                     string login_user = arrSqlx[5].ToString();
                     string sqlx = "select inspidid from InspectionInput Where partnumber='{0}' and itemno='{1}' and inspectiontype='4' and itemname='{2}' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    string sqls = string.Format(sqlx, partnumber, itemno, itemname, DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
+                    string sqls = string.Format(sqlx, partnumber, itemno, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")));
                     DataTable dts = f_sql.SQL_DataTable(sqls.ToString());
                     if (dts.Rows.Count > 0)
                     {
@@ -458,7 +463,7 @@ namespace CheckSheet.checkinput
                         linename = dtt.Rows[0]["linename"].ToString();
                         model = dtt.Rows[0]["model"].ToString();
                     }
-                    string idrefno = "4-" + lampno + "-" + linename + "-" + model + "-" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US"));
+                    string idrefno = "4-" + lampno + "-" + linename + "-" + model + "-" + DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US"));
                     if (inspidid.Length == 0)
                     {
                         string id = string.Empty;
@@ -510,9 +515,9 @@ namespace CheckSheet.checkinput
                     }
                     string shift_id = string.Empty;
                     string shift_name = string.Empty;
-                    string sqlt = "select  shift_id,shift_name from Work_shift as a inner join EquipmentList as b on a.linegroupid=b.linegroupid  Where '{1}' between shift_timestart and shift_timeend";
+                    string sqlt = "select  shift_id,shift_name from Work_shift as a inner join EquipmentList as b on a.linegroupid=b.linegroupid  Where b.equid=@equid and '{1}' between shift_timestart and shift_timeend";
                     string sqltime = string.Format(sqlt, equid, DateTime.Now.ToString("HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US")));
-                    DataTable dtTime = f_sql.SQL_DataTable(sqltime);
+                    DataTable dtTime = f_sql.SQL_DataTable(sqltime, new SqlParameter("@equid", equid));
                     if (dtTime.Rows.Count > 0)
                     {
                         shift_id = dtTime.Rows[0]["shift_id"].ToString();
@@ -538,7 +543,7 @@ namespace CheckSheet.checkinput
                     int hh = DateTime.Now.Hour;
                     if (hh >= 0 && hh < 8)
                     {
-                        inspdatetime = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd", CultureInfo.CreateSpecificCulture("en-US")) + " " + DateTime.Now.ToString("HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                        inspdatetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
 
                     }
                     else
@@ -572,6 +577,7 @@ namespace CheckSheet.checkinput
                 }
                 catch
                 {
+                    throw;
                 }
 
             }
