@@ -212,10 +212,14 @@ namespace CheckSheet.Tests
             Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("1", "1", b.Line, "I1LINE-req-b", b.Part, "I1-REJ", "I1Returner Test", "1", "Check", "admin", "Inspector", "I1M-req-b I1Greq-b") }));
             Assert.Equal("", SaveStatus(b, "I1 Req oil b", "NG", "I1 req notice", ""));
             string id = Today(b, "I1 Req oil b")["inspidid"];
-            Assert.Equal("", Browser.Login("I1-REJ", "pw").Call("approve/ConfirmMessage.aspx/saveconfirm", new { id, status = "N", notice = "I1 returned", userid = "I1-REJ", insp_type = "1" }));
+            var approver = Browser.Login("I1-REJ", "pw");
+            string Confirm(string status) => approver.Call("approve/ConfirmMessage.aspx/saveconfirm", new { id, status, notice = "I1 returned", userid = "I1-REJ", insp_type = "1" });
+            Assert.Equal("", Confirm("N"));
             Assert.Equal("R", Column(id, "insp_status"));
             Assert.Equal("", Call("checkinput/Machine_check_item.aspx/sendrequest", new { partnumber = a.Part }));
             Assert.Equal("R", Column(id, "insp_status"));
+            // Confirmed after all: ConfirmMessage mails the maker of any record still refused, which later tests' rejections must not reach.
+            Assert.Equal("", Confirm("Y"));
         }
 
         [Fact]

@@ -118,6 +118,18 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void TheToolRequestReachesItsItemsAfterAJigOfThePartWasChecked()
+        {
+            Assert.True(Jigs.Value);
+            Assert.Equal("", Call(Jig + "save", new { parahd = B64("", "JGPN2", "JGS2", "JGTOOL2", "", "OK", "", "JGinsp", "") }));
+            const string Tool = "checkinput/Tool_input_check.aspx/";
+            Assert.Equal("", Call(Tool + "savedetail", new { parahd = B64("", "JGPN2", "JGS2", "JGTOOL2", "JG JGM2", "JGT-1", "JG tool check", "NG", "JGinsp", "") }));
+            Assert.Equal("", Call(Tool + "save", new { parahd = B64("", "JGPN2", "JGS2", "JGTOOL2", "", "NG", "JG tool notice", "JGinsp", "") }));
+            Assert.Equal("", Call(Tool + "saveall", new { parahd = B64("JGPN2", "JG JGM2", "JGinsp", "", "JG tool sent", "") }));
+            Assert.Equal(new[] { "JGT-1=JG tool sent" }, Lookup("InspectionInput", "itemno", "notice", "JGT-1").Where(s => s.StartsWith("JGT-1=")));
+        }
+
+        [Fact]
         public void ChangePointIsSavedWithItsCheckItemAndTheRequestMarksItAndMailsTheApprover()
         {
             Assert.Equal("", Call(M4 + "save", new { parahd = B64(Change("JG4A", "JG material change", "OK")) }));

@@ -466,7 +466,7 @@ namespace CheckSheet.checkinput
                     string notice = EscapeSql(data[4].ToString());
                     string piz = EscapeSql(data[5].ToString());
 
-                    string stridid = string.Format("select idrefno from InspectionInput Where partnumber='{0}'  and inspectiontype='3' and inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' ", partnumber, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string stridid = string.Format("select idrefno from InspectionInput Where partnumber='{0}'  and inspectiontype='3' and idrefno<>'' and inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' ", partnumber, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
                     DataTable dt_idref = conn.SQL_DataTable(stridid.ToString());
                     if (dt_idref.Rows.Count > 0)
