@@ -97,8 +97,12 @@ namespace CheckSheet
                             {
                                 _approvelevel = "2";
                             }
+                            else
+                            {
+                                throw new Exception("Unknown approve name: " + _approvename);
+                            }
 
-                            string _userid = _fEscape(HttpContext.Current.Request.Cookies["userid"].Value);
+                            string _userid = _fEscape(HttpContext.Current.Session["userid"].ToString());
                             string _createdate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
 
                             string _setwording = string.Empty;
@@ -119,7 +123,7 @@ namespace CheckSheet
                                        + _userid + "','"
                                        + _createdate + "')";
 
-                                _setwording = string.Format(_setscript, "");
+                                _setwording = _setscript;
                                 _result1 = _db.ExecSQLStatement(_setwording.ToString());
                             }
                             else
@@ -136,9 +140,10 @@ namespace CheckSheet
                                 + "update_user='" + _userid + "', "
                                 + "update_datetime='" + _createdate + "' Where userid= " + _approve_userid;
 
-                                _setwording = string.Format(_setscript, "");
+                                _setwording = _setscript;
                                 _result1 = _db.ExecSQLStatement(_setwording.ToString());
                             }
+                            if (_result1.Length > 0) throw new Exception(_result1);
 
                             //user id
                             _setwording = string.Format("select usercode,userid from Users Where usercode='{0}'", _usercode);
@@ -224,7 +229,7 @@ namespace CheckSheet
                                     + _line + "','"
                                     + _partnumber + "')";
 
-                                _setwording = string.Format(_setscript, "");
+                                _setwording = _setscript;
                             }
                             else
                             {
@@ -249,16 +254,17 @@ namespace CheckSheet
                                     + _linegroupid + "','"
                                     + _line + "','"
                                     + _partnumber + "')";
-                                _setwording = string.Format(_setscript, "");
+                                _setwording = _setscript;
                             }
 
                             _result1 = _db.ExecSQLStatement(_setwording.ToString());
+                            if (_result1.Length > 0) throw new Exception(_result1);
                             _db.closeconnection();
                         }
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
             }

@@ -105,7 +105,7 @@ namespace CheckSheet
                 Check = string.Format(" insert into LineGroupMaster (linegroupid,linegroupcode, linename,model,partnumber, flagdel, create_user, create_datetime,linegroup_piz,lampid,lamp) VALUES ('" + linegroupid + "','" + tlinegroup + "','" + linename + "','" + model + "','"
                         + partnumber + "',0,'" + userid + "','" + ct + "','" + pznum + "','" + lampid + "','" + lamp + "')");
                 string U_Check = string.Format(" update LineGroupMaster SET linegroupcode='" + tlinegroup + "', linename= '" + linename + "',model='" + model + "',partnumber='" + partnumber
-                        + "',  update_user='" + userid + "', update_datetime= '" + ct + "',linegroup_piz='" + pznum + "',lampid='" + lampid + "',lamp='" + lamp + "'"
+                        + "', flagdel=0, update_user='" + userid + "', update_datetime= '" + ct + "',linegroup_piz='" + pznum + "',lampid='" + lampid + "',lamp='" + lamp + "'"
                         + "  Where linegroupid= '" + linegroupid + "' ");
                     if (tcheck == "I")
                     {

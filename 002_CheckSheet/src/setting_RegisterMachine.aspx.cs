@@ -53,7 +53,7 @@ namespace CheckSheet
                     }
                     if (machineid.Length == 0)
                     {
-                        string sqlstring = string.Format("select max(num) as numid,linegroupcode from (select Row_Number() over (Order by machineid) as num,linegroupcode from MachineMaster Where linegroupcode in (select linegroupcode from LineGroupMaster Where model='{0}' and lamp='{1}')) as temp group by linegroupcode ", model, lamp);
+                        string sqlstring = string.Format("select max(num) as numid,linegroupcode from (select Row_Number() over (Order by machineid) as num,linegroupcode from MachineMaster Where linegroupcode in (select linegroupcode from LineGroupMaster Where model='{0}' and lamp='{1}' and linename='{2}')) as temp group by linegroupcode ", model, lamp, linename);
                         DataTable dtb_a = fc.SQL_DataTable(sqlstring.ToString());
                         if (dtb_a.Rows.Count == 0)
                         {
@@ -83,9 +83,9 @@ namespace CheckSheet
                         else // the line's first machine: the code of the line itself
                         {
                             using (SqlConnection cn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionStringMaster"].ConnectionString))
-                            using (SqlCommand cmd = new SqlCommand("select linegroupcode from LineGroupMaster Where model=@model and lamp=@lamp", cn))
+                            using (SqlCommand cmd = new SqlCommand("select linegroupcode from LineGroupMaster Where model=@model and lamp=@lamp and linename=@linename", cn))
                             {
-                                cmd.Parameters.AddWithValue("@model", arrpara[2]); cmd.Parameters.AddWithValue("@lamp", arrpara[0]);
+                                cmd.Parameters.AddWithValue("@model", arrpara[2]); cmd.Parameters.AddWithValue("@lamp", arrpara[0]); cmd.Parameters.AddWithValue("@linename", arrpara[1]);
                                 cn.Open(); linegroupcode = Convert.ToString(cmd.ExecuteScalar()).Replace("'", "''");
                             }
                         }
@@ -119,7 +119,7 @@ namespace CheckSheet
                         Text = fc.ExecSQLStatement(U_Check.ToString());
                     }
 
-                    string sss2 = string.Format("select linegroupid from LineGroupMaster Where model='{0}' and lamp='{1}' ", model, lamp);
+                    string sss2 = string.Format("select linegroupid from LineGroupMaster Where model='{0}' and lamp='{1}' and linename='{2}' ", model, lamp, linename);
                     DataTable dtb2 = fc.SQL_DataTable(sss2.ToString());
 
                     if (dtb2.Rows.Count > 0)
@@ -182,6 +182,7 @@ namespace CheckSheet
                 }
                 catch
                 {
+                    throw;
                 }
             }
             return Text;

@@ -4,6 +4,7 @@ using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
+using Microsoft.Data.Sqlite;
 using Xunit;
 using static CheckSheet.Tests.Site;
 
@@ -67,6 +68,50 @@ namespace CheckSheet.Tests
             Assert.Equal(new[] { ("GC1", "SB press C1"), ("GC2", "SB press C2") },
                 machines.Select(r => ((string)r.Element("machineid"), (string)r.Element("machinename"))).ToArray());
             Assert.All(machines, r => Assert.Equal(("SBPN-C", "SBMC GC", "SBC"), ((string)r.Element("partnumber"), (string)r.Element("model"), (string)r.Element("lamp"))));
+        }
+
+        [Fact]
+        public void ADeletedLineSavedAgainIsListedAgain()
+        {
+            SaveLine("SBH", "SB line H", "SBMH GH", "SBPN-H");
+            Assert.Equal("", Call("RegisterLine", "DeleteRow", new { linegroupid = LineId("SB line H"), partnumber = "SBPN-H" }));
+            Assert.Equal("", SaveLine("SBH", "SB line H", "SBMH GH", "SBPN-H"));
+            Assert.Single(Lines(), r => (string)r.Element("linename") == "SB line H");
+        }
+
+        // A second line group of a lamp and model, as the line-group upload makes them (RegisterLine keeps one per lamp and model).
+        // Written into the stand-in's database file, with its collation and write normaliser; id numeric, as the pages number line groups max + 1.
+        private static void AddLineGroup(string id, string code, string linename, string model, string pn, string lamp)
+        {
+            using var db = new SqliteConnection("Data Source=" + Site.Data + "/CheckSheet.db");
+            db.Open();
+            db.CreateCollation("TSQL", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
+            db.CreateFunction("tsql_norm", (string type, object value) => value);
+            using var insert = db.CreateCommand();
+            insert.CommandText = "insert into LineGroupMaster (linegroupid, linegroupcode, linename, model, partnumber, lamp, flagdel) values ($id, $code, $linename, $model, $pn, $lamp, 0)";
+            foreach (var (name, value) in new[] { ("$id", id), ("$code", code), ("$linename", linename), ("$model", model), ("$pn", pn), ("$lamp", lamp) })
+                insert.Parameters.AddWithValue(name, value);
+            insert.ExecuteNonQuery();
+        }
+
+        [Fact]
+        public void AMachineIsSavedOntoTheLineGroupOfItsLineNameWhereALampAndModelHaveTwo()
+        {
+            SaveLine("SBF", "SB line F", "SBMF GF", "SBPN-F");
+            Assert.Equal("", SaveMachine("SBF", "SB line F", "SBMF GF", "SBPN-F", "SB press F1"));
+            AddLineGroup("900", "GFX", "SB line FX", "SBMF GF", "SBPN-FX", "SBF");
+            Assert.Equal("", SaveMachine("SBF", "SB line FX", "SBMF GF", "SBPN-FX", "SB press FX1"));
+
+            Assert.Equal(("GF1", "SB press F1"), List("getdata_equipment", "SB line F").Select(r => ((string)r.Element("machineid"), (string)r.Element("machinename"))).Single());
+            Assert.Equal(("GFX1", "SB press FX1"), List("getdata_equipment", "SB line FX").Select(r => ((string)r.Element("machineid"), (string)r.Element("machinename"))).Single());
+        }
+
+        [Fact]
+        public void AMachineSaveThatFailsAnswersAnErrorNotSuccess()
+        {
+            // the payload without its user and photo fields
+            var (status, _) = browser.Json("setting/RegisterMachine.aspx/save", JsonSerializer.Serialize(new { parahd = B64("SBG", "SB line G", "SBMG GG", "SBPN-G", "SB press G1") }));
+            Assert.Equal(HttpStatusCode.InternalServerError, status);
         }
 
         [Fact]

@@ -144,7 +144,7 @@ CREATE TABLE dbo.EquipmentList (
 )
 GO
 
--- Jigs and tools. One jigid may carry several serials (Upload_jig_CSV), hence the two-column key.
+-- Jigs and tools.
 CREATE TABLE dbo.JigMaster (
     jigid nvarchar(50) NOT NULL,
     toolname nvarchar(255) NULL,

@@ -4,6 +4,7 @@ namespace CheckSheet.setting
     using System.Collections;
     using System.Data;
     using System.Data.OleDb;
+    using System.Data.SqlClient;
     using System.Globalization;
     using System.IO;
 
@@ -66,12 +67,12 @@ namespace CheckSheet.setting
                             String _frequency = _row[7].ToString().Replace("'", "''");
                             String _howcheck = _row[8].ToString().Replace("'", "''");
                             String _creteriatext = _row[9].ToString().Replace("'", "''");
-                            String _criteriamin = _row[10].ToString();
-                            String _criteriamax = _row[11].ToString();
+                            String _criteriamin = _row[10].ToString().Length == 0 ? "0" : _row[10].ToString();
+                            String _criteriamax = _row[11].ToString().Length == 0 ? "0" : _row[11].ToString();
                             string _unitid = _row[12].ToString().Replace("'", "''");
                             string _unit = _row[13].ToString().Replace("'", "''");
 
-                            string _createuser = Request.Cookies["userid"].Value.Replace("'", "''");
+                            string _createuser = Session["userid"].ToString().Replace("'", "''");
                             string _createdatetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
 
 
@@ -95,26 +96,27 @@ namespace CheckSheet.setting
                                                                     " criteriamax, unitid, unit, flagdel, create_user, create_datetime, input_method, input_x, input_type, inspection_type, report_type) VALUES  ('" +
                                                                     _id + "','" + _equid + "','" + _itemno + "','" + _itemname + "','" + _whoid + "','" +
                                                                     _whochecklist + "','" + _freqid + "','" + _frequency + "','" + _howcheck + "','" +
-                                                                    _creteriatext + "'," + _criteriamin + "," + _criteriamax + ",'" + _unitid + "','" +
+                                                                    _creteriatext + "',@criteriamin,@criteriamax,'" + _unitid + "','" +
                                                                     _unit + "',0,'" + _createuser + "','" + _createdatetime + "','" + _inputmethod + "','" + _inputX + "','" + _inputtype + "','" + _inspectiontype + "','" + _reporttype + "')";
                             string lstrSQLUpdate = " update InspectionItem SET equid='" + _equid + "', itemno='" + _itemno + "', itemname='" + _itemname + "', whoid='" + _whoid + "', whochecklist='" + _whochecklist + "', freqid='" + _freqid + "'," +
 
                                 " frequency='" + _frequency + "', howcheck='" + _howcheck
-                                + "', criteriatext='" + _creteriatext + "', criteriamin=" + _criteriamin + ", criteriamax=" + _criteriamax + ", unitid='" + _unitid
+                                + "', criteriatext='" + _creteriatext + "', criteriamin=@criteriamin, criteriamax=@criteriamax, unitid='" + _unitid
                                 + "', unit='" + _unit + "', update_user='" + _createuser + "', update_datetime='" + _createdatetime + "', input_method='" + _inputmethod + "', input_x='" + _inputX + "', input_type='" + _inputtype + "', inspection_type='" + _inspectiontype + "', report_type='" + _reporttype
                                 + "' Where inspectid= '" + _id + "' ";
 
-                            _msg = _dc.ExecSQLStatement(sqldr.ToString());
+                            _msg = _dc.ExecSQLStatement(sqldr.ToString(), new SqlParameter("@criteriamin", _criteriamin), new SqlParameter("@criteriamax", _criteriamax));
                             if (_msg.ToLower().IndexOf("duplicate") != -1)
                             {
-                                _msg = _dc.ExecSQLStatement(lstrSQLUpdate.ToString());
+                                _msg = _dc.ExecSQLStatement(lstrSQLUpdate.ToString(), new SqlParameter("@criteriamin", _criteriamin), new SqlParameter("@criteriamax", _criteriamax));
                             }
+                            if (_msg.Length > 0) throw new Exception(_msg);
                             _dc.closeconnection();
                         }
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
             }

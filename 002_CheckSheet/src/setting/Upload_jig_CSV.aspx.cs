@@ -99,7 +99,7 @@ namespace CheckSheet.setting
                             string _tool = SqlText(row[3].ToString());
                             string _serial = SqlText(row[4].ToString());
                             string _date = SqlText(row[5].ToString());
-                            string loginUser = SqlText(Request.Cookies["userid"].Value);
+                            string loginUser = SqlText(Session["userid"].ToString());
 
 
                             string sqlstr = string.Format("delete from JigMaster Where  toolname='{0}' and serial='{1}' ", _tool, _serial);
@@ -153,6 +153,7 @@ namespace CheckSheet.setting
 
 
                             //建立設備並綁定治具
+                            _equid = string.Empty;
                             sqlstr2 = string.Format("select equid, jigid,linegroupid,partnumber from EquipmentList Where  linegroupid='{0}' and partnumber='{1}' ", _LineGroupID, _pn);
                             tb2 = fc.SQL_DataTable(sqlstr2.ToString());
                             if (tb2.Rows.Count > 0)
@@ -169,11 +170,13 @@ namespace CheckSheet.setting
                                 //重複時更新資料
                                 excute_result = fc.ExecSQLStatement(sqlstr1.ToString());
                             }
+                            if (excute_result.Length > 0) throw new Exception(excute_result);
 
+                            id = (int.Parse(id) + 1).ToString();
                             fc.closeconnection();
                         }
                     }
-                    catch { }
+                    catch { throw; }
 
                 }
             }

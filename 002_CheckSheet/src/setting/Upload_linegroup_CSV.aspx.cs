@@ -66,7 +66,7 @@ namespace CheckSheet.setting
                             string _model = SqlText(row[3].ToString());
                             string _pn = SqlText(row[4].ToString());
                             string _lampid = string.Empty;
-                            string loginUser = SqlText(Request.Cookies["userid"].Value);
+                            string loginUser = SqlText(Session["userid"].ToString());
                             string sqlstr2 = string.Format("select linegroupid from LineGroupMaster Where linegroupcode='{0}' and model='{1}' and lamp='{2}' ", _linegroupid, _model, _lamp);
                             DataTable tb2 = fc.SQL_DataTable(sqlstr2.ToString());
                             if (tb2.Rows.Count > 0)
@@ -122,10 +122,11 @@ namespace CheckSheet.setting
                                 excute_result = fc.ExecSQLStatement(sqlstr1.ToString());
 
                             }
+                            if (excute_result.Length > 0) throw new Exception(excute_result);
                             fc.closeconnection();
                         }
                     }
-                    catch { }
+                    catch { throw; }
 
                 }
             }

@@ -66,7 +66,7 @@ namespace CheckSheet.setting
                             string _model = SqlText(row[2].ToString());
                             string _machinename = SqlText(row[3].ToString());
                             _machinename = _machinename.Replace("&amp;", "&");
-                            string loginUser = SqlText(Request.Cookies["userid"].Value);
+                            string loginUser = SqlText(Session["userid"].ToString());
                             string _machine_piz = "";
                             string _LineGroupID = string.Empty;
                             string _pn = string.Empty;
@@ -82,7 +82,7 @@ namespace CheckSheet.setting
                                 _linegroupcode = SqlText(tb2.Rows[0]["linegroupcode"].ToString());
                             }
                             string ls_id = string.Empty;
-                            sqlstr2 = string.Format("select max(num) as numid,linegroupcode from (select Row_Number() over (Order by machineid) as num,linegroupcode from MachineMaster Where linegroupcode in (select linegroupcode from LineGroupMaster Where model='{0}' and lamp='{1}')) as temp group by linegroupcode ", _model, _lamp);
+                            sqlstr2 = string.Format("select max(num) as numid,linegroupcode from (select Row_Number() over (Order by machineid) as num,linegroupcode from MachineMaster Where linegroupcode in (select linegroupcode from LineGroupMaster Where model='{0}' and lamp='{1}' and linename='{2}')) as temp group by linegroupcode ", _model, _lamp, _linename);
                             DataTable tb = fc.SQL_DataTable(sqlstr2.ToString());
                             if (tb.Rows.Count <= 0)
                             {
@@ -135,6 +135,7 @@ namespace CheckSheet.setting
                                 //重複時更新資料
                                 excute_result = fc.ExecSQLStatement(sqlstr1.ToString());
                             }
+                            if (excute_result.Length > 0) throw new Exception(excute_result);
 
                             string _equipment_id = "";
                             sqlstr2 = string.Format("select equid,linegroupid,partnumber from EquipmentList Where machineid='{0}' and linegroupid='{1}' and partnumber='{2}' ", machineid, _LineGroupID, _pn);
@@ -194,10 +195,11 @@ namespace CheckSheet.setting
                                 //重複時更新資料
                                 excute_result = fc.ExecSQLStatement(sqlstr1.ToString());
                             }
+                            if (excute_result.Length > 0) throw new Exception(excute_result);
                             fc.closeconnection();
                         }
                     }
-                    catch { }
+                    catch { throw; }
                 }
             }
         }
