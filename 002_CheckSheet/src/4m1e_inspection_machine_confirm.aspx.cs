@@ -24,9 +24,10 @@ namespace CheckSheet
         }
 
         //Confirm
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
             using (FcSql.Function fc = new FcSql.Function())
             {
@@ -48,7 +49,7 @@ namespace CheckSheet
 
 
         //Search Data Checksheet
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd
                                             , string currentpage
                                             , string dayvalue
@@ -57,6 +58,7 @@ namespace CheckSheet
                                             , string year
                                             ,string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int Datarow = 10;
             string whereday = string.Empty;
@@ -64,8 +66,8 @@ namespace CheckSheet
             using (FcSql.Function fc = new FcSql.Function())
             {
                 //Get Para
-                byte[] bytes = Convert.FromBase64String(parahd);
-                string decodedString = Encoding.UTF8.GetString(bytes);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string decodedString = approve.SqlValue.Filter(parahd, true, out filter);
                 try
                 {
                     #region Where Check Day
@@ -134,14 +136,14 @@ namespace CheckSheet
                         strconfirm = string.Format(" and insp_status='W'  and  confirm1_status is NULL  and  (check1_status is NULL or check2_status is NULL) ", "");
                         strsql = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where charindex('.',itemno)=0 and a.flagdel=0 and  inspectiontype='4' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         strsql = string.Format(strsql, SqlNumber(currentpage), Datarow, decodedString, whereday, strconfirm);
-                        ds = fc.SQL_DataSet(strsql.ToString());
+                        ds = fc.SQL_DataSet(strsql.ToString(), filter);
                     }
                     else if (userlevel == "2")
                     {
                         strconfirm = string.Format(" and insp_status='W' and  confirm2_status is NULL  and  (check1_status='Y' or check2_status='Y') ", "");
                         strsql = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where charindex('.',itemno)=0 and a.flagdel=0 and  inspectiontype='4' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         strsql = string.Format(strsql, SqlNumber(currentpage), Datarow, decodedString, whereday, strconfirm);
-                        ds = fc.SQL_DataSet(strsql.ToString());
+                        ds = fc.SQL_DataSet(strsql.ToString(), filter);
                     }
 
                     #region convert Date+Notice

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -11,13 +12,14 @@ namespace CheckSheet.Tests
 {
     // The approve pages that confirm records and check/approve a machine's month (approve/<Kind>_inspection_machine_confirm,
     // _machine_sub_confirm, _inspection_approval, ConfirmMessage, ConfirmApprove), through their page methods as
-    // Scripts/confirm.js calls them. Records come from the check input pages, approvers (levels 1 and 2, one pair per
-    // kind) from the settings pages.
+    // Scripts/confirm.js calls them, signed in as the approver (the methods act for the session's user, whatever userid
+    // they are sent). Records come from the check input pages, approvers (levels 1 and 2, one pair per kind, password
+    // "pw") from the settings pages.
     [Collection("site")]
     public class ApproveConfirmTests
     {
-        private const string Lamp = "AB lamp", Line = "AB line", Model = "ABMODEL", Part = "AB-PN1", Inspector = "AB-insp";
-        private static readonly Browser B = new Browser();
+        private const string Lamp = "AB lamp", Line = "AB line", Model = "ABMODEL", Part = "AB-PN1", Inspector = "AB-insp", Inspector2 = "AB-insp2";
+        private static readonly Dictionary<string, Browser> Signed = new Dictionary<string, Browser>();
         // The sites' clock reads noon of today (Site), so records saved now count for today.
         private static readonly DateTime Day = DateTime.UtcNow.Date;
         private static readonly object Once = new object();
@@ -28,7 +30,14 @@ namespace CheckSheet.Tests
         private static string Approver(string kind, int level) => "AB-" + kind + level;
 
 
-        private static string Call(string url, object args) => B.Call(url, args);
+        // A browser signed in as user (admin: admin / admin, the others: pw).
+        private static Browser As(string user)
+        {
+            lock (Signed)
+                return Signed.TryGetValue(user, out var b) ? b : Signed[user] = Browser.Login(user, user == "admin" ? "admin" : "pw");
+        }
+
+        private static string Call(string url, object args) => As("admin").Call(url, args);
 
         private static XElement[] Rows(string xml) => XDocument.Parse(xml).Root.Elements().ToArray();
         private static string V(XElement row, string col) => (string)row.Element(col) ?? "";
@@ -45,7 +54,7 @@ namespace CheckSheet.Tests
             lock (Once)
             {
                 if (ready) return;
-                foreach (var code in new[] { Inspector }.Concat(new[] { "Machine", "XR", "Jig", "4m1e" }.SelectMany(k => new[] { Approver(k, 1), Approver(k, 2) })))
+                foreach (var code in new[] { Inspector, Inspector2 }.Concat(new[] { "Machine", "XR", "Jig", "4m1e" }.SelectMany(k => new[] { Approver(k, 1), Approver(k, 2) })))
                     Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = code, password = "pw", repassword = "pw", name = code, surname = "AB",
                         position = "Staff", email = code.ToLower() + "@localhost", code, useridcreate = "admin", type = "0", admintype = "N" }));
                 Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64(Lamp, Line, Model, Part, "admin", "") }));
@@ -57,44 +66,46 @@ namespace CheckSheet.Tests
             }
         }
 
-        // A new machine on the line and one waiting record of kind on it, entered through that kind's check input.
-        private static string Enter(string kind, string machine, string item, string notice = "AB notice")
+        // A new machine on the line and one waiting record of kind on it, entered by inspector through that kind's check input.
+        private static string Enter(string kind, string machine, string item, string notice = "AB notice", string inspector = Inspector)
         {
+            Browser b = As(inspector);
             Setup();
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64(Lamp, Line, Model, Part, machine, "admin", "") }));
             string machineid = Lookup("MachineMaster", "machineid", "machinename", machine);
             string equid = Lookup("EquipmentList", "equid", "machineid", "* and machineid='" + machineid + "'");
             if (kind == "Machine" || kind == "XR")
-                Assert.Equal("", Call(kind == "XR" ? "checkinput/XR_chart_input_check_number.aspx/save" : "checkinput/Machine_input_check_number.aspx/save",
-                    new { parahd = B64("_", equid, "9" + machineid, item, "_", kind == "XR" ? "10.2" : "OK", notice, Inspector, "") }));
+                Assert.Equal("", b.Call(kind == "XR" ? "checkinput/XR_chart_input_check_number.aspx/save" : "checkinput/Machine_input_check_number.aspx/save",
+                    new { parahd = B64("_", equid, "9" + machineid, item, "_", kind == "XR" ? "10.2" : "OK", notice, inspector, "") }));
             else if (kind == "4m1e")
-                Assert.Equal("", Call("checkinput/4M1E_input_check.aspx/savedetail", new { parahd = B64("_", Part, Inspector, notice, Model, machineid, item, "OK", Inspector, machineid) }));
+                Assert.Equal("", b.Call("checkinput/4M1E_input_check.aspx/savedetail", new { parahd = B64("_", Part, inspector, notice, Model, machineid, item, "OK", inspector, machineid) }));
             else
             {
                 string linegroupid = Lookup("LineGroupMaster", "linegroupid", "linename", Line);
                 Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(linegroupid, machineid, Part, item, "", "", "1", "1/D", "gauge",
                     "2", "", "", "mm", "", "20", "0", "admin", "", "", "", "8") }));
                 string inspectid = Lookup("InspectionItem", "inspectid", "itemname", item);
-                Assert.Equal("", Call("checkinput/Jig_check_sheet.aspx/savedetail", new { parahd = B64(inspectid, "12", Inspector, Model, "D", "LOT1", "") }));
-                Assert.Equal("", Call("checkinput/Jig_check_sheet.aspx/saveall", new { parahd = B64(inspectid, notice, Inspector, "") }));
+                Assert.Equal("", b.Call("checkinput/Jig_check_sheet.aspx/savedetail", new { parahd = B64(inspectid, "12", inspector, Model, "D", "LOT1", "") }));
+                Assert.Equal("", b.Call("checkinput/Jig_check_sheet.aspx/saveall", new { parahd = B64(inspectid, notice, inspector, "") }));
             }
             return machineid;
         }
 
-        // A list page's getinspection with the filter confirm.js builds (the line's part number, this month).
-        private static XElement[] List(string page, string user, bool joined = true)
-        {
-            string where = joined ? " and b.partnumber='" + Part + "'" : " and equid in (select equid from EquipmentList as b where flagdel=0 and b.partnumber='" + Part + "')";
-            where += " and month(inspectiondate)=" + Day.Month + " and year(inspectiondate)=" + Day.Year;
-            return Rows(Call("approve/" + page + ".aspx/getinspection", new { parahd = B64(where), currentpage = "1", dayvalue = "", itemvalue = "",
-                month = Day.Month.ToString(), year = Day.Year.ToString(), userid = user }));
-        }
+        // A list page's getinspection, signed in as user (or through by), with the filter confirm.js sends (the line's part
+        // number, this month).
+        private static XElement[] List(string page, string user, Browser by = null) =>
+            Rows((by ?? As(user)).Call("approve/" + page + ".aspx/getinspection", new { parahd = B64(Part, "", "", Day.Month.ToString(), Day.Year.ToString()),
+                currentpage = "1", dayvalue = "", itemvalue = "", month = Day.Month.ToString(), year = Day.Year.ToString(), userid = user }));
 
         private static XElement Find(XElement[] rows, string col, string value) => rows.SingleOrDefault(r => V(r, col) == value);
         private static string ConfirmPage(string kind) => kind + "_inspection_machine_confirm";
-        private static string Confirm(string page, string id, string user) => Call("approve/" + page + ".aspx/saveconfirm", new { id, status = "Y", notice = "", userid = user });
-        private static string Approve(string kind, string machineid, string status, string notice, int level) =>
-            Call("approve/ConfirmApprove.aspx/saveconfirm", new { id = machineid + "*", status, notice, insp_type = Type(kind), checktype = level == 1 ? "0" : "1", userid = Approver(kind, level) });
+        private static string Confirm(string page, string id, string user, Browser by = null) =>
+            (by ?? As(user)).Call("approve/" + page + ".aspx/saveconfirm", new { id, status = "Y", notice = "", userid = user });
+        private static string Approve(string kind, string machineid, string status, string notice, int level, Browser by = null) =>
+            (by ?? As(Approver(kind, level))).Call("approve/ConfirmApprove.aspx/saveconfirm", new { id = machineid + "*", status, notice, insp_type = Type(kind),
+                checktype = level == 1 ? "0" : "1", userid = Approver(kind, level) });
+        private static string Reject(string id, string notice, string kind, int level, Browser by = null) =>
+            (by ?? As(Approver(kind, level))).Call("approve/ConfirmMessage.aspx/saveconfirm", new { id, status = "N", notice, userid = Approver(kind, level), insp_type = Type(kind) });
 
         [Theory]
         [InlineData("Machine")]
@@ -109,8 +120,10 @@ namespace CheckSheet.Tests
             Assert.NotNull(row);
             Assert.Null(Find(List(ConfirmPage(kind), Approver(kind, 2)), "machinename", machine));
             Assert.Empty(List(ConfirmPage(kind), "admin"));
+            Assert.Empty(List(ConfirmPage(kind), Approver(kind, 1), new Browser()));
 
             Assert.Equal("", Confirm(ConfirmPage(kind), V(row, "inspidid"), "admin"));
+            Assert.Equal("", Confirm(ConfirmPage(kind), V(row, "inspidid"), Approver(kind, 1), new Browser()));
             Assert.NotNull(Find(List(ConfirmPage(kind), Approver(kind, 1)), "machinename", machine));
             Assert.Equal("", Confirm(ConfirmPage(kind), V(row, "inspidid"), Approver(kind, 1)));
             Assert.Null(Find(List(ConfirmPage(kind), Approver(kind, 1)), "machinename", machine));
@@ -130,6 +143,11 @@ namespace CheckSheet.Tests
             var row = Find(List(approval, Approver(kind, 1)), "machinename", machine);
             Assert.Equal(("1", machineid, ""), (V(row, "level"), V(row, "machineid"), V(row, "check1_status")));
             Assert.Null(Find(List(approval, Approver(kind, 2)), "machinename", machine));
+            // Not signed in: no check, whoever the call names.
+            Assert.Equal("", Approve(kind, machineid, "Y", "", 1, new Browser()));
+            if (kind == "Machine")
+                Assert.Equal("", new Browser().Call("approve/Machine_inspection_approval.aspx/saveconfirm", new { id = machineid + "*", status = "Y", notice = "", checktype = "0", userid = Approver(kind, 1) }));
+            Assert.Equal("", V(Find(List(approval, Approver(kind, 1)), "machinename", machine), "check1_status"));
 
             Assert.Equal("", Approve(kind, machineid, "Y", "", 1));
             Assert.Contains("approve/" + kind + "_inspection_result?user=", Site.WaitForMail("<" + Approver(kind, 2).ToLower() + "@localhost>"));
@@ -157,10 +175,12 @@ namespace CheckSheet.Tests
             string item = "AB " + kind + " item s";
             Enter(kind, "AB " + kind + " sub", item);
             string page = kind + "_inspection_machine_sub_confirm";
-            var row = Find(List(page, Approver(kind, 1), false), "itemname", item);
+            var row = Find(List(page, Approver(kind, 1)), "itemname", item);
             Assert.Equal("", V(row, "confirm_status"));
+            Assert.Equal("", Confirm(page, V(row, "inspidid"), Approver(kind, 1), new Browser()));
+            Assert.Equal("", V(Find(List(page, Approver(kind, 1)), "itemname", item), "confirm_status"));
             Assert.Equal("", Confirm(page, V(row, "inspidid"), Approver(kind, 1)));
-            Assert.Equal("Y", V(Find(List(page, Approver(kind, 1), false), "itemname", item), "confirm_status"));
+            Assert.Equal("Y", V(Find(List(page, Approver(kind, 1)), "itemname", item), "confirm_status"));
         }
 
         [Fact]
@@ -169,8 +189,9 @@ namespace CheckSheet.Tests
             string machine = "AB Machine reject";
             Enter("Machine", machine, "AB Machine item r", "AB reading");
             var row = Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine);
-            Assert.Equal("", Call("approve/ConfirmMessage.aspx/saveconfirm", new { id = V(row, "inspidid"), status = "N", notice = "AB confirm rejected",
-                userid = Approver("Machine", 1), insp_type = "1" }));
+            Assert.Equal("", Reject(V(row, "inspidid"), "AB confirm rejected", "Machine", 1, new Browser()));
+            Assert.NotNull(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine));
+            Assert.Equal("", Reject(V(row, "inspidid"), "AB confirm rejected", "Machine", 1));
             Assert.Null(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine));
             Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
             string mail = Site.WaitForMail("AB confirm rejected");
@@ -205,6 +226,32 @@ namespace CheckSheet.Tests
             Assert.Null(Find(List("Machine_inspection_approval", Approver("Machine", 1)), "machinename", machine));
             Assert.Equal("N", V(Find(List("Machine_inspection_approval", Approver("Machine", 2)), "machinename", machine), "approve1_status"));
             Assert.Contains("<ab-insp@localhost>", Site.WaitForMail("AB approve rejected"));
+        }
+
+        // A reject returns only its own records and mails their inspector, though other records of the kind were rejected before.
+        [Theory]
+        [InlineData("ConfirmMessage", 1)]
+        [InlineData("ConfirmMessage", 2)]
+        [InlineData("ConfirmApprove", 1)]
+        public void ALaterRejectMailsItsOwnInspector(string via, int level)
+        {
+            Site.WaitForMail(RejectNew(via, level, "first", Inspector));
+            Assert.Contains("<ab-insp2@localhost>", Site.WaitForMail(RejectNew(via, level, "second", Inspector2)));
+        }
+
+        // A new Machine record of inspector's, rejected at level through via (ConfirmMessage: the record's confirm;
+        // ConfirmApprove: the machine's check); returns the reject's notice.
+        private static string RejectNew(string via, int level, string name, string inspector)
+        {
+            string machine = "AB Machine later " + via + level + " " + name, notice = machine + " rejected";
+            string machineid = Enter("Machine", machine, machine + " item", "AB reading", inspector);
+            if (via == "ConfirmApprove" || level == 2)
+                Assert.Equal("", Confirm(ConfirmPage("Machine"), V(Find(List(ConfirmPage("Machine"), Approver("Machine", 1)), "machinename", machine), "inspidid"), Approver("Machine", 1)));
+            if (level == 2)
+                Assert.Equal("", Approve("Machine", machineid, "Y", "", 1));
+            Assert.Equal("", via == "ConfirmApprove" ? Approve("Machine", machineid, "N", notice, 1)
+                : Reject(V(Find(List(ConfirmPage("Machine"), Approver("Machine", level)), "machinename", machine), "inspidid"), notice, "Machine", level));
+            return notice;
         }
     }
 }

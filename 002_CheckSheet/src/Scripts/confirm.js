@@ -19,15 +19,11 @@ function approvectx() {
     return c;
 }
 
-function sqlq(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
-
-// The WHERE fragment (parahd) of getinspection; joined: the query has EquipmentList as b.
+// The filter (parahd) of getinspection, "partnumber|linegroupid|machineid|month|year" (approve/SqlValue.Filter makes the
+// condition); joined: the query has EquipmentList as b.
 function approvewhere(c, joined) {
-    var w = (c.partnumber ? ' and b.partnumber=' + sqlq(c.partnumber) : '') + (c.linegroup ? ' and b.linegroupid=' + sqlq(c.linegroup) : '');
-    if (!joined && c.machineid) w += ' and b.machineid=' + sqlq(c.machineid);
-    if (w && !joined) w = ' and equid in (select equid from EquipmentList as b where flagdel=0' + w + ')';
-    if (!c.days) w += ' and month(inspectiondate)=' + (parseInt(c.month, 10) || 0) + ' and year(inspectiondate)=' + (parseInt(c.year, 10) || 0);
-    return w;
+    return [c.partnumber || '', c.linegroup || '', !joined && c.machineid || '', c.days ? '' : parseInt(c.month, 10) || 0,
+        c.days ? '' : parseInt(c.year, 10) || 0].join('|');
 }
 
 function approvelist(o, page, done) {

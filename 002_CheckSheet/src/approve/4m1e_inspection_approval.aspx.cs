@@ -15,9 +15,10 @@ namespace CheckSheet.approve
             
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
             using (FcSql.Function objfun = new FcSql.Function())
             {
@@ -37,14 +38,15 @@ namespace CheckSheet.approve
                     }
                     objfun.closeconnection();
                 }
-                catch { }
+                catch { throw; }
             }
             return result;
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
 
             int pagesize = 10;
@@ -53,8 +55,8 @@ namespace CheckSheet.approve
 
             using (FcSql.Function objfun = new FcSql.Function())
             {
-                byte[] base64EncodedBytes = Convert.FromBase64String(parahd);
-                string para = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string para = SqlValue.Filter(parahd, true, out filter);
 
                 try
                 {
@@ -136,7 +138,7 @@ namespace CheckSheet.approve
                         + " ) as subtemp) as temp "
                         + " WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         sql = string.Format(sql, SqlValue.Number(currentpage), pagesize, ssterm, findday, findlevel, approvename, levelseq);
-                        ds = objfun.SQL_DataSet(sql.ToString());
+                        ds = objfun.SQL_DataSet(sql.ToString(), filter);
 
                     }
                     else if (level == "2")
@@ -154,7 +156,7 @@ namespace CheckSheet.approve
                         + " {3} {2} {4}  ) as subtemp) as temp "
                         + " WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         sql = string.Format(sql, SqlValue.Number(currentpage), pagesize, ssterm, findday, findlevel, approvename, levelseq);
-                        ds = objfun.SQL_DataSet(sql.ToString());
+                        ds = objfun.SQL_DataSet(sql.ToString(), filter);
                         
                     }
 

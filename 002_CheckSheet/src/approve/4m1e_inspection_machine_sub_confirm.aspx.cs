@@ -24,9 +24,10 @@ namespace CheckSheet.approve
         }
 
         //Confirm
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
             using (FcSql.Function fc = new FcSql.Function())
             {
@@ -46,7 +47,7 @@ namespace CheckSheet.approve
         }
 
         //Search Data Checksheet
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd
                                             , string currentpage
                                             , string dayvalue
@@ -55,6 +56,7 @@ namespace CheckSheet.approve
                                             , string year
                                             , string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int Datarow = 10;
             string whereday = string.Empty;
@@ -62,8 +64,8 @@ namespace CheckSheet.approve
             using (FcSql.Function fc = new FcSql.Function())
             {
                 //Get Para
-                byte[] bytes = Convert.FromBase64String(parahd);
-                string decodedString = Encoding.UTF8.GetString(bytes);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string decodedString = SqlValue.Filter(parahd, false, out filter);
                 try
                 {
                     #region Where Check Day
@@ -115,14 +117,14 @@ namespace CheckSheet.approve
                         strconfirm = " and insp_status='W' and  (check1_status is NULL or check2_status is NULL) ";
                         strsql = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='4' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         strsql = string.Format(strsql, SqlNumber(currentpage), Datarow, decodedString, whereday, strconfirm);
-                        ds = fc.SQL_DataSet(strsql);
+                        ds = fc.SQL_DataSet(strsql, filter);
                     }
                     else if (userlevel == "2")
                     {
                         strconfirm = " and insp_status='W' and  (check1_status='Y' or check2_status='Y') ";
                         strsql = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='4' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         strsql = string.Format(strsql, SqlNumber(currentpage), Datarow, decodedString, whereday, strconfirm);
-                        ds = fc.SQL_DataSet(strsql);
+                        ds = fc.SQL_DataSet(strsql, filter);
                     }
 
                     #region convert Date+Notice

@@ -18,9 +18,10 @@ namespace CheckSheet.approve
             return value == null ? null : value.Replace("'", "''");
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string insp_type, string checktype, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
 
             using (FcSql.Function func = new FcSql.Function())
@@ -85,8 +86,8 @@ namespace CheckSheet.approve
                             else
                             {
                                 string create_user =string.Empty;
-                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where check{1}_status='N' and approve{1}_status is NULL and inspectiontype='{0}'", SqlText(insp_type), checkseq);
-                                DataTable dt0 = func.SQL_DataTable(str0);
+                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where check{1}_status='N' and approve{1}_status is NULL and inspectiontype='{0}' and (equid in (select equid from EquipmentList Where machineid in ({2})) or jigid in (select jigid from EquipmentList Where machineid in ({2})))", SqlText(insp_type), checkseq, string.Join(",", limitArr.Select((m, i) => "@m" + i)));
+                                DataTable dt0 = func.SQL_DataTable(str0, limitArr.Select((m, i) => new System.Data.SqlClient.SqlParameter("@m" + i, m)).ToArray());
                                 if (dt0.Rows.Count > 0)
                                 {
                                     create_user = dt0.Rows[0]["create_user"].ToString();
@@ -146,8 +147,8 @@ namespace CheckSheet.approve
                             else
                             {
                                 string create_user = string.Empty;
-                                string str0 = string.Format("select inspidid,create_user from InspectionInput Where  insp_status='W' and approve{1}_status='N' and confirm{1}_status is NOT NULL and inspectiontype='{0}'", SqlText(insp_type), checkseq);
-                                DataTable dt0 = func.SQL_DataTable(str0);
+                                string str0 = string.Format("select inspidid,create_user from InspectionInput Where  insp_status='W' and approve{1}_status='N' and confirm{1}_status is NOT NULL and inspectiontype='{0}' and (equid in (select equid from EquipmentList Where machineid in ({2})) or jigid in (select jigid from EquipmentList Where machineid in ({2})))", SqlText(insp_type), checkseq, string.Join(",", limitArr.Select((m, i) => "@m" + i)));
+                                DataTable dt0 = func.SQL_DataTable(str0, limitArr.Select((m, i) => new System.Data.SqlClient.SqlParameter("@m" + i, m)).ToArray());
                                 if (dt0.Rows.Count > 0)
                                 {
                                     create_user = dt0.Rows[0]["create_user"].ToString();
@@ -177,6 +178,7 @@ namespace CheckSheet.approve
                 }
                 catch
                 {
+                    throw;
                 }
             }
 

@@ -20,9 +20,10 @@ namespace CheckSheet.approve
             return value == null ? null : value.Replace("'", "''");
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice,string userid , string insp_type)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
 
             using (FcSql.Function func = new FcSql.Function())
@@ -72,8 +73,8 @@ namespace CheckSheet.approve
                             if (status == "N")
                             {
                                 string create_user = string.Empty;
-                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where confirm1_status='N' and check2_status is NULL and inspectiontype='{0}'", SqlText(insp_type));
-                                DataTable dt0 = func.SQL_DataTable(str0);
+                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where confirm1_status='N' and check2_status is NULL and inspectiontype='{0}' and {1}=@id", SqlText(insp_type), insp_type == "3" ? "idrefno" : "inspidid");
+                                DataTable dt0 = func.SQL_DataTable(str0, new System.Data.SqlClient.SqlParameter("@id", id));
                                 if (dt0.Rows.Count > 0)
                                 {
                                     create_user = dt0.Rows[0]["create_user"].ToString();
@@ -115,8 +116,8 @@ namespace CheckSheet.approve
                             if (status == "N")
                             {
                                 string create_user = string.Empty;
-                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where confirm2_status='N' and check2_status is NULL and inspectiontype='{0}'", SqlText(insp_type));
-                                DataTable dt0 = func.SQL_DataTable(str0);
+                                string str0 = string.Format("select create_user,inspidid from InspectionInput Where confirm2_status='N' and check2_status is NULL and inspectiontype='{0}' and {1}=@id", SqlText(insp_type), insp_type == "3" ? "idrefno" : "inspidid");
+                                DataTable dt0 = func.SQL_DataTable(str0, new System.Data.SqlClient.SqlParameter("@id", id));
                                 if (dt0.Rows.Count > 0)
                                 {
                                     create_user = dt0.Rows[0]["create_user"].ToString();
@@ -138,6 +139,7 @@ namespace CheckSheet.approve
                     }
                     catch
                     {
+                        throw;
                     }
                 
                

@@ -30,8 +30,9 @@ namespace CheckSheet.approve {
             return text == null ? null : text.Replace("'", "''");
         }
 
-        [System.Web.Services.WebMethod()]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid) {
+            userid = (string)HttpContext.Current.Session["userid"];
             string ret = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
                 try {
@@ -45,14 +46,16 @@ namespace CheckSheet.approve {
 
                     fc.closeconnection();
                 } catch (Exception ex) {
+                    throw;
                 }
             }
 
             return ret;
         }
 
-        [System.Web.Services.WebMethod()]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid) {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int pagesize = 10;
 
@@ -62,8 +65,8 @@ namespace CheckSheet.approve {
             string datestring = string.Empty;
             string cond = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
-                byte[] data = System.Convert.FromBase64String(parahd);
-                string decodedString = System.Text.Encoding.UTF8.GetString(data);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string decodedString = SqlValue.Filter(parahd, true, out filter);
                 try {
                     string value = decodedString;
                     if (dayvalue.IndexOf("*") != -1) {
@@ -123,12 +126,12 @@ namespace CheckSheet.approve {
                         sql = string.Format(" and insp_status='W'  and  (check1_status is NULL or check2_status is NULL) ");
                         query = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq, '1' as level, '' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' and confirm1_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql, details, approve_seq);
-                        ds = fc.SQL_DataSet(details.ToString());
+                        ds = fc.SQL_DataSet(details.ToString(), filter);
                     } else if (approve_level == "2") {
                         sql = string.Format(" and insp_status in ('W','S')  and (approve1_status is NULL and approve2_status is NULL)  and  (check1_status='Y' or check2_status='Y') ");
                         query = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq,'2' as level,'' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' and confirm2_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql, details, approve_seq);
-                        ds = fc.SQL_DataSet(details.ToString());
+                        ds = fc.SQL_DataSet(details.ToString(), filter);
                     }
 
                     foreach (DataRow r in ds.Tables[0].Rows) {

@@ -38,8 +38,9 @@ namespace CheckSheet.approve {
             return text == null ? null : text.Replace("'", "''");
         }
 
-        [System.Web.Services.WebMethod()]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid) {
+            userid = (string)HttpContext.Current.Session["userid"];
             string ret = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
                 try {
@@ -54,8 +55,9 @@ namespace CheckSheet.approve {
             return ret;
         }
 
-        [System.Web.Services.WebMethod()]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid) {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int pagesize = 10;
 
@@ -65,8 +67,8 @@ namespace CheckSheet.approve {
             string datestring = string.Empty;
             string cond = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
-                byte[] data = System.Convert.FromBase64String(parahd);
-                string decodedString = System.Text.Encoding.UTF8.GetString(data);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string decodedString = SqlValue.Filter(parahd, true, out filter);
                 try {
                     string value = decodedString;
                     if (dayvalue.IndexOf("*") != -1) {
@@ -122,12 +124,12 @@ namespace CheckSheet.approve {
                         sql = string.Format(" and insp_status='W'  and  confirm1_status is NULL  and  (check1_status is NULL or check2_status is NULL) ");
                         query = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,machineid)  as RowNum,* from (select distinct idrefno as inspidid, b.machineid,replace(convert(varchar(10),inspectiondate,102),'.','-') as inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename,a.jigid,a.toolname,a.serialnumber from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' {3} {2} {4} ) as temp) as tmp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql);
-                        ds = fc.SQL_DataSet(details.ToString());
+                        ds = fc.SQL_DataSet(details.ToString(), filter);
                     } else if (approve_level == "2") {
                         sql = string.Format(" and insp_status='W' and  confirm2_status is NULL  and  (check1_status='Y' or check2_status='Y') ");
                         query = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,machineid)  as RowNum,* from (select distinct idrefno as inspidid,b.machineid, replace(convert(varchar(10),inspectiondate,102),'.','-') as inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename,a.jigid,a.toolname,a.serialnumber from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' {3} {2} {4} ) as temp) as tmp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql);
-                        ds = fc.SQL_DataSet(details.ToString());
+                        ds = fc.SQL_DataSet(details.ToString(), filter);
                     }
                     foreach (DataRow r in ds.Tables[0].Rows) {
                         r["recdate"] = DateTime.Parse(r["inspectiondate"].ToString()).ToString("dd/MM/yy", new CultureInfo("en-US"));

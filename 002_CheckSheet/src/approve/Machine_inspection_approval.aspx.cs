@@ -22,9 +22,10 @@ namespace CheckSheet.approve
             return value == null ? value : value.Replace("'", "''");
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string saveconfirm(string id,string status,string notice,string checktype,string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string flag = string.Empty;
             using (FcSql.Function sqlf = new FcSql.Function())
             {
@@ -102,7 +103,7 @@ namespace CheckSheet.approve
                 }
                 catch
                 {
-
+                    throw;
 
                 }
             }
@@ -110,9 +111,10 @@ namespace CheckSheet.approve
             return flag;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year,string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             System.Data.DataSet ds = new System.Data.DataSet();
 
             int rowscount = 10;
@@ -122,8 +124,8 @@ namespace CheckSheet.approve
 
             using (FcSql.Function sqlf = new FcSql.Function())
             {
-                byte[] parameter = Convert.FromBase64String(parahd);
-                string output = Encoding.UTF8.GetString(parameter);
+                SqlParameter[] filter;
+                string output = SqlValue.Filter(parahd, true, out filter);
 
                 
                 try
@@ -209,7 +211,7 @@ namespace CheckSheet.approve
 
                         sql = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq, '1' as level, '' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' and confirm1_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                          sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday, condstr, username,seq);
-                         ds = sqlf.SQL_DataSet(sql.ToString());
+                         ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
                     else if (level == "2")
                     {
@@ -217,7 +219,7 @@ namespace CheckSheet.approve
 
                         sql = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq,'2' as level,'' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' and confirm2_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                          sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday,condstr, username,seq);
-                        ds = sqlf.SQL_DataSet(sql.ToString());
+                        ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
 
                     foreach (System.Data.DataRow datarow1 in ds.Tables[0].Rows)

@@ -41,9 +41,10 @@ namespace CheckSheet.approve
             return ds.GetXml(); 
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice,string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string flag = string.Empty;
             using (FcSql.Function sqlf = new FcSql.Function())
             {
@@ -94,9 +95,10 @@ namespace CheckSheet.approve
             return flag;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year,string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             System.Data.DataSet ds = new System.Data.DataSet();
 
             int rowscount = 10;
@@ -106,8 +108,8 @@ namespace CheckSheet.approve
 
             using (FcSql.Function sqlf = new FcSql.Function())
             {
-                byte[] parameter = Convert.FromBase64String(parahd);
-                string output = Encoding.UTF8.GetString(parameter);
+                SqlParameter[] filter;
+                string output = SqlValue.Filter(parahd, true, out filter);
 
                 
                 try
@@ -188,7 +190,7 @@ namespace CheckSheet.approve
                         
                         sql = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                          sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday,condstr);
-                        ds = sqlf.SQL_DataSet(sql.ToString());
+                        ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
                     else if (level == "2")
                     {
@@ -196,7 +198,7 @@ namespace CheckSheet.approve
                         
                         sql = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                          sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday,condstr);
-                        ds = sqlf.SQL_DataSet(sql.ToString());
+                        ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
 
                     foreach (System.Data.DataRow datarow1 in ds.Tables[0].Rows)

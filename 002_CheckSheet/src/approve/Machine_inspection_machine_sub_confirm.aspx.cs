@@ -10,9 +10,10 @@ namespace CheckSheet.approve
 
     public partial class Machine_inspection_machine_sub_confirm : System.Web.UI.Page
     {
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id,string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string strresult = string.Empty;
 
             using (FcSql.Function oFunc = new FcSql.Function())
@@ -52,9 +53,10 @@ namespace CheckSheet.approve
 
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
 
             DataSet oDataset = new DataSet();
             int PAGE_SIZE = 10;
@@ -66,8 +68,8 @@ namespace CheckSheet.approve
 
             using (FcSql.Function oFunc = new FcSql.Function())
             {
-                byte[] bytes = Convert.FromBase64String(parahd);
-                string linegroupid = System.Text.Encoding.UTF8.GetString(bytes);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string linegroupid = SqlValue.Filter(parahd, false, out filter);
 
                 try
                 {
@@ -138,7 +140,7 @@ namespace CheckSheet.approve
                         strsql2 = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         strsql2 = string.Format(strsql2, SqlNumber(currentpage), PAGE_SIZE, strlinegroupid, strselectid, strselectid2);
 
-                        oDataset = oFunc.SQL_DataSet(strsql2.ToString());
+                        oDataset = oFunc.SQL_DataSet(strsql2.ToString(), filter);
                     }
                     else if (strapprovelv == "2")
                     {
@@ -147,7 +149,7 @@ namespace CheckSheet.approve
                         strsql2 = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         strsql2 = string.Format(strsql2, SqlNumber(currentpage), PAGE_SIZE, strlinegroupid, strselectid, strselectid2);
 
-                        oDataset = oFunc.SQL_DataSet(strsql2.ToString());
+                        oDataset = oFunc.SQL_DataSet(strsql2.ToString(), filter);
                     }
 
 

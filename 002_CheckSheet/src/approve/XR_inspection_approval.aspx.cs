@@ -25,9 +25,10 @@ namespace CheckSheet.approve
         }
 
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
             using (FcSql.Function sql = new FcSql.Function())
             {
@@ -51,15 +52,17 @@ namespace CheckSheet.approve
                 }
                 catch
                 {
+                    throw;
                 }
             }
             return result;
         }
 
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int lPageShow = 10;
             string p1 = string.Empty;
@@ -68,8 +71,8 @@ namespace CheckSheet.approve
             string p4 = string.Empty;
             using (FcSql.Function sql = new FcSql.Function())
             {
-                byte[] decbuff = Convert.FromBase64String(parahd);
-                string res = System.Text.Encoding.UTF8.GetString(decbuff);
+                SqlParameter[] filter;
+                string res = SqlValue.Filter(parahd, true, out filter);
 
                 try
                 {
@@ -145,7 +148,7 @@ namespace CheckSheet.approve
                             "  inspectiontype='2' and confirm1_status='Y'  {3} {2} {4}  ) as subtemp) as temp" +
                             "  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3, approve_username,approve_seq);
 
-                        ds = sql.SQL_DataSet(strfinal.ToString());
+                        ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
                     else if (approve_level == "2")
                     {
@@ -157,7 +160,7 @@ namespace CheckSheet.approve
                                                  " from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and" +
                                                  "  inspectiontype='2' and confirm2_status='Y'  {3} {2} {4}  ) as subtemp) as temp" +
                                                  "  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3, approve_username, approve_seq);
-                        ds = sql.SQL_DataSet(strfinal.ToString());
+                        ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
 
                     foreach (DataRow dr in ds.Tables[0].Rows)

@@ -24,9 +24,10 @@ namespace CheckSheet.approve
             return value == null ? null : new string(value.Where(char.IsDigit).ToArray());
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
             using (FcSql.Function sql = new FcSql.Function())
             {
@@ -46,9 +47,10 @@ namespace CheckSheet.approve
             return result;
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int lPageShow = 10;
             string p1 = string.Empty;
@@ -57,8 +59,8 @@ namespace CheckSheet.approve
             string p4 = string.Empty;
             using (FcSql.Function sql = new FcSql.Function())
             {
-                byte[] decbuff = Convert.FromBase64String(parahd);
-                string res = System.Text.Encoding.UTF8.GetString(decbuff);
+                SqlParameter[] filter;
+                string res = SqlValue.Filter(parahd, true, out filter);
 
                 try
                 {
@@ -123,13 +125,13 @@ namespace CheckSheet.approve
                         p3 = string.Format(" and insp_status='W'  and  confirm1_status is NULL and  (check1_status is NULL or check2_status is NULL) ");
                         strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3);
 
-                        ds = sql.SQL_DataSet(strfinal.ToString());
+                        ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
                     else if (approve_level == "2")
                     {
                         p3 = string.Format(" and insp_status='W' and  confirm2_status is NULL and  (check1_status='Y' or check2_status='Y') ");
                         strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3);
-                        ds = sql.SQL_DataSet(strfinal.ToString());
+                        ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
 
                     foreach (DataRow dr in ds.Tables[0].Rows)

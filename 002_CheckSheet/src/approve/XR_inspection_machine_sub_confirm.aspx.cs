@@ -16,9 +16,10 @@ namespace CheckSheet.approve
 
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveconfirm(string id, string status, string notice, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             string result = string.Empty;
 
             using (Function fn = new Function())
@@ -35,9 +36,10 @@ namespace CheckSheet.approve
             return result;
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getinspection(string parahd, string currentpage, string dayvalue, string itemvalue, string month, string year, string userid)
         {
+            userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
 
             int countrow = 10;
@@ -48,8 +50,8 @@ namespace CheckSheet.approve
 
             using (Function fn = new Function())
             {
-                byte[] data = Convert.FromBase64String(parahd);
-                string decodedString = Encoding.UTF8.GetString(data);
+                System.Data.SqlClient.SqlParameter[] filter;
+                string decodedString = SqlValue.Filter(parahd, false, out filter);
                 try
                 {
                     queryString = decodedString;
@@ -111,14 +113,14 @@ namespace CheckSheet.approve
                         con_approve = string.Format(" and insp_status='W' and  (check1_status is NULL or check2_status is NULL) ");
                         querycheck = @" select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         querycheck = string.Format(querycheck, SqlValue.Number(currentpage), countrow, queryString, con_day, con_approve);
-                        ds = fn.SQL_DataSet(querycheck.ToString());
+                        ds = fn.SQL_DataSet(querycheck.ToString(), filter);
                     }
                     else if (userlevel == "2")
                     {
                         con_approve = string.Format(" and insp_status='W' and  (check1_status='Y' or check2_status='Y') ");
                         querycheck = @" select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
                         querycheck = string.Format(querycheck, SqlValue.Number(currentpage), countrow, queryString, con_day, con_approve);
-                        ds = fn.SQL_DataSet(querycheck.ToString());
+                        ds = fn.SQL_DataSet(querycheck.ToString(), filter);
                     }
 
                     foreach (DataRow row in ds.Tables[0].Rows)
