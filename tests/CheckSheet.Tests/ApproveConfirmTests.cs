@@ -69,8 +69,8 @@ namespace CheckSheet.Tests
         // A new machine on the line and one waiting record of kind on it, entered by inspector through that kind's check input.
         private static string Enter(string kind, string machine, string item, string notice = "AB notice", string inspector = Inspector)
         {
-            Browser b = As(inspector);
             Setup();
+            Browser b = As(inspector);
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64(Lamp, Line, Model, Part, machine, "admin", "") }));
             string machineid = Lookup("MachineMaster", "machineid", "machinename", machine);
             string equid = Lookup("EquipmentList", "equid", "machineid", "* and machineid='" + machineid + "'");
@@ -228,7 +228,7 @@ namespace CheckSheet.Tests
             Assert.Contains("<ab-insp@localhost>", Site.WaitForMail("AB approve rejected"));
         }
 
-        // A reject returns only its own records and mails their inspector, though other records of the kind were rejected before.
+        // A reject mails the inspector of its own records, though other records of the kind were rejected before.
         [Theory]
         [InlineData("ConfirmMessage", 1)]
         [InlineData("ConfirmMessage", 2)]

@@ -26,9 +26,9 @@ namespace CheckSheet.approve
             return "NULL";
         }
 
-        // The confirm and approval lists' filter: parahd is Base64 of "partnumber|linegroupid|machineid|month|year" (empty
-        // fields are left out), the condition its values make on EquipmentList as b, in parameters. joined: the query joins
-        // EquipmentList as b; else the condition goes through equid.
+        // The condition of the confirm and approval lists' filter (parahd: Base64 of "partnumber|linegroupid|machineid|month|year",
+        // an empty field filters nothing) on EquipmentList as b, its values in parameters. joined: the query joins
+        // EquipmentList as b; else the condition picks the records' equid.
         public static string Filter(string parahd, bool joined, out SqlParameter[] parameters)
         {
             string[] para = Encoding.UTF8.GetString(Convert.FromBase64String(parahd)).Split('|');
