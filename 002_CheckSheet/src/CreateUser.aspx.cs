@@ -57,7 +57,7 @@ namespace CheckSheet
                 }
                 else
                 {
-                    var statement = string.Format(@"update Users set usercode='" + code + "', username='" + username + "', password='" + password + "', firstname='" + name + "', lastname='" + surname + "', position='" + position + "', emailaddress='" + email + "', flagdel='" + type + "', update_user='" + useridcreate + "', create_datetime='" + todaydatetime + "',usertype='"+admintype+"' Where userid=" + userid + "");
+                    var statement = string.Format(@"update Users set usercode='" + code + "', username='" + username + "', " + (password.Length > 0 ? "password='" + password + "', " : "") + "firstname='" + name + "', lastname='" + surname + "', position='" + position + "', emailaddress='" + email + "', flagdel='" + type + "', update_user='" + useridcreate + "', update_datetime='" + todaydatetime + "',usertype='"+admintype+"' Where userid=" + userid + "");
                     returnval = fs.ExecSQLStatement(statement.ToString());
                 }
 
@@ -76,7 +76,7 @@ namespace CheckSheet
             {
                 try
                 {
-                    var Statement = String.Format(@"SELECT userid, usercode, username, password, firstname, lastname, position, emailaddress, flagdel,usertype  FROM   Users Where usercode='{0}' and flagdel=0 ", SqlText(code));
+                    var Statement = String.Format(@"SELECT userid, usercode, username, firstname, lastname, position, emailaddress, flagdel,usertype  FROM   Users Where usercode='{0}' and flagdel=0 ", SqlText(code));
                     ds = fs.SQL_DataSet(Statement.ToString());
                     fs.closeconnection();
                 }

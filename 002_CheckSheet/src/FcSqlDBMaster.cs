@@ -188,7 +188,7 @@ namespace FcSql
 			public string GetColumnStr(string tableName)
 			{
 				string returnValue = string.Empty;
-				returnValue = string.Format("select COLUMN_NAME,DATA_TYPE,DATA_LENGTH from INFORMATION_SCHEMA.COLUMNS where [Table_Name] ='{0}' ", tableName);
+				returnValue = string.Format("select COLUMN_NAME,DATA_TYPE,CHARACTER_MAXIMUM_LENGTH as DATA_LENGTH from INFORMATION_SCHEMA.COLUMNS where [Table_Name] ='{0}' ", tableName);
 				return returnValue;
 			}
 			public string GetTableName(string _database)

@@ -1229,11 +1229,11 @@ namespace CheckSheet
                         // Example: 2024-03-05 becomes 2567, and the result is "670305".
                         if (DateTime.Parse(para).Year < 2500)
                         {
-                            result = DateTime.Parse(para).AddYears(543).ToString("yyMMdd", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Parse(para).AddYears(543).ToString("yyMMdd", new System.Globalization.CultureInfo("en-US"));
                         }
                         else
                         {
-                            result = DateTime.Parse(para).ToString("yyMMdd", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Parse(para).ToString("yyMMdd", new System.Globalization.CultureInfo("en-US"));
                         }
                     }
                     catch
@@ -1242,11 +1242,11 @@ namespace CheckSheet
                         // failing.
                         if (DateTime.Now.Year < 2500)
                         {
-                            result = DateTime.Now.AddYears(543).ToString("yyMMdd", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Now.AddYears(543).ToString("yyMMdd", new System.Globalization.CultureInfo("en-US"));
                         }
                         else
                         {
-                            result = DateTime.Now.ToString("yyMMdd", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Now.ToString("yyMMdd", new System.Globalization.CultureInfo("en-US"));
                         }
                     }
 
@@ -1275,22 +1275,22 @@ namespace CheckSheet
                     {
                         if (DateTime.Parse(para).Year < 2500)
                         {
-                            result = DateTime.Parse(para).AddYears(543).ToString("yyMM", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Parse(para).AddYears(543).ToString("yyMM", new System.Globalization.CultureInfo("en-US"));
                         }
                         else
                         {
-                            result = DateTime.Parse(para).ToString("yyMM", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Parse(para).ToString("yyMM", new System.Globalization.CultureInfo("en-US"));
                         }
                     }
                     catch
                     {
                         if (DateTime.Now.Year < 2500)
                         {
-                            result = DateTime.Now.AddYears(543).ToString("yyMM", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Now.AddYears(543).ToString("yyMM", new System.Globalization.CultureInfo("en-US"));
                         }
                         else
                         {
-                            result = DateTime.Now.ToString("yyMM", new System.Globalization.CultureInfo("th-TH"));
+                            result = DateTime.Now.ToString("yyMM", new System.Globalization.CultureInfo("en-US"));
                         }
                     }
                 }

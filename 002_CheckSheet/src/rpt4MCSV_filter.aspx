@@ -25,8 +25,8 @@
     <script>
         // The machines of the chosen part (through EquipmentList).
         function machinewhere() {
-            var p = txt_partnumber.value.trim().replace(/'/g, "''");
-            return p ? " and machineid in (select machineid from EquipmentList Where partnumber='" + p + "')" : '';
+            var p = txt_partnumber.value.trim();
+            return p ? 'machineid in EquipmentList.partnumber=' + p : '';
         }
         function show() {
             if (!txt_MachineName.value.trim()) txt_MachineID.value = '';

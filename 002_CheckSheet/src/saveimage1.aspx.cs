@@ -43,7 +43,11 @@ namespace CheckSheet
 
                 string name = _equid + "_" + itemID + "_" + facility + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", new CultureInfo("en-US"));
 
-                string _filepath = Server.MapPath(_path) + name + ".jpg";
+                string _filepath = Path.GetFullPath(Server.MapPath(_path) + name + ".jpg");
+                if (!IsUnderFolder(_filepath, Server.MapPath("~/piz/")))
+                {
+                    return;
+                }
 
                 byte[] imageBytes = Convert.FromBase64String(_imgs);
                 Directory.CreateDirectory(Server.MapPath(_path));
@@ -53,6 +57,16 @@ namespace CheckSheet
                 _c.Value = "../piz/" + _serial + "/" + name + ".jpg";
 
             }
+        }
+
+        private static bool IsUnderFolder(string fullPath, string folder)
+        {
+            string baseDir = Path.GetFullPath(folder);
+            if (!baseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            {
+                baseDir += Path.DirectorySeparatorChar;
+            }
+            return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
         }
     }
 }

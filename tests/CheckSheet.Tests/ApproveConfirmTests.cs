@@ -63,7 +63,7 @@ namespace CheckSheet.Tests
             Setup();
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64(Lamp, Line, Model, Part, machine, "admin", "") }));
             string machineid = Lookup("MachineMaster", "machineid", "machinename", machine);
-            string equid = Lookup("EquipmentList", "equid", "machineid", "* and machineid='" + machineid + "'");
+            string equid = Lookup("EquipmentList", "equid", "machineid", "*machineid=" + machineid);
             if (kind == "Machine" || kind == "XR")
                 Assert.Equal("", Call(kind == "XR" ? "checkinput/XR_chart_input_check_number.aspx/save" : "checkinput/Machine_input_check_number.aspx/save",
                     new { parahd = B64("_", equid, "9" + machineid, item, "_", kind == "XR" ? "10.2" : "OK", notice, Inspector, "") }));

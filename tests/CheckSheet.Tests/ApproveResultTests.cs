@@ -40,19 +40,19 @@ namespace CheckSheet.Tests
                     position = pos, email = "aau" + n + "@localhost", code = "AAU" + n, useridcreate = "admin", type = "0", admintype = "N" }));
             Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "admin", "") }));
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "AAMachine", "admin", "") }));
-            var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", " and model='AAModel'");
-            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "'");
+            var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", "model=AAModel");
+            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", "linegroupid=" + lg);
             foreach (var (n, type, level, auth) in new[] { ("1", "1", "1", "Check"), ("2", "1", "2", "Approve"), ("3", "3", "1", "Check") })
                 Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64(type, level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
             Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(lg, machineid, "AAPN", "AA oil level", "1", "Operator", "1", "Daily", "Look",
                 "1", "", "", "", "", "", "", "admin", "", "", "", "1") }));
-            var (item, _) = Row("InspectionItem", "inspectid", "itemname", " and itemname='AA oil level'");
+            var (item, _) = Row("InspectionItem", "inspectid", "itemname", "itemname=AA oil level");
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, item, "AA oil level", "", "OK", "AA full", "AAinspector", "") }));
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9002", "AA air, pressure", "", "NG", "AA low", "AAinspector", "") }));
             // a jig record (type 3) of the machine's item, through a round check sheet
             Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/savedetail", new { parahd = B64(item, "1", "AAinspector", "OK", "Day", "AALOT", "") }));
             Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/saveall", new { parahd = B64(item, "AA jig notice", "AAinspector", "") }));
-            return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1, item);
+            return (lg, machineid, Row("Users", "userid", "usercode", "usercode=AAU1").Item1, item);
         }
 
         [Fact]
@@ -69,8 +69,8 @@ namespace CheckSheet.Tests
             Assert.Contains("<option selected=\"selected\" value=\"" + DateTime.Now.Month + "\">", html);
 
             // the script turns the link's Users.userid into the usercode the page methods take
-            Assert.Equal(("AAU1", user1), Row("Users", "usercode", "userid", " and userid='" + user1 + "'"));
-            Assert.Equal(("AALamp", "AAModel"), Row("LineGroupMaster", "lamp", "model", " and linegroupid='" + lg + "'"));
+            Assert.Equal(("AAU1", user1), Row("Users", "usercode", "userid", "userid=" + user1));
+            Assert.Equal(("AALamp", "AAModel"), Row("LineGroupMaster", "lamp", "model", "linegroupid=" + lg));
             string Month(string usercode) => Call("approve/Machine_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", now.Month.ToString(), now.Year.ToString(), machineid, usercode) });
             Assert.Equal(new[] { now.Day.ToString(), now.Day.ToString() }, Col(Month("AAU1"), "daytocheck"));
             Assert.Equal(new[] { "NG", "OK" }, Col(Month("AAU1"), "resultstatus").OrderBy(s => s));

@@ -101,5 +101,24 @@ namespace CheckSheet.Tests
             Assert.Equal(new[] { "4=4M1E" }, Call("2", ""));
             Assert.Equal(new[] { "3=Jig" }, Call("1", "jig"));
         }
+
+        // The where after '*': "column=value" conditions joined by '|', as the pages' lookups send them.
+        [Fact]
+        public void CalldataNarrowsTheRowsByTheValuesOfItsWhere()
+        {
+            var browser = new Browser();
+            foreach (var (line, model, pn) in new[] { ("FR Line 1", "FRModel1", "FR-PN-1"), ("FR Line 2", "FRModel2", "FR-PN-2") })
+            {
+                Assert.Equal("", browser.Call("setting/RegisterLine.aspx/save", new { parahd = Site.B64("FRLAMP", line, model, pn, "admin", "") }));
+                Assert.Equal("", browser.Call("setting/RegisterMachine.aspx/save", new { parahd = Site.B64("FRLAMP", line, model, pn, "FR Press " + pn, "admin", "") }));
+            }
+            string[] Call(string colid, string colname, string tbl, string filter) =>
+                Site.Rows(browser.Call("frmCallData.aspx/calldata", new { ctl = "", colid, colname, tbl, currentpage = "1", pagesize = "10", filter }))
+                    .Select(r => r["ValueID"] + "=" + r["ValueName"]).ToArray();
+            Assert.Equal(new[] { "FR Line 1=FRModel1", "FR Line 2=FRModel2" }, Call("linename", "model", "LineGroupMaster", "*lamp=FRLAMP"));
+            Assert.Equal(new[] { "FR Line 2=FRModel2" }, Call("linename", "model", "LineGroupMaster", "*lamp=FRLAMP|partnumber=FR-PN-2"));
+            Assert.Equal(new[] { "FR Line 1=FRModel1" }, Call("linename", "model", "LineGroupMaster", "Line*lamp=FRLAMP|model not like=%2"));
+            Assert.Equal(new[] { "FR Press FR-PN-2" }, Call("machinename", "machinename", "MachineMaster", "*machineid in EquipmentList.partnumber=FR-PN-2").Select(r => r.Split('=')[0]));
+        }
     }
 }

@@ -23,7 +23,7 @@ namespace CheckSheet.Tests
             Assert.Equal("", Call("setting/CreateUser.aspx/saveuser", new { username = "SHTapprover", password = "x", repassword = "x", name = "SHT", surname = "Approver",
                 position = "Checker", email = "shtapprover@localhost", code = "SHTAPP", useridcreate = "admin", type = "0", admintype = "N" }));
             Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64("3", "1", "", "SHT line", "SHT-P1", "SHTAPP", "SHT Approver", "1", "Check", "admin", "Check", Model) }));
-            return Lookup("linegroupid", "LineGroupMaster", "lamp='SHTLAMP'").Single();
+            return Lookup("linegroupid", "LineGroupMaster", "lamp=SHTLAMP").Single();
         });
 
 
@@ -32,23 +32,23 @@ namespace CheckSheet.Tests
         private static string[] Col(string xml, string col) => Regex.Matches(xml, "<" + col + ">(.*?)</" + col + ">").Select(m => m.Groups[1].Value).ToArray();
 
         private static string[] Lookup(string col, string table, string where) =>
-            Col(Call("frmCallData.aspx/calldata", new { ctl = "", colid = col, colname = col, tbl = table, currentpage = "1", pagesize = "50", filter = "*and " + where }), "ValueID");
+            Col(Call("frmCallData.aspx/calldata", new { ctl = "", colid = col, colname = col, tbl = table, currentpage = "1", pagesize = "50", filter = "*" + where }), "ValueID");
 
         // An equipment of the line with items (name, report_type, input_type, min, max); returns its equid and the items' inspectids.
         private static (string equid, string[] items) Equipment(string part, params (string name, string rt, string type, string min, string max)[] items)
         {
             string lg = line.Value;
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("SHTLAMP", "SHT line", Model, part, "SHT machine", "admin", "") }));
-            string equid = Lookup("equid", "EquipmentList", "partnumber='" + part + "'").Single();
+            string equid = Lookup("equid", "EquipmentList", "partnumber=" + part).Single();
             foreach (var i in items)
             {
                 var f = new string[21];
                 Array.Fill(f, "");
-                (f[0], f[1], f[2], f[3], f[6], f[7], f[8], f[9]) = (lg, Lookup("machineid", "EquipmentList", "equid='" + equid + "'").Single(), part, i.name, "1", "1/D", "check " + i.name, i.type);
+                (f[0], f[1], f[2], f[3], f[6], f[7], f[8], f[9]) = (lg, Lookup("machineid", "EquipmentList", "equid=" + equid).Single(), part, i.name, "1", "1/D", "check " + i.name, i.type);
                 (f[14], f[15], f[16], f[20]) = (i.max, i.min, "admin", i.rt);
                 Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(f) }));
             }
-            return (equid, Lookup("inspectid", "InspectionItem", "equid='" + equid + "' and report_type=" + items[0].rt).OrderBy(int.Parse).ToArray());
+            return (equid, Lookup("inspectid", "InspectionItem", "equid=" + equid + "|report_type=" + items[0].rt).OrderBy(int.Parse).ToArray());
         }
 
         private static string Save(string sheet, string inspectid, string answer, string photo = "") =>

@@ -30,13 +30,15 @@ namespace CheckSheet.Tests
         {
             Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("ITLAMP" + tag, "IT Line " + tag, "ITMODEL" + tag, "IT-PN-" + tag, "admin", "") }));
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("ITLAMP" + tag, "IT Line " + tag, "ITMODEL" + tag, "IT-PN-" + tag, "IT Press " + tag, "admin", "") }));
-            return (Pick("linegroupid", "model", "LineGroupMaster", $" and lamp='ITLAMP{tag}'"), Pick("machineid", "machinename", "MachineMaster", $" and machinename='IT Press {tag}'"));
+            return (Pick("linegroupid", "model", "LineGroupMaster", $"lamp=ITLAMP{tag}"), Pick("machineid", "machinename", "MachineMaster", $"machinename=IT Press {tag}"));
         }
 
-        // Machine_inspection_item_edit.save's 21 fields (X-R: the first 20, to save_xr_chart).
-        private string SaveItem((string line, string machine) eq, string tag, string name, string inputType = "2", string id = "", string reportType = "1", bool xr = false)
+        // Machine_inspection_item_edit.save's 21 fields (X-R: the first 20, to save_xr_chart); daily, or weekly (frequency type 2) on day.
+        private string SaveItem((string line, string machine) eq, string tag, string name, string inputType = "2", string id = "", string reportType = "1", bool xr = false, string day = "")
         {
             var f = new List<string> { eq.line, eq.machine, "IT-PN-" + tag, name, "admin", "IT Operator", "", "1/D", "look at it", inputType, "Value", "", "bar", "", "6.5", "4", "admin", id, "", "" };
+            if (day != "")
+                (f[6], f[7], f[18]) = ("2", "1/W", day);
             if (!xr)
                 f.Add(reportType);
             return xr ? Call("setting/XR_inspection_item_edit.aspx/save_xr_chart", new { parahd = B64(f.ToArray()) })
@@ -54,6 +56,7 @@ namespace CheckSheet.Tests
             Assert.Equal("", SaveItem(eq, "I1", "IT Oil level"));
             var row = Items(eq, "I1").Single();
             Assert.Equal("IT Oil level", row["itemname"]);
+            Assert.Equal(row["inspectid"], row["itemno"]);
             Assert.Equal("4.00-6.50", row["criteriatext"]);
             Assert.Empty(Items(eq, "I1", xr: true));
 
@@ -65,8 +68,8 @@ namespace CheckSheet.Tests
             Assert.Equal(("IT Oil level OK", "OK or Not Good"), (row["itemname"], row["criteriatext"]));
             Assert.Equal("3", Rows(Call("setting/Machine_inspection_item_edit.aspx/getdata", new { value = row["inspectid"] })).Single()["report_type"]);
 
-            Assert.Empty(Items(eq, "I1", filter: " and itemname like '%IT Pressure%'"));
-            Assert.Single(Items(eq, "I1", filter: " and itemname like '%Oil%'"));
+            Assert.Empty(Items(eq, "I1", filter: "IT Pressure"));
+            Assert.Single(Items(eq, "I1", filter: "Oil"));
 
             Assert.Equal("", Call("setting/RegisterEquipment_inspection_item.aspx/DeleteRow", new { inspectionid = row["inspectid"] }));
             Assert.Empty(Items(eq, "I1"));
@@ -80,6 +83,7 @@ namespace CheckSheet.Tests
             Assert.Empty(Items(eq, "I2"));
             var row = Items(eq, "I2", xr: true).Single();
             Assert.Equal("IT Diameter", row["itemname"]);
+            Assert.Equal(row["inspectid"], row["itemno"]);
 
             Assert.Equal("", SaveItem(eq, "I2", "IT Diameter 2", id: row["inspectid"], xr: true));
             Assert.Equal("IT Diameter 2", Rows(Call("setting/XR_inspection_item_edit.aspx/getdata_xr_chart", new { value = row["inspectid"] })).Single()["itemname"]);
@@ -87,6 +91,34 @@ namespace CheckSheet.Tests
 
             Assert.Equal("", Call("setting/RegisterEquipment_inspection_item.aspx/DeleteRowXR", new { inspectionid = row["inspectid"] }));
             Assert.Empty(Items(eq, "I2", xr: true));
+        }
+
+        // A weekly item saved with the frequency type (2) takes the frequency row of its day, made by the first item of that day.
+        [Fact]
+        public void WeeklyItemsOfADayShareItsFrequencyRow()
+        {
+            var eq = Equipment("Q1");
+            foreach (bool xr in new[] { false, true })
+            {
+                string Freq(string name, string day)
+                {
+                    Assert.Equal("", SaveItem(eq, "Q1", name, xr: xr, day: day));
+                    return Items(eq, "Q1", xr).Single(r => r["itemname"] == name)["freqid"];
+                }
+                Freq("IT Monday " + xr, "Monday");
+                Freq("IT Wednesday " + xr, "Wednesday");
+                Assert.Equal(Freq("IT Tuesday " + xr, "Tuesday"), Freq("IT Tuesday again " + xr, "Tuesday"));
+            }
+        }
+
+        // A save of too few fields is an error, not an empty answer.
+        [Fact]
+        public void ItemAndJigSavesOfTooFewFieldsAnswerAnError()
+        {
+            var eq = Equipment("E1");
+            foreach (string url in new[] { "setting/Machine_inspection_item_edit.aspx/save", "setting/XR_inspection_item_edit.aspx/save_xr_chart" })
+                Assert.Equal(HttpStatusCode.InternalServerError, web.Json(url, JsonSerializer.Serialize(new { parahd = B64(eq.line, eq.machine, "IT-PN-E1", "IT item E1") })).Item1);
+            Assert.Equal(HttpStatusCode.InternalServerError, web.Json("setting/Jig_inspection_item_edit.aspx/save", JsonSerializer.Serialize(new { parahd = B64("IT jig E1", "IT-SN-E1", "2030/1/31") })).Item1);
         }
 
         [Fact]
@@ -135,7 +167,7 @@ namespace CheckSheet.Tests
             Assert.Contains(Report("setting/rptMachineCSV?filter=&item=").rows, r => r.Contains("IT Press R1"));
             Assert.Contains(Report("setting/rptOperatorCSV?filter=&item=").rows, r => r.Contains("IT Approver R1"));
 
-            var (para, rows) = Report("setting/rptInspectionItemsCSV?filter=" + Uri.EscapeDataString(" and b.lamp='ITLAMPR1'") + "&item=" + Uri.EscapeDataString("IT Line R1|ITMODELR1"));
+            var (para, rows) = Report("setting/rptInspectionItemsCSV?filter=" + Uri.EscapeDataString("lamp=ITLAMPR1") + "&item=" + Uri.EscapeDataString("IT Line R1|ITMODELR1"));
             Assert.Equal("  Line nameIT Line R1  ModelITMODELR1", para);
             Assert.Contains(rows, r => r.Contains("IT report item R1"));
             Assert.DoesNotContain(rows, r => r.Contains("IT report item R2"));

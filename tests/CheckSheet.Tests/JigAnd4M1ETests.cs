@@ -127,7 +127,7 @@ namespace CheckSheet.Tests
 
             Assert.Equal("", Call(M4 + "saverequest", new { parahd = B64(Change("JG4A", "JG material change", "OK")) }));
             // resultvalue 1 on the change point and its items; both carry the machine's equipment, which the mail and the approval pages join on.
-            Assert.Equal(new[] { "JG4A.1=1 JGPN4", "JG4A=1 JGPN4" }, Lookup("InspectionInput", "itemno", "resultvalue+' '+(select partnumber from EquipmentList as e where e.equid=InspectionInput.equid)", "JG4A").OrderBy(s => s));
+            Assert.Equal(new[] { "JG4A.1=1", "JG4A=1" }, Lookup("InspectionInput", "itemno", "resultvalue", "JG4A*equid in EquipmentList.partnumber=JGPN4").OrderBy(s => s));
             string mail = Site.WaitForMail("<jga4@jg.test>");
             Assert.Contains("JG material change", mail);
             Assert.Contains("new supplier", mail);

@@ -35,8 +35,19 @@ namespace CheckSheet.Tests
         {
             Assert.Equal("", SaveUser("SA-U1", "SAuser1", "pw1", "Anna", "Y"));
             string xml = Call("CreateUser.aspx/getdata", new { code = "SA-U1" });
-            Assert.Equal(("SAuser1", "pw1", "Anna", "A"), (Col(xml, "username"), Col(xml, "password"), Col(xml, "firstname"), Col(xml, "usertype")));
+            Assert.Equal(("SAuser1", "Anna", "A"), (Col(xml, "username"), Col(xml, "firstname"), Col(xml, "usertype")));
+            // The stored password is not sent to the browser.
+            Assert.DoesNotContain("<password>", xml);
             Assert.Equal("", Col(Call("CreateUser.aspx/getdata", new { code = "SA-none" }), "usercode"));
+        }
+
+        private static bool LogsIn(string user, string password) => Browser.Login(user, password).Last.Headers.Location?.OriginalString == "/Mainmenu";
+
+        // The user's create_datetime and update_datetime, through the lookup popup's calldata.
+        private (string, string) Stamps(string code)
+        {
+            string xml = browser.Call("frmCallData.aspx/calldata", new { ctl = "", colid = "create_datetime", colname = "update_datetime", tbl = "Users", currentpage = "1", pagesize = "1", filter = "*usercode=" + code });
+            return (Col(xml, "ValueID"), Col(xml, "ValueName"));
         }
 
         [Fact]
@@ -44,10 +55,19 @@ namespace CheckSheet.Tests
         {
             SaveUser("SA-U2", "SAuser2", "pw2", "Ben", "Y");
             string id = Col(Call("CreateUser.aspx/getdata", new { code = "SA-U2" }), "userid");
+            var (created, updated) = Stamps("SA-U2");
+            Assert.Equal("", updated);
             Assert.Equal("", SaveUser("SA-U2", "SAuser2b", "pw3", "Bert", "N"));
             string xml = Call("CreateUser.aspx/getdata", new { code = "SA-U2" });
-            Assert.Equal((id, "SAuser2b", "pw3", "Bert", "U"), (Col(xml, "userid"), Col(xml, "username"), Col(xml, "password"), Col(xml, "firstname"), Col(xml, "usertype")));
+            Assert.Equal((id, "SAuser2b", "Bert", "U"), (Col(xml, "userid"), Col(xml, "username"), Col(xml, "firstname"), Col(xml, "usertype")));
             Assert.Single(Regex.Matches(xml, "<Table>"));
+            Assert.True(LogsIn("SAuser2b", "pw3"));
+            // The update is stamped as such; the creation keeps its time.
+            Assert.Equal(created, Stamps("SA-U2").Item1);
+            Assert.NotEqual("", Stamps("SA-U2").Item2);
+            // The form shows no password: saving with the boxes left empty keeps it.
+            Assert.Equal("", SaveUser("SA-U2", "SAuser2b", "", "Bertram", "N"));
+            Assert.True(LogsIn("SAuser2b", "pw3"));
             // type is written to flagdel; getdata finds only flagdel=0.
             Assert.Equal("", SaveUser("SA-U2", "SAuser2b", "pw3", "Bert", "N", "1"));
             Assert.Equal("", Col(Call("CreateUser.aspx/getdata", new { code = "SA-U2" }), "usercode"));
@@ -100,6 +120,8 @@ namespace CheckSheet.Tests
         {
             Lines();
             SaveUser("SA-A2", "SAappr2", "pw", "Dora", "N");
+            // Too few fields are an error, not an empty answer.
+            Assert.Equal(HttpStatusCode.InternalServerError, browser.Json("setting/Register_operator.aspx/save", JsonSerializer.Serialize(new { parahd = B64("1", "Machine", "", "SA-Line1", "SA-PN1", "SA-A2") })).Item1);
             // Without an authority there is no approval level and the insert is not valid SQL: its error is the answer.
             Assert.Contains("Incorrect syntax", SaveApprover("SA-Line1", "SA-PN1", "SA-Model1", "SA-A2", "Dora", "", ""));
             Assert.DoesNotContain(Approvers(), r => r.Contains(" SA-A2 "));

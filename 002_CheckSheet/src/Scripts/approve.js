@@ -16,7 +16,7 @@ function apsetcookie(name, v) { document.cookie = name + '=' + encodeURIComponen
 function apq(v) { return String(v || '').replace(/'/g, "''"); }
 function apcall(method, args, done) { callpage(location.pathname.replace(/^.*\//, '').replace(/\.aspx$/i, '') + '.aspx/' + method, args, done); }
 
-// One row of tbl (colid as ValueID, colname as ValueName) matching where, through the lookup popup's page method.
+// One row of tbl (colid as ValueID, colname as ValueName) matching where ("col=v", as lookup's), through the lookup popup's page method.
 function aprow(tbl, colid, colname, where, done) {
     callpage(approot + 'frmCallData.aspx/calldata', { ctl: '', colid: colid, colname: colname, tbl: tbl, currentpage: '1', pagesize: '1', filter: '*' + where },
         function (xml) { done(xmlrows(xml)[0]); });
@@ -33,9 +33,9 @@ function apinit(done) {
     apsetcookie('linegroupid', f[3]); apsetcookie('linename', f[4]); apsetcookie('partnumber', f[5]);
     apsetcookie('checkmonth', String(+f[6] || '')); apsetcookie('checkyear', f[7]);
     apsetcookie('machinename', ''); apsetcookie('machineid', '');
-    aprow('Users', 'usercode', 'userid', " and userid='" + apq(f[0]) + "'", function (u) {
+    aprow('Users', 'usercode', 'userid', 'userid=' + f[0], function (u) {
         apsetcookie('userid', u ? u.ValueID : f[0]);
-        aprow('LineGroupMaster', 'lamp', 'model', " and linegroupid='" + apq(f[3]) + "'", function (g) {
+        aprow('LineGroupMaster', 'lamp', 'model', 'linegroupid=' + f[3], function (g) {
             apsetcookie('lamp', g ? g.ValueID : ''); apsetcookie('model', g ? g.ValueName : '');
             [['lbluserid', 'userid'], ['lblfullname', 'fullname'], ['lblposition', 'position']].forEach(function (p) { if (apel(p[0])) apel(p[0]).textContent = cookie(p[1]); });
             done();
@@ -62,18 +62,18 @@ function apf() { apkeep(); var f = {}; for (var id in apboxes) f[apboxes[id]] = 
 function aplamp(btn) { return lookup(btn, 'lamp', 'lamp', 'LineGroupMaster'); }
 function apline(btn) {
     var lamp = apel('txt_lamp') ? apel('txt_lamp').value : '';
-    return lookup(btn, 'linegroupid', 'linename', 'LineGroupMaster', lamp ? " and lamp='" + apq(lamp) + "'" : '', function (r) { apgroup(r.ValueID); });
+    return lookup(btn, 'linegroupid', 'linename', 'LineGroupMaster', lamp ? 'lamp=' + lamp : '', function (r) { apgroup(r.ValueID); });
 }
 function apmodel(btn) {
     var ln = (apel('txt_linename') || apel('txt_line')).value;
-    return lookup(btn, 'linegroupid', 'model', 'LineGroupMaster', ln ? " and linename='" + apq(ln) + "'" : '', function (r) { apgroup(r.ValueID); });
+    return lookup(btn, 'linegroupid', 'model', 'LineGroupMaster', ln ? 'linename=' + ln : '', function (r) { apgroup(r.ValueID); });
 }
 function apgroup(id) {
     apel('txt_linegroup') ? apel('txt_linegroup').value = id : apsetcookie('linegroupid', id);
-    aprow('LineGroupMaster', 'lamp', 'linename', " and linegroupid='" + apq(id) + "'", function (g) {
+    aprow('LineGroupMaster', 'lamp', 'linename', 'linegroupid=' + id, function (g) {
         if (apel('txt_lamp')) apel('txt_lamp').value = g.ValueID;
         (apel('txt_linename') || apel('txt_line')).value = g.ValueName;
-        aprow('LineGroupMaster', 'model', 'partnumber', " and linegroupid='" + apq(id) + "'", function (p) {
+        aprow('LineGroupMaster', 'model', 'partnumber', 'linegroupid=' + id, function (p) {
             if (apel('txt_model')) apel('txt_model').value = p.ValueID;
             apel('txt_partnumber').value = p.ValueName;
             apkeep();
@@ -219,10 +219,10 @@ function apnext() {
 // <Kind>_inspection_csv_download: lookups for its filter; the date buttons open the date boxes' pickers.
 function apmachine(btn) {
     var lg = apel('txt_linegroup').value;
-    return lookup(btn, 'machinename', 'machineid', 'MachineMaster', lg ? " and machineid in (select machineid from EquipmentList where linegroupid='" + apq(lg) + "')" : '', function (r) { apel('txt_MachineName').value = r.ValueID; });
+    return lookup(btn, 'machinename', 'machineid', 'MachineMaster', lg ? 'machineid in EquipmentList.linegroupid=' + lg : '', function (r) { apel('txt_MachineName').value = r.ValueID; });
 }
 function appart(btn) {
     var lg = apel('txt_linegroup').value;
-    return lookup(btn, 'partnumber', 'linegroupid', 'EquipmentList', lg ? " and linegroupid='" + apq(lg) + "'" : '');
+    return lookup(btn, 'partnumber', 'linegroupid', 'EquipmentList', lg ? 'linegroupid=' + lg : '');
 }
 function apdate(id) { var e = apel(id); try { e.showPicker(); } catch (x) { e.focus(); } return false; }

@@ -54,8 +54,8 @@ function cookie(name) {
 }
 
 // The lookup popup: picks a value of tbl.colid (shown with colname; rows with flagdel=0, through frmCallData's
-// calldata) for the box txt_x beside the button btnfil_x, paged, filtered by txtPubFilter; where (" and col='v'")
-// narrows the rows; done(row), if given, takes the picked row instead.
+// calldata) for the box txt_x beside the button btnfil_x, paged, filtered by txtPubFilter; where ("col=v", several
+// joined by '|'; see calldata) narrows the rows; done(row), if given, takes the picked row instead.
 var pop = {};
 function lookup(btn, colid, colname, tbl, where, done) {
     pop = { box: document.getElementById(btn.id.replace('btnfil_', 'txt_')), colid: colid, colname: colname, tbl: tbl, where: where || '', done: done, page: 1 };
@@ -144,11 +144,11 @@ function itemform(page, getm, savem, boxes, need) {
     };
 }
 
-// The report filters' line boxes: " and <prefix>col='value'" for each col whose box txt_col is filled (narrows the
+// The report filters' line boxes: "col=value" for each col whose box txt_col is filled, joined by '|' (narrows the
 // lookups of the next boxes, and filters the reports).
-function linewhere(cols, prefix) {
-    return cols.map(function (k) { return [k, document.getElementById('txt_' + k).value.trim().replace(/'/g, "''")]; })
-        .filter(function (c) { return c[1]; }).map(function (c) { return ' and ' + (prefix || '') + c[0] + "='" + c[1] + "'"; }).join('');
+function linewhere(cols) {
+    return cols.map(function (k) { return [k, document.getElementById('txt_' + k).value.trim()]; })
+        .filter(function (c) { return c[1]; }).map(function (c) { return c[0] + '=' + c[1]; }).join('|');
 }
 
 // Opens a camera page (url with its query, see the camera pages) in a popup; when the popup is closed, done(path)

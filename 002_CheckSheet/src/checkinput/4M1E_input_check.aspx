@@ -47,10 +47,10 @@
             });
         });
         function machinelist(btn) {
-            return lookup(btn, 'machineid', 'machinename', 'MachineMaster', " and machineid in (select machineid from EquipmentList where partnumber='" + pn.replace(/'/g, "''") + "')",
+            return lookup(btn, 'machineid', 'machinename', 'MachineMaster', 'machineid in EquipmentList.partnumber=' + pn,
                 function (r) { machine = r.ValueID; set('txt_machine', machine); document.cookie = 'machineid=' + encodeURIComponent(machine) + '; path=/'; });
         }
-        var main4m1e = " and inspection_type=4 and charindex('.',itemno)=0";
+        var main4m1e = 'inspection_type=4|itemno not like=%.%';
         function picktype(r) { set('txt_typeno', r.ValueID); set('txt_typename', r.ValueName); loadsubs(); }
         function result(n, st) {
             res[n] = st || '';

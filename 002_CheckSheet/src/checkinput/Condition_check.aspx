@@ -22,7 +22,7 @@
     <script>
         function txt(id) { return document.getElementById(id); }
         function scan(id) { txt(id).value = ''; txt(id).focus(); return false; }
-        function where(col, box) { var v = txt('txt_' + (box || col)).value.replace(/'/g, "''"); return v ? ' and ' + col + "='" + v + "'" : ''; }
+        function where(col, box) { var v = txt('txt_' + (box || col)).value; return v ? '|' + col + '=' + v : ''; }
         function pickmodel(btn) {
             return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', where('lamp') + where('linename', 'line'), function (r) { txt('txt_model').value = r.ValueID; txt('txt_partnumber').value = r.ValueName; });
         }

@@ -23,8 +23,8 @@
         function txt(id) { return document.getElementById(id); }
         function scan(id) { txt(id).value = ''; txt(id).focus(); return false; }
         function pickmodel(btn) {
-            var lamp = txt('txt_lamp').value.replace(/'/g, "''");
-            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', lamp ? " and lamp='" + lamp + "'" : '', function (r) { txt('txt_model').value = r.ValueID; txt('txt_partnumber').value = r.ValueName; });
+            var lamp = txt('txt_lamp').value;
+            return lookup(btn, 'model', 'partnumber', 'LineGroupMaster', lamp ? 'lamp=' + lamp : '', function (r) { txt('txt_model').value = r.ValueID; txt('txt_partnumber').value = r.ValueName; });
         }
         function findemp() {
             callpage('Machine_condition_check.aspx/getempid', { empid: txt('txt_empid').value }, function (xml) {

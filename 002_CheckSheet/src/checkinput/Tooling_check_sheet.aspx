@@ -13,7 +13,7 @@
     <p><asp:Button ID="btnnew" runat="server" Text="New round" OnClientClick="return sheetnew()" />
         <asp:Button ID="btnremove" runat="server" Text="Delete round" OnClientClick="return sheetdelete()" /></p>
     <p><asp:Label ID="lbl_idno" runat="server" Text="Tool" /> <asp:TextBox ID="txt_idno" runat="server" />
-        <asp:Button ID="btnfil_line" runat="server" Text="..." OnClientClick="return lookup(this, 'item_main_name', 'item_main_name', 'InspectionItem', ' and report_type=' + Number(sheet.p.report_type), function (r) { el('txt_idno').value = r.ValueID; sheet.page = 1; sheetitems(0); })" />
+        <asp:Button ID="btnfil_line" runat="server" Text="..." OnClientClick="return lookup(this, 'item_main_name', 'item_main_name', 'InspectionItem', 'report_type=' + Number(sheet.p.report_type), function (r) { el('txt_idno').value = r.ValueID; sheet.page = 1; sheetitems(0); })" />
         <asp:Button ID="btn_view" runat="server" Text="View" OnClientClick="sheet.page = 1; return sheetitems(0)" /></p>
     <table border="1" style="border-collapse:collapse">
         <tr><th>No.</th><th>Item no.</th><th>Item</th><th>Criteria</th><th>Result</th><th>Due date</th></tr>

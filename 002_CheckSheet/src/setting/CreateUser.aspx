@@ -32,11 +32,12 @@
         function box(id) { return document.getElementById(id); }
         function say(text) { box('lblError').textContent = text; }
 
-        // Shows the user of the typed code (CreateUser.getdata), or empty fields for a new one.
+        // Shows the user of the typed code (CreateUser.getdata), or empty fields for a new one. The password boxes stay
+        // empty: saving an existing user with no password keeps its password.
         function finduser() {
             callpage('CreateUser.aspx/getdata', { code: box('txtCode').value }, function (xml) {
                 var r = xmlrows(xml)[0] || {};
-                var cols = [r.username, r.password, r.password, r.firstname, r.lastname, r.position, r.emailaddress];
+                var cols = [r.username, '', '', r.firstname, r.lastname, r.position, r.emailaddress];
                 boxes.forEach(function (id, i) { box(id).value = cols[i] || ''; });
                 box('admin').checked = r.usertype == 'A';
                 say(r.usercode ? '' : 'New user');

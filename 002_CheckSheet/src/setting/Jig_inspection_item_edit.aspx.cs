@@ -147,8 +147,7 @@ namespace CheckSheet.setting
                 }
                 catch 
                 {
-                    
-                    
+                    throw;
                 }
             }
 

@@ -153,6 +153,10 @@ namespace CheckSheet.setting
                         }
 
                     }
+                    else
+                    {
+                        freqid = ds5.Rows[0]["freqid"].ToString().Replace("'", "''");
+                    }
 
                     if (inspectid == "\0\0" || inspectid == "")
                     {
@@ -183,10 +187,10 @@ namespace CheckSheet.setting
                         itemno = inspectid;
 
                         // subitem running number with .        
-                        string Cmd4 = string.Format(@"select convert(float,max(itemno))+1 as itemno from InspectionItem where inspection_type='1' and charindex('.',itemno)>0");
+                        string Cmd4 = string.Format(@"select max(convert(float,itemno))+1 as itemno from InspectionItem where inspection_type='1' and charindex('.',itemno)>0");
                         DataTable ds4 = fc.SQL_DataTable(Cmd4.ToString());
 
-                        if (ds4.Rows.Count > 0)
+                        if (ds4.Rows.Count > 0 && ds4.Rows[0]["itemno"] != DBNull.Value)
                         {
                             itemno = ds4.Rows[0]["itemno"].ToString();
                         }
@@ -222,8 +226,7 @@ namespace CheckSheet.setting
                 }
                 catch 
                 {
-                    
-                    
+                    throw;
                 }
 
             }

@@ -33,7 +33,7 @@
         function get(id) { return document.getElementById(id).value; }
         function set(id, v) { document.getElementById(id).value = v || ''; }
         function where(cols) {
-            return cols.filter(function (c) { return get('txt_' + c); }).map(function (c) { return " and " + c + "='" + get('txt_' + c).replace(/'/g, "''") + "'"; }).join('');
+            return cols.filter(function (c) { return get('txt_' + c); }).map(function (c) { return c + '=' + get('txt_' + c); }).join('|');
         }
         // Opens the upload page (0) or the report filter page (1) of the chosen data; the report gets the line typed above.
         function go(i) {

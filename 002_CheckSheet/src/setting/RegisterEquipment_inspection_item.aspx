@@ -67,9 +67,9 @@
                 x: { get: 'getdata_xr_chart', del: 'DeleteRowXR', edit: 'XR_inspection_item_edit', tmpl: 'row1_0', e: 'edit1_', d: 'del1_' }
             };
             function load(k, step) {
-                var c = kinds[k], f = document.getElementById('txt_filter').value.replace(/'/g, "''");
+                var c = kinds[k], f = document.getElementById('txt_filter').value;
                 page[k] = Math.max(1, page[k] + step);
-                var para = b64([eq.linegroupid, eq.linename, eq.partnumber, eq.machineid, eq.machinename, f ? " and itemname like '%" + f + "%'" : ''].join('|'));
+                var para = b64([eq.linegroupid, eq.linename, eq.partnumber, eq.machineid, eq.machinename, f].join('|'));
                 callpage('RegisterEquipment_inspection_item.aspx/' + c.get, { parahd: para, currentpage: String(page[k]) }, function (xml) {
                     var rows = xmlrows(xml);
                     if (!rows.length && step > 0) return load(k, -1);

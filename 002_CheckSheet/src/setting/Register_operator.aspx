@@ -51,9 +51,9 @@
         var page = 1;
         function get(id) { return document.getElementById(id).value; }
         function set(id, v) { document.getElementById(id).value = v || ''; }
-        // " and col='value'" for the named line fields already typed, to narrow the lookup.
+        // "col=value" (joined by '|') for the named line fields already typed, to narrow the lookup.
         function where(cols) {
-            return cols.filter(function (c) { return get('txt_' + c); }).map(function (c) { return " and " + c + "='" + get('txt_' + c).replace(/'/g, "''") + "'"; }).join('');
+            return cols.filter(function (c) { return get('txt_' + c); }).map(function (c) { return c + '=' + get('txt_' + c); }).join('|');
         }
 
         function list(step) {

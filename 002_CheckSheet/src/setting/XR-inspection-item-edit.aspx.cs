@@ -185,6 +185,10 @@ namespace CheckSheet.setting
                             frequency_type = id;
                         }
                     }
+                    else
+                    {
+                        frequency_type = dtf.Rows[0]["freqid"].ToString();
+                    }
 
                     if (inspectid.IndexOf("\0\0") != -1 || inspectid == "")
                     {
@@ -213,9 +217,9 @@ namespace CheckSheet.setting
                         inspectid = id_no;
 
                         itemno = inspectid;
-                        string sql_item = string.Format("select convert(float,max(itemno))+1 as itemno from InspectionItem where inspection_type='2' and charindex('.',itemno)>0");
+                        string sql_item = string.Format("select max(convert(float,itemno))+1 as itemno from InspectionItem where inspection_type='2' and charindex('.',itemno)>0");
                         DataTable DtItem = csSql.SQL_DataTable(sql_item.ToString());
-                        if (DtItem.Rows.Count > 0)
+                        if (DtItem.Rows.Count > 0 && DtItem.Rows[0]["itemno"] != DBNull.Value)
                         {
                             itemno = DtItem.Rows[0]["itemno"].ToString();
                         }
@@ -245,6 +249,7 @@ namespace CheckSheet.setting
                 }
                 catch
                 {
+                    throw;
                 }
             }
             return status;

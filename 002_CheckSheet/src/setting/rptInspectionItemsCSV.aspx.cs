@@ -2,6 +2,7 @@ namespace CheckSheet.setting
 {
     using System;
     using System.Data;
+    using System.Data.SqlClient;
 
     public partial class rptInspectionItemsCSV : System.Web.UI.Page
     {
@@ -59,11 +60,20 @@ namespace CheckSheet.setting
             using (var _dc = new FcSql.Function())
             {
                 string lstrSQL = string.Empty;
+                // filter: "column=value" of the line group (lamp, linename, model, partnumber), joined by '|'
+                string where = string.Empty;
+                System.Collections.Generic.List<SqlParameter> parameters = new System.Collections.Generic.List<SqlParameter>();
+                foreach (string condition in filter.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] namevalue = condition.Split(new[] { '=' }, 2);
+                    where = where + string.Format(" and b.[{0}]=@f{1}", namevalue[0].Replace("]", "]]"), parameters.Count);
+                    parameters.Add(new SqlParameter("@f" + parameters.Count, namevalue[1]));
+                }
                 lstrSQL = string.Format(
                     "select a.equid, b.linegroupid,b.linename,b.model as partnumber,c.machineid,c.machinename,e.inspectionid, e.inspectionname,d.* from EquipmentList as a inner join LineGroupMaster as b on  a.linegroupid=b.linegroupid "+
                                 " inner join machineMaster as c on a.machineid=c.machineid inner join InspectionItem as d on"+
-                                " a.equid=d.equid inner join mst_Inspection as e on d.inspection_type=e.inspectionid Where 1=1  {0} Order by d.Create_datetime ", filter);
-                dt = _dc.SQL_DataTable(lstrSQL.ToString());
+                                " a.equid=d.equid inner join mst_Inspection as e on d.inspection_type=e.inspectionid Where 1=1  {0} Order by d.Create_datetime ", where);
+                dt = _dc.SQL_DataTable(lstrSQL.ToString(), parameters.ToArray());
                 _dc.closeconnection();
             }
             return dt;

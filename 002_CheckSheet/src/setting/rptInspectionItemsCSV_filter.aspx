@@ -18,7 +18,7 @@
     </asp:Panel>
     <script>
         function show() {
-            var filter = linewhere(['lamp', 'linename', 'model', 'partnumber'], 'b.');
+            var filter = linewhere(['lamp', 'linename', 'model', 'partnumber']);
             window.open('rptInspectionItemsCSV?filter=' + encodeURIComponent(filter) + '&item=' + encodeURIComponent(txt_linename.value.trim() + '|' + txt_model.value.trim()));
             return false;
         }

@@ -148,6 +148,7 @@ namespace CheckSheet.setting
                 }
                 catch
                 {
+                    throw;
                 }
             }
             return Text;
