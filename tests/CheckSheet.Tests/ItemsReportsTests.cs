@@ -98,17 +98,16 @@ namespace CheckSheet.Tests
         public void WeeklyItemsOfADayShareItsFrequencyRow()
         {
             var eq = Equipment("Q1");
-            foreach (bool xr in new[] { false, true })
+            string Freq(string name, string day, bool xr = false)
             {
-                string Freq(string name, string day)
-                {
-                    Assert.Equal("", SaveItem(eq, "Q1", name, xr: xr, day: day));
-                    return Items(eq, "Q1", xr).Single(r => r["itemname"] == name)["freqid"];
-                }
-                Freq("IT Monday " + xr, "Monday");
-                Freq("IT Wednesday " + xr, "Wednesday");
-                Assert.Equal(Freq("IT Tuesday " + xr, "Tuesday"), Freq("IT Tuesday again " + xr, "Tuesday"));
+                Assert.Equal("", SaveItem(eq, "Q1", name, xr: xr, day: day));
+                return Items(eq, "Q1", xr).Single(r => r["itemname"] == name)["freqid"];
             }
+            Freq("IT Monday", "Monday");
+            Freq("IT Wednesday", "Wednesday");
+            string tuesday = Freq("IT Tuesday", "Tuesday");
+            foreach (bool xr in new[] { false, true })
+                Assert.Equal(tuesday, Freq("IT Tuesday again " + xr, "Tuesday", xr));
         }
 
         // A save of too few fields is an error, not an empty answer.
