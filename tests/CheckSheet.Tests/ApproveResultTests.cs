@@ -46,13 +46,13 @@ namespace CheckSheet.Tests
             Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "admin", "") }));
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN", "AAMachine", "admin", "") }));
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("AALamp", "AALine", "AAModel", "AAPN2", "AAMachine2", "admin", "") }));
-            var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", " and model='AAModel'");
-            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", " and linegroupid='" + lg + "' and partnumber='AAPN'");
+            var (lg, _) = Row("LineGroupMaster", "linegroupid", "linename", "model=AAModel");
+            var (equid, machineid) = Row("EquipmentList", "equid", "machineid", "linegroupid=" + lg + "|partnumber=AAPN");
             foreach (var (n, type, level, auth) in new[] { ("1", "1", "1", "Check"), ("2", "1", "2", "Approve"), ("3", "3", "1", "Check"), ("4", "4", "1", "Check") })
                 Assert.Equal("", Call("setting/Register_operator.aspx/save", new { parahd = B64(type, level, lg, "AALine", "AAPN", "AAU" + n, "AA" + n + " Approver", level, auth, "admin", "", "AAModel") }));
             Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(lg, machineid, "AAPN", "AA oil level", "1", "Operator", "1", "Daily", "Look",
                 "1", "", "", "", "", "", "", "admin", "", "", "", "1") }));
-            var (item, _) = Row("InspectionItem", "inspectid", "itemname", " and itemname='AA oil level'");
+            var (item, _) = Row("InspectionItem", "inspectid", "itemname", "itemname=AA oil level");
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, item, "AA oil level", "", "OK", "AA full", "AAinspector", "") }));
             Assert.Equal("", Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", equid, "9002", "AA air, pressure", "", "NG", "AA low", "AAinspector", "") }));
             // a jig record (type 3) of the machine's item, through a round check sheet
@@ -62,7 +62,7 @@ namespace CheckSheet.Tests
                 foreach (var method in new[] { "save", "saverequest" })
                     Assert.Equal("", Call("checkinput/4M1E_input_check.aspx/" + method, new { parahd = B64("", "AAPN", no, "AA change " + no, "AA supplier", "AAinspector", result, "checked",
                         "", "", "AA notice", "AAinspector", "", "AALOT", "10", "0", machineid) }));
-            return (lg, machineid, Row("Users", "userid", "usercode", " and usercode='AAU1'").Item1, item);
+            return (lg, machineid, Row("Users", "userid", "usercode", "usercode=AAU1").Item1, item);
         }
 
         [Fact]
@@ -88,7 +88,7 @@ namespace CheckSheet.Tests
             Assert.Contains("<option selected=\"selected\" value=\"" + DateTime.Now.Month + "\">", html);
             Assert.Equal("AAU1", a1.Cookie("userid"));
 
-            Assert.Equal(("AALamp", "AAModel"), Row("LineGroupMaster", "lamp", "model", " and linegroupid='" + lg + "'"));
+            Assert.Equal(("AALamp", "AAModel"), Row("LineGroupMaster", "lamp", "model", "linegroupid=" + lg));
             // the month as the signed-in user's level shows it, whatever user the parameters name
             string Month(Browser b, string usercode) => b.Call("approve/Machine_inspection_result.aspx/getinspection", new { parahd = B64(lg, "AAPN", now.Month.ToString(), now.Year.ToString(), machineid, usercode) });
             Assert.Equal(new[] { now.Day.ToString(), now.Day.ToString() }, Col(Month(a1, "AAU1"), "daytocheck"));

@@ -16,7 +16,7 @@ namespace CheckSheet.Tests
         private static readonly Lazy<string> line = new Lazy<string>(() =>
         {
             Assert.Equal("", Call("setting/RegisterLine.aspx/save", new { parahd = B64("NSHLAMP", "NSH line", "NSHMODEL NSH", "NSH-P0", "admin", "") }));
-            return Lookup("linegroupid", "LineGroupMaster", "lamp='NSHLAMP'").Single();
+            return Lookup("linegroupid", "LineGroupMaster", "lamp=NSHLAMP").Single();
         });
 
         private static string Call(string url, object args) => browser.Call(url, args);
@@ -24,7 +24,7 @@ namespace CheckSheet.Tests
         private static string[] Col(string xml, string col) => Regex.Matches(xml, "<" + col + ">(.*?)</" + col + ">").Select(m => m.Groups[1].Value).ToArray();
 
         private static string[] Lookup(string col, string table, string where) =>
-            Col(Call("frmCallData.aspx/calldata", new { ctl = "", colid = col, colname = col, tbl = table, currentpage = "1", pagesize = "50", filter = "*and " + where }), "ValueID");
+            Col(Call("frmCallData.aspx/calldata", new { ctl = "", colid = col, colname = col, tbl = table, currentpage = "1", pagesize = "50", filter = "*" + where }), "ValueID");
 
         [Theory]
         [InlineData("Accumulation_check_sheet", "3", "4")]
@@ -39,12 +39,12 @@ namespace CheckSheet.Tests
         {
             string part = "NSH-P" + rt, lg = line.Value, url = "checkinput/" + sheet + ".aspx/";
             Assert.Equal("", Call("setting/RegisterMachine.aspx/save", new { parahd = B64("NSHLAMP", "NSH line", "NSHMODEL NSH", part, "NSH machine", "admin", "") }));
-            string equid = Lookup("equid", "EquipmentList", "partnumber='" + part + "'").Single();
+            string equid = Lookup("equid", "EquipmentList", "partnumber=" + part).Single();
             var f = Enumerable.Repeat("", 21).ToArray();
             (f[0], f[1], f[2], f[3], f[6], f[7], f[8], f[9], f[14], f[15], f[16], f[20]) =
-                (lg, Lookup("machineid", "EquipmentList", "equid='" + equid + "'").Single(), part, "NSH item", "1", "1/D", "check", "2", "9", "1", "admin", rt);
+                (lg, Lookup("machineid", "EquipmentList", "equid=" + equid).Single(), part, "NSH item", "1", "1/D", "check", "2", "9", "1", "admin", rt);
             Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(f) }));
-            string item = Lookup("inspectid", "InspectionItem", "equid='" + equid + "'").Single();
+            string item = Lookup("inspectid", "InspectionItem", "equid=" + equid).Single();
             string[] Round(int round) => Col(Call(url + "getresultdatainput", new { user = "NSHuser", input_round = round.ToString(), report_type = rt, equid }), "resultstatus");
             string Save(string answer) => Call(url + "savedetail", new { parahd = B64(item, answer, "NSHuser", "", "N", "LOT1", "") });
 
