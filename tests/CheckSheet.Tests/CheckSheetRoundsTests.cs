@@ -141,7 +141,7 @@ namespace CheckSheet.Tests
             // One equipment with a machine item (report type 1) and a condition item (2): the condition draft takes
             // round 2, as the machine's round 1 is sent; deleting the machine's round 1 leaves it round 2.
             var (equid, machine) = Equipment("SHT-P7", ("SHT level", "1", "2", "1", "9"), ("SHT hose", "2", "2", "1", "9"));
-            string hose = Lookup("inspectid", "InspectionItem", "equid='" + equid + "' and report_type=2").Single();
+            string hose = Lookup("inspectid", "InspectionItem", "equid=" + equid + "|report_type=2").Single();
             Assert.Equal("", Save("Machine_check_sheet", machine[0], "1"));
             Send("Machine_check_sheet", "SHT first", "SHT-P7", machine);
             Assert.Equal("", Save("Condition_check_sheet", hose, "5"));
