@@ -12,7 +12,7 @@ namespace CheckSheet.Tests
     public class NightInputTests
     {
         private static readonly Browser browser = new Browser(NightSite.Root);
-        private static readonly string Shift = NightSite.Today.AddDays(-1).ToString("yyyy-MM-dd");
+        private static string Shift => NightSite.Today.AddDays(-1).ToString("yyyy-MM-dd");
 
         private static string Call(string url, object args) => browser.Call(url, args);
 

@@ -29,7 +29,7 @@ namespace CheckSheet.Tests
 
         public Site() : this(Port, data, 12) { }
 
-        // A start on port (and the next three) with its own data folder, its clock at hour:00 of the date Clock gives.
+        // A start on port (and the next three) with its own data folder, its clock at hour:00 (of the date ClockDate keeps).
         protected Site(int port, string dataDir, int hour)
         {
             this.dataDir = dataDir;
@@ -47,6 +47,7 @@ namespace CheckSheet.Tests
             // The sites' clock reads noon of today's date, whatever the hour: what is entered before 08:00 counts
             // for the previous day's night shift, while the lists read the calendar day.
             int hours = Offset(hour);
+            ClockDate = DateTime.UtcNow.AddHours(hours).Date;
             info.Environment["TZ"] = "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours);
             start = Process.Start(info);
             var log = new StringBuilder();
@@ -81,8 +82,8 @@ namespace CheckSheet.Tests
             return hours > 14 ? hours - 24 : hours;
         }
 
-        // The date on the clock of a site started at hour.
-        public static DateTime Clock(int hour) => DateTime.UtcNow.AddHours(Offset(hour)).Date;
+        // The calendar date on the site's clock when it started.
+        public DateTime ClockDate { get; }
 
         // Base64 of the UTF-8 of the fields joined by '|': the pages' parahd.
         public static string B64(params string[] fields) => Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Join("|", fields)));
@@ -120,9 +121,12 @@ namespace CheckSheet.Tests
     {
         public static new readonly string Root = "http://127.0.0.1:" + (Port + 10) + "/";
         // The calendar date on the night site's clock; its shift began at 08:00 of the day before.
-        public static DateTime Today => Clock(3);
+        public static DateTime Today { get; private set; }
 
-        public NightSite() : base(Port + 10, Path.Combine(Path.GetTempPath(), "checksheet-night-" + Guid.NewGuid().ToString("N")), 3) { }
+        public NightSite() : base(Port + 10, Path.Combine(Path.GetTempPath(), "checksheet-night-" + Guid.NewGuid().ToString("N")), 3)
+        {
+            Today = ClockDate;
+        }
     }
 
     [CollectionDefinition("night")]
