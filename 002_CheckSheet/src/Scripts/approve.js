@@ -14,7 +14,6 @@ var apboxes = { txt_lamp: 'lamp', txt_linename: 'linename', txt_line: 'linename'
 
 function apel(id) { return document.getElementById(id); }
 function apsetcookie(name, v) { document.cookie = name + '=' + encodeURIComponent(v || '') + '; path=/'; }
-function apq(v) { return String(v || '').replace(/'/g, "''"); }
 function apcall(method, args, done) { callpage(location.pathname.replace(/^.*\//, '').replace(/\.aspx$/i, '') + '.aspx/' + method, args, done); }
 
 // One row of tbl (colid as ValueID, colname as ValueName) matching where ("col=v", as lookup's), through the lookup popup's page method.
