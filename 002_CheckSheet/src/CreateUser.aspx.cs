@@ -22,7 +22,7 @@ namespace CheckSheet
             return (value ?? string.Empty).Replace("'", "''");
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string saveuser(string username, string password, string repassword, string name, string surname, string position, string email, string code, string useridcreate, string type, string admintype)
         {
             string returnval = string.Empty;
@@ -35,7 +35,7 @@ namespace CheckSheet
             position = SqlText(position);
             email = SqlText(email);
             code = SqlText(code);
-            useridcreate = SqlText(useridcreate);
+            useridcreate = SqlText((string)HttpContext.Current.Session["userid"]);
             type = SqlText(type);
 
             using (FcSql.Function fs = new FcSql.Function())

@@ -86,6 +86,7 @@ namespace CheckSheet
                             Response.Cookies["partnumber"].Value = tbl.Rows[0]["partnumber"].ToString();
                             // Who is signed in, as the page methods read it: the cookies above only show it.
                             Session["userid"] = tbl.Rows[0]["usercode"].ToString();
+                            Session["username"] = tbl.Rows[0]["username"].ToString();
                             Session["position"] = tbl.Rows[0]["approve_position"].ToString();
 
                             // Back to the page that sent here for the login (an approval mail's link), if on this site.

@@ -98,6 +98,7 @@ namespace CheckSheet
                 var result = string.Empty;
                 string i_idrefno = string.Empty;
                 string t_id = string.Empty;
+                lock (InspectionInputId.Lock)
                 using (FcSql.Function fc = new Function())
                 {
                     byte[] data = Convert.FromBase64String(parahd);

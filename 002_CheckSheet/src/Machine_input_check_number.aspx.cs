@@ -19,7 +19,7 @@ namespace CheckSheet
             string pResult = string.Empty;
             string inspidid = string.Empty;
             string sqlStr = string.Empty;
-            lock (typeof(Machine_input_check_number))
+            lock (InspectionInputId.Lock)
             using (FcSql.Function fc = new FcSql.Function())
             {
 

@@ -11,9 +11,10 @@ namespace CheckSheet
 {
     public partial class Mainmenu : System.Web.UI.Page
     {
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getadmin_data(string username)
         {
+            username = (string)HttpContext.Current.Session["username"];
             string script = string.Empty;
 
             using (FcSql.Function sqldb = new FcSql.Function())

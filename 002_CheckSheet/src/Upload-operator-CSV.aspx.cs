@@ -238,6 +238,7 @@ namespace CheckSheet
                                 string _dscript = string.Format("delete from mst_Approve  Where approve_id='{0}'", _approve_id);
 
                                 _result1 = _db.ExecSQLStatement(_dscript.ToString());
+                                if (_result1.Length > 0) throw new Exception(_result1);
 
                                 _setscript = " insert into mst_Approve (approve_id, approve_userid, approve_username, approve_positionid, approve_position, approve_level, approve_email, approve_seq, inspectiontype, flagdel, create_user, create_datetime, linegroupid, linename, partnumber) VALUES ('"
                                     + _approve_id + "','"

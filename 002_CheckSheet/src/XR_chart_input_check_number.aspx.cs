@@ -205,7 +205,8 @@ namespace CheckSheet
                             roundedR.ToString(),
                             roundedRLcl.ToString(),
                             SqlText(pubequid));
-                        db.ExecSQLStatement(sql);
+                        string error = db.ExecSQLStatement(sql);
+                        if (error.Length > 0) throw new Exception(error);
                     }
                 }
             }
@@ -246,7 +247,7 @@ namespace CheckSheet
                     }
                 }
             }
-            catch
+            catch (FormatException) // totals or n not numeric: not confirmed; a failed save of the readings reaches the caller
             {
             }
             return result;
@@ -279,7 +280,7 @@ namespace CheckSheet
         {
             string result = string.Empty;
             string inspectionInputId = string.Empty;
-            lock (typeof(XR_chart_input_check_number))
+            lock (InspectionInputId.Lock)
             using (FcSql.Function db = new FcSql.Function())
             {
                 string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(parahd)).Split('|');
@@ -479,7 +480,8 @@ namespace CheckSheet
                         average.ToString(),
                         0,
                         total.ToString(), SqlText(pubequid));
-                    db.ExecSQLStatement(sql);
+                    string error = db.ExecSQLStatement(sql);
+                    if (error.Length > 0) throw new Exception(error);
                     sequence++;
                 }
 
@@ -498,7 +500,8 @@ namespace CheckSheet
                     {
                     }
                     double rangeValue = max - min;
-                    db.ExecSQLStatement(string.Format("update XR_Value  set r_sum={0} Where id={1}", rangeValue.ToString(), id));
+                    string error = db.ExecSQLStatement(string.Format("update XR_Value  set r_sum={0} Where id={1}", rangeValue.ToString(), id));
+                    if (error.Length > 0) throw new Exception(error);
                 }
                 db.closeconnection();
             }

@@ -41,7 +41,7 @@ namespace CheckSheet
             return ds.GetXml();
 
         }
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string save(string parahd)
         {
             string Text = string.Empty;
@@ -60,7 +60,7 @@ namespace CheckSheet
                     string linename = arrpara[1].ToString().Replace("'", "''");
                     string model = arrpara[2].ToString().Replace("'", "''");
                     string partnumber = arrpara[3].ToString().Replace("'", "''");
-                    string userid = arrpara[4].ToString().Replace("'", "''");
+                    string userid = Convert.ToString(System.Web.HttpContext.Current.Session["userid"]).Replace("'", "''");
                     string pznum = arrpara[5].ToString().Replace("'", "''");
                     string tlinegroup = string.Empty;
                     string linegroup = string.Empty;

@@ -13,7 +13,7 @@ namespace CheckSheet
 
         #region Webmethod
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string save(string parahd)
         {
             string Text = string.Empty;
@@ -34,7 +34,7 @@ namespace CheckSheet
                     string parnumber = arrpara[3].ToString().Replace("'", "''");
                     string machineno = arrpara[4].ToString();
                     machineno = machineno.Replace("&amp;", "&").Replace("'", "''");
-                    string userid = arrpara[5].ToString().Replace("'", "''");
+                    string userid = Convert.ToString(System.Web.HttpContext.Current.Session["userid"]).Replace("'", "''");
                     string pznum = arrpara[6].ToString().Replace("'", "''");
                     string linegroupid = string.Empty;
                     string machineautoid = string.Empty;
@@ -118,6 +118,7 @@ namespace CheckSheet
 
                         Text = fc.ExecSQLStatement(U_Check.ToString());
                     }
+                    if (Text.Length > 0) return Text; // the machine was not saved: its error is the answer, and no equipment row is made
 
                     string sss2 = string.Format("select linegroupid from LineGroupMaster Where model='{0}' and lamp='{1}' and linename='{2}' ", model, lamp, linename);
                     DataTable dtb2 = fc.SQL_DataTable(sss2.ToString());

@@ -132,6 +132,20 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void StatusAndNumberEntriesSavedAtTheSameMomentAreEachKept()
+        {
+            var pairs = Enumerable.Range(1, 5).Select(i => ("I1 Race oil " + i, "I1 Race gauge " + i)).ToArray();
+            var e = Make("race", pairs.SelectMany(p => new[] { (p.Item1, "1", "", ""), (p.Item2, "2", "1", "9") }).ToArray());
+            // The two pages of the machine check, each on its own connection, as two inspectors' handhelds.
+            foreach (var (oil, gauge) in pairs)
+                System.Threading.Tasks.Task.WaitAll(
+                    System.Threading.Tasks.Task.Run(() => new Browser().Call("checkinput/Machine_input_check_status.aspx/save", new { parahd = B64("", e.Equid, e.Items[oil], oil, "", "OK", "", "I1-INSP", "") })),
+                    System.Threading.Tasks.Task.Run(() => new Browser().Call("checkinput/Machine_input_check_number.aspx/save", new { parahd = B64("", e.Equid, e.Items[gauge], gauge, "", "5", "", "I1-INSP", "") })));
+            foreach (var (oil, gauge) in pairs)
+                Assert.Equal(("OK", "5"), (Today(e, oil)["resultstatus"], Today(e, gauge)["resultvalue"]));
+        }
+
+        [Fact]
         public void XrReadingsSavedAndChartedGiveTheMeanTheRangeAndTheLimitsOfTheTableConstants()
         {
             var e = Make("xr", ("I1 Bore", "x", "9.5", "10.5"), ("I1 Shaft", "x", "49", "51"));

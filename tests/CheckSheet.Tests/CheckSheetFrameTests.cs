@@ -68,7 +68,13 @@ namespace CheckSheet.Tests
         [Fact]
         public void MainmenuShowsTheMasterMenuToAnAdmin()
         {
-            Assert.Equal((HttpStatusCode.OK, "{\"d\":\"A\"}"), new Browser().Json("Mainmenu.aspx/getadmin_data", "{\"username\":\"admin\"}"));
+            var admin = Login("admin", "admin");
+            Assert.Equal("A", admin.Call("Mainmenu.aspx/getadmin_data", new { username = "admin" }));
+            // The flag is the signed-in user's, whatever name the page sends (its username cookie).
+            Assert.Equal("", admin.Call("setting/CreateUser.aspx/saveuser", new { username = "FRuser", password = "pw", repassword = "pw", name = "Fr", surname = "User",
+                position = "Inspector", email = "fr@localhost", code = "FR-U", useridcreate = "admin", type = "0", admintype = "N" }));
+            Assert.Equal("U", Login("FRuser", "pw").Call("Mainmenu.aspx/getadmin_data", new { username = "admin" }));
+            Assert.Equal("", new Browser().Call("Mainmenu.aspx/getadmin_data", new { username = "admin" }));
         }
 
         [Fact]

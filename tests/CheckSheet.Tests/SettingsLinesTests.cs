@@ -115,6 +115,33 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void TheSavesRecordTheSignedInUserNotTheUserThePageSends()
+        {
+            var admin = Browser.Login("admin", "admin");
+            string Save(string page, string method, object args) => admin.Call("setting/" + page + ".aspx/" + method, args);
+            // The creating user of the rows whose column has the value, through the lookup popup's calldata.
+            string[] CreatedBy(string tbl, string column, string value) => Site.Rows(admin.Call("frmCallData.aspx/calldata", new { ctl = "", colid = "create_user", colname = column, tbl,
+                currentpage = "1", pagesize = "10", filter = "*" + column + "=" + value })).Select(r => r["ValueID"]).Distinct().ToArray();
+
+            Assert.Equal("", Save("CreateUser", "saveuser", new { username = "SBuserK", password = "pw", repassword = "pw", name = "Kim", surname = "Tester", position = "Leader",
+                email = "sbk@localhost", code = "SB-K", useridcreate = "SB-forged", type = "0", admintype = "N" }));
+            Assert.Equal("", Save("RegisterLine", "save", new { parahd = B64("SBK", "SB line K", "SBMK GK", "SBPN-K", "SB-forged", "") }));
+            Assert.Equal("", Save("RegisterMachine", "save", new { parahd = B64("SBK", "SB line K", "SBMK GK", "SBPN-K", "SB press K1", "SB-forged", "") }));
+            string line = LineId("SB line K"), machine = (string)List("getdata_equipment", "SB line K").Single().Element("machineid");
+            Assert.Equal("", Save("Register_operator", "save", new { parahd = B64("1", "Machine", "", "SB line K", "SBPN-K", "SB-K", "Kim Tester", "1", "Check", "SB-forged", "Check", "SBMK GK") }));
+            Assert.Equal("", Save("Jig_inspection_item_edit", "save", new { parahd = B64("SB ruler", "SBK-1", "2027/03/15", "SB-forged", line, "SB line K", "SBPN-K", "SBK", "SBMK GK") }));
+            Assert.Equal("", Save("Machine_inspection_item_edit", "save", new { parahd = B64(line, machine, "SBPN-K", "SB oil K", "1", "Operator", "1", "1/D",
+                "Look at it", "1", "Visual", "1", "", "", "", "", "SB-forged", "", "", "1", "1") }));
+            Assert.Equal("", Save("XR_inspection_item_edit", "save_xr_chart", new { parahd = B64(line, machine, "SBPN-K", "SB bore K", "1", "Operator", "1", "1/D",
+                "Measure", "2", "Caliper", "1", "mm", "5", "11", "9", "SB-forged", "", "", "1") }));
+
+            foreach (var (tbl, column, value) in new[] { ("Users", "usercode", "SB-K"), ("LineGroupMaster", "linename", "SB line K"), ("MachineMaster", "machinename", "SB press K1"),
+                ("EquipmentList", "partnumber", "SBPN-K"), ("mst_Approve", "linename", "SB line K"), ("JigMaster", "serial", "SBK-1"), ("InspectionItem", "itemname", "SB oil K"),
+                ("InspectionItem", "itemname", "SB bore K") })
+                Assert.Equal(new[] { "admin" }, CreatedBy(tbl, column, value));
+        }
+
+        [Fact]
         public void AJigSavedForALineIsInThatLinesJigListAndDeljigRemovesIt()
         {
             SaveLine("SBD", "SB line D", "SBMD GD", "SBPN-D");

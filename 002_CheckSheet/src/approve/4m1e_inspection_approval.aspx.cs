@@ -33,7 +33,7 @@ namespace CheckSheet.approve
                              + SqlValue.Text(notice) + "',approve_date='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) + "',approve_userid='"
                              + SqlValue.Text(userid) + "' Where inspectiontype='4' and confirm_status='Y' and approve_status = 'W' and "
                              + " equid in (select equid from EquipmentList Where  machineid='" + SqlValue.Text(s1) + "') ";
-                            result = objfun.ExecSQLStatement(sql);
+                            result += objfun.ExecSQLStatement(sql);
                         }
                     }
                     objfun.closeconnection();

@@ -66,11 +66,11 @@ namespace CheckSheet.approve
                                 }
                                 string valUpdatesql = string.Empty;
                                 valUpdatesql = string.Format("update InspectionInput set check{6}_status='{0}',check{6}_notice='{1}',check{6}_date='{2}',check{6}_userid='{3}' Where inspectiontype='{5}' and confirm{6}_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ", SqlText(status), SqlText(notice), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(idconfirm), SqlText(insp_type), checkseq);
-                                result = func.ExecSQLStatement(valUpdatesql);
+                                result += func.ExecSQLStatement(valUpdatesql);
                                 if (insp_type == "3")
                                 {
                                     valUpdatesql = string.Format("update InspectionInput set check{6}_status='{0}',check{6}_notice='{1}',check{6}_date='{2}',check{6}_userid='{3}' Where inspectiontype='{5}' and confirm{6}_status='Y'  and  jigid in (select jigid from EquipmentList Where  machineid='{4}') ", SqlText(status), SqlText(notice), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(idconfirm), SqlText(insp_type), checkseq);
-                                    result = func.ExecSQLStatement(valUpdatesql);
+                                    result += func.ExecSQLStatement(valUpdatesql);
                                 }
                             }
                             if (status == "Y")
@@ -98,6 +98,7 @@ namespace CheckSheet.approve
 
                                     string str1 = string.Format("update InspectionInput SET insp_status='R' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
+                                    if (result1.Length > 0) throw new Exception(result1);
                                 }
                                 clsControlUI.sendreturnemail("1", "Check sheet document have been Reject.", create_user, insp_type,dt.Rows[0]["approve_userid"].ToString());
 
@@ -123,11 +124,11 @@ namespace CheckSheet.approve
                                 }
                                 string valUpdatesql = string.Empty;
                                 valUpdatesql = string.Format("update InspectionInput set approve{6}_status='{0}',approve{6}_notice='{1}',approve{6}_date='{2}',approve{6}_userid='{3}' Where inspectiontype='{5}' and check{6}_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ", SqlText(status), SqlText(notice), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(idconfirm), SqlText(insp_type), checkseq);
-                                result = func.ExecSQLStatement(valUpdatesql);
+                                result += func.ExecSQLStatement(valUpdatesql);
                                 if (insp_type == "3")
                                 {
                                     valUpdatesql = string.Format("update InspectionInput set approve{6}_status='{0}',approve{6}_notice='{1}',approve{6}_date='{2}',approve{6}_userid='{3}' Where inspectiontype='{5}' and check{6}_status='Y'  and  jigid in (select jigid from EquipmentList Where  machineid='{4}') ", SqlText(status), SqlText(notice), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(idconfirm), SqlText(insp_type), checkseq);
-                                    result = func.ExecSQLStatement(valUpdatesql);
+                                    result += func.ExecSQLStatement(valUpdatesql);
                                 }
                             }
                             if (status == "Y")
@@ -140,6 +141,7 @@ namespace CheckSheet.approve
                                 {
                                     string str1 = string.Format("update InspectionInput SET insp_status='S' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
+                                    if (result1.Length > 0) throw new Exception(result1);
                                 }
 
 
@@ -157,6 +159,7 @@ namespace CheckSheet.approve
                                 {
                                     string str1 = string.Format("update InspectionInput SET insp_status='R' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
+                                    if (result1.Length > 0) throw new Exception(result1);
 
                                 }
                                 clsControlUI.sendreturnemail("2", "Check sheet document have been Reject.", create_user, insp_type,dt.Rows[0]["approve_userid"].ToString());

@@ -83,6 +83,7 @@ namespace CheckSheet.approve
                                 {
                                     string str1 = string.Format("update InspectionInput SET insp_status='R' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
+                                    if (result1.Length > 0) throw new Exception(result1);
 
                                 }
                                 clsControlUI.sendreturnemail("1", "Check sheet document have been Reject.", create_user, insp_type,userid);
@@ -126,6 +127,7 @@ namespace CheckSheet.approve
                                 {
                                     string str1 = string.Format("update InspectionInput SET insp_status='R' Where inspidid='{0}' ", dr0["inspidid"].ToString());
                                     string result1 = func.ExecSQLStatement(str1);
+                                    if (result1.Length > 0) throw new Exception(result1);
 
                                 }
                                  clsControlUI.sendreturnemail("2", "Check sheet document have been Reject.", create_user, insp_type,userid);

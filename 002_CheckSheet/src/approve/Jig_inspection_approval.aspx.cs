@@ -40,7 +40,7 @@ namespace CheckSheet.approve {
                         string[] ids = id.Split('*');
                         foreach (string i in ids) {
                             string value = string.Format("update InspectionInput set approve_status='{0}',approve_notice='{1}',approve_date='{2}',approve_userid='{3}' Where inspectiontype='3' and confirm_status='Y' and approve_status = 'W' and  jigid in (select jigid from EquipmentList Where  machineid='{4}') ", SqlEscape(status), SqlEscape(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlEscape(userid), SqlEscape(i));
-                            ret = fc.ExecSQLStatement(value);
+                            ret += fc.ExecSQLStatement(value);
                         }
                     }
 

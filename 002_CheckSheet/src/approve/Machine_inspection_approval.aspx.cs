@@ -63,13 +63,13 @@ namespace CheckSheet.approve
                                     
                                     strsql = string.Format("update InspectionInput set check1_status='{0}',check1_notice='{1}',check1_date='{2}',check1_userid='{3}' Where inspectiontype='1' and confirm1_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
                                                  status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,equidtxt);
-                                    flag = sqlf.ExecSQLStatement(strsql);
+                                    flag += sqlf.ExecSQLStatement(strsql);
                                 }
                                 else if (checktype == "1")
                                 {
                                     strsql = string.Format("update InspectionInput set approve1_status='{0}',approve1_notice='{1}',approve1_date='{2}',approve1_userid='{3}' Where inspectiontype='1' and check1_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
                                                  status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,equidtxt);
-                                    flag = sqlf.ExecSQLStatement(strsql);
+                                    flag += sqlf.ExecSQLStatement(strsql);
                                 }
                             }
                         }
@@ -86,13 +86,13 @@ namespace CheckSheet.approve
                                 {
                                     strsql = string.Format("update InspectionInput set check2_status='{0}',check2_notice='{1}',check2_date='{2}',check2_userid='{3}' Where inspectiontype='1' and confirm2_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
                                                  status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,equidtxt);
-                                    flag = sqlf.ExecSQLStatement(strsql);
+                                    flag += sqlf.ExecSQLStatement(strsql);
                                 }
                                 else if (checktype == "1")
                                 {
                                     strsql = string.Format("update InspectionInput set approve2_status='{0}',approve2_notice='{1}',approve2_date='{2}',approve2_userid='{3}' Where inspectiontype='1' and check2_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
                                                  status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")),userid ,equidtxt);
-                                    flag = sqlf.ExecSQLStatement(strsql);
+                                    flag += sqlf.ExecSQLStatement(strsql);
                                 }
                             }
                         }

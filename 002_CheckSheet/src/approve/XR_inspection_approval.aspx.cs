@@ -45,7 +45,7 @@ namespace CheckSheet.approve
                             {
                                 strSQL = string.Format("update InspectionInput set approve_status='{0}',approve_notice='{1}',approve_date='{2}',approve_userid='{3}' Where inspectiontype='2' and confirm_status='Y' and approve_status = 'W' and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
                                     SqlText(status), SqlText(notice), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), SqlText(userid), SqlText(s));
-                                result = sql.ExecSQLStatement(strSQL);
+                                result += sql.ExecSQLStatement(strSQL);
                             }
                         }
                     sql.closeconnection();

@@ -189,6 +189,7 @@ namespace CheckSheet.checkinput
             string idrefno = string.Empty;
             string strSQL = string.Empty;
             #region Save inspection
+            lock (InspectionInputId.Lock)
             using (FcSql.Function CF = new FcSql.Function())
             {
                 byte[] data = Convert.FromBase64String(parahd);

@@ -104,6 +104,7 @@ namespace CheckSheet.checkinput
             string paramCloseWork = string.Empty;
             string strResulit = string.Empty;
             
+            lock (InspectionInputId.Lock)
             using (FcSql.Function fc = new FcSql.Function())
             {
                 byte[] data = Convert.FromBase64String(parahd);

@@ -156,6 +156,7 @@ namespace CheckSheet.checkinput
             string equ_user = string.Empty;
             
 
+            lock (InspectionInputId.Lock)
             using (FcSql.Function fnc = new FcSql.Function())
             {
                 byte[] datasource = Convert.FromBase64String(parahd);

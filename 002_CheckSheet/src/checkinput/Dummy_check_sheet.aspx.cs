@@ -153,6 +153,7 @@ namespace CheckSheet.checkinput
             string idrefno = string.Empty;
             string roundno = string.Empty;
 
+            lock (InspectionInputId.Lock)
             using (Function objFunction = new Function())
             {
                 byte[] base64EncodedBytes = System.Convert.FromBase64String(parahd);

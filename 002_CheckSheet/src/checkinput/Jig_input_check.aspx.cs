@@ -56,7 +56,7 @@ namespace CheckSheet.checkinput
             string strsqlresult = string.Empty;
             string isinspid = string.Empty;
             string strinspidid = string.Empty;
-            lock (typeof(Jig_input_check))
+            lock (InspectionInputId.Lock)
             using (FcSql.Function sql = new FcSql.Function())
             {
                 byte[] outbtye = System.Convert.FromBase64String(parahd);

@@ -134,6 +134,7 @@ namespace CheckSheet.checkinput
             string results = string.Empty;
             string idrefnos = string.Empty;
             string line="";
+            lock (InspectionInputId.Lock)
             using (FcSql.Function fn = new FcSql.Function())
             {
 

@@ -56,7 +56,7 @@ namespace CheckSheet.checkinput
             string result = string.Empty;
             string pkid = string.Empty;
             string sql = string.Empty;
-            lock (typeof(Machine_input_check_status))
+            lock (InspectionInputId.Lock)
             using (FcSql.Function fn1 = new FcSql.Function())
             {
               

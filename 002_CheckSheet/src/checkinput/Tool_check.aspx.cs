@@ -89,7 +89,7 @@ namespace CheckSheet.checkinput
 
             string inspid = string.Empty;
             string inspstatus = string.Empty;
-            lock (typeof(Tool_check))
+            lock (InspectionInputId.Lock)
             using (Function conn = new Function())
             {
                 byte[] todecode_byte = Convert.FromBase64String(parahd);
@@ -285,7 +285,7 @@ namespace CheckSheet.checkinput
 
             string inspid = string.Empty;
             string inspstatus = string.Empty;
-            lock (typeof(Tool_check))
+            lock (InspectionInputId.Lock)
             using (Function conn = new Function())
             {
                 byte[] todecode_byte = Convert.FromBase64String(parahd);

@@ -186,6 +186,7 @@ namespace CheckSheet.checkinput
             string rtn = string.Empty;
             string id_run = string.Empty;
             string id_run2 = string.Empty;
+            lock (InspectionInputId.Lock)
             using (FcSql.Function Fc = new FcSql.Function())
             {
                 byte[] bytes = Convert.FromBase64String(parahd);

@@ -154,6 +154,7 @@ namespace CheckSheet.checkinput
             string _refnoheader = string.Empty;
             string strsql = string.Empty;
 
+            lock (InspectionInputId.Lock)
             using (FcSql.Function _function = new FcSql.Function())
             {
 

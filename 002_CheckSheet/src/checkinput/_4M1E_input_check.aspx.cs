@@ -108,7 +108,7 @@ namespace CheckSheet.checkinput
             string result = string.Empty;
             string inspidid = string.Empty;
             string equid = string.Empty;
-            lock (typeof(_4M1E_input_check))
+            lock (InspectionInputId.Lock)
             using (Function f_sql = new Function())
             {
                 byte[] decbuff = Convert.FromBase64String(parahd);
@@ -253,7 +253,7 @@ namespace CheckSheet.checkinput
         {
             string result = string.Empty;
             string inspidid = string.Empty;
-            lock (typeof(_4M1E_input_check))
+            lock (InspectionInputId.Lock)
             using (Function f_sql = new Function())
             {
                 byte[] decbuff = Convert.FromBase64String(parahd);
@@ -419,6 +419,7 @@ namespace CheckSheet.checkinput
         {
             string result = string.Empty;
             string inspidid = string.Empty;
+            lock (InspectionInputId.Lock)
             using (Function f_sql = new Function())
             {
                 byte[] decbuff = Convert.FromBase64String(parahd);

@@ -19,7 +19,7 @@ namespace CheckSheet.setting
 {
     public partial class Jig_inspection_item_edit : System.Web.UI.Page
     {
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string save(string parahd)
         {
             string RetValue = string.Empty;
@@ -39,7 +39,7 @@ namespace CheckSheet.setting
                     string toolname = para[0].ToString().Replace("'", "''");
                     string serial = para[1].ToString().Replace("'", "''");
                     string expiredate = para[2].ToString().Replace("'", "''");    
-                    string user = para[3].ToString().Replace("'", "''");
+                    string user = Convert.ToString(HttpContext.Current.Session["userid"]).Replace("'", "''");
                     string linegroupid = para[4].ToString().Replace("'", "''");
                     string linename = para[5].ToString().Replace("'", "''");    
                     string partnumber = para[6].ToString().Replace("'", "''");     

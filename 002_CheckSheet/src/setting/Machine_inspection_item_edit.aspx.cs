@@ -19,7 +19,7 @@ namespace CheckSheet.setting
 {
     public partial class Machine_inspection_item_edit : System.Web.UI.Page
     {
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string save(string parahd)
         {
             string RetValue = string.Empty;
@@ -54,7 +54,7 @@ namespace CheckSheet.setting
                     string CriteriaMax = para[14].ToString().Replace("'", "''");
                     string input_method = para[10].ToString().Replace("'", "''");
                     string input_x = para[13].ToString().Replace("'", "''");
-                    string user = para[16].ToString().Replace("'", "''");
+                    string user = Convert.ToString(HttpContext.Current.Session["userid"]).Replace("'", "''");
                     inspectid = para[17].ToString().Replace("'", "''");
                     string input_type = para[9].ToString().Replace("'", "''");
                     string freqdate = para[18].ToString().Replace("'", "''");

@@ -104,6 +104,7 @@ namespace CheckSheet.setting
 
                             string sqlstr = string.Format("delete from JigMaster Where  toolname='{0}' and serial='{1}' ", _tool, _serial);
                             string ret = fc.ExecSQLStatement(sqlstr);
+                            if (ret.Length > 0) throw new Exception(ret);
 
                             string _LineGroupID = string.Empty;
                             string _pn = string.Empty;

@@ -58,7 +58,7 @@ namespace CheckSheet.setting
             return value.Replace("'", "''");
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string save_xr_chart(string parahd)
         {
             string status = string.Empty;
@@ -93,7 +93,7 @@ namespace CheckSheet.setting
                     string inputx = arrayHd[13].ToString();
                     string criteriamax = arrayHd[14].ToString();
                     string criteriamin = arrayHd[15].ToString();
-                    string username = arrayHd[16].ToString();
+                    string username = Convert.ToString(System.Web.HttpContext.Current.Session["userid"]);
                     inspectid = arrayHd[17].ToString();
                     string dayweek = arrayHd[18].ToString();
                     string datemonth = arrayHd[19].ToString();

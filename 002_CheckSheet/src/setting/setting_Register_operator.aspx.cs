@@ -12,7 +12,7 @@ namespace CheckSheet.setting
     {
         #region Webmethod
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string save(string parahd)
         {
             string Text = string.Empty;
@@ -43,7 +43,7 @@ namespace CheckSheet.setting
 
                     string appauthorityid = arrpara[7].ToString().Replace("'", "''");
                     string appauthorityname = arrpara[8].ToString().Replace("'", "''");
-                    string userid = arrpara[9].ToString().Replace("'", "''");
+                    string userid = Convert.ToString(System.Web.HttpContext.Current.Session["userid"]).Replace("'", "''");
                     string approveposition = arrpara[10].ToString().Replace("'", "''");
 
                     string model = arrpara[11].ToString().Replace("'", "''");
