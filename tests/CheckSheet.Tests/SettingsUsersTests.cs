@@ -83,7 +83,7 @@ namespace CheckSheet.Tests
         }
 
         // save's 12 fields: inspection id|inspection name|line group|line|part number|approver (user id or code)|approver name|
-        // authority id|authority name|saved by|position|model.
+        // authority id|authority name|saved by (not read: the signed-in user is)|position|model.
         private string SaveApprover(string line, string pn, string model, string user, string name, string authority, string authorityname) =>
             Call("Register_operator.aspx/save", new { parahd = B64("1", "Machine", "", line, pn, user, name, authority, authorityname, "admin", authorityname, model) });
 
