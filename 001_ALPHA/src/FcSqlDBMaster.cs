@@ -176,14 +176,14 @@ namespace ALPHA
 
             public Byte[] SQL_ExecuteScalar(string sqlString)
             {
-                Byte[] mRetursn = null;
+                Byte[] mReturn = null;
                 Connect();
                 try
                 {
                     dt = new DataTable();
                     olecomm = new SqlCommand(sqlString.ToString(), oleconn);
                     oleconn.Open();
-                    mRetursn = olecomm.ExecuteScalar() as Byte[];
+                    mReturn = olecomm.ExecuteScalar() as Byte[];
                 }
                 catch (SqlException ex)
                 {
@@ -193,7 +193,7 @@ namespace ALPHA
 
                 oleconn.Close();
                 olecomm.Dispose();
-                return mRetursn;
+                return mReturn;
             }
 
             public string GetColumn(string databasename,string tableName) {

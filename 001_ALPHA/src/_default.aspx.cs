@@ -70,22 +70,22 @@ namespace ALPHA
                 return;
             }
             lblError.Text = "";
-            using (FcSql.Function srqmydataSQL = new FcSql.Function())
+            using (FcSql.Function db = new FcSql.Function())
             {
                 string SQLSTR;
                 SQLSTR = "select  b.name,a.id,a.password,b.dept_id from UserCredential as a " +
                     "inner join Users as b on a.id=b.id Where a.id='" + txtUserName.Text.Trim().TrimStart().TrimEnd().Replace("'", "''") + "' " +
                     "and a.password='" + txtPassword.Text.Trim().TrimStart().Replace("'", "''") + "' and a.status=0 ";
 
-                DataTable SQLSTR1 = srqmydataSQL.SQL_DataTable(SQLSTR.ToString());
+                DataTable tbl = db.SQL_DataTable(SQLSTR.ToString());
 
-                srqmydataSQL.closeconnection();
-                if (SQLSTR1.Rows.Count > 0)
+                db.closeconnection();
+                if (tbl.Rows.Count > 0)
                 {
-                    string username = SQLSTR1.Rows[0]["id"].ToString();
+                    string username = tbl.Rows[0]["id"].ToString();
                     Session["username"] = username;
-                    Session["fullname"] = SQLSTR1.Rows[0]["name"].ToString();
-                    Session["deptid"] = SQLSTR1.Rows[0]["dept_id"].ToString();
+                    Session["fullname"] = tbl.Rows[0]["name"].ToString();
+                    Session["deptid"] = tbl.Rows[0]["dept_id"].ToString();
                     Response.Redirect("UserMaster");
                 }
                 else
@@ -98,7 +98,7 @@ namespace ALPHA
                 }
 
 
-                srqmydataSQL.closeconnection();
+                db.closeconnection();
             }
         }
 
