@@ -23,7 +23,7 @@ namespace CheckSheet.setting
         public static string save(string parahd)
         {
             string RetValue = string.Empty;
-            string ECRID = string.Empty;
+            string jigid = string.Empty;
             string equid = string.Empty;
             string sqlCmd = string.Empty;
             string statusaction = string.Empty;
@@ -66,13 +66,13 @@ namespace CheckSheet.setting
                     DataTable ds = fc.SQL_DataTable(sqlCmd.ToString());
                     if (ds.Rows.Count > 0)
                     {
-                        ECRID = ds.Rows[0]["jigid"].ToString();
+                        jigid = ds.Rows[0]["jigid"].ToString();
                         statusaction = "U";
                     }
 
-                    if (ECRID.Length == 0)
+                    if (jigid.Length == 0)
                     {
-                        ECRID = clsControlUI.create_master_id("JigMaster", "jigid");
+                        jigid = clsControlUI.create_master_id("JigMaster", "jigid");
                         statusaction = "I";
                     }
 
@@ -80,10 +80,10 @@ namespace CheckSheet.setting
 
                     // insert/update jigmaster
                     string sqlInsert = " insert into JigMaster (jigid, toolname, serial, expire_date, flagdel, create_user, create_datetime,lamp,linename,model,partnumber) VALUES ('"
-                                        + ECRID + "','" + toolname + "','" + serial + "','" + expiredate + "',0,'" + user + "','" + sysdatetime + "','" + lamp + "','" + linename + "','" + model + "','"+partnumber+"')";
+                                        + jigid + "','" + toolname + "','" + serial + "','" + expiredate + "',0,'" + user + "','" + sysdatetime + "','" + lamp + "','" + linename + "','" + model + "','"+partnumber+"')";
                     sqlInsert = string.Format(sqlInsert);
 
-                    string sqlUpadte = " update JigMaster SET toolname= '"+toolname+"',expire_date='"+expiredate+"', update_user='"+user+"', update_datetime= '"+sysdatetime+"',lamp='"+lamp+"',linename='"+linename+"',model='"+model+"',partnumber='"+partnumber+"' Where jigid= '"+ECRID+"' and serial='"+serial+"'";
+                    string sqlUpadte = " update JigMaster SET toolname= '"+toolname+"',expire_date='"+expiredate+"', update_user='"+user+"', update_datetime= '"+sysdatetime+"',lamp='"+lamp+"',linename='"+linename+"',model='"+model+"',partnumber='"+partnumber+"' Where jigid= '"+jigid+"' and serial='"+serial+"'";
                     sqlUpadte = string.Format(sqlUpadte);
 
                     if (statusaction == "I")
@@ -109,7 +109,7 @@ namespace CheckSheet.setting
                     {
                         foreach (DataRow row in ds2.Rows)
                         {
-                            sqlUpadte = " update EquipmentList SET jigid='"+ECRID+"',Update_user= '"+user+"',Update_Datetime= '"+sysdatetime+"' Where equid= '"+row["equid"].ToString()+"' ";
+                            sqlUpadte = " update EquipmentList SET jigid='"+jigid+"',Update_user= '"+user+"',Update_Datetime= '"+sysdatetime+"' Where equid= '"+row["equid"].ToString()+"' ";
                             sqlUpadte = string.Format(sqlUpadte);
                             RetValue = fc.ExecSQLStatement(sqlUpadte.ToString());
                         }
@@ -121,10 +121,10 @@ namespace CheckSheet.setting
                         equid = clsControlUI.create_master_id("EquipmentList", "equid");
                         statusaction = "I";
 
-                        sqlInsert = " insert into EquipmentList (equid, partnumber, linegroupid, jigid, flagdel, create_user, create_datetime) VALUES ('" + equid + "','" + partnumber + "','" + linegroupid + "','" + ECRID + "',0,'" + user + "','" + sysdatetime + "')";
+                        sqlInsert = " insert into EquipmentList (equid, partnumber, linegroupid, jigid, flagdel, create_user, create_datetime) VALUES ('" + equid + "','" + partnumber + "','" + linegroupid + "','" + jigid + "',0,'" + user + "','" + sysdatetime + "')";
                         sqlInsert = string.Format(sqlInsert);
 
-                        sqlUpadte = " update EquipmentList SET partnumber='" + partnumber + "', linegroupid= '" + linegroupid + "', jigid= '" + ECRID + "',Update_user= '" + user + "',Update_Datetime= '" + sysdatetime + "' Where equid= '"+equid+"' ";
+                        sqlUpadte = " update EquipmentList SET partnumber='" + partnumber + "', linegroupid= '" + linegroupid + "', jigid= '" + jigid + "',Update_user= '" + user + "',Update_Datetime= '" + sysdatetime + "' Where equid= '"+equid+"' ";
                         sqlUpadte = string.Format(sqlUpadte);
 
                         if (statusaction == "I")

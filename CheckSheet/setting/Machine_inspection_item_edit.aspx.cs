@@ -23,7 +23,6 @@ namespace CheckSheet.setting
         public static string save(string parahd)
         {
             string RetValue = string.Empty;
-            string ECRID = string.Empty;
             using (FcSql.Function fc = new FcSql.Function())
             {
                 byte[] data = Convert.FromBase64String(parahd);
@@ -38,7 +37,7 @@ namespace CheckSheet.setting
                     string equid = string.Empty;
                     string itemno = string.Empty;
 
-                    string parent_type = para[1].ToString().Replace("'", "''");
+                    string machineid = para[1].ToString().Replace("'", "''");
                     string linegroupid = para[0].ToString().Replace("'", "''");
                     string partnumber = para[2].ToString().Replace("'", "''"); 
                     string itemname = para[3].ToString().Replace("'", "''");
@@ -76,7 +75,7 @@ namespace CheckSheet.setting
                     }
 
                     // find matching equid
-                    string sqlCmd = string.Format(@"select equid,linegroupid,partnumber from EquipmentList   Where machineid='{0}' and linegroupid='{1}' and partnumber='{2}' ",parent_type,linegroupid,partnumber);
+                    string sqlCmd = string.Format(@"select equid,linegroupid,partnumber from EquipmentList   Where machineid='{0}' and linegroupid='{1}' and partnumber='{2}' ",machineid,linegroupid,partnumber);
                     DataTable ds3 = fc.SQL_DataTable(sqlCmd.ToString());
                     if (ds3.Rows.Count > 0)
                     {
@@ -160,13 +159,13 @@ namespace CheckSheet.setting
 
                     if (inspectid == "\0\0" || inspectid == "")
                     {
-                        string RetValue3 = string.Empty;
+                        string newinspectid = string.Empty;
                         // generate running number
                         string sqlCmd3 = string.Format(@" select max(convert(real,inspectid)) as id from InspectionItem ");
                         DataTable dt = fc.SQL_DataTable(sqlCmd3.ToString());
                         if (dt.Rows.Count == 0)
                         {
-                            RetValue3 = "1";
+                            newinspectid = "1";
                         }
                         else
                         {
@@ -174,16 +173,16 @@ namespace CheckSheet.setting
                             {
                                 if (row[0].ToString() == "")
                                 {
-                                    RetValue3 = "1";
+                                    newinspectid = "1";
                                 }
                                 else
                                 {
-                                    RetValue3 = (int.Parse(row[0].ToString()) + 1).ToString();
+                                    newinspectid = (int.Parse(row[0].ToString()) + 1).ToString();
                                 }
                             }
                         }
 
-                        inspectid = RetValue3;
+                        inspectid = newinspectid;
                         itemno = inspectid;
 
                         // subitem running number with .        

@@ -80,11 +80,10 @@ namespace CheckSheet.setting
                     string machineid = displayinfo[3];
                     string machinename = displayinfo[4];
                     machinename = machinename.Replace("&amp;", "&");
-                    string sttus = displayinfo[5];
+                    string itemnamefilter = displayinfo[5];
                 
-                    // sttus: the text the item's name contains, or empty
-                    var Statement = String.Format(@"select * from (Select  ROW_NUMBER() OVER (order by create_datetime desc,inspectid)  as RowNum, inspectid, equid, itemno, itemname, whoid, whochecklist, freqid, frequency, howcheck,case when criteriatext is NULL or criteriatext = '' then convert(varchar(10),criteriamin)+'-'+convert(varchar(10),criteriamax) else  criteriatext end as criteriatext, unit from InspectionItem  Where equid in (select equid from EquipmentList Where linegroupid='{2}' and partnumber='{3}' and machineid='{4}' {5}) and flagdel=0 and inspection_type='1') as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", int.Parse(currentpage), pagination, SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), sttus.Length > 0 ? " and itemname like @itemname" : "");
-                    ds = fs.SQL_DataSet(Statement.ToString(), new SqlParameter("@itemname", "%" + sttus + "%"));
+                    var Statement = String.Format(@"select * from (Select  ROW_NUMBER() OVER (order by create_datetime desc,inspectid)  as RowNum, inspectid, equid, itemno, itemname, whoid, whochecklist, freqid, frequency, howcheck,case when criteriatext is NULL or criteriatext = '' then convert(varchar(10),criteriamin)+'-'+convert(varchar(10),criteriamax) else  criteriatext end as criteriatext, unit from InspectionItem  Where equid in (select equid from EquipmentList Where linegroupid='{2}' and partnumber='{3}' and machineid='{4}' {5}) and flagdel=0 and inspection_type='1') as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", int.Parse(currentpage), pagination, SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), itemnamefilter.Length > 0 ? " and itemname like @itemname" : "");
+                    ds = fs.SQL_DataSet(Statement.ToString(), new SqlParameter("@itemname", "%" + itemnamefilter + "%"));
                     fs.closeconnection();
                 }
                 catch

@@ -22,8 +22,8 @@ namespace CheckSheet.setting
             ArrayList _values = new ArrayList();
             String sqlString = String.Empty;
             String FilePath = _file;
-            String fileName = Path.GetDirectoryName(FilePath);
-            String fileExtension = Path.GetFileName(FilePath);
+            String directoryName = Path.GetDirectoryName(FilePath);
+            String fileName = Path.GetFileName(FilePath);
 
             string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + FilePath + ";Extended Properties='Excel 8.0;'";
 

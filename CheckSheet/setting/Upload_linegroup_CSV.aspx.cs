@@ -37,11 +37,11 @@ namespace CheckSheet.setting
             ArrayList arrList_Rowid = new ArrayList();
             string loginID = string.Empty;
             string XlsPath = _file;
-            string excel20073 = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + XlsPath + ";Extended Properties='Excel 8.0;'";
+            string connectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + XlsPath + ";Extended Properties='Excel 8.0;'";
             string filepath = System.IO.Path.GetDirectoryName(XlsPath);
             string filename = System.IO.Path.GetFileName(XlsPath);
             string sql = "select * from [Sheet1$]";
-            OleDbConnection objConn = new OleDbConnection(excel20073);
+            OleDbConnection objConn = new OleDbConnection(connectionString);
             OleDbDataAdapter sqlAdapter = new OleDbDataAdapter(sql, objConn);
             DataTable dt = new DataTable();
             sqlAdapter.Fill(dt);
@@ -56,22 +56,22 @@ namespace CheckSheet.setting
                 {
                     try
                     {
-                        string _linegroupcode = string.Empty;
+                        string _linegroupid = string.Empty;
                         string _lamp = SqlText(row[0].ToString());
 
                         if (_lamp.Length > 0)
                         {
-                            string _linegroupid = SqlText(row[1].ToString());
+                            string _linegroupcode = SqlText(row[1].ToString());
                             string _linename = SqlText(row[2].ToString());
                             string _model = SqlText(row[3].ToString());
                             string _pn = SqlText(row[4].ToString());
                             string _lampid = string.Empty;
                             string loginUser = SqlText(Session["userid"].ToString());
-                            string sqlstr2 = string.Format("select linegroupid from LineGroupMaster Where linegroupcode='{0}' and model='{1}' and lamp='{2}' ", _linegroupid, _model, _lamp);
+                            string sqlstr2 = string.Format("select linegroupid from LineGroupMaster Where linegroupcode='{0}' and model='{1}' and lamp='{2}' ", _linegroupcode, _model, _lamp);
                             DataTable tb2 = fc.SQL_DataTable(sqlstr2.ToString());
                             if (tb2.Rows.Count > 0)
                             {
-                                _linegroupcode = SqlText(tb2.Rows[0]["linegroupid"].ToString());
+                                _linegroupid = SqlText(tb2.Rows[0]["linegroupid"].ToString());
                             }
 
                             sqlstr2 = string.Format("select lampid from LineGroupMaster Where lamp='{0}' ", _lamp);
@@ -86,15 +86,15 @@ namespace CheckSheet.setting
                                 _lampid = clsControlUI.create_master_id("LineGroupMaster", "lampid");
                             }
 
-                            if (_linegroupcode.Length == 0)
+                            if (_linegroupid.Length == 0)
                             {
-                                _linegroupcode = clsControlUI.create_master_id("LineGroupMaster", "linegroupid");
+                                _linegroupid = clsControlUI.create_master_id("LineGroupMaster", "linegroupid");
                             }
                             string time = (DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
                             string sqlstr0;
                             sqlstr0 = " insert into LineGroupMaster (linegroupid,linegroupcode, linename, flagdel, create_user, create_datetime,partnumber,model,lamp,lampid) VALUES ('"
-                               + _linegroupcode + "','"
                                + _linegroupid + "','"
+                               + _linegroupcode + "','"
                                + _linename + "',"
                                + 0 + ",'"
                                + loginUser + "','"
@@ -111,9 +111,9 @@ namespace CheckSheet.setting
                                 + time + "',partnumber='"
                                 + _pn + "',model='"
                                 + _model + "',linegroupcode='"
-                                + _linegroupid + "',lamp='"
+                                + _linegroupcode + "',lamp='"
                                 + _lamp + "',lampid='"
-                                + _lampid + "'  Where linegroupid= '" + _linegroupcode + "' "; ;
+                                + _lampid + "'  Where linegroupid= '" + _linegroupid + "' "; ;
 
                             excute_result = fc.ExecSQLStatement(sqlstr0.ToString());
                             if (excute_result.ToLower().IndexOf("duplicate") != -1)

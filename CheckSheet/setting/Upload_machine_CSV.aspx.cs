@@ -37,11 +37,11 @@ namespace CheckSheet.setting
             ArrayList arrList_Rowid = new ArrayList();
             string loginID = string.Empty;
             string XlsPath = _file;
-            string excel20073 = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + XlsPath + ";Extended Properties='Excel 8.0;'";
+            string connectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + XlsPath + ";Extended Properties='Excel 8.0;'";
             string filepath = System.IO.Path.GetDirectoryName(XlsPath);
             string filename = System.IO.Path.GetFileName(XlsPath);
             string sql = "select * from [Sheet1$]";
-            OleDbConnection objConn = new OleDbConnection(excel20073);
+            OleDbConnection objConn = new OleDbConnection(connectionString);
             OleDbDataAdapter sqlAdapter = new OleDbDataAdapter(sql, objConn);
             DataTable dt = new DataTable();
             sqlAdapter.Fill(dt);

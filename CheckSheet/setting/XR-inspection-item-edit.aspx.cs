@@ -75,7 +75,7 @@ namespace CheckSheet.setting
                 {
                     string itemno = string.Empty;
                     string inspectid = string.Empty;
-                    string strupdate = string.Empty;
+                    string sqlselect = string.Empty;
 
                     string linegroupid = arrayHd[0].ToString();
                     string machineid = arrayHd[1].ToString();
@@ -113,14 +113,14 @@ namespace CheckSheet.setting
                         criteriatext = "OK or Not Good";
                     }
 
-                    strupdate = string.Format("select equid,linegroupid,partnumber from EquipmentList   Where machineid='{0}' and linegroupid='{1}' and partnumber='{2}' ", SqlText(machineid), SqlText(linegroupid), SqlText(partnumber));
-                    DataTable dtEq = csSql.SQL_DataTable(strupdate.ToString());
+                    sqlselect = string.Format("select equid,linegroupid,partnumber from EquipmentList   Where machineid='{0}' and linegroupid='{1}' and partnumber='{2}' ", SqlText(machineid), SqlText(linegroupid), SqlText(partnumber));
+                    DataTable dtEq = csSql.SQL_DataTable(sqlselect.ToString());
                     if (dtEq.Rows.Count > 0)
                     {
                         eqid = dtEq.Rows[0]["equid"].ToString();
 
-                        strupdate = string.Format("select inspectid,itemno from InspectionItem  Where equid='{0}' and inspectid='{1}' ", SqlText(eqid), SqlText(inspectid));
-                        DataTable dtInsp = csSql.SQL_DataTable(strupdate.ToString());
+                        sqlselect = string.Format("select inspectid,itemno from InspectionItem  Where equid='{0}' and inspectid='{1}' ", SqlText(eqid), SqlText(inspectid));
+                        DataTable dtInsp = csSql.SQL_DataTable(sqlselect.ToString());
                         if (dtInsp.Rows.Count > 0)
                         {
                             inspectid = dtInsp.Rows[0]["inspectid"].ToString();
@@ -143,8 +143,8 @@ namespace CheckSheet.setting
                     if (dtf.Rows.Count == 0)
                     {
                         string id = string.Empty;
-                        strupdate = string.Format(" select max(convert(real,freqid)) as id from mst_Frequency ");
-                        DataTable DtMax = csSql.SQL_DataTable(strupdate.ToString());
+                        sqlselect = string.Format(" select max(convert(real,freqid)) as id from mst_Frequency ");
+                        DataTable DtMax = csSql.SQL_DataTable(sqlselect.ToString());
                         if (DtMax.Rows.Count == 0)
                         {
                             id = "1";
@@ -194,8 +194,8 @@ namespace CheckSheet.setting
                     {
                         string id = string.Empty;
                         string id_no = string.Empty;
-                        strupdate = string.Format(" select max(convert(real,inspectid)) as id from InspectionItem ");
-                        DataTable DtMax = csSql.SQL_DataTable(strupdate.ToString());
+                        sqlselect = string.Format(" select max(convert(real,inspectid)) as id from InspectionItem ");
+                        DataTable DtMax = csSql.SQL_DataTable(sqlselect.ToString());
                         if (DtMax.Rows.Count == 0)
                         {
                             id_no = "1";
@@ -226,18 +226,16 @@ namespace CheckSheet.setting
                     }
 
                     string datenow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
-                    string strSql = " insert into InspectionItem ( inspectid, equid, itemno,itemname,whoid, whochecklist, freqid, frequency, howcheck, criteriatext, criteriamin, criteriamax,unitid, unit, flagdel, create_user, create_datetime, input_method, input_x, input_type,inspection_type) VALUES ('"
+                    string sql_insert = " insert into InspectionItem ( inspectid, equid, itemno,itemname,whoid, whochecklist, freqid, frequency, howcheck, criteriatext, criteriamin, criteriamax,unitid, unit, flagdel, create_user, create_datetime, input_method, input_x, input_type,inspection_type) VALUES ('"
                             + SqlText(inspectid) + "','" + SqlText(eqid) + "','" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(whoid) + "','" + SqlText(whochecklist) + "','"
                             + SqlText(frequency_type) + "','" + SqlText(frequency) + "','" + SqlText(howcheck) + "','" + criteriatext + "','"
                             + SqlText(criteriamin.Replace(",", "")) + "','" + SqlText(criteriamax.Replace(",", "")) + "','" + SqlText(unitid) + "','" + SqlText(unit) + "',0,'"
                             + SqlText(username) + "','" + datenow + "','" + SqlText(inputmethod) + "','" + SqlText(inputx) + "','" + SqlText(inputtype) + "','2')";
 
-                    string sql_insert = strSql;
-                    strSql = " update InspectionItem SET itemname= '" + SqlText(itemname) + "',whoid='" + SqlText(whoid) + "',whochecklist='" + SqlText(whochecklist) + "',freqid='" + SqlText(frequency_type) + "',frequency='" + SqlText(frequency) + "',howcheck='" + SqlText(howcheck)
+                    string sql_edit = " update InspectionItem SET itemname= '" + SqlText(itemname) + "',whoid='" + SqlText(whoid) + "',whochecklist='" + SqlText(whochecklist) + "',freqid='" + SqlText(frequency_type) + "',frequency='" + SqlText(frequency) + "',howcheck='" + SqlText(howcheck)
                           + "',criteriatext='" + criteriatext + "',criteriamin='" + SqlText(criteriamin.Replace(",", "")) + "', criteriamax='"
                             + SqlText(criteriamax.Replace(",", "")) + "',unitid='" + SqlText(unitid) + "', unit='" + SqlText(unit) + "',input_method='" + SqlText(inputmethod) + "', input_x='" + SqlText(inputx) + "', input_type='" + SqlText(inputtype) + "', flagdel=0,   update_user='"
                             + SqlText(username) + "', update_datetime= '" + datenow + "' Where inspectid= '" + SqlText(inspectid) + "' ";
-                    string sql_edit = strSql;
 
                     status = csSql.ExecSQLStatement(sql_insert.ToString());
                     if (status.ToLower().IndexOf("duplicate") != -1)

@@ -28,7 +28,7 @@ namespace CheckSheet.setting
                 string[] arrpara = paraarr.Split('|');
                 try
                 {
-                    string yinspect = arrpara[0].ToString().Replace("'", "''");
+                    string inspectiontype = arrpara[0].ToString().Replace("'", "''");
                     string approvetype = arrpara[1].ToString().Replace("'", "''");
                     string linegroup = arrpara[2].ToString().Replace("'", "''");
                     string linename = arrpara[3].ToString().Replace("'", "''");
@@ -60,7 +60,7 @@ namespace CheckSheet.setting
                     }
 
                     //ตรวจสอบ Level สำหรับ ลำดับการอนุมัติ อ้างอิงตามลำดับอนุมัติ
-                    sqltext_x = string.Format("select approve_seq FROM  mst_Approve where linename='{0}' and model='{1}' and inspectiontype='{2}' and approve_userid<>'{3}' ", linename, model, yinspect, appemp);
+                    sqltext_x = string.Format("select approve_seq FROM  mst_Approve where linename='{0}' and model='{1}' and inspectiontype='{2}' and approve_userid<>'{3}' ", linename, model, inspectiontype, appemp);
                     DataTable dtb_3 = fc.SQL_DataTable(sqltext_x.ToString());
                     if (dtb_3.Rows.Count > 0)
                     {
@@ -126,8 +126,8 @@ namespace CheckSheet.setting
 
 
                     string ct = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
-                    Check = string.Format(" insert into mst_Approve (approve_id, approve_userid, approve_username, approve_position, approve_level, approve_email, approve_seq, inspectiontype, flagdel, create_user, create_datetime,linegroupid,linename,partnumber,approve_positionid) VALUES ('" + approvelogid + "','" + appemp + "','" + appempname + "','" + approveposition_position + "'," + approvelevel + ",'" + approveposition_email + "'," + approveseq + ",'" + yinspect + "',0,'" + userid + "','" + ct + "','" + linegroup + "','" + linename + "','" + partnumber + "','" + appauthorityid + "')");
-                    string U_Check = string.Format(" update mst_Approve SET approve_userid='" + appemp + "', approve_username='" + appempname + "', approve_position='" + appauthorityname + "', approve_level=" + approvelevel + ", approve_email='" + approveposition_email + "', approve_seq=" + approveseq + ", inspectiontype='" + yinspect + "', flagdel=0,update_user='" + userid + "', update_datetime= '" + ct + "',linegroupid='" + linegroup + "',linename='" + linename + "',partnumber='" + partnumber + "',approve_positionid='" + appauthorityid + "'"
+                    Check = string.Format(" insert into mst_Approve (approve_id, approve_userid, approve_username, approve_position, approve_level, approve_email, approve_seq, inspectiontype, flagdel, create_user, create_datetime,linegroupid,linename,partnumber,approve_positionid) VALUES ('" + approvelogid + "','" + appemp + "','" + appempname + "','" + approveposition_position + "'," + approvelevel + ",'" + approveposition_email + "'," + approveseq + ",'" + inspectiontype + "',0,'" + userid + "','" + ct + "','" + linegroup + "','" + linename + "','" + partnumber + "','" + appauthorityid + "')");
+                    string U_Check = string.Format(" update mst_Approve SET approve_userid='" + appemp + "', approve_username='" + appempname + "', approve_position='" + appauthorityname + "', approve_level=" + approvelevel + ", approve_email='" + approveposition_email + "', approve_seq=" + approveseq + ", inspectiontype='" + inspectiontype + "', flagdel=0,update_user='" + userid + "', update_datetime= '" + ct + "',linegroupid='" + linegroup + "',linename='" + linename + "',partnumber='" + partnumber + "',approve_positionid='" + appauthorityid + "'"
                             + "  Where approve_id= '" + approvelogid + "' ");
 
                     if (tcheck == "I")
