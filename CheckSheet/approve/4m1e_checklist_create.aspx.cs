@@ -39,15 +39,15 @@ namespace CheckSheet.approve
         {
             string result = string.Empty;
             string result1 = string.Empty;
-            string linegroupid = string.Empty;
+            string equid = string.Empty;
             using (FcSql.Function objfun = new FcSql.Function())
             {
-                string linegroupcode = string.Concat("select equid from EquipmentList Where linegroupid='", SqlValue.Text(lineid), "' and partnumber='", SqlValue.Text(partnumber), "'"
+                string sqlequid = string.Concat("select equid from EquipmentList Where linegroupid='", SqlValue.Text(lineid), "' and partnumber='", SqlValue.Text(partnumber), "'"
                                         );
-                DataTable dtlg = objfun.SQL_DataTable(linegroupcode);
+                DataTable dtlg = objfun.SQL_DataTable(sqlequid);
                 if (dtlg.Rows.Count > 0)
                 {
-                    linegroupid = dtlg.Rows[0]["equid"].ToString();
+                    equid = dtlg.Rows[0]["equid"].ToString();
                 }
 
                 string iid = string.Empty;
@@ -64,16 +64,16 @@ namespace CheckSheet.approve
                 if (type == "del")
                 {
                     sql = string.Format("delete from  CalendarPlan Where check_type=4 and dayoff='{0}' and equid='{1}' "
-                    , SqlValue.Text(dayoff), SqlValue.Text(linegroupid));
+                    , SqlValue.Text(dayoff), SqlValue.Text(equid));
                     result = objfun.ExecSQLStatement(sql);
                 }
                 else
                 {
-                    sql = string.Format("delete from  CalendarPlan Where check_type=4 and dayoff='{0}' and equid='{1}' ", SqlValue.Text(dayoff), SqlValue.Text(linegroupid));
+                    sql = string.Format("delete from  CalendarPlan Where check_type=4 and dayoff='{0}' and equid='{1}' ", SqlValue.Text(dayoff), SqlValue.Text(equid));
                     result1 = objfun.ExecSQLStatement(sql);
 
                     sql = string.Format("insert into CalendarPlan (calenid, monthno, yearno, check_type, equid, dayoff, flagdel, create_user, create_datetime) values ('{0}',{1},{2},{3},'{4}','{5}',0,'{6}','{7}')",
-                     iid, SqlValue.Number(month), SqlValue.Number(year), "4", SqlValue.Text(linegroupid), SqlValue.Text(dayoff), SqlValue.Text(user), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
+                     iid, SqlValue.Number(month), SqlValue.Number(year), "4", SqlValue.Text(equid), SqlValue.Text(dayoff), SqlValue.Text(user), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
                     result = objfun.ExecSQLStatement(sql);
                 }
                 objfun.closeconnection();
@@ -100,20 +100,20 @@ namespace CheckSheet.approve
         public static string GetDayOff(string year, string month, string lineid, string partnumber, string user)
         {
             DataSet ds;
-            string linegroupid = string.Empty;
+            string equid = string.Empty;
             using (FcSql.Function objfun = new FcSql.Function())
             {
-                string linegroupcode = string.Concat("select equid from EquipmentList Where linegroupid='", SqlValue.Text(lineid), "' and partnumber='", SqlValue.Text(partnumber), "'"
+                string sqlequid = string.Concat("select equid from EquipmentList Where linegroupid='", SqlValue.Text(lineid), "' and partnumber='", SqlValue.Text(partnumber), "'"
                                         );
-                DataTable dtlg = objfun.SQL_DataTable(linegroupcode);
+                DataTable dtlg = objfun.SQL_DataTable(sqlequid);
                 if (dtlg.Rows.Count > 0)
                 {
-                    linegroupid = dtlg.Rows[0]["equid"].ToString();
+                    equid = dtlg.Rows[0]["equid"].ToString();
                 }
 
                 string sql = string.Empty;
                 sql = string.Format(" select  Datename(dw,dayoff)+''+convert(varchar(3),Day(dayoff)) as listnumday, dayoff from CalendarPlan where  check_type=4 and month(dayoff)={0}"
-                        + " and year(dayoff)={1} and equid='{3}' ", SqlValue.Number(month), SqlValue.Number(year), SqlValue.Text(year) + "0101", SqlValue.Text(linegroupid));
+                        + " and year(dayoff)={1} and equid='{3}' ", SqlValue.Number(month), SqlValue.Number(year), SqlValue.Text(year) + "0101", SqlValue.Text(equid));
                 ds = objfun.SQL_DataSet(sql.ToString());
 
                 if (ds.Tables[0].Rows.Count == 0)//load default weekend
@@ -135,7 +135,7 @@ namespace CheckSheet.approve
                         else { foreach (DataRow row in dtcheck.Rows) { if (row[0].ToString() == "") { iid = "1"; } else { iid = (int.Parse(row[0].ToString()) + 1).ToString(); } } }
 
                         string sql2 = "insert into CalendarPlan (calenid, monthno, yearno, check_type, equid, dayoff, flagdel, create_user, create_datetime) values ('{0}',{1},{2},{3},'{4}','{5}',0,'{6}','{7}')";
-                        sql2 = string.Format(sql2, iid, SqlValue.Number(month), SqlValue.Number(year), "4", SqlValue.Text(linegroupid), SqlValue.Text(drdo["dayoff"].ToString()), SqlValue.Text(user), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
+                        sql2 = string.Format(sql2, iid, SqlValue.Number(month), SqlValue.Number(year), "4", SqlValue.Text(equid), SqlValue.Text(drdo["dayoff"].ToString()), SqlValue.Text(user), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
                         string result = objfun.ExecSQLStatement(sql2);
                     }
                 }

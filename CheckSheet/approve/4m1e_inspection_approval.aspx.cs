@@ -56,12 +56,11 @@ namespace CheckSheet.approve
             using (FcSql.Function objfun = new FcSql.Function())
             {
                 System.Data.SqlClient.SqlParameter[] filter;
-                string para = SqlValue.Filter(parahd, true, out filter);
+                string ssterm = SqlValue.Filter(parahd, true, out filter);
 
                 try
                 {
 
-                    string ssterm = para;
 
                     if (dayvalue.IndexOf("*") != -1)
                     {

@@ -240,12 +240,12 @@ namespace CheckSheet.approve
         public static string GetMachineMaster(string currentpage,string linegroup,string partnumber)
         {
             DataSet ds;
-            int Datarow = 10;
+            int pagesize = 10;
             using (FcSql.Function fc = new FcSql.Function())
             {
 
                 string strsql = string.Empty;
-                strsql = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}' and b.partnumber=@partnumber  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), Datarow, SqlText(linegroup));
+                strsql = string.Format("select * from (Select  ROW_NUMBER() OVER (order by a.machinename)  as RowNum, a.machineid,machinename from  MachineMaster as a   inner join EquipmentList as b on a.machineid=b.machineid  Where a.flagdel=0 and b.linegroupid='{2}' and b.partnumber=@partnumber  and a.flagdel=0  ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), pagesize, SqlText(linegroup));
                 ds = fc.SQL_DataSet(strsql.ToString(), new SqlParameter("@partnumber", partnumber));
                 fc.closeconnection();
             }

@@ -28,12 +28,12 @@ namespace CheckSheet.approve
                 try
                 {
 
-                    string linename_value = arrpara[0].ToString();
-                    string linegroup_value = arrpara[1].ToString();
+                    string linegroupid = arrpara[0].ToString();
+                    string partnumber = arrpara[1].ToString();
                     string monthvalue = arrpara[2].ToString();
                     string yearvalue = arrpara[3].ToString();
                     string machinevalue = arrpara[4].ToString();
-                    string itemname_value = arrpara[5].ToString();
+                    string itemno = arrpara[5].ToString();
                     string user_value = (string)HttpContext.Current.Session["userid"];
 
                     machinevalue = machinevalue.Replace("&amp;", "&");
@@ -57,7 +57,7 @@ namespace CheckSheet.approve
                             + "InspectionInput Where equid in"
                             + " (select equid from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid Where linegroupid='{0}' and partnumber='{1}' and b.machinename='{2}') "
                             + "and inspectiontype='4'  and month(inspectiondate) = {3} and year(inspectiondate)={4} and itemno='{5}' {6} ";
-                        sql = string.Format(sql, SqlValue.Text(linename_value), SqlValue.Text(linegroup_value), SqlValue.Text(machinevalue), SqlValue.Number(monthvalue), SqlValue.Number(yearvalue), SqlValue.Text(itemname_value), findlevel, emplevel.ToString());
+                        sql = string.Format(sql, SqlValue.Text(linegroupid), SqlValue.Text(partnumber), SqlValue.Text(machinevalue), SqlValue.Number(monthvalue), SqlValue.Number(yearvalue), SqlValue.Text(itemno), findlevel, emplevel.ToString());
                     }
                     else if (emplevel == "2")
                     {
@@ -67,7 +67,7 @@ namespace CheckSheet.approve
                             + "case when resultstatus is NOT NULL  then convert(varchar(10),resultstatus) when resultstatus='OK' then 'OK'  else 'NG' end  as resultstatus from "
                             + "InspectionInput Where equid in (select equid from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid Where linegroupid='{0}' and partnumber='{1}' and b.machinename='{2}') and inspectiontype='4' "
                             + " and month(inspectiondate) = {3} and year(inspectiondate)={4} and itemno='{5}' {6} ";
-                        sql = string.Format(sql, SqlValue.Text(linename_value), SqlValue.Text(linegroup_value), SqlValue.Text(machinevalue), SqlValue.Number(monthvalue), SqlValue.Number(yearvalue), SqlValue.Text(itemname_value), findlevel, emplevel.ToString());
+                        sql = string.Format(sql, SqlValue.Text(linegroupid), SqlValue.Text(partnumber), SqlValue.Text(machinevalue), SqlValue.Number(monthvalue), SqlValue.Number(yearvalue), SqlValue.Text(itemno), findlevel, emplevel.ToString());
                     }
 
                     ds = objfun.SQL_DataSet(sql);

@@ -57,9 +57,8 @@ namespace CheckSheet.approve
                         if (id.IndexOf("*") != -1)
                         {
                             string[] limitArr = id.Split('*');
-                            foreach (string idvalue in limitArr)
+                            foreach (string idconfirm in limitArr)
                             {
-                                string idconfirm = idvalue;
                                 if (status == "Y")
                                 {
                                     notice = "";
@@ -115,9 +114,8 @@ namespace CheckSheet.approve
                         if (id.IndexOf("*") != -1)
                         {
                             string[] limitArr = id.Split('*');
-                            foreach (string idvalue in limitArr)
+                            foreach (string idconfirm in limitArr)
                             {
-                                string idconfirm = idvalue;
                                 if (status == "Y")
                                 {
                                     notice = "";

@@ -24,8 +24,8 @@ namespace CheckSheet.approve
             string result = string.Empty;
 
             byte[] mybyte = Convert.FromBase64String(parahd);
-            string cc = System.Text.Encoding.UTF8.GetString(mybyte);
-            string[] nameArr = cc.Split('|');
+            string decoded = System.Text.Encoding.UTF8.GetString(mybyte);
+            string[] nameArr = decoded.Split('|');
             try
             {
                 string usercode = (string)HttpContext.Current.Session["userid"];
@@ -33,16 +33,16 @@ namespace CheckSheet.approve
                 string partnumber = nameArr[2].ToString();
                 string machineid = nameArr[3].ToString();
                 usercode = clsControlUI.getEmpName(usercode);
-                using (FcSql.Function functionLanguage1 = new FcSql.Function())
+                using (FcSql.Function objfun = new FcSql.Function())
                 {
 
-                    StringBuilder strLanguage1 = new StringBuilder();
-                    strLanguage1.AppendFormat("update EquipmentList set flagdel=1,update_user='{3}',update_datetime='{4}' Where linegroupid='{0}' and partnumber='{1}' and machineid='{2}'", SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlText(usercode), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
-                    result = functionLanguage1.ExecSQLStatement(strLanguage1.ToString());
+                    StringBuilder sql = new StringBuilder();
+                    sql.AppendFormat("update EquipmentList set flagdel=1,update_user='{3}',update_datetime='{4}' Where linegroupid='{0}' and partnumber='{1}' and machineid='{2}'", SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlText(usercode), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
+                    result = objfun.ExecSQLStatement(sql.ToString());
 
-                    strLanguage1.Clear();
-                    strLanguage1.AppendFormat("update MachineMaster set flagdel=1,update_user='{3}',update_datetime='{4}' Where  machineid='{2}'", SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlText(usercode), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
-                    result += functionLanguage1.ExecSQLStatement(strLanguage1.ToString());
+                    sql.Clear();
+                    sql.AppendFormat("update MachineMaster set flagdel=1,update_user='{3}',update_datetime='{4}' Where  machineid='{2}'", SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlText(usercode), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
+                    result += objfun.ExecSQLStatement(sql.ToString());
 
                 }
 

@@ -59,16 +59,11 @@ namespace CheckSheet.approve {
             DataSet ds = new DataSet();
             int pagesize = 10;
 
-            string userlvl = string.Empty;
-            string bs = string.Empty;
-            string bsup = string.Empty;
-            string datestring = string.Empty;
             string cond = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
                 System.Data.SqlClient.SqlParameter[] filter;
-                string decodedString = SqlValue.Filter(parahd, true, out filter);
+                string ssterm = SqlValue.Filter(parahd, true, out filter);
                 try {
-                    string value = decodedString;
                     if (dayvalue.IndexOf("*") != -1) {
                         string[] values = dayvalue.Split('*');
 
@@ -102,7 +97,7 @@ namespace CheckSheet.approve {
 
 
 
-                    if (value.Length == 0 & cond.Length == 0) {
+                    if (ssterm.Length == 0 & cond.Length == 0) {
                         cond = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", int.Parse(month), int.Parse(year));
                     }
 
@@ -125,12 +120,12 @@ namespace CheckSheet.approve {
                     if (approve_level == "1") {
                         sql = string.Format(" and insp_status='W'  and  (check1_status is NULL or check2_status is NULL) ");
                         query = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq, '1' as level, '' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' and confirm1_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql, details, approve_seq);
+                        details = string.Format(query, int.Parse(currentpage), pagesize, ssterm, cond, sql, details, approve_seq);
                         ds = fc.SQL_DataSet(details.ToString(), filter);
                     } else if (approve_level == "2") {
                         sql = string.Format(" and insp_status in ('W','S')  and (approve1_status is NULL and approve2_status is NULL)  and  (check1_status='Y' or check2_status='Y') ");
                         query = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq,'2' as level,'' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='3' and confirm2_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql, details, approve_seq);
+                        details = string.Format(query, int.Parse(currentpage), pagesize, ssterm, cond, sql, details, approve_seq);
                         ds = fc.SQL_DataSet(details.ToString(), filter);
                     }
 

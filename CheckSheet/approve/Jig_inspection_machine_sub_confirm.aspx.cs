@@ -59,16 +59,11 @@ namespace CheckSheet.approve {
             DataSet ds = new DataSet();
             int pagesize = 10;
 
-            string userlvl = string.Empty;
-            string bs = string.Empty;
-            string bsup = string.Empty;
-            string datestring = string.Empty;
             string cond = string.Empty;
             using (FcSql.Function fc = new FcSql.Function()) {
                 System.Data.SqlClient.SqlParameter[] filter;
-                string decodedString = SqlValue.Filter(parahd, false, out filter);
+                string ssterm = SqlValue.Filter(parahd, false, out filter);
                 try {
-                    string value = decodedString;
                     if (dayvalue.IndexOf("*") != -1) {
                         string[] values = dayvalue.Split('*');
 
@@ -101,7 +96,7 @@ namespace CheckSheet.approve {
                     }
 
 
-                    if (value.Length == 0 & cond.Length == 0) {
+                    if (ssterm.Length == 0 & cond.Length == 0) {
                         cond = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", int.Parse(month), int.Parse(year));
                     }
 
@@ -121,12 +116,12 @@ namespace CheckSheet.approve {
                     if (approve_level == "1") {
                         sql = string.Format(" and insp_status='W' and  (check1_status is NULL or check2_status is NULL) ");
                         query = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='3' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql);
+                        details = string.Format(query, int.Parse(currentpage), pagesize, ssterm, cond, sql);
                         ds = fc.SQL_DataSet(details.ToString(), filter);
                     } else if (approve_level == "2") {
                         sql = string.Format(" and insp_status='W' and  (check1_status='Y' or check2_status='Y') ");
                         query = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='3' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        details = string.Format(query, int.Parse(currentpage), pagesize, value, cond, sql);
+                        details = string.Format(query, int.Parse(currentpage), pagesize, ssterm, cond, sql);
                         ds = fc.SQL_DataSet(details.ToString(), filter);
                     }
                     foreach (DataRow r in ds.Tables[0].Rows) {

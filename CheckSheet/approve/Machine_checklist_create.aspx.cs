@@ -17,9 +17,9 @@ namespace CheckSheet.approve
         [WebMethod]
         public static string save(string dayoff, string type, string month, string year, string lineid, string partnumber, string user)
         {
-            string parent_no = string.Empty;
-            string parent_no1 = string.Empty;
-            string machineid = string.Empty;
+            string result = string.Empty;
+            string result1 = string.Empty;
+            string equid = string.Empty;
             using (Function sqlFun = new Function())
             {
                 string sSqle = string.Format("select equid from EquipmentList Where linegroupid='{0}' and partnumber='{1}'", SqlText(lineid), SqlText(partnumber));
@@ -27,7 +27,7 @@ namespace CheckSheet.approve
 
                 if (dt_line.Rows.Count > 0)
                 {
-                    machineid = dt_line.Rows[0]["equid"].ToString();
+                    equid = dt_line.Rows[0]["equid"].ToString();
                 }
 
                 string cno = string.Empty;
@@ -55,24 +55,24 @@ namespace CheckSheet.approve
 
                 if (type == "del")
                 {
-                    sSqle = string.Format("delete from  CalendarPlan Where check_type=1 and dayoff='{0}' and equid='{1}' ", SqlText(dayoff), machineid);
-                    parent_no = sqlFun.ExecSQLStatement(sSqle);
+                    sSqle = string.Format("delete from  CalendarPlan Where check_type=1 and dayoff='{0}' and equid='{1}' ", SqlText(dayoff), equid);
+                    result = sqlFun.ExecSQLStatement(sSqle);
                 }
                 else
                 {
-                    sSqle = string.Format("delete from  CalendarPlan Where check_type=1 and dayoff='{0}' and equid='{1}' ", SqlText(dayoff), machineid);
-                    parent_no1 = sqlFun.ExecSQLStatement(sSqle);
+                    sSqle = string.Format("delete from  CalendarPlan Where check_type=1 and dayoff='{0}' and equid='{1}' ", SqlText(dayoff), equid);
+                    result1 = sqlFun.ExecSQLStatement(sSqle);
 
                     sSqle = string.Format("insert into CalendarPlan (calenid, monthno, yearno, check_type, equid, dayoff, flagdel, create_user, create_datetime) " +
                                           "values ('{0}',{1},{2},{3},'{4}','{5}',0,'{6}','{7}')",
-                                          cno, SqlNumber(month), SqlNumber(year), "1", machineid, SqlText(dayoff), SqlText(user), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
-                    parent_no = sqlFun.ExecSQLStatement(sSqle);
+                                          cno, SqlNumber(month), SqlNumber(year), "1", equid, SqlText(dayoff), SqlText(user), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
+                    result = sqlFun.ExecSQLStatement(sSqle);
 
                 }
 
                 sqlFun.closeconnection();
             }
-            return parent_no;
+            return result;
         }
 
         [WebMethod]

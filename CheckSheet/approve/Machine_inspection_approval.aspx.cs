@@ -48,7 +48,7 @@ namespace CheckSheet.approve
                         username = dt.Rows[0]["approve_username"].ToString();
                     }
 
-                    string strsql = string.Empty, equidtxt = string.Empty;
+                    string strsql = string.Empty, machineid = string.Empty;
 
                     if (level == "1")
                     {
@@ -56,19 +56,19 @@ namespace CheckSheet.approve
                         {
                             foreach (string a in id.Split('*'))
                             {
-                                equidtxt = escapesql(a);
+                                machineid = escapesql(a);
                                 strsql = string.Empty;
                                 if (checktype == "0")
                                 {
                                     
                                     strsql = string.Format("update InspectionInput set check1_status='{0}',check1_notice='{1}',check1_date='{2}',check1_userid='{3}' Where inspectiontype='1' and confirm1_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
-                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,equidtxt);
+                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,machineid);
                                     flag += sqlf.ExecSQLStatement(strsql);
                                 }
                                 else if (checktype == "1")
                                 {
                                     strsql = string.Format("update InspectionInput set approve1_status='{0}',approve1_notice='{1}',approve1_date='{2}',approve1_userid='{3}' Where inspectiontype='1' and check1_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
-                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,equidtxt);
+                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,machineid);
                                     flag += sqlf.ExecSQLStatement(strsql);
                                 }
                             }
@@ -80,18 +80,18 @@ namespace CheckSheet.approve
                         {
                             foreach (string a in id.Split('*'))
                             {
-                                equidtxt = escapesql(a);
+                                machineid = escapesql(a);
                                 strsql = string.Empty;
                                 if (checktype == "0")
                                 {
                                     strsql = string.Format("update InspectionInput set check2_status='{0}',check2_notice='{1}',check2_date='{2}',check2_userid='{3}' Where inspectiontype='1' and confirm2_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
-                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,equidtxt);
+                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")) ,userid,machineid);
                                     flag += sqlf.ExecSQLStatement(strsql);
                                 }
                                 else if (checktype == "1")
                                 {
                                     strsql = string.Format("update InspectionInput set approve2_status='{0}',approve2_notice='{1}',approve2_date='{2}',approve2_userid='{3}' Where inspectiontype='1' and check2_status='Y'  and  equid in (select equid from EquipmentList Where  machineid='{4}') ",
-                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")),userid ,equidtxt);
+                                                 status, notice, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")),userid ,machineid);
                                     flag += sqlf.ExecSQLStatement(strsql);
                                 }
                             }
@@ -117,15 +117,15 @@ namespace CheckSheet.approve
             userid = (string)HttpContext.Current.Session["userid"];
             System.Data.DataSet ds = new System.Data.DataSet();
 
-            int rowscount = 10;
-            string level=string.Empty,username=string.Empty,seq = string.Empty, countflight = string.Empty, payment = string.Empty, sqlpay = string.Empty, userlog = string.Empty;
+            int pagesize = 10;
+            string level=string.Empty,username=string.Empty,seq = string.Empty;
             
             string strday = string.Empty;
 
             using (FcSql.Function sqlf = new FcSql.Function())
             {
                 SqlParameter[] filter;
-                string output = SqlValue.Filter(parahd, true, out filter);
+                string ssterm = SqlValue.Filter(parahd, true, out filter);
 
                 
                 try
@@ -135,13 +135,11 @@ namespace CheckSheet.approve
                     itemvalue = escapesql(itemvalue);
                     year = escapesql(year);
 
-                    string strsql = output;
 
                     if (dayvalue.IndexOf("*") != -1)
                     {
-                        foreach (string a in dayvalue.Split('*'))
+                        foreach (string aa in dayvalue.Split('*'))
                         {
-                            string aa = a;
 
                             if (aa.Length > 0)
                             {
@@ -160,9 +158,8 @@ namespace CheckSheet.approve
                     }
                     else if (itemvalue.IndexOf("*") != -1)
                     {
-                        foreach (string a in itemvalue.Split('*'))
+                        foreach (string aa in itemvalue.Split('*'))
                         {
-                            string aa = a;
 
                             if (aa.Length > 0)
                             {
@@ -179,7 +176,7 @@ namespace CheckSheet.approve
                         strday = string.Format(" and b.machineid in ({0}) ", strday);
                     }
 
-                    if (strsql.Length == 0 && strday.Length == 0)
+                    if (ssterm.Length == 0 && strday.Length == 0)
                     {
                         strday = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", int.Parse(month), int.Parse(year));
                     }
@@ -210,7 +207,7 @@ namespace CheckSheet.approve
                         condstr = string.Format(" and insp_status='W'  and  (check1_status is NULL or check2_status is NULL) ");
 
                         sql = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq, '1' as level, '' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' and confirm1_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                         sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday, condstr, username,seq);
+                         sql = string.Format(sql, int.Parse(currentpage), pagesize, ssterm, strday, condstr, username,seq);
                          ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
                     else if (level == "2")
@@ -218,7 +215,7 @@ namespace CheckSheet.approve
                         condstr = string.Format(" and  (check1_status='Y' or check2_status='Y') ");
 
                         sql = "select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq,'2' as level,'' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename,b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' and confirm2_status='Y'  {3} {2} {4}  ) as subtemp) as temp  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                         sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday,condstr, username,seq);
+                         sql = string.Format(sql, int.Parse(currentpage), pagesize, ssterm, strday,condstr, username,seq);
                         ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
 

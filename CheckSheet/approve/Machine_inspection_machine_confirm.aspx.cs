@@ -101,15 +101,15 @@ namespace CheckSheet.approve
             userid = (string)HttpContext.Current.Session["userid"];
             System.Data.DataSet ds = new System.Data.DataSet();
 
-            int rowscount = 10;
-            string level = string.Empty, countflight = string.Empty, payment = string.Empty, sqlpay = string.Empty, userlog = string.Empty;
+            int pagesize = 10;
+            string level = string.Empty;
             
             string strday = string.Empty;
 
             using (FcSql.Function sqlf = new FcSql.Function())
             {
                 SqlParameter[] filter;
-                string output = SqlValue.Filter(parahd, true, out filter);
+                string ssterm = SqlValue.Filter(parahd, true, out filter);
 
                 
                 try
@@ -119,13 +119,11 @@ namespace CheckSheet.approve
                     itemvalue = escapesql(itemvalue);
                     year = escapesql(year);
 
-                    string strsql = output;
 
                     if (dayvalue.IndexOf("*") != -1)
                     {
-                        foreach (string a in dayvalue.Split('*'))
+                        foreach (string aa in dayvalue.Split('*'))
                         {
-                            string aa = a;
 
                             if (aa.Length > 0)
                             {
@@ -145,9 +143,8 @@ namespace CheckSheet.approve
                     }
                     else if (itemvalue.IndexOf("*") != -1)
                     {
-                        foreach (string a in itemvalue.Split('*'))
+                        foreach (string aa in itemvalue.Split('*'))
                         {
-                            string aa = a;
 
                             if (aa.Length > 0)
                             {
@@ -164,7 +161,7 @@ namespace CheckSheet.approve
                         strday = string.Format(" and b.machineid in ({0}) ", strday);
                     }
 
-                    if (strsql.Length == 0 && strday.Length == 0)
+                    if (ssterm.Length == 0 && strday.Length == 0)
                     {    
                         strday = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", int.Parse(month), int.Parse(year));
                     }
@@ -189,7 +186,7 @@ namespace CheckSheet.approve
                         condstr = string.Format(" and insp_status='W'  and  confirm1_status is NULL  and  (check1_status is NULL or check2_status is NULL) ");
                         
                         sql = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                         sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday,condstr);
+                         sql = string.Format(sql, int.Parse(currentpage), pagesize, ssterm, strday,condstr);
                         ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
                     else if (level == "2")
@@ -197,7 +194,7 @@ namespace CheckSheet.approve
                         condstr = string.Format(" and insp_status='W' and  confirm2_status is NULL  and  (check1_status='Y' or check2_status='Y') ");
                         
                         sql = "select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                         sql = string.Format(sql, int.Parse(currentpage), rowscount, strsql, strday,condstr);
+                         sql = string.Format(sql, int.Parse(currentpage), pagesize, ssterm, strday,condstr);
                         ds = sqlf.SQL_DataSet(sql.ToString(), filter);
                     }
 

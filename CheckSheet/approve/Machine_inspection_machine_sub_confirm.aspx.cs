@@ -69,20 +69,18 @@ namespace CheckSheet.approve
             using (FcSql.Function oFunc = new FcSql.Function())
             {
                 System.Data.SqlClient.SqlParameter[] filter;
-                string linegroupid = SqlValue.Filter(parahd, false, out filter);
+                string ssterm = SqlValue.Filter(parahd, false, out filter);
 
                 try
                 {
-                    string strlinegroupid = linegroupid;
 
 
                     //for selectid
                     if (dayvalue.IndexOf("*") != -1)
                     {
                         string[] arrrow = dayvalue.Split('*');
-                        foreach (string rowid in arrrow)
+                        foreach (string withid in arrrow)
                         {
-                            string withid = rowid;
                             if (withid.Length > 0)
                             {
                                 if (strselectid.Length == 0)
@@ -100,9 +98,8 @@ namespace CheckSheet.approve
                     else if (itemvalue.IndexOf("*") != -1)
                     {
                         string[] arrrow = itemvalue.Split('*');
-                        foreach (string rowid in arrrow)
+                        foreach (string withid in arrrow)
                         {
-                            string withid = rowid;
                             if (withid.Length > 0)
                             {
                                 if (strselectid.Length == 0)
@@ -118,7 +115,7 @@ namespace CheckSheet.approve
                         strselectid = string.Format(" and inspectid in ({0}) ", strselectid); ;
                     }
 
-                    if (strlinegroupid.Length == 0 && strselectid.Length == 0)
+                    if (ssterm.Length == 0 && strselectid.Length == 0)
                     {
                         strselectid = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlNumber(month), SqlNumber(year));
                     }
@@ -138,7 +135,7 @@ namespace CheckSheet.approve
                         strselectid2 = string.Format(" and insp_status='W' and  (check1_status is NULL or check2_status is NULL) ");
 
                         strsql2 = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        strsql2 = string.Format(strsql2, SqlNumber(currentpage), PAGE_SIZE, strlinegroupid, strselectid, strselectid2);
+                        strsql2 = string.Format(strsql2, SqlNumber(currentpage), PAGE_SIZE, ssterm, strselectid, strselectid2);
 
                         oDataset = oFunc.SQL_DataSet(strsql2.ToString(), filter);
                     }
@@ -147,7 +144,7 @@ namespace CheckSheet.approve
                         strselectid2 = string.Format(" and insp_status='W' and  (check1_status='Y' or check2_status='Y') ");
 
                         strsql2 = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='1' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        strsql2 = string.Format(strsql2, SqlNumber(currentpage), PAGE_SIZE, strlinegroupid, strselectid, strselectid2);
+                        strsql2 = string.Format(strsql2, SqlNumber(currentpage), PAGE_SIZE, ssterm, strselectid, strselectid2);
 
                         oDataset = oFunc.SQL_DataSet(strsql2.ToString(), filter);
                     }

@@ -32,10 +32,10 @@ namespace CheckSheet.approve
                     string partnumber = arrstr[1].ToString();
                     string inspectmonth = arrstr[2].ToString();
                     string inspectyear = arrstr[3].ToString();
-                    string machineid = arrstr[4].ToString();
+                    string machinename = arrstr[4].ToString();
                     string inspectid = arrstr[5].ToString();
                     string userid = (string)HttpContext.Current.Session["userid"];
-                    machineid = machineid.Replace("&amp;","&");
+                    machinename = machinename.Replace("&amp;","&");
 
 
                     //////////////////for approve
@@ -54,14 +54,14 @@ namespace CheckSheet.approve
                         strselectid2 = string.Format(" and insp_status='W' and  (check1_status is NULL or check2_status is NULL) ");
 
                         strsql2 = @"select confirm{7}_status as cm_status,check{7}_status as chk_status,check{7}_status as app_status,day(inspectiondate) as daytocheck,case when resultvalue is NOT NULL  then convert(varchar(10),resultvalue) when resultstatus='OK' then 'OK'  else 'NG' end  as resultstatus from InspectionInput Where equid in (select equid from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid Where linegroupid='{0}' and partnumber='{1}' and b.machinename='{2}') and inspectiontype='1'  and month(inspectiondate) = {3} and year(inspectiondate)={4} and inspectid='{5}' {6} ";
-                        strsql2 = string.Format(strsql2, SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlNumber(inspectmonth), SqlNumber(inspectyear), SqlText(inspectid), strselectid2, strapprovelv.ToString());
+                        strsql2 = string.Format(strsql2, SqlText(linegroupid), SqlText(partnumber), SqlText(machinename), SqlNumber(inspectmonth), SqlNumber(inspectyear), SqlText(inspectid), strselectid2, strapprovelv.ToString());
                     }
                     else if (strapprovelv == "2")
                     {
                         strselectid2 = string.Format(" and (check1_status='Y' or check2_status='Y') ");
 
                         strsql2 = @"select confirm{7}_status as cm_status,check{7}_status as chk_status,case when (approve1_status='Y' or approve2_status='Y') and insp_status<>'W' then 'Y' else '' end as app_status,day(inspectiondate) as daytocheck,case when resultvalue is NOT NULL  then convert(varchar(10),resultvalue) when resultstatus='OK' then 'OK'  else 'NG' end  as resultstatus from InspectionInput Where equid in (select equid from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid Where linegroupid='{0}' and partnumber='{1}' and b.machinename='{2}') and inspectiontype='1'  and month(inspectiondate) = {3} and year(inspectiondate)={4} and inspectid='{5}' {6} ";
-                        strsql2 = string.Format(strsql2, SqlText(linegroupid), SqlText(partnumber), SqlText(machineid), SqlNumber(inspectmonth), SqlNumber(inspectyear), SqlText(inspectid), strselectid2, strapprovelv.ToString());
+                        strsql2 = string.Format(strsql2, SqlText(linegroupid), SqlText(partnumber), SqlText(machinename), SqlNumber(inspectmonth), SqlNumber(inspectyear), SqlText(inspectid), strselectid2, strapprovelv.ToString());
                     }
 
                     oDataset = oFunc.SQL_DataSet(strsql2);

@@ -65,18 +65,15 @@ namespace CheckSheet.approve
             userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int lPageShow = 10;
-            string p1 = string.Empty;
-            string p2 = string.Empty;
-            string p3 = string.Empty;
-            string p4 = string.Empty;
+            string findlevel = string.Empty;
+            string findday = string.Empty;
             using (FcSql.Function sql = new FcSql.Function())
             {
                 SqlParameter[] filter;
-                string res = SqlValue.Filter(parahd, true, out filter);
+                string ssterm = SqlValue.Filter(parahd, true, out filter);
 
                 try
                 {
-                    string str = res;
 
                     if (dayvalue.IndexOf("*") != -1)
                     {
@@ -85,17 +82,17 @@ namespace CheckSheet.approve
                         {
                             if (strid.Length > 0)
                             {
-                                if (p4.Length == 0)
+                                if (findday.Length == 0)
                                 {
-                                    p4 = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
+                                    findday = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
                                 }
                                 else
                                 {
-                                    p4 = p4 + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
+                                    findday = findday + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
                                 }
                             }
                         }
-                        p4 = string.Format(" and ({0}) ", p4);
+                        findday = string.Format(" and ({0}) ", findday);
                     }
                     else if (itemvalue.IndexOf("*") != -1)
                     {
@@ -104,25 +101,24 @@ namespace CheckSheet.approve
                         {
                             if (strid.Length > 0)
                             {
-                                if (p4.Length == 0)
+                                if (findday.Length == 0)
                                 {
-                                    p4 = "'" + SqlText(strid) + "'";
+                                    findday = "'" + SqlText(strid) + "'";
                                 }
                                 else
                                 {
-                                    p4 = p4 + ",'" + SqlText(strid) + "'";
+                                    findday = findday + ",'" + SqlText(strid) + "'";
                                 }
                             }
                         }
-                        p4 = string.Format(" and b.machineid in ({0}) ", p4);
+                        findday = string.Format(" and b.machineid in ({0}) ", findday);
                     }
-                    if (str.Length == 0 && p4.Length == 0)
+                    if (ssterm.Length == 0 && findday.Length == 0)
                     {
-                        p4 = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlNumber(month), SqlNumber(year));
+                        findday = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlNumber(month), SqlNumber(year));
                     }
 
                     string approve_level = string.Empty;
-                    string p5 = string.Empty;
                     string approve_username = string.Empty;
                     string approve_seq = string.Empty;
                     string strSQL = string.Format(" select approve_userid,approve_level,approve_username,approve_seq from mst_Approve " +
@@ -138,7 +134,7 @@ namespace CheckSheet.approve
                     string strfinal = string.Empty;
                     if (approve_level == "1")
                     {
-                        p3 = string.Format(" and insp_status='W'  and  (check1_status is NULL or check2_status is NULL) ");
+                        findlevel = string.Format(" and insp_status='W'  and  (check1_status is NULL or check2_status is NULL) ");
 
                         strfinal = string.Format("select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq, '1' as level," +
                             " '' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4," +
@@ -146,20 +142,20 @@ namespace CheckSheet.approve
                             "b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid" +
                             " from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and" +
                             "  inspectiontype='2' and confirm1_status='Y'  {3} {2} {4}  ) as subtemp) as temp" +
-                            "  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3, approve_username,approve_seq);
+                            "  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, ssterm, findday, findlevel, approve_username,approve_seq);
 
                         ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
                     else if (approve_level == "2")
                     {
-                        p3 = string.Format(" and insp_status in ('W','S')  and (approve1_status is NULL and approve2_status is NULL) and (check1_status='Y' or check2_status='Y') ");
+                        findlevel = string.Format(" and insp_status in ('W','S')  and (approve1_status is NULL and approve2_status is NULL) and (check1_status='Y' or check2_status='Y') ");
                         strfinal = string.Format("select * from (select ROW_NUMBER() OVER (order by machineid)  as RowNum,* from  (Select  distinct '{6}' as approve_seq,'2' as level,"+
                                                  "'' as recdate1,'' as recdate2,'' as recdate3,'' as recdate4,'' as noticeshort1,'' as noticeshort2,'' as noticeshort3,'' as noticeshort4,"+
                                                  "check1_status, check1_notice,'' as check1_noticeshort,check1_date,check1_userid,approve1_status,approve1_notice,'' as approve1_noticeshort,approve1_date,approve1_userid,c.machinename," +
                                                  "b.machineid,check2_status, check2_notice,'' as check2_noticeshort,check2_date,check2_userid,approve2_status,approve2_notice,'' as approve2_noticeshort,approve2_date,approve2_userid" +
                                                  " from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and" +
                                                  "  inspectiontype='2' and confirm2_status='Y'  {3} {2} {4}  ) as subtemp) as temp" +
-                                                 "  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3, approve_username, approve_seq);
+                                                 "  WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, ssterm, findday, findlevel, approve_username, approve_seq);
                         ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
 

@@ -53,18 +53,15 @@ namespace CheckSheet.approve
             userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
             int lPageShow = 10;
-            string p1 = string.Empty;
-            string p2 = string.Empty;
-            string p3 = string.Empty;
-            string p4 = string.Empty;
+            string findlevel = string.Empty;
+            string findday = string.Empty;
             using (FcSql.Function sql = new FcSql.Function())
             {
                 SqlParameter[] filter;
-                string res = SqlValue.Filter(parahd, true, out filter);
+                string ssterm = SqlValue.Filter(parahd, true, out filter);
 
                 try
                 {
-                    string str = res;
 
                     if (dayvalue.IndexOf("*") != -1)
                     {
@@ -73,17 +70,17 @@ namespace CheckSheet.approve
                         {
                             if (strid.Length > 0)
                             {
-                                if (p4.Length == 0)
+                                if (findday.Length == 0)
                                 {
-                                    p4 = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
+                                    findday = string.Format(" inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
                                 }
                                 else
                                 {
-                                    p4 = p4 + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
+                                    findday = findday + string.Format(" or inspectiondate between '{0}' and '{0} 23:59:59' ", SqlText(year) + "-" + int.Parse(month).ToString("00") + "-" + SqlText(strid));
                                 }
                             }
                         }
-                        p4 = string.Format(" and ({0}) ", p4);
+                        findday = string.Format(" and ({0}) ", findday);
                     }
                     else if (itemvalue.IndexOf("*") != -1)
                     {
@@ -92,25 +89,24 @@ namespace CheckSheet.approve
                         {
                             if (strid.Length > 0)
                             {
-                                if (p4.Length == 0)
+                                if (findday.Length == 0)
                                 {
-                                    p4 = "'" + SqlText(strid) + "'";
+                                    findday = "'" + SqlText(strid) + "'";
                                 }
                                 else
                                 {
-                                    p4 = p4 + ",'" + SqlText(strid) + "'";
+                                    findday = findday + ",'" + SqlText(strid) + "'";
                                 }
                             }
                         }
-                        p4 = string.Format(" and b.machineid in ({0}) ", p4);
+                        findday = string.Format(" and b.machineid in ({0}) ", findday);
                     }
-                    if (str.Length == 0 && p4.Length == 0)
+                    if (ssterm.Length == 0 && findday.Length == 0)
                     {
-                        p4 = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlNumber(month), SqlNumber(year));
+                        findday = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlNumber(month), SqlNumber(year));
                     }
 
                     string approve_level = string.Empty;
-                    string p5 = string.Empty;
                     string strSQL = string.Format(" select approve_userid,approve_level from mst_Approve " +
                                                    " Where  approve_userid in (select userid from Users Where usercode='{0}') and inspectiontype='2' ", SqlText(userid));
                     DataTable dt = sql.SQL_DataTable(strSQL);
@@ -122,15 +118,15 @@ namespace CheckSheet.approve
                     string strfinal = string.Empty;
                     if (approve_level == "1")
                     {
-                        p3 = string.Format(" and insp_status='W'  and  confirm1_status is NULL and  (check1_status is NULL or check2_status is NULL) ");
-                        strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3);
+                        findlevel = string.Format(" and insp_status='W'  and  confirm1_status is NULL and  (check1_status is NULL or check2_status is NULL) ");
+                        strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, ssterm, findday, findlevel);
 
                         ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
                     else if (approve_level == "2")
                     {
-                        p3 = string.Format(" and insp_status='W' and  confirm2_status is NULL and  (check1_status='Y' or check2_status='Y') ");
-                        strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, str, p4, p3);
+                        findlevel = string.Format(" and insp_status='W' and  confirm2_status is NULL and  (check1_status='Y' or check2_status='Y') ");
+                        strfinal = string.Format("select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where a.flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", SqlNumber(currentpage), lPageShow, ssterm, findday, findlevel);
                         ds = sql.SQL_DataSet(strfinal.ToString(), filter);
                     }
 

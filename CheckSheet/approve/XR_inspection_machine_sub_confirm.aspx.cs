@@ -43,18 +43,14 @@ namespace CheckSheet.approve
             DataSet ds = new DataSet();
 
             int countrow = 10;
-            string queryString = string.Empty;
-            string con_amont = string.Empty;
             string con_day = string.Empty;
-            string con_itemno = string.Empty;
 
             using (Function fn = new Function())
             {
                 System.Data.SqlClient.SqlParameter[] filter;
-                string decodedString = SqlValue.Filter(parahd, false, out filter);
+                string ssterm = SqlValue.Filter(parahd, false, out filter);
                 try
                 {
-                    queryString = decodedString;
                     if (dayvalue.IndexOf("*") != -1)
                     {
                         string[] arrdayvalue = dayvalue.Split('*');
@@ -94,7 +90,7 @@ namespace CheckSheet.approve
                         con_day = string.Format(" and inspectid in ({0}) ", con_day);
                     }
 
-                    if (queryString.Length == 0 && con_day.Length == 0)
+                    if (ssterm.Length == 0 && con_day.Length == 0)
                     {
                         con_day = string.Format(" and month(inspectiondate)={0} and year(inspectiondate)={1} ", SqlValue.Number(month), SqlValue.Number(year));
                     }
@@ -112,14 +108,14 @@ namespace CheckSheet.approve
                     {
                         con_approve = string.Format(" and insp_status='W' and  (check1_status is NULL or check2_status is NULL) ");
                         querycheck = @" select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        querycheck = string.Format(querycheck, SqlValue.Number(currentpage), countrow, queryString, con_day, con_approve);
+                        querycheck = string.Format(querycheck, SqlValue.Number(currentpage), countrow, ssterm, con_day, con_approve);
                         ds = fn.SQL_DataSet(querycheck.ToString(), filter);
                     }
                     else if (userlevel == "2")
                     {
                         con_approve = string.Format(" and insp_status='W' and  (check1_status='Y' or check2_status='Y') ");
                         querycheck = @" select * from (Select  ROW_NUMBER() OVER (order by inspectiondate, convert(int,inspectid))  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort from  InspectionInput Where flagdel=0 and  inspectiontype='2' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        querycheck = string.Format(querycheck, SqlValue.Number(currentpage), countrow, queryString, con_day, con_approve);
+                        querycheck = string.Format(querycheck, SqlValue.Number(currentpage), countrow, ssterm, con_day, con_approve);
                         ds = fn.SQL_DataSet(querycheck.ToString(), filter);
                     }
 

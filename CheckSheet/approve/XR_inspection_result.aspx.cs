@@ -17,9 +17,6 @@ namespace CheckSheet.approve
         public static string getinspection(string parahd)
         {
             DataSet ds = new DataSet();
-            string modelvalue = string.Empty;
-            string severityvalue = string.Empty;
-            string noticevalue = string.Empty;
 
             using (Function fn = new Function())
             {
