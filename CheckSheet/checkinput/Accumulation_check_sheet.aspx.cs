@@ -186,7 +186,7 @@ namespace CheckSheet.checkinput
         public static string savedetail(string parahd)
         {
             string msg = string.Empty;
-            string idrefno = string.Empty;
+            string newid = string.Empty;
             string strSQL = string.Empty;
             #region Save inspection
             lock (InspectionInputId.Lock)
@@ -273,9 +273,9 @@ namespace CheckSheet.checkinput
                     }
                     if (roundinput.Length == 0) { roundinput = "1"; }
 
-                    // idrefno is always empty at this point, so this block always runs. The new
+                    // newid is always empty at this point, so this block always runs. The new
                     // key is the highest existing inspidid plus 1, or 1 when the table is empty.
-                    if (idrefno.Length == 0)
+                    if (newid.Length == 0)
                     {
                         string chk = string.Empty;
                         string inspID = string.Empty;
@@ -293,7 +293,7 @@ namespace CheckSheet.checkinput
                                 if (oRow[0].ToString() == "") { inspID = "1"; } else { inspID = (int.Parse(oRow[0].ToString()) + 1).ToString(); }
                             }
                         }
-                        idrefno = inspID;
+                        newid = inspID;
 
                     }
 
@@ -316,7 +316,7 @@ namespace CheckSheet.checkinput
 
                     // Group key in the form newid|inspectid|calendar date, shared by the rows that
                     // saveall later submits.
-                    string inspidref = idrefno + '|' + inspectid + '|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
+                    string idrefno = newid + '|' + inspectid + '|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
                     // An item that already has a draft row (status 0) in the current day is
                     // overwritten instead of inserted, so each item keeps one draft per day.
                     string strSQLinspectdetail0 = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
@@ -330,13 +330,13 @@ namespace CheckSheet.checkinput
                         // The update keeps the row's existing round_input. The answer is
                         // concatenated into the SQL without quotes because it must be numeric or 0
                         // at this point.
-                        string strSQLInsp = " update InspectionInput SET equid='" + equid + "',inspectid='" + inspectid + "',itemno='" + itemno + "',itemname='" + itemname + "', partnumber= '" + partnumber + "',inspectiondate= '" + inspectiondate + "',inspectiontype= '3',resultstatus= '"+validresult+"',resultvalue="+answer+",flagdel=0,Update_user= '" + userid + "',Update_Datetime= '" + updatedate + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + shift_name + "',idrefno='" + inspidref + "',insp_piz='" + insp_piz_para + "',toolname='" + toolname + "',serialnumber='" + serialnumber + "',lotno='" + lotno + "' Where inspidid= '" + dtinsp.Rows[0][0].ToString() + "' ";
+                        string strSQLInsp = " update InspectionInput SET equid='" + equid + "',inspectid='" + inspectid + "',itemno='" + itemno + "',itemname='" + itemname + "', partnumber= '" + partnumber + "',inspectiondate= '" + inspectiondate + "',inspectiontype= '3',resultstatus= '"+validresult+"',resultvalue="+answer+",flagdel=0,Update_user= '" + userid + "',Update_Datetime= '" + updatedate + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + shift_name + "',idrefno='" + idrefno + "',insp_piz='" + insp_piz_para + "',toolname='" + toolname + "',serialnumber='" + serialnumber + "',lotno='" + lotno + "' Where inspidid= '" + dtinsp.Rows[0][0].ToString() + "' ";
                         string strSQLInspComm = string.Format(strSQLInsp, "");
                         msg = CF.ExecSQLStatement(strSQLInspComm.ToString());
                     }
                     else
                     {
-                        string strSQLInsp = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + idrefno + "','" + equid + "','" + inspectid + "', '" + itemno + "','" + itemname + "','" + partnumber + "','" + inspectiondate + "','3','" + validresult + "',0,'" + userid + "','" + updatedate + "','0'," + shift_id + ",'" + shift_name + "','" + inspidref + "','" + insp_piz_para + "','" + toolname + "','" + serialnumber + "','" + lotno + "'," + roundinput + "," + answer + ")";
+                        string strSQLInsp = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + newid + "','" + equid + "','" + inspectid + "', '" + itemno + "','" + itemname + "','" + partnumber + "','" + inspectiondate + "','3','" + validresult + "',0,'" + userid + "','" + updatedate + "','0'," + shift_id + ",'" + shift_name + "','" + idrefno + "','" + insp_piz_para + "','" + toolname + "','" + serialnumber + "','" + lotno + "'," + roundinput + "," + answer + ")";
                         string strSQLInspComm = string.Format(strSQLInsp, "");
                         msg = CF.ExecSQLStatement(strSQLInspComm.ToString());
                     }
@@ -357,17 +357,17 @@ namespace CheckSheet.checkinput
         {
             int pageSize = 10;
             DataSet dst;
-            string mondaystatus = "N"; string halfmonth = "N"; string monthstatus = "N";  string currentstatus="N";
+            string mondaystatus = "N"; string weekstatus = "N"; string monthstatus = "N";  string holidaystatus="N";
             using (FcSql.Function CF = new FcSql.Function())
             {
                 // freqid 3 items: Y when a result exists on a day of the current week up to today.
-                // This is stored in halfmonth.
+                // This is stored in weekstatus.
                 string strweek = " select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE()) ";
                 string strSQLweek = string.Format(strweek, DateTime.Now.ToString("yyyy", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable dtweek = CF.SQL_DataTable(strSQLweek.ToString());
                 if (dtweek.Rows.Count > 0)
                 {
-                    halfmonth = "Y"; 
+                    weekstatus = "Y"; 
                 }
 
                 //String Month
@@ -384,7 +384,7 @@ namespace CheckSheet.checkinput
                 DataTable dtw = CF.SQL_DataTable(strSQLswhliday.ToString());
                 if (dtw.Rows.Count > 0)
                 {
-                    currentstatus = "Y";
+                    holidaystatus = "Y";
                 }
 
                 string strmonday = "select * from 	listdate_of_year('{0}-01-01') where listdayname='Monday'  and  replace(convert(varchar(10),listday,102),'.','-')=replace(convert(varchar(10),GETDATE(),102),'.','-')";
@@ -409,9 +409,9 @@ namespace CheckSheet.checkinput
                 string strSQLDataset = string.Empty;
 
              
-                //{0} = Equipment , {1} = Report type , {2} = Monday week , {3} = Holiday , {4} = Half month , {5} = Month , {6} = Total page , {7},{8} = Paging(Currentpage,pageSize)
+                //{0} = Equipment , {1} = Report type , {2} = Monday week , {3} = Holiday , {4} = Week , {5} = Month , {6} = Total page , {7},{8} = Paging(Currentpage,pageSize)
                 string strwhere = "select * from (select Row_Number() over (order by inspectid) as seqno,'{2}' as mondaystatus,'{3}' as holidaystatus,convert(varchar(2),Day(GETDATE())) as monthstatus,'{4}' as inputweek,'{5}' as inputmonth, '{6}' as totalpage,c.itemname+'<br/>'+cast(howcheck as varchar(5000)) as detail_std,case when criteriamin=0 and criteriamax=0 then criteriatext else convert(varchar(10),criteriamin)+'-'+convert(varchar(10),criteriamax)+' '+unit end as criteria,c.* from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid inner join InspectionItem as c on a.equid=c.equid Where  a.equid={0} and report_type={1} ) as temp WHERE seqno BETWEEN ({7} - 1) * {8} + 1 AND {7} * {8} ";
-                strSQLDataset = string.Format(strwhere, SqlNumber(equid), SqlNumber(report_type), mondaystatus, currentstatus, halfmonth, monthstatus, total_page, SqlNumber(currentpage), pageSize);
+                strSQLDataset = string.Format(strwhere, SqlNumber(equid), SqlNumber(report_type), mondaystatus, holidaystatus, weekstatus, monthstatus, total_page, SqlNumber(currentpage), pageSize);
                 dst = CF.SQL_DataSet(strSQLDataset.ToString());
                 CF.closeconnection();
             }
@@ -435,7 +435,7 @@ namespace CheckSheet.checkinput
         }
 
         /// <summary>
-        /// Submits a notice for one item. parahd is Base64 inspectid|notice|equipment|piz. It marks
+        /// Submits a notice for one item. parahd is Base64 inspectid|notice|userid|piz. It marks
         /// every draft row sharing that item's idrefno as W (waiting for approval).
         /// </summary>
         [System.Web.Services.WebMethod]
@@ -455,12 +455,12 @@ namespace CheckSheet.checkinput
                 {
                     string inspectid = SqlNumber(strarrm[0].ToString());
                     string answer = SqlText(strarrm[1].ToString());
-                    string Equipmentid = strarrm[2].ToString();
+                    string userid = strarrm[2].ToString();
                     string insp_piz_para = SqlText(strarrm[3].ToString());
 
                     // Only drafts of the current inspection day (08:00 to 07:59) are matched.
-                    // Equipmentid fills slot {1}, which the query does not use.
-                    string strSQLsel = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", inspectid, Equipmentid, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    // userid fills slot {1}, which the query does not use.
+                    string strSQLsel = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", inspectid, userid, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     DataTable dtCG = CF.SQL_DataTable(strSQLsel.ToString());
                     foreach (DataRow oRow in dtCG.Rows)
                     {

@@ -81,7 +81,7 @@ namespace CheckSheet.checkinput
         public static string getresultdatainput(string user,string input_round,string report_type,string equid)
         {
             
-            DataSet resultTable = new DataSet();
+            DataSet resultSet = new DataSet();
             string strResulit = string.Empty;
 
             using (FcSql.Function fc = new FcSql.Function())
@@ -89,11 +89,11 @@ namespace CheckSheet.checkinput
                 string SQLChk = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid  order by b.inspectid ";
                 string QueryString;
                 QueryString = string.Format(SQLChk, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type));
-                resultTable = fc.SQL_DataSet(QueryString, new SqlParameter("@equid", equid));
+                resultSet = fc.SQL_DataSet(QueryString, new SqlParameter("@equid", equid));
                 fc.closeconnection();
             }
 
-            return resultTable.GetXml();
+            return resultSet.GetXml();
         }
 
         [System.Web.Services.WebMethod]
@@ -102,15 +102,15 @@ namespace CheckSheet.checkinput
 
             string outValue = string.Empty;
             string paramCloseWork = string.Empty;
-            string strResulit = string.Empty;
+            string newid = string.Empty;
             
             lock (InspectionInputId.Lock)
             using (FcSql.Function fc = new FcSql.Function())
             {
                 byte[] data = Convert.FromBase64String(parahd);
-                String encodedString = System.Text.Encoding.UTF8.GetString(data);
+                String decodedString = System.Text.Encoding.UTF8.GetString(data);
 
-                string[] datasplit = encodedString.Split('|');
+                string[] datasplit = decodedString.Split('|');
                 try
                 {
 
@@ -121,14 +121,14 @@ namespace CheckSheet.checkinput
                     string itemno = string.Empty;
                     string itemname = string.Empty;
                     string partnumber = string.Empty;
-                    string currentskill1 = datasplit[1].ToString();
+                    string answer = datasplit[1].ToString();
                     string insp_piz = datasplit[6].ToString();
                     string toolname = string.Empty;
                     string serialnumber = string.Empty;
                     string Create_User = datasplit[2].ToString();
                     string docno = string.Empty;
                     string model = string.Empty;
-                    string partname = datasplit[3].ToString();
+                    string remark = datasplit[3].ToString();
                     string resultstatus = string.Empty;
                     string shiftname = datasplit[4].ToString();
                     string lotno = datasplit[5].ToString();
@@ -181,7 +181,7 @@ namespace CheckSheet.checkinput
 
                     try
                     {
-                        if (min <= double.Parse(currentskill1) && double.Parse(currentskill1) <= max)
+                        if (min <= double.Parse(answer) && double.Parse(answer) <= max)
                         {
                             resultstatus = "OK";
                         }
@@ -191,23 +191,23 @@ namespace CheckSheet.checkinput
                         }
                     }
                     catch {
-                        resultstatus = currentskill1;
-                        currentskill1 = "0";
+                        resultstatus = answer;
+                        answer = "0";
                     }
 
                     //-- หาค่า INPUT ROUND
                     string SQLChk = "select  max(round_input) as round_input from  InspectionInput Where insp_status='W' and equid={2} and inspectiondate between '{0} 08:00' and '{1} 07:59'  ";
                     string QueryString;
                     QueryString = string.Format(SQLChk, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, Create_User);
-                    DataTable dtrisu = fc.SQL_DataTable(QueryString.ToString());
-                    if (dtrisu.Rows.Count > 0)
+                    DataTable dtround = fc.SQL_DataTable(QueryString.ToString());
+                    if (dtround.Rows.Count > 0)
                     {
-                        if (dtrisu.Rows[0]["round_input"].ToString().Length == 0)
+                        if (dtround.Rows[0]["round_input"].ToString().Length == 0)
                         {
                             _round_input = "1";
                         }
                         else {
-                            _round_input = (int.Parse(dtrisu.Rows[0]["round_input"].ToString()) + 1).ToString();
+                            _round_input = (int.Parse(dtround.Rows[0]["round_input"].ToString()) + 1).ToString();
                         }
                     }
 
@@ -215,7 +215,7 @@ namespace CheckSheet.checkinput
                         _round_input = "1";
                     }
 
-                    if (strResulit.Length == 0)
+                    if (newid.Length == 0)
                     {
                         string key = string.Empty;
                         string id = string.Empty;
@@ -239,32 +239,32 @@ namespace CheckSheet.checkinput
                                 }
                             }
                         }
-                        strResulit = id;
+                        newid = id;
                     }
 
-                    string InspectionDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
-                    string InspectionDateClose = string.Empty;
+                    string updatedate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
+                    string inspectiondate = string.Empty;
                     var timePart = DateTime.Now.Hour;
                     if (timePart >= 00 && timePart < 08)
                     {
-                        InspectionDateClose = string.Format("{0} {1}"
+                        inspectiondate = string.Format("{0} {1}"
                             , DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"))
                             , DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US")));
                     }
                     else
                     {
-                        InspectionDateClose = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
+                        inspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
 
-                    string variablerefno = strResulit + '|' + inspectid + '|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
+                    string idrefno = newid + '|' + inspectid + '|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
                     string SQLChk2 = "select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
                     QueryString = string.Format(SQLChk2, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), equid, SqlNumber(inspectid));
                     DataTable dt2 = fc.SQL_DataTable(QueryString);
                     if (dt2.Rows.Count > 0)
                     {
-                        SQLChk2 =  " update InspectionInput SET equid='" + SqlText(equid) + "',inspectid='" + SqlText(inspectid) + "',itemno='" + SqlText(itemno) + "',itemname='" + SqlText(itemname) + "', partnumber= '" + SqlText(partnumber) + "',inspectiondate= '" + InspectionDateClose + "',inspectiontype= '3'," +
-                            "resultstatus= '" + SqlText(resultstatus) + "',resultvalue=" + currentskill1 + ",flagdel=0,Update_user= '" + SqlText(Create_User) + "',Update_Datetime= '" + InspectionDate + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + SqlText(shiftname) + "',idrefno='" +
-                            SqlText(variablerefno) + "',insp_piz='" + SqlText(insp_piz) + "',toolname='" + toolname + "',serialnumber='" + serialnumber + "',lotno='" + SqlText(lotno) + "' Where inspidid= '" + dt2.Rows[0][0].ToString() + "' ";
+                        SQLChk2 =  " update InspectionInput SET equid='" + SqlText(equid) + "',inspectid='" + SqlText(inspectid) + "',itemno='" + SqlText(itemno) + "',itemname='" + SqlText(itemname) + "', partnumber= '" + SqlText(partnumber) + "',inspectiondate= '" + inspectiondate + "',inspectiontype= '3'," +
+                            "resultstatus= '" + SqlText(resultstatus) + "',resultvalue=" + answer + ",flagdel=0,Update_user= '" + SqlText(Create_User) + "',Update_Datetime= '" + updatedate + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + SqlText(shiftname) + "',idrefno='" +
+                            SqlText(idrefno) + "',insp_piz='" + SqlText(insp_piz) + "',toolname='" + toolname + "',serialnumber='" + serialnumber + "',lotno='" + SqlText(lotno) + "' Where inspidid= '" + dt2.Rows[0][0].ToString() + "' ";
 
                         QueryString = string.Format(SQLChk2);
                         outValue = fc.ExecSQLStatement(QueryString.ToString());
@@ -272,7 +272,7 @@ namespace CheckSheet.checkinput
                     else
                     {
                         SQLChk2 = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" +
-                            strResulit + "','" + SqlText(equid) + "','" + SqlText(inspectid) + "', '" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(partnumber) + "','" + InspectionDateClose + "','3','" + SqlText(resultstatus) + "',0,'" + SqlText(Create_User) + "','" + InspectionDate + "','0'," + shift_id + ",'" + SqlText(shiftname) + "','" + SqlText(variablerefno) + "','" + SqlText(insp_piz) + "','" + toolname + "','" + serialnumber + "','" + SqlText(lotno) + "'," + _round_input+","+ currentskill1 + ")";
+                            newid + "','" + SqlText(equid) + "','" + SqlText(inspectid) + "', '" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(partnumber) + "','" + inspectiondate + "','3','" + SqlText(resultstatus) + "',0,'" + SqlText(Create_User) + "','" + updatedate + "','0'," + shift_id + ",'" + SqlText(shiftname) + "','" + SqlText(idrefno) + "','" + SqlText(insp_piz) + "','" + toolname + "','" + serialnumber + "','" + SqlText(lotno) + "'," + _round_input+","+ answer + ")";
                         QueryString = string.Format(SQLChk2);
                         outValue = fc.ExecSQLStatement(QueryString.ToString());
                     }
@@ -299,11 +299,11 @@ namespace CheckSheet.checkinput
         {
             
             int pageSize = 5;
-            DataSet resultTable ;
-            string is1stday_qty = "N";
+            DataSet resultSet ;
+            string holidaystatus = "N";
             string ismonday = "N";
-            string is1stdayofmonth_qty = "N";
-            string is1stdayofmonth_oil = "N";
+            string weekstatus = "N";
+            string monthstatus = "N";
             using (FcSql.Function fc = new FcSql.Function())
             {
                 //day
@@ -323,7 +323,7 @@ namespace CheckSheet.checkinput
 
                 string QueryString = string.Format(SQLChk, DateTime.Now.ToString("yyyy", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable dt2 = fc.SQL_DataTable(QueryString.ToString());
-                if (dt2.Rows.Count > 0) { is1stdayofmonth_qty = "Y"; }
+                if (dt2.Rows.Count > 0) { weekstatus = "Y"; }
 
                 SQLChk = " select * from " +
                     "  InspectionItem " +
@@ -337,7 +337,7 @@ namespace CheckSheet.checkinput
                 QueryString = string.Format(SQLChk, SqlNumber(equid), SqlNumber(report_type));
                 DataTable dt3 = fc.SQL_DataTable(QueryString.ToString());
 
-                if (dt3.Rows.Count > 0) { is1stdayofmonth_oil = "Y"; }
+                if (dt3.Rows.Count > 0) { monthstatus = "Y"; }
 
                 SQLChk = "select * from ("
                       + "  select listday from listweekend_of_year('{0}-01-01') " 
@@ -348,7 +348,7 @@ namespace CheckSheet.checkinput
                     +"  and  replace(convert(varchar(10),listday,102),'.','-')=replace(convert(varchar(10),GETDATE(),102),'.','-') order by listday";
                     QueryString = string.Format(SQLChk, DateTime.Now.ToString("yyyy", new CultureInfo("en-US")));
                  DataTable dt6 = fc.SQL_DataTable(QueryString.ToString());
-                if (dt6.Rows.Count > 0) { is1stday_qty = "Y"; }
+                if (dt6.Rows.Count > 0) { holidaystatus = "Y"; }
 
 
                 SQLChk = "select * from 	listdate_of_year('{0}-01-01') where listdayname='Monday' " +
@@ -357,15 +357,15 @@ namespace CheckSheet.checkinput
                 DataTable dt7 = fc.SQL_DataTable(QueryString.ToString());
                 if (dt7.Rows.Count > 0) { ismonday = "Y"; }
 
-                string vQueryCount1 = string.Empty;
+                string totalpage = string.Empty;
 
-                vQueryCount1 = string.Empty;
+                totalpage = string.Empty;
                 string SQLChk3 = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
                 string QueryString3;
                 QueryString3 = string.Format(SQLChk3, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
                 DataTable resultTable3 = fc.SQL_DataTable(QueryString3);
-                if (resultTable3.Rows.Count > 0) { vQueryCount1 = resultTable3.Rows[0]["total"].ToString(); }
-                if (vQueryCount1.Length == 0) { vQueryCount1 = "0"; }
+                if (resultTable3.Rows.Count > 0) { totalpage = resultTable3.Rows[0]["total"].ToString(); }
+                if (totalpage.Length == 0) { totalpage = "0"; }
 
                 string vSQLListing = string.Empty;
                 
@@ -381,13 +381,13 @@ namespace CheckSheet.checkinput
                 " a.equid={0} and report_type={1} " +
                 " ) " +
                 " as temp WHERE seqno BETWEEN ({7} - 1) *{8} + 1 AND {7} * {8} "
-                , SqlNumber(equid), SqlNumber(report_type), ismonday, is1stday_qty, is1stdayofmonth_qty, is1stdayofmonth_oil, vQueryCount1, SqlNumber(currentpage), pageSize);
+                , SqlNumber(equid), SqlNumber(report_type), ismonday, holidaystatus, weekstatus, monthstatus, totalpage, SqlNumber(currentpage), pageSize);
 
-                resultTable = fc.SQL_DataSet(vSQLListing.ToString());
+                resultSet = fc.SQL_DataSet(vSQLListing.ToString());
                 
                 fc.closeconnection();
             }
-            return resultTable.GetXml();
+            return resultSet.GetXml();
 
             
             
@@ -421,27 +421,27 @@ namespace CheckSheet.checkinput
         {
 
             string outValue = string.Empty;
-            string strResulit = string.Empty;
+            string idrefno = string.Empty;
 
            
             using (FcSql.Function fc = new FcSql.Function())
             {
                 byte[] data = Convert.FromBase64String(parahd);
-                String encodedString = System.Text.Encoding.UTF8.GetString(data);
+                String decodedString = System.Text.Encoding.UTF8.GetString(data);
 
-                string[] datasplit = encodedString.Split('|');
+                string[] datasplit = decodedString.Split('|');
                 try
                 {
 
                     string inspectid = datasplit[0].ToString();
                     string notice = datasplit[1].ToString();
-                    string currentdate = datasplit[2].ToString();
-                    string resultname =datasplit[3].ToString();
-                    string SQLListdata = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlNumber(inspectid), currentdate, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))); DataTable dt2 = fc.SQL_DataTable(SQLListdata.ToString());
+                    string userid = datasplit[2].ToString();
+                    string insp_piz =datasplit[3].ToString();
+                    string SQLListdata = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlNumber(inspectid), userid, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))); DataTable dt2 = fc.SQL_DataTable(SQLListdata.ToString());
                     foreach (DataRow item in dt2.Rows)
                     {
-                        strResulit = item["idrefno"].ToString();
-                        string SQLChk2 = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(resultname) + "',insp_status='W'  Where idrefno= '" + SqlText(strResulit) + "' and insp_status='0' ");
+                        idrefno = item["idrefno"].ToString();
+                        string SQLChk2 = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(insp_piz) + "',insp_status='W'  Where idrefno= '" + SqlText(idrefno) + "' and insp_status='0' ");
                         outValue = fc.ExecSQLStatement(SQLChk2.ToString());
                     }
 

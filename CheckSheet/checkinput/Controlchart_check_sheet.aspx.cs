@@ -152,7 +152,7 @@ namespace CheckSheet.checkinput
         public static string savedetail(string parahd)
         {
             string retV = string.Empty;
-            string insidres = string.Empty;
+            string newid = string.Empty;
             string equ_user = string.Empty;
             
 
@@ -160,18 +160,18 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fnc = new FcSql.Function())
             {
                 byte[] datasource = Convert.FromBase64String(parahd);
-                string xtmp = System.Text.Encoding.UTF8.GetString(datasource);
-                string[] para = xtmp.Split('|');
+                string decodedString = System.Text.Encoding.UTF8.GetString(datasource);
+                string[] para = decodedString.Split('|');
                 
                 try {                                           
                    
                     string inspectid = para[0].ToString();
-                    string inspectionno = string.Empty;
+                    string docno = string.Empty;
                     string itemno = string.Empty;
                     string itemname = string.Empty;
                     string equid = string.Empty;
-                    string equname = string.Empty;
-                    string model = string.Empty;
+                    string lamp = string.Empty;
+                    string linename = string.Empty;
                     string partnumber = string.Empty;
                     string inspectiondate = string.Empty;
                     string resultstatus = string.Empty;
@@ -182,7 +182,7 @@ namespace CheckSheet.checkinput
                     string shift_name = para[4].ToString();
                     string round_input = string.Empty;
                     string insp_piz = para[6].ToString();
-                    string line_model = string.Empty;
+                    string model = string.Empty;
                     string toolname = string.Empty;
                     string serialnumber = string.Empty;
                     string lotno = para[5].ToString();
@@ -207,11 +207,11 @@ namespace CheckSheet.checkinput
                         itemname = dtm.Rows[0]["itemname"].ToString();
                         equid = dtm.Rows[0]["equid"].ToString();
                         partnumber = dtm.Rows[0]["partnumber"].ToString();
-                        equname = dtm.Rows[0]["lamp"].ToString();
-                        model = dtm.Rows[0]["linename"].ToString();
-                        inspectionno = dtm.Rows[0]["docno"].ToString();
+                        lamp = dtm.Rows[0]["lamp"].ToString();
+                        linename = dtm.Rows[0]["linename"].ToString();
+                        docno = dtm.Rows[0]["docno"].ToString();
 
-                        line_model = dtm.Rows[0]["model"].ToString();
+                        model = dtm.Rows[0]["model"].ToString();
 
                         try
                         {
@@ -270,7 +270,7 @@ namespace CheckSheet.checkinput
                     // get inspidref
 
                    
-                    if (insidres.Length == 0)
+                    if (newid.Length == 0)
                     {
                         string vs1;
 
@@ -299,7 +299,7 @@ namespace CheckSheet.checkinput
                                 }
                             }
                         }
-                        insidres = v_new_id;
+                        newid = v_new_id;
                     }
 
 
@@ -320,7 +320,7 @@ namespace CheckSheet.checkinput
                     }
 
                     inspectiondate = now_date_time;
-                    string idref2 = insidres + '|' + inspectid + '|'+DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
+                    string idrefno = newid + '|' + inspectid + '|'+DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
 
                     string SQL_UPD = "select inspidid from \tInspectionInput  Where inspectid='{3}' and equid='{2}' and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'";
                     SQL_UPD = string.Format(SQL_UPD.ToString(), DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), SqlText(equid), SqlText(inspectid));
@@ -328,14 +328,14 @@ namespace CheckSheet.checkinput
                     System.Data.DataTable ck_upd = fnc.SQL_DataTable(SQL_UPD);
                     if (ck_upd.Rows.Count > 0)
                     {
-                        i_detail = " update InspectionInput SET equid='" + SqlText(equid) + "',inspectid='" + SqlText(inspectid) + "',itemno='" + SqlText(itemno) + "',itemname='" + SqlText(itemname) + "', partnumber= '" + SqlText(partnumber) + "',inspectiondate= '" + inspectiondate + "',inspectiontype= '3',resultstatus= '" + SqlText(resultstatus) + "',resultvalue=" + resultvalue + ",flagdel=0,Update_user= '" + SqlText(create_user) + "',Update_Datetime= '" + update_datetime + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + SqlText(shift_name) + "',idrefno='" + SqlText(idref2) + "',insp_piz='" + SqlText(insp_piz)+ "',toolname='" + SqlText(toolname)+ "',serialnumber='" + SqlText(serialnumber)+ "',lotno='" + SqlText(lotno)+ "' Where inspidid= '" + SqlText(ck_upd.Rows[0][0].ToString()) + "' ";
+                        i_detail = " update InspectionInput SET equid='" + SqlText(equid) + "',inspectid='" + SqlText(inspectid) + "',itemno='" + SqlText(itemno) + "',itemname='" + SqlText(itemname) + "', partnumber= '" + SqlText(partnumber) + "',inspectiondate= '" + inspectiondate + "',inspectiontype= '3',resultstatus= '" + SqlText(resultstatus) + "',resultvalue=" + resultvalue + ",flagdel=0,Update_user= '" + SqlText(create_user) + "',Update_Datetime= '" + update_datetime + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + SqlText(shift_name) + "',idrefno='" + SqlText(idrefno) + "',insp_piz='" + SqlText(insp_piz)+ "',toolname='" + SqlText(toolname)+ "',serialnumber='" + SqlText(serialnumber)+ "',lotno='" + SqlText(lotno)+ "' Where inspidid= '" + SqlText(ck_upd.Rows[0][0].ToString()) + "' ";
                         i_detail = string.Format(i_detail.ToString());
                         retV = fnc.ExecSQLStatement(i_detail.ToString());
                     }
 
                     else
                     {
-                        i_detail = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + insidres + "','" + SqlText(equid) + "','" + SqlText(inspectid) + "', '" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(partnumber) + "','" + inspectiondate + "','3','" + SqlText(resultstatus) + "',0,'" + SqlText(create_user) + "','" + update_datetime + "','" + "0" + "'," + shift_id + ",'" + SqlText(shift_name) + "','" + SqlText(idref2) + "','" + SqlText(insp_piz) + "','" + SqlText(toolname) + "','" + SqlText(serialnumber) + "','" + SqlText(lotno) + "'," + round_input + "," +resultvalue+")";
+                        i_detail = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + newid + "','" + SqlText(equid) + "','" + SqlText(inspectid) + "', '" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(partnumber) + "','" + inspectiondate + "','3','" + SqlText(resultstatus) + "',0,'" + SqlText(create_user) + "','" + update_datetime + "','" + "0" + "'," + shift_id + ",'" + SqlText(shift_name) + "','" + SqlText(idrefno) + "','" + SqlText(insp_piz) + "','" + SqlText(toolname) + "','" + SqlText(serialnumber) + "','" + SqlText(lotno) + "'," + round_input + "," +resultvalue+")";
                         i_detail = string.Format(i_detail.ToString());
                         retV = fnc.ExecSQLStatement(i_detail.ToString());
                     }
@@ -441,11 +441,11 @@ namespace CheckSheet.checkinput
         {
             try
             {
-                string v_workgroupno = "1";
-                string v_workgroup_name = "3";
+                string level = "1";
+                string inspectiontype = "3";
 
-                string v_getuserapprove = clsControlUI.getuserapprove(v_workgroupno, v_workgroup_name, partnumber);
-                clsControlUI.sendemail(v_workgroupno, "Check sheet document waiting for approval.", v_getuserapprove, v_workgroup_name);
+                string v_getuserapprove = clsControlUI.getuserapprove(level, inspectiontype, partnumber);
+                clsControlUI.sendemail(level, "Check sheet document waiting for approval.", v_getuserapprove, inspectiontype);
             }
             catch{ }
             return "";
@@ -459,8 +459,8 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fnc = new FcSql.Function())
             {
                 byte[] datasource = Convert.FromBase64String(parahd);
-                string xtmp = System.Text.Encoding.UTF8.GetString(datasource);
-                string[] para = xtmp.Split('|');
+                string decodedString = System.Text.Encoding.UTF8.GetString(datasource);
+                string[] para = decodedString.Split('|');
 
 
 
@@ -469,17 +469,17 @@ namespace CheckSheet.checkinput
 
                     string inspectid = para[0].ToString();
                     string notice = para[1].ToString();
-                    string putdate = para[2].ToString();
-                    string pindate = para[3].ToString();
+                    string userid = para[2].ToString();
+                    string insp_piz = para[3].ToString();
 
 
-                    string s_sql = string.Format("select idrefno from InspectionInput Where inspectid='{0}'  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlText(inspectid), putdate, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string s_sql = string.Format("select idrefno from InspectionInput Where inspectid='{0}'  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlText(inspectid), userid, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     System.Data.DataTable p_ck = fnc.SQL_DataTable(s_sql.ToString());
 
                     foreach (DataRow pt in p_ck.Rows)
                     {
                         string v_res = pt["idrefno"].ToString();
-                        string up_results = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(pindate) + "',insp_status='W'  Where idrefno= '" + SqlText(v_res) + "' and insp_status='0' ");
+                        string up_results = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(insp_piz) + "',insp_status='W'  Where idrefno= '" + SqlText(v_res) + "' and insp_status='0' ");
                         retV = fnc.ExecSQLStatement(up_results.ToString());
 
                     }

@@ -150,16 +150,16 @@ namespace CheckSheet.checkinput
         {
             // Create return success result flag
             string result = string.Empty;
-            string idrefno = string.Empty;
+            string newid = string.Empty;
             string roundno = string.Empty;
 
             lock (InspectionInputId.Lock)
             using (Function objFunction = new Function())
             {
                 byte[] base64EncodedBytes = System.Convert.FromBase64String(parahd);
-                string parahd_json = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+                string decodedString = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
 
-                string[] result_para = parahd_json.Split('|');
+                string[] result_para = decodedString.Split('|');
                 try
                 {
 
@@ -172,7 +172,7 @@ namespace CheckSheet.checkinput
                     string linename = string.Empty;
                     string resultstatus = SqlText(result_para[1].ToString());
                     string resultnumber = string.Empty;
-                    string doctype = SqlText(result_para[6].ToString());
+                    string insp_piz = SqlText(result_para[6].ToString());
                     string lotno = SqlText(result_para[5].ToString());
                     string serialnumber = string.Empty;
                     string create_user = SqlText(result_para[2].ToString());
@@ -236,7 +236,7 @@ namespace CheckSheet.checkinput
                         input_round = "1";
                     }
 
-                    if (idrefno.Length == 0)
+                    if (newid.Length == 0)
                     {
 
                         // Temp for code substitute
@@ -266,7 +266,7 @@ namespace CheckSheet.checkinput
                         }
 
                         // Assign to return parameter
-                        idrefno = strTmpColumnName;
+                        newid = strTmpColumnName;
 
 
                     }
@@ -286,7 +286,7 @@ namespace CheckSheet.checkinput
                         inspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
 
-                    string idrefnoo = idrefno + '|'+ inspectid+'|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
+                    string idrefno = newid + '|'+ inspectid+'|' + DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
 
 
 
@@ -308,7 +308,7 @@ namespace CheckSheet.checkinput
                         string strSQLupdate = " update InspectionInput SET equid='" + equid + "',inspectid='" + inspectid + "',itemno='" + itemno + "',itemname='" + itemname + "', partnumber= '" + partnumber
                                                    + "',inspectiondate= '" +inspectiondate + "',inspectiontype= '3',resultstatus= '" + resultstatus + "',flagdel=0,Update_user= '" + create_user + "',Update_Datetime= '" + datetime + "',insp_status='0'"
                                                    + ",shift_id=" + shift +
-                                                   ",shift_name='" + shift_name + "',idrefno='"+ idrefnoo + "',insp_piz='" + doctype + "'"
+                                                   ",shift_name='" + shift_name + "',idrefno='"+ idrefno + "',insp_piz='" + insp_piz + "'"
                                                    + ",toolname='" + toolname + "',serialnumber='" + serialnumber + "',lotno='" + lotno
                                                    + "' Where inspidid= '" + SqlText(dt_find.Rows[0][0].ToString()) + "' ";
 
@@ -322,9 +322,9 @@ namespace CheckSheet.checkinput
                         //insert
                         string strSQLinsert = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status"
                                                         + ",shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input)"
-                                                        + " VALUES ('" + idrefno + "','" + equid + "','" + inspectid + "', '" + itemno + "','" + itemname + "','" + partnumber + "','"
+                                                        + " VALUES ('" + newid + "','" + equid + "','" + inspectid + "', '" + itemno + "','" + itemname + "','" + partnumber + "','"
                                                         + inspectiondate + "','3','" + resultstatus + "',0,'" + create_user + "','" + datetime + "','0'," + shift + ",'" + shift_name + "','"
-                                                        + idrefnoo + "','" + doctype + "','" + toolname + "','" + serialnumber + "','" + lotno + "'," + input_round + ")";
+                                                        + idrefno + "','" + insp_piz + "','" + toolname + "','" + serialnumber + "','" + lotno + "'," + input_round + ")";
                         string strSQL_Statement = string.Format(strSQLinsert);
                         result = objFunction.ExecSQLStatement(strSQL_Statement.ToString());
 
@@ -480,16 +480,16 @@ namespace CheckSheet.checkinput
             using (Function objFunction = new Function())
             {
                 byte[] base64EncodedBytes = System.Convert.FromBase64String(parahd);
-                string parahd_json = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+                string decodedString = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
 
-                string[] result_para = parahd_json.Split('|');
+                string[] result_para = decodedString.Split('|');
                 try
                 {
 
                     string inspectid = result_para[0].ToString();
                     string notice = SqlText(result_para[1].ToString());
-                    string refno = result_para[2].ToString();
-                    string partnumber = SqlText(result_para[3].ToString());
+                    string userid = result_para[2].ToString();
+                    string insp_piz = SqlText(result_para[3].ToString());
                  
 
                
@@ -497,7 +497,7 @@ namespace CheckSheet.checkinput
                     string strSQLselect = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' "
                                                         ,
                                                         SqlNumber(inspectid), //0
-                                                        refno, //1
+                                                        userid, //1
                                                         DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), //2
                                                         DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) //3
                                                         );
@@ -511,7 +511,7 @@ namespace CheckSheet.checkinput
                         idrefno = SqlText(dr[0].ToString());
 
 
-                        string strSQLupdate = string.Format(" update InspectionInput SET notice= '" + notice + "',insp_piz='" + partnumber + "',insp_status='W'"
+                        string strSQLupdate = string.Format(" update InspectionInput SET notice= '" + notice + "',insp_piz='" + insp_piz + "',insp_status='W'"
                                                        + "  Where idrefno= '" + idrefno + "' and insp_status='0' ");
                         result = objFunction.ExecSQLStatement(strSQLupdate.ToString());
 

@@ -19,7 +19,7 @@ namespace CheckSheet.checkinput
         [System.Web.Services.WebMethod()]
         public static string getdata(string parahd)
         {
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             string flag = string.Empty;
             string strweek = string.Empty;
             string employeename1 = string.Empty;
@@ -38,7 +38,7 @@ namespace CheckSheet.checkinput
                     string sqlstatement2 = @"select inspidid, insp_piz,notice,partnumber, toolname, serialnumber, resultvalue, resultstatus from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and inspectiontype='3' and toolname='{2}'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
 
                     string sqlresult2 = string.Format(sqlstatement2, partnumber,serial,toolname, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
-                    dt = sql.SQL_DataSet(sqlresult2);
+                    ds = sql.SQL_DataSet(sqlresult2);
 
                     sql.closeconnection();
                 }
@@ -46,7 +46,7 @@ namespace CheckSheet.checkinput
                 {
                 }
             }
-            return dt.GetXml();
+            return ds.GetXml();
 
         }
 
@@ -158,8 +158,8 @@ namespace CheckSheet.checkinput
                                           "flagdel=0,Update_user= '" + username + "',Update_Datetime= '" + createdatetime + "',insp_piz='" + piz + "',shift_id=" + shift_id + 
                                           ",shift_name='"+ shift_name + "' Where inspidid= '" + strinspidid + "' ";
 
-                    string result = string.Format(sqlstatement, new object[0]);
-                    string result2nd = string.Format(sqlstatement2nd, new object[0]);
+                    string result = string.Format(sqlstatement);
+                    string result2nd = string.Format(sqlstatement2nd);
                     strsqlresult = sql.ExecSQLStatement(result.ToString());
                     if (strsqlresult.ToLower().IndexOf("duplicate") != -1)
                     {
@@ -230,7 +230,7 @@ namespace CheckSheet.checkinput
                                          " Where inspidid= '" + strinspidid + "' ";
 
 
-                    string result2nd = string.Format(sqlstatement2nd, new object[0]);
+                    string result2nd = string.Format(sqlstatement2nd);
                     strsqlresult = sql.ExecSQLStatement(result2nd.ToString());
 
 

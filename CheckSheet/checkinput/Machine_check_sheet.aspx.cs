@@ -133,7 +133,7 @@ namespace CheckSheet.checkinput
         {
             string results = string.Empty;
             string idrefnos = string.Empty;
-            string line="";
+            string model="";
             lock (InspectionInputId.Lock)
             using (FcSql.Function fn = new FcSql.Function())
             {
@@ -152,12 +152,12 @@ namespace CheckSheet.checkinput
                     string partnunmber = string.Empty;
                     string input_result = para[1].ToString();
                     string input_result_str = string.Empty;
-                    string notice = para[6].ToString();
-                    string create_user = string.Empty;
+                    string insp_piz = para[6].ToString();
+                    string docno = string.Empty;
                     string create_datetime = string.Empty;
                     string input_user = para[2].ToString();
                     string input_datetime = string.Empty;
-                    string resultstatus = para[3].ToString();
+                    string remark = para[3].ToString();
                     string resultsucescode = string.Empty;
                     string shiftid = string.Empty;
                     string shiftname = para[4].ToString();
@@ -191,8 +191,8 @@ namespace CheckSheet.checkinput
                         partnunmber = dt.Rows[0]["partnumber"].ToString();
                         lamp = dt.Rows[0]["lamp"].ToString();
                         linename = dt.Rows[0]["linename"].ToString();
-                        create_user = dt.Rows[0]["docno"].ToString();
-                        line = dt.Rows[0]["model"].ToString();
+                        docno = dt.Rows[0]["docno"].ToString();
+                        model = dt.Rows[0]["model"].ToString();
                         try
                         {
                             criteriaMin = double.Parse(dt.Rows[0]["criteriamin"].ToString());
@@ -296,7 +296,7 @@ namespace CheckSheet.checkinput
                         input_datetime2 = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
                     }
 
-                    string idecode = idrefnos + '|' + inspectid + '|' + System.DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"));
+                    string idrefno = idrefnos + '|' + inspectid + '|' + System.DateTime.Now.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US"));
 
 
                     string sqlcheeck = string.Format(@"select inspidid from 	InspectionInput  Where inspectid={3} and equid={2} and insp_status='0'  and  inspectiondate between '{0} 08:00' and '{1} 07:59'", System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")),equid, SqlNumber(inspectid));
@@ -307,8 +307,8 @@ namespace CheckSheet.checkinput
                         string sqlup = " update InspectionInput SET equid='" + SqlText(equid) + "',inspectid='" + SqlText(inspectid) + "',itemno='" + SqlText(itemno) + "',itemname='" + SqlText(itemname) + "', " +
                                       " partnumber= '" + SqlText(partnunmber) + "',inspectiondate= '" + input_datetime2 + "',inspectiontype= '3',resultstatus= '" + SqlText(input_result_str) + "'" +
                                       ",resultvalue=" + input_result + ",flagdel=0,Update_user= '" + SqlText(input_user) + "',Update_Datetime= '" + input_datetime + "'" +
-                                      ",insp_status='0',shift_id=" + shiftid + ",shift_name='" + SqlText(shiftname) + "',idrefno='" + SqlText(idecode) + "'" +
-                                      ",insp_piz='" + SqlText(notice) + "',toolname='',serialnumber=''" +
+                                      ",insp_status='0',shift_id=" + shiftid + ",shift_name='" + SqlText(shiftname) + "',idrefno='" + SqlText(idrefno) + "'" +
+                                      ",insp_piz='" + SqlText(insp_piz) + "',toolname='',serialnumber=''" +
                                        ",lotno='" + SqlText(lotno) + "'  Where inspidid= '" + SqlText(dtcheeckdp.Rows[0][0].ToString()) + "' ";
 
                         string sqltsup = string.Format(sqlup);
@@ -318,7 +318,7 @@ namespace CheckSheet.checkinput
                     else
                     {
 
-                        string sqlins = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + SqlText(idrefnos) + "','" + SqlText(equid) + "','" + SqlText(inspectid) + "', '" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(partnunmber) + "','" + input_datetime2 + "','3','" + SqlText(input_result_str) + "',0,'" + SqlText(input_user) + "','" + input_datetime + "','0'," + shiftid + ",'" + SqlText(shiftname) + "','" + SqlText(idecode) + "','" + SqlText(notice) + "','','','" + SqlText(lotno) + "'," + int_round + "," + input_result + ")";
+                        string sqlins = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + SqlText(idrefnos) + "','" + SqlText(equid) + "','" + SqlText(inspectid) + "', '" + SqlText(itemno) + "','" + SqlText(itemname) + "','" + SqlText(partnunmber) + "','" + input_datetime2 + "','3','" + SqlText(input_result_str) + "',0,'" + SqlText(input_user) + "','" + input_datetime + "','0'," + shiftid + ",'" + SqlText(shiftname) + "','" + SqlText(idrefno) + "','" + SqlText(insp_piz) + "','','','" + SqlText(lotno) + "'," + int_round + "," + input_result + ")";
                         string sqlinss = string.Format(sqlins);
                         results = fn.ExecSQLStatement(sqlinss.ToString());
 
@@ -343,24 +343,24 @@ namespace CheckSheet.checkinput
             DataSet ds;
             string isMondayinput = "N";
             string isHoliday = "N";
-            string monthday = "N";
-            string month = "N";
+            string monthstatus = "N";
+            string weekstatus = "N";
             using (FcSql.Function fn = new FcSql.Function())
             {
 
-                string sqlmonth = @" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE()) ";
-                string sqlmonth2 = string.Format(sqlmonth, DateTime.Now.ToString("yyyy", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
-                DataTable dts = fn.SQL_DataTable(sqlmonth2.ToString());
-                if (dts.Rows.Count > 0)
+                string sqlweek = @" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (  select listday from listdate_of_year('{0}-01-01')  Where weekno in (   select datepart(week, GETDATE()))  and listday <= GETDATE()) ";
+                string sqlweek2 = string.Format(sqlweek, DateTime.Now.ToString("yyyy", new System.Globalization.CultureInfo("en-US")), SqlNumber(equid), SqlNumber(report_type));
+                DataTable dtweek = fn.SQL_DataTable(sqlweek2.ToString());
+                if (dtweek.Rows.Count > 0)
                 {
-                    month = "Y";
+                    weekstatus = "Y";
                 }
 
-                string sqlweekday = String.Format(@" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid   where a.equid={0} and a.report_type={1} and a.freqid in (4)   and month(b.inspectiondate) = month(GETDATE())   and year(b.inspectiondate) = year(GETDATE())", SqlNumber(equid), SqlNumber(report_type));
-                DataTable dts1 = fn.SQL_DataTable(sqlweekday.ToString());
-                if (dts1.Rows.Count > 0)
+                string sqlmonth = String.Format(@" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid   where a.equid={0} and a.report_type={1} and a.freqid in (4)   and month(b.inspectiondate) = month(GETDATE())   and year(b.inspectiondate) = year(GETDATE())", SqlNumber(equid), SqlNumber(report_type));
+                DataTable dtmonth = fn.SQL_DataTable(sqlmonth.ToString());
+                if (dtmonth.Rows.Count > 0)
                 {
-                    monthday = "Y";
+                    monthstatus = "Y";
                 }
 
 
@@ -403,7 +403,7 @@ namespace CheckSheet.checkinput
 
                 string sqlinspection = @"select * from (select Row_Number() over (order by inspectid) as seqno,'{2}' as mondaystatus,'{3}' as holidaystatus,convert(varchar(2),Day(GETDATE())) as monthstatus,'{4}' as inputweek,'{5}' as inputmonth, '{6}' as totalpage,c.itemname as detail_std,cast(howcheck as varchar(5000)) as criteria,c.* from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid inner join InspectionItem as c on a.equid=c.equid Where  a.equid={0} and report_type={1} ) as temp WHERE seqno BETWEEN ({7} - 1) * {8} + 1 AND {7} * {8} ";
 
-                string sqlinspection2 = string.Format(sqlinspection, SqlNumber(equid), SqlNumber(report_type), isMondayinput, isHoliday, month, monthday, totalpage, SqlNumber(currentpage), itemperpage);
+                string sqlinspection2 = string.Format(sqlinspection, SqlNumber(equid), SqlNumber(report_type), isMondayinput, isHoliday, weekstatus, monthstatus, totalpage, SqlNumber(currentpage), itemperpage);
                 ds = fn.SQL_DataSet(sqlinspection2.ToString());
 
                 fn.closeconnection();
@@ -450,7 +450,7 @@ namespace CheckSheet.checkinput
                     string inspectid = para[0].ToString();
                     string notice = para[1].ToString();
                     string userid = para[2].ToString();
-                    string mailcs = para[3].ToString();
+                    string insp_piz = para[3].ToString();
 
 
                     string sqlcheeck = string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ", SqlNumber(inspectid), userid, System.DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), System.DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
@@ -458,7 +458,7 @@ namespace CheckSheet.checkinput
                     foreach (DataRow dr in dtcheeckdp.Rows)
                     {
                         idrefnos = dr["idrefno"].ToString();
-                        string sqlup = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(mailcs) + "',insp_status='W'  Where idrefno= '" + SqlText(idrefnos) + "' and insp_status='0' ");
+                        string sqlup = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(insp_piz) + "',insp_status='W'  Where idrefno= '" + SqlText(idrefnos) + "' and insp_status='0' ");
                         results = fn.ExecSQLStatement(sqlup.ToString());
 
                     }

@@ -29,9 +29,9 @@ namespace CheckSheet.checkinput
 
             using (FcSql.Function fn1 = new FcSql.Function())
             {
-                byte[] Encrypt = Convert.FromBase64String(parahd);
-                string mm = System.Text.Encoding.UTF8.GetString(Encrypt);
-                string[] sa = mm.Split('|');
+                byte[] data = Convert.FromBase64String(parahd);
+                string decodedString = System.Text.Encoding.UTF8.GetString(data);
+                string[] sa = decodedString.Split('|');
                 try
                 {
                     
@@ -60,9 +60,9 @@ namespace CheckSheet.checkinput
             using (FcSql.Function fn1 = new FcSql.Function())
             {
               
-                byte[] Encrypt = Convert.FromBase64String(parahd);
-                string mm = System.Text.Encoding.UTF8.GetString(Encrypt);
-                string[] sa = mm.Split('|');
+                byte[] data = Convert.FromBase64String(parahd);
+                string decodedString = System.Text.Encoding.UTF8.GetString(data);
+                string[] sa = decodedString.Split('|');
                 try
                 {
 
@@ -73,10 +73,10 @@ namespace CheckSheet.checkinput
 
                     sql = "select inspidid from InspectionInput Where equid='{0}' and inspectid='{1}' and itemname='{2}' and inspectiontype='1'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
                     sql = string.Format(sql, equid, inspectid, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")));
-                    System.Data.DataTable dt1_idempro = fn1.SQL_DataTable(sql.ToString());
-                    if (dt1_idempro.Rows.Count > 0)
+                    System.Data.DataTable dtinsp = fn1.SQL_DataTable(sql.ToString());
+                    if (dtinsp.Rows.Count > 0)
                     {
-                        result = dt1_idempro.Rows[0]["inspidid"].ToString();
+                        result = dtinsp.Rows[0]["inspidid"].ToString();
                     }
                     if (result.Length == 0)
                     {
@@ -107,12 +107,12 @@ namespace CheckSheet.checkinput
                     result = SqlText(result);
                     string itemno = string.Empty;
                     string partnumber = string.Empty;
-                    string equip = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}' and a.equid=@equid", itemname);
-                    System.Data.DataTable dt1_equip = fn1.SQL_DataTable(equip, new System.Data.SqlClient.SqlParameter("@equid", sa[1]));
-                    if (dt1_equip.Rows.Count > 0) {
+                    string sqlitem = string.Format("select itemno,partnumber from InspectionItem as a inner join  EquipmentList  as b on a.equid=b.equid Where a.itemname='{0}' and a.equid=@equid", itemname);
+                    System.Data.DataTable dtitem = fn1.SQL_DataTable(sqlitem, new System.Data.SqlClient.SqlParameter("@equid", sa[1]));
+                    if (dtitem.Rows.Count > 0) {
 
-                        itemno = SqlText(dt1_equip.Rows[0]["itemno"].ToString());
-                        partnumber = SqlText(dt1_equip.Rows[0]["partnumber"].ToString());
+                        itemno = SqlText(dtitem.Rows[0]["itemno"].ToString());
+                        partnumber = SqlText(dtitem.Rows[0]["partnumber"].ToString());
                     }
 
                     string v = sa[4].ToString();
@@ -128,15 +128,15 @@ namespace CheckSheet.checkinput
                   
                     string shift_id = string.Empty; string shift_nm = string.Empty;
                     string sql1 = "select  shift_id,shift_name from Work_shift as a inner join EquipmentList as b on a.linegroupid=b.linegroupid  Where b.equid='{0}'	and '{1}' between shift_timestart and shift_timeend";
-                    string qdt1_equip = string.Format(sql1,equid, DateTime.Now.ToString("HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
+                    string sqlshift = string.Format(sql1,equid, DateTime.Now.ToString("HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
 
-                    System.Data.DataTable dt2_equip = fn1.SQL_DataTable(qdt1_equip);
+                    System.Data.DataTable dtshift = fn1.SQL_DataTable(sqlshift);
 
-                    if (dt2_equip.Rows.Count > 0)
+                    if (dtshift.Rows.Count > 0)
                     {
 
-                        shift_id = dt2_equip.Rows[0]["shift_id"].ToString();
-                        shift_nm = SqlText(dt2_equip.Rows[0]["shift_name"].ToString());
+                        shift_id = dtshift.Rows[0]["shift_id"].ToString();
+                        shift_nm = SqlText(dtshift.Rows[0]["shift_name"].ToString());
                     }
                     if (shift_id.Length == 0) {
 
@@ -147,11 +147,11 @@ namespace CheckSheet.checkinput
                     if (insppic.Length == 0 ) {
 
                         string sql3 = string.Format("select top 1 insp_piz from InspectionInput Where inspectiontype='1' and equid='{0}' and inspectid='{1}' order by create_datetime desc", equid, inspectid);
-                        System.Data.DataTable dt3_equip = fn1.SQL_DataTable(sql3);
+                        System.Data.DataTable dtpiz = fn1.SQL_DataTable(sql3);
 
-                        if (dt3_equip.Rows.Count > 0)
+                        if (dtpiz.Rows.Count > 0)
                         {
-                                 insppic = SqlText(dt3_equip.Rows[0][0].ToString());
+                                 insppic = SqlText(dtpiz.Rows[0][0].ToString());
                              
                         }
 

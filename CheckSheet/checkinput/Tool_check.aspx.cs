@@ -107,7 +107,7 @@ namespace CheckSheet.checkinput
                     string howcheck = EscapeSql(data[6].ToString());
                     string result = EscapeSql(data[7].ToString());
                     string createuser = EscapeSql(data[8].ToString());
-                    string serial = EscapeSql(data[9].ToString());
+                    string piz = EscapeSql(data[9].ToString());
 
                     string linename = string.Empty;
                     string lamp = string.Empty;
@@ -205,8 +205,7 @@ namespace CheckSheet.checkinput
                     Int64 hh = System.DateTime.Now.Hour;
                     if (hh >= 0 && hh < 8)
                     {
-            string daytimenow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
-                        inspdate = daytimenow;
+                        inspdate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
                     else
                         inspdate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
@@ -217,8 +216,8 @@ namespace CheckSheet.checkinput
                     string update = string.Empty;
                     insert = string.Format(" insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber) VALUES ('" +
                                              inspid + "','" + equid + "','" + seqinspect + "', '" + itemno + "','" + howcheck + "','" +
-                                            partnumber + "','" + inspdate + "','3','" + result + "',0,'" + createuser + "','" + cedate + "','W',"+ shiftid + ",'"+ shiftname+"','"+ idrefno+"','"+serial+"','"+ toolname + "','"+serialnumber+"')");
-                    update = string.Format(" update InspectionInput SET equid='" + equid + "',inspectid='" + seqinspect + "',itemno='" + itemno + "',itemname='"+howcheck+"', partnumber= '" + partnumber + "',inspectiondate= '" + inspdate + "',inspectiontype= '3',resultstatus= '" + result + "',flagdel=0,Update_user= '" + createuser + "',Update_Datetime= '" + cedate + "',insp_status='W',shift_id="+ shiftid + ",shift_name='"+ shiftname+"',idrefno='"+idrefno+"',insp_piz='"+serial+"',toolname='"+toolname+"',serialnumber='"+serialnumber+"' Where inspidid= '" + inspid + "' ");
+                                            partnumber + "','" + inspdate + "','3','" + result + "',0,'" + createuser + "','" + cedate + "','W',"+ shiftid + ",'"+ shiftname+"','"+ idrefno+"','"+piz+"','"+ toolname + "','"+serialnumber+"')");
+                    update = string.Format(" update InspectionInput SET equid='" + equid + "',inspectid='" + seqinspect + "',itemno='" + itemno + "',itemname='"+howcheck+"', partnumber= '" + partnumber + "',inspectiondate= '" + inspdate + "',inspectiontype= '3',resultstatus= '" + result + "',flagdel=0,Update_user= '" + createuser + "',Update_Datetime= '" + cedate + "',insp_status='W',shift_id="+ shiftid + ",shift_name='"+ shiftname+"',idrefno='"+idrefno+"',insp_piz='"+piz+"',toolname='"+toolname+"',serialnumber='"+serialnumber+"' Where inspidid= '" + inspid + "' ");
 
 
                     res = conn.ExecSQLStatement(insert.ToString());
@@ -254,14 +253,14 @@ namespace CheckSheet.checkinput
                 try
                 {
                     string partnumber = EscapeSql(data[0].ToString());
-                    string model = EscapeSql(data[1].ToString());
+                    string serialnumber = EscapeSql(data[1].ToString());
 
                     string toolname = EscapeSql(data[2].ToString());
 
 
                   
                     string strselect = "select inspidid, insp_piz,notice,partnumber, toolname, serialnumber, resultvalue, resultstatus from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and inspectiontype='3' and toolname='{2}'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    string str = string.Format(strselect, partnumber, model, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string str = string.Format(strselect, partnumber, serialnumber, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
 
                     dsDS = conn.SQL_DataSet(str.ToString());
@@ -296,13 +295,13 @@ namespace CheckSheet.checkinput
                     #region save   
 
                     string partnumber = EscapeSql(data[1].ToString());
-                    string model = EscapeSql(data[2].ToString());
+                    string serialnumber = EscapeSql(data[2].ToString());
 
                     string toolname = EscapeSql(data[3].ToString());
 
 
                     string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    string str = string.Format(strcheck, partnumber, model, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));                   
+                    string str = string.Format(strcheck, partnumber, serialnumber, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));                   
                     DataTable dt_inspresult = conn.SQL_DataTable(str.ToString());
                     if (dt_inspresult.Rows.Count > 0)
                     {
@@ -338,7 +337,7 @@ namespace CheckSheet.checkinput
 
                     string jigid = string.Empty;
 
-                    string strjigid = string.Format("select jigid from JigMaster Where toolname='{0}' and serial='{1}'", toolname, model);
+                    string strjigid = string.Format("select jigid from JigMaster Where toolname='{0}' and serial='{1}'", toolname, serialnumber);
                     DataTable dtjigid = conn.SQL_DataTable(strjigid);
                     if (dtjigid.Rows.Count > 0)
                     {
@@ -373,7 +372,7 @@ namespace CheckSheet.checkinput
                     }
                     if (piz.Length == 0)
                     {
-                        string strpizz = string.Format("select top 1 insp_piz from InspectionInput Where inspectiontype='3' and jigid='{0}' and partnumber='{1}' and serialnumber='{2}' order by create_datetime desc", jigid, partnumber,model);
+                        string strpizz = string.Format("select top 1 insp_piz from InspectionInput Where inspectiontype='3' and jigid='{0}' and partnumber='{1}' and serialnumber='{2}' order by create_datetime desc", jigid, partnumber,serialnumber);
                         DataTable dtpiz = conn.SQL_DataTable(strpizz);
                         if (dtpiz.Rows.Count > 0)
                         {
@@ -388,8 +387,7 @@ namespace CheckSheet.checkinput
                   
                     if (hh >= 0 && hh < 8)
                     {
-                        string daytimenow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
-                        inspdate = daytimenow;
+                        inspdate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
                     else
                         inspdate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
@@ -400,9 +398,9 @@ namespace CheckSheet.checkinput
                     string update = string.Empty;
 
                     insert = string.Format(" insert into InspectionInput (inspidid, partnumber,serialnumber,jigid,toolname, inspectiondate, inspectiontype, resultstatus, notice, flagdel, create_user, create_datetime,insp_piz,shift_id,shift_name,insp_status) VALUES ('" +
-                                           inspid + "','" + partnumber + "','" + model+"','" + jigid + "','" + toolname+"','" +
+                                           inspid + "','" + partnumber + "','" + serialnumber+"','" + jigid + "','" + toolname+"','" +
                                             inspdate + "','3','" + resultstatus + "','" + notice + "',0,'" + createuser + "','" + cedate + "','"+piz+"',"+ shiftid + ",'"+ shiftname+"','W')");
-                    update = string.Format(" update InspectionInput SET partnumber= '" + partnumber + "',serialnumber='" + model + "', jigid= '" + jigid + "', toolname= '" + toolname+"',inspectiondate= '" + inspdate + "',inspectiontype= '3',resultstatus= '" + resultstatus + "',notice= '" + notice + "',flagdel=0,Update_user= '" + createuser + "',Update_Datetime= '" + cedate + "',insp_piz='"+ piz + "',shift_id="+ shiftid + ",shift_name='"+ shiftname+"' Where inspidid= '" + inspid + "' ");
+                    update = string.Format(" update InspectionInput SET partnumber= '" + partnumber + "',serialnumber='" + serialnumber + "', jigid= '" + jigid + "', toolname= '" + toolname+"',inspectiondate= '" + inspdate + "',inspectiontype= '3',resultstatus= '" + resultstatus + "',notice= '" + notice + "',flagdel=0,Update_user= '" + createuser + "',Update_Datetime= '" + cedate + "',insp_piz='"+ piz + "',shift_id="+ shiftid + ",shift_name='"+ shiftname+"' Where inspidid= '" + inspid + "' ");
 
                     #endregion
                     res = conn.ExecSQLStatement(insert.ToString());

@@ -204,12 +204,12 @@ namespace CheckSheet.checkinput
                
                     string newresultvalue = para[1].ToString();
                     string docno = string.Empty;
-                    string pizlink = para[6].ToString();
+                    string insp_piz = para[6].ToString();
                     string toolname = string.Empty;
                     string serialnumber = string.Empty;
                     string updateuser = para[2].ToString();
                     string model = string.Empty;
-                    string optype = para[3].ToString();
+                    string remark = para[3].ToString();
                     string resultstatus = string.Empty;
                     string shift_id = string.Empty;
                     string shift_desc = para[4].ToString();
@@ -311,7 +311,7 @@ namespace CheckSheet.checkinput
                     if (id_run.Length == 0)
                     {
                         string id = string.Empty;
-                        string strsql2 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ",new object[0]);
+                        string strsql2 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                         DataTable dt = Fc.SQL_DataTable(strsql2.ToString());
                         if (dt.Rows.Count == 0)
                         {
@@ -335,15 +335,14 @@ namespace CheckSheet.checkinput
                         id_run = id;
                     }
 
-                    string ss = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
+                    string updatedate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
 
                     string newinspectiondate = string.Empty;
 
                     int thishours = DateTime.Now.Hour;
                     if (thishours >= 0 && thishours < 8)
                     {
-                        string yesterday = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
-                            newinspectiondate = yesterday;
+                            newinspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
                     }else
                     {
                         newinspectiondate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US"));
@@ -357,7 +356,7 @@ namespace CheckSheet.checkinput
 
                     if (dt4.Rows.Count > 0)
                     {
-                       string strsql5 = " update InspectionInput SET equid='"+equid+ "',inspectid='" + SqlText(inspectidparameter) + "',itemno='" + itemno + "',itemname='" + itemname + "', partnumber= '" + partnumber + "',inspectiondate= '" + newinspectiondate+ "',inspectiontype= '3',resultstatus= '" + SqlText(resultstatus) + "',resultvalue=" + newresultvalue + ",flagdel=0,Update_user= '" + SqlText(updateuser) + "',Update_Datetime= '" + ss + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + SqlText(shift_desc) + "',idrefno='"+ SqlText(idrefno) + "',insp_piz='"+ SqlText(pizlink) + "',toolname='"+toolname+"',serialnumber='"+serialnumber+"',lotno='"+SqlText(lotno)+"' Where inspidid= '" + dt4.Rows[0][0].ToString() + "' ";
+                       string strsql5 = " update InspectionInput SET equid='"+equid+ "',inspectid='" + SqlText(inspectidparameter) + "',itemno='" + itemno + "',itemname='" + itemname + "', partnumber= '" + partnumber + "',inspectiondate= '" + newinspectiondate+ "',inspectiontype= '3',resultstatus= '" + SqlText(resultstatus) + "',resultvalue=" + newresultvalue + ",flagdel=0,Update_user= '" + SqlText(updateuser) + "',Update_Datetime= '" + updatedate + "',insp_status='0',shift_id=" + shift_id + ",shift_name='" + SqlText(shift_desc) + "',idrefno='"+ SqlText(idrefno) + "',insp_piz='"+ SqlText(insp_piz) + "',toolname='"+toolname+"',serialnumber='"+serialnumber+"',lotno='"+SqlText(lotno)+"' Where inspidid= '" + dt4.Rows[0][0].ToString() + "' ";
                         string sql = string.Format(strsql5);
                         rtn = Fc.ExecSQLStatement(sql.ToString());
 
@@ -365,7 +364,7 @@ namespace CheckSheet.checkinput
                     }
                     else
                     {
-                        string strsql5 = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + id_run + "','" + equid + "','" + SqlText(inspectidparameter) + "', '" + itemno + "','" + itemname+ "','" + partnumber + "','" + newinspectiondate + "','3','" + SqlText(resultstatus) + "',0,'" + SqlText(updateuser) + "','" + ss + "','0'," + shift_id + ",'" + SqlText(shift_desc) + "','" + SqlText(idrefno) + "','" + SqlText(pizlink) + "','" + toolname + "','"+serialnumber+"','"+SqlText(lotno)+"',"+round_input+","+newresultvalue+")";
+                        string strsql5 = " insert into InspectionInput (inspidid,equid,inspectid,itemno,itemname,partnumber, inspectiondate, inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz,toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + id_run + "','" + equid + "','" + SqlText(inspectidparameter) + "', '" + itemno + "','" + itemname+ "','" + partnumber + "','" + newinspectiondate + "','3','" + SqlText(resultstatus) + "',0,'" + SqlText(updateuser) + "','" + updatedate + "','0'," + shift_id + ",'" + SqlText(shift_desc) + "','" + SqlText(idrefno) + "','" + SqlText(insp_piz) + "','" + toolname + "','"+serialnumber+"','"+SqlText(lotno)+"',"+round_input+","+newresultvalue+")";
 
                         string sql = string.Format(strsql5);
                         rtn = Fc.ExecSQLStatement(sql.ToString());
@@ -386,11 +385,11 @@ namespace CheckSheet.checkinput
         public static string getinspectiondetail(string report_type, string modelno, string currentpage,string toolname)
         {
 
-            int numpage = 10;
+            int pagesize = 10;
 
             DataSet ds;
-            string numcolumdocweek = "N";
-            string numcolumdocweek2 = "N";
+            string holidaystatus = "N";
+            string mondaystatus = "N";
             string inputweek = "N";
             string inputmonth = "N";
             string equid = string.Empty;
@@ -430,7 +429,7 @@ namespace CheckSheet.checkinput
                 DataTable dt3 = Fc.SQL_DataTable(sql3.ToString());
                 if (dt3.Rows.Count > 0)
                 {
-                    numcolumdocweek = "Y";
+                    holidaystatus = "Y";
                 }
 
 
@@ -439,7 +438,7 @@ namespace CheckSheet.checkinput
                 DataTable dt4 = Fc.SQL_DataTable(sql4.ToString());
                 if (dt4.Rows.Count > 0)
                 {
-                    numcolumdocweek2 = "Y";
+                    mondaystatus = "Y";
                 }
 
 
@@ -470,7 +469,7 @@ namespace CheckSheet.checkinput
 
               
 
-                string sql5 = string.Format(strsql5, SqlNumber(report_type), SqlText(modelno), numcolumdocweek2, numcolumdocweek, inputweek, inputmonth, numtotalpage, SqlNumber(currentpage), numpage, toolname);
+                string sql5 = string.Format(strsql5, SqlNumber(report_type), SqlText(modelno), mondaystatus, holidaystatus, inputweek, inputmonth, numtotalpage, SqlNumber(currentpage), pagesize, toolname);
                 ds = Fc.SQL_DataSet(sql5.ToString());
 
                 Fc.closeconnection();
@@ -500,7 +499,7 @@ namespace CheckSheet.checkinput
         [System.Web.Services.WebMethod]
         public static string saveall(string parahd)
         {
-            string resulttmp = string.Empty;
+            string idrefno = string.Empty;
 
             string resultsql = string.Empty;
             using (FcSql.Function Fc = new FcSql.Function())
@@ -520,9 +519,9 @@ namespace CheckSheet.checkinput
                     foreach (DataRow row3 in dt3.Rows)
                     {
 
-                        resulttmp = row3["idrefno"].ToString();
+                        idrefno = row3["idrefno"].ToString();
 
-                        string strsql = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(pizlink) + "',insp_status='W'  Where idrefno= '" + SqlText(resulttmp) + "' and insp_status='0' ",new object [0]);
+                        string strsql = string.Format(" update InspectionInput SET notice= '" + SqlText(notice) + "',insp_piz='" + SqlText(pizlink) + "',insp_status='W'  Where idrefno= '" + SqlText(idrefno) + "' and insp_status='0' ");
                         resultsql = Fc.ExecSQLStatement(strsql.ToString());
                     }
 

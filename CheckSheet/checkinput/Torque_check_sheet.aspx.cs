@@ -124,7 +124,7 @@ namespace CheckSheet.checkinput
         [WebMethod]
         public static string getresultdatainput(string user, string input_round, string report_type, string equid)
         {
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             string _strsql = string.Empty;
             using (FcSql.Function _function = new FcSql.Function())
             {
@@ -140,11 +140,11 @@ namespace CheckSheet.checkinput
                                     , SqlNumber(report_type)
                                     ));
 
-                dt = _function.SQL_DataSet(strsql.ToString(), new SqlParameter("@equid", equid));
+                ds = _function.SQL_DataSet(strsql.ToString(), new SqlParameter("@equid", equid));
 
                 _function.closeconnection();
             }
-            return dt.GetXml();
+            return ds.GetXml();
         }
 
         [WebMethod]
@@ -291,11 +291,11 @@ namespace CheckSheet.checkinput
 
                     string _currentdate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
 
-                    string _constraint_datetime = string.Empty;
+                    string _inspectiondate = string.Empty;
                     if (System.DateTime.Now.Hour < 8 && System.DateTime.Now.Hour >= 0) {
-                        _constraint_datetime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
+                        _inspectiondate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     } else {
-                        _constraint_datetime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
+                        _inspectiondate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US"));
                     }
 
                     string _idrefno = _refnoheader + "|" + _inspectid + "|" + System.DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US"));
@@ -312,14 +312,14 @@ namespace CheckSheet.checkinput
                         strsql = " update InspectionInput SET equid='" + SqlText(_equid) +
                             "',inspectid='" + SqlText(_inspectid) + "',itemno='" + SqlText(_itemno) +
                            "',itemname='" + SqlText(_itemname) + "', partnumber= '" + SqlText(_partnumber) +
-                            "',inspectiondate= '" + _constraint_datetime +
+                            "',inspectiondate= '" + _inspectiondate +
                             "',inspectiontype= '3',resultstatus= '" + SqlText(_status) +
                             "',resultvalue=" + SqlNumber(_insp_input) + ",flagdel=0,Update_user= '" + SqlText(_user) +
                             "',Update_Datetime= '" + _currentdate +
                              "',insp_status='0',shift_id=" + _shiftid + ",shift_name='" + SqlText(shiftname) + "',idrefno='" + SqlText(_idrefno) + "',insp_piz='" + SqlText(_insp_piz) + "'" + ",toolname='" + _toolname + "',serialnumber='" + _serialnum + "',lotno='" + SqlText(_lotno) +
                             "' Where inspidid= '" + SqlText(dt_exist_deufalut.Rows[0][0].ToString()) + "' ";
 
-                        strsql = string.Format(strsql, new object[0]);
+                        strsql = string.Format(strsql);
                         _result = _function.ExecSQLStatement(strsql.ToString());
                     }
                     else
@@ -328,12 +328,12 @@ namespace CheckSheet.checkinput
                         "inspectiontype,resultstatus, flagdel, create_user, create_datetime,insp_status,shift_id,shift_name,idrefno,insp_piz," +
                         "toolname,serialnumber,lotno,round_input,resultvalue) VALUES ('" + _refnoheader +
                         "','" + SqlText(_equid) + "','" + SqlText(_inspectid) + "', '" + SqlText(_itemno) + "','" + SqlText(_itemname) +
-                        "','" + SqlText(_partnumber) + "','" + _constraint_datetime + "','3','" + SqlText(_status) +
+                        "','" + SqlText(_partnumber) + "','" + _inspectiondate + "','3','" + SqlText(_status) +
                         "',0,'" + SqlText(_user) + "','" + _currentdate + "','0'," + _shiftid + ",'" + SqlText(shiftname) + "','" + SqlText(_idrefno) +
                         "','" + SqlText(_insp_piz) + "','" + _toolname + "','" + _serialnum + "','" + SqlText(_lotno) + "'," + _input_round +
                         "," + SqlNumber(_insp_input) + ")";
 
-                        strsql = string.Format(strsql, new object[0]);
+                        strsql = string.Format(strsql);
                         _result = _function.ExecSQLStatement(strsql.ToString());
                     }
 
@@ -375,8 +375,8 @@ namespace CheckSheet.checkinput
                 }
 
 
-                StringBuilder monthlychk = new StringBuilder();
-                monthlychk.Append(string.Format(@" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)
+                StringBuilder weeklychk = new StringBuilder();
+                weeklychk.Append(string.Format(@" select * from   InspectionItem  as a left outer join InspectionInput  as b on a.inspectid=b.inspectid  where a.equid={1} and a.report_type={2} and a.freqid in (3)
                  and replace(convert(varchar(10), b.inspectiondate,102),'.','-') in (
                  select listday from listdate_of_year('{0}-01-01')  
                  Where weekno in ( 
@@ -384,8 +384,8 @@ namespace CheckSheet.checkinput
                  and listday <= GETDATE()) "
                 , DateTime.Now.ToString("yyyy", new CultureInfo("en-US")), SqlNumber(strequid), SqlNumber(report_type)
                 ));
-                DataTable dommonthlychk = db.SQL_DataTable(monthlychk.ToString());
-                if (dommonthlychk.Rows.Count > 0)
+                DataTable dtweekly = db.SQL_DataTable(weeklychk.ToString());
+                if (dtweekly.Rows.Count > 0)
                 {
                     _weekinput = "Y";
                 }
@@ -488,15 +488,15 @@ namespace CheckSheet.checkinput
 
                 try
                 {
-                    string _doctypeid = items[0].ToString();
-                    string _constraint_datetime = items[1].ToString();
+                    string _inspectid = items[0].ToString();
+                    string _notice = items[1].ToString();
                     string _user = items[2].ToString();
                     string _piz = items[3].ToString();
                     string _refnoheader = String.Empty;
                     StringBuilder _strsql = new StringBuilder();
                     _strsql.Append(string.Format("select idrefno from InspectionInput Where inspectid={0}  and insp_status='0' " +
                                                     "and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' "
-                                                    , SqlNumber(_doctypeid), _user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))));
+                                                    , SqlNumber(_inspectid), _user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US"))));
                     DataTable dt = _function.SQL_DataTable(_strsql.ToString());
 
 
@@ -504,7 +504,7 @@ namespace CheckSheet.checkinput
                     {
                         _refnoheader = _dr["idrefno"].ToString();
 
-                        var strsql = string.Format(" update InspectionInput SET notice= '" + SqlText(_constraint_datetime)+"',insp_piz='"+ SqlText(_piz) + "',insp_status='W'" +
+                        var strsql = string.Format(" update InspectionInput SET notice= '" + SqlText(_notice)+"',insp_piz='"+ SqlText(_piz) + "',insp_status='W'" +
                            "  Where idrefno= '" + SqlText(_refnoheader) + "' and insp_status='0' ");
 
                         result = _function.ExecSQLStatement(strsql.ToString());
