@@ -74,9 +74,8 @@ namespace CheckSheet
                     if (dayvalue.IndexOf("*") != -1)
                     {
                         string[] arrx = dayvalue.Split('*');
-                        foreach (string arrstringx in arrx)
+                        foreach (string x in arrx)
                         {
-                            string x = arrstringx;
                             if (x.Length > 0)
                             {
                                 if (whereday.Length == 0)
@@ -94,9 +93,8 @@ namespace CheckSheet
                     else if (itemvalue.IndexOf("*") != -1)
                     {
                         string[] arrx = itemvalue.Split('*');
-                        foreach (string arrstringx in arrx)
+                        foreach (string x in arrx)
                         {
-                            string x = arrstringx;
                             if (x.Length > 0)
                             {
                                 if (whereinspectid.Length == 0)

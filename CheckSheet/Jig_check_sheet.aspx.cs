@@ -19,7 +19,6 @@ namespace CheckSheet
             {
                 var result = string.Empty;
                 DataTable dt = new DataTable();
-                string dq = string.Empty;
                 using (FcSql.Function fc = new Function())
                 {
                     var sql = "select max(round_input) as total from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
@@ -62,7 +61,6 @@ namespace CheckSheet
             {
                 var result = string.Empty;
                 DataTable dt = new DataTable();
-                string dq = string.Empty;
                 using (FcSql.Function fc = new Function())
                 {
                     var sql = "delete  a from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid Where a.equid={2} and report_type={3} and round_input={4} and inspectiondate between '{0} 08:00' and '{1} 07:59'";
@@ -82,15 +80,14 @@ namespace CheckSheet
             public static String getresultdatainput(string user, string input_round, string report_type, string equid)
             {
                 var result = string.Empty;
-                DataSet dt = new DataSet();
-                string dq = string.Empty;
+                DataSet ds = new DataSet();
                 using (FcSql.Function fc = new Function())
                 {
                     var sql = "select distinct a.round_input,case when b.input_type = '1' then a.resultstatus else a.resultvalue end as resultstatus ,convert(varchar(1024),b.howcheck) as howcheck,a.notice,b.inspectid,criteriatext,b.input_type,a.insp_piz   from InspectionInput as a inner join InspectionItem as b on a.inspectid=b.inspectid  Where  inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' and a.round_input={3} and b.report_type={4} and a.equid=@equid   order by b.inspectid ";
-                    var sqlStatement = string.Format(sql, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type)); dt = fc.SQL_DataSet(sqlStatement, new System.Data.SqlClient.SqlParameter("@equid", equid));
+                    var sqlStatement = string.Format(sql, user, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("en-US")), SqlNumber(input_round), SqlNumber(report_type)); ds = fc.SQL_DataSet(sqlStatement, new System.Data.SqlClient.SqlParameter("@equid", equid));
                     fc.closeconnection();
                 }
-                return dt.GetXml(); ;
+                return ds.GetXml(); ;
             }
             [System.Web.Services.WebMethod]
             public static String savedetail(string parahd)
@@ -194,7 +191,7 @@ namespace CheckSheet
                         //insert
                         if (i_idrefno.Length == 0)
                         {
-                            string t_t_id = string.Empty, t_newid = string.Empty;
+                            string t_newid = string.Empty;
                             string strSql1 = string.Format(" select max(convert(int,inspidid)) as id from InspectionInput ");
                             DataTable dtid = fc.SQL_DataTable(strSql1.ToString());
                             if (dtid.Rows.Count == 0)
@@ -262,7 +259,7 @@ namespace CheckSheet
             {
                 int itemperpage = 10;
 
-                DataSet dt;
+                DataSet ds;
                 string mondaystatus = "N";
                 string holidaystatus = "N";
                 string inputweek = "N", inputmonth = "N";
@@ -319,10 +316,10 @@ namespace CheckSheet
                     string strSql1 = "select * from (select Row_Number() over (order by inspectid) as seqno,'{2}' as mondaystatus,'{3}' as holidaystatus,convert(varchar(2),Day(GETDATE())) as monthstatus,'{4}' as inputweek,'{5}' as inputmonth, '{6}' as totalpage,c.itemname+'<br/>'+cast(howcheck as varchar(5000)) as detail_std,case when criteriamin=0 and criteriamax=0 then criteriatext else convert(varchar(10),criteriamin)+'-'+convert(varchar(10),criteriamax)+' '+unit end as criteria,c.* from EquipmentList as a inner join MachineMaster as b on a.machineid=b.machineid inner join InspectionItem as c on a.equid=c.equid Where  a.equid={0} and report_type={1} ) as temp WHERE seqno BETWEEN ({7} - 1) * {8} + 1 AND {7} * {8} ";
 
                     var sqlStatement1 = string.Format(strSql1, SqlNumber(equid), SqlNumber(report_type), mondaystatus, holidaystatus, inputweek, inputmonth, total, SqlNumber(currentpage), itemperpage);
-                    dt = fc.SQL_DataSet(sqlStatement1.ToString());
+                    ds = fc.SQL_DataSet(sqlStatement1.ToString());
                     fc.closeconnection();
                 }
-                return dt.GetXml();
+                return ds.GetXml();
             }
             [System.Web.Services.WebMethod]
             public static String sendmail(string partnumber)

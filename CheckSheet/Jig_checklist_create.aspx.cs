@@ -53,7 +53,7 @@ namespace CheckSheet
         public static string save(string dayoff, string type, string month, string year, string lineid, string partnumber, string user)
         {
             string resut = string.Empty;
-            string resutINDIC = string.Empty;
+            string deleteresult = string.Empty;
             string equid = string.Empty;
             using (FcSql.Function func = new FcSql.Function())
             {
@@ -100,7 +100,7 @@ namespace CheckSheet
 
 
                     string strUpdateDE = string.Format("delete from  CalendarPlan Where check_type=3 and dayoff='{0}' and equid='{1}' ", SqlText(dayoff), equid);
-                    resutINDIC = func.ExecSQLStatement(strUpdateDE);
+                    deleteresult = func.ExecSQLStatement(strUpdateDE);
                     string strDayOff = string.Format("insert into CalendarPlan (calenid, monthno, yearno, check_type, equid, dayoff, flagdel, create_user, create_datetime) values ('{0}',{1},{2},{3},'{4}','{5}',0,'{6}','{7}')", id, SqlNumber(month), SqlNumber(year), "3", equid, SqlText(dayoff), SqlText(user), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")));
                     resut = func.ExecSQLStatement(strDayOff);
 
@@ -142,19 +142,19 @@ namespace CheckSheet
                 {
                     equid = dtEqu.Rows[0]["equid"].ToString();
                 }
-                string seqAll = string.Empty;
+                string sqlstatement = string.Empty;
 
                 //Get Data
                 string sql = @" select  Datename(dw,dayoff)+''+convert(varchar(3),Day(dayoff)) as listnumday, dayoff from CalendarPlan where check_type=3 and month(dayoff)={0} and year(dayoff)={1} and equid='{3}' ";
-                seqAll = string.Format(sql, SqlNumber(month), SqlNumber(year), SqlText(year + "0101"), equid);
+                sqlstatement = string.Format(sql, SqlNumber(month), SqlNumber(year), SqlText(year + "0101"), equid);
                
-                ds = func.SQL_DataSet(seqAll.ToString());
+                ds = func.SQL_DataSet(sqlstatement.ToString());
 
                 if (ds.Tables[0].Rows.Count == 0)
                 {
-                    seqAll = string.Format("select Datename(dw,listday)+''+convert(varchar(3),Day(listday)) as listnumday,listday as dayoff from dbo.listweekend_of_year('{2}')	Where month(listday)={0} and year(listday)={1} ", SqlNumber(month), SqlNumber(year), SqlText(year + "0101"));
+                    sqlstatement = string.Format("select Datename(dw,listday)+''+convert(varchar(3),Day(listday)) as listnumday,listday as dayoff from dbo.listweekend_of_year('{2}')	Where month(listday)={0} and year(listday)={1} ", SqlNumber(month), SqlNumber(year), SqlText(year + "0101"));
 
-                    ds = func.SQL_DataSet(seqAll.ToString());
+                    ds = func.SQL_DataSet(sqlstatement.ToString());
                     foreach (DataRow src in ds.Tables[0].Rows)
                     {
                         string maxId = string.Empty;

@@ -32,7 +32,7 @@ namespace CheckSheet
                     string inspectid = para[2].ToString().Replace("'", "''");
                     string itemname = para[3].ToString().Replace("'", "''");
                     string inspidid_sql = "select inspidid from InspectionInput Where equid='{0}' and inspectid='{1}' and itemname='{2}' and inspectiontype='1'  and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
-                    sqlStr = string.Format(inspidid_sql, new object[] { equid, inspectid, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")) });
+                    sqlStr = string.Format(inspidid_sql, equid, inspectid, itemname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
                     DataTable dt = fc.SQL_DataTable(sqlStr.ToString());
                     if (dt.Rows.Count > 0)
                     {
@@ -42,15 +42,15 @@ namespace CheckSheet
                     {
                         string pID = string.Empty;
                         sqlStr = string.Empty;
-                        string sqlval1 = string.Format(" select max(convert(real,inspidid)) as id from InspectionInput ", new object[] { });
-                        DataTable m_newTable = fc.SQL_DataTable(sqlval1.ToString());
-                        if (m_newTable.Rows.Count == 0)
+                        string sqlval1 = " select max(convert(real,inspidid)) as id from InspectionInput ";
+                        DataTable dtMaxId = fc.SQL_DataTable(sqlval1.ToString());
+                        if (dtMaxId.Rows.Count == 0)
                         {
                             pID = "1";
                         }
                         else
                         {
-                            foreach (DataRow dr in m_newTable.Rows)
+                            foreach (DataRow dr in dtMaxId.Rows)
                             {
                                 if (dr[0].ToString() == "")
                                     pID = "1";
@@ -78,7 +78,7 @@ namespace CheckSheet
                     string shiftid = string.Empty;
                     string shiftname = string.Empty;
                     string sqlstr4 = "select  shift_id,shift_name from Work_shift as a inner join EquipmentList as b on a.linegroupid=b.linegroupid  Where b.equid='{0}'	and '{1}' between shift_timestart and shift_timeend";
-                    string sqlstr41 = string.Format(sqlstr4, new object[] { equid, DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US")) });
+                    string sqlstr41 = string.Format(sqlstr4, equid, DateTime.Now.ToString("HH:mm:ss", new CultureInfo("en-US")));
 
                     DataTable dt4 = fc.SQL_DataTable(sqlstr41);
                     if (dt4.Rows.Count > 0)
@@ -117,7 +117,7 @@ namespace CheckSheet
 
                     try
                     {
-                        double v = double.Parse(resultStr);
+                        double.Parse(resultStr);
                         saveSql = string.Format(@" insert into InspectionInput (inspidid, equid,inspectid, itemno,itemname, inspectiondate, inspectiontype, resultvalue, notice, flagdel, create_user, create_datetime,insp_piz,partnumber,shift_id,shift_name,insp_status) VALUES ('" + inspidid + "','" + equid + "','" + inspectid + "','" + itemnoStr + "','" + itemname + "','" + inspectiondate + "','1'," + resultStr + ",'" + noticeStr + "',0,'" + updateuser1Str + "','" + updatetimeStr + "','" + pizstr + "','" + partnumbStr + "'," + shiftid + ",'" + shiftname + "','W')");
                         updateSql = string.Format(@" update InspectionInput SET equid= '" + equid + "',inspectid='" + inspectid + "', itemno= '" + itemnoStr + "', itemname= '" + itemname + "',inspectiondate= '" + inspectiondate + "',inspectiontype= '1',resultvalue= " + resultStr + ",notice= '" + noticeStr + "',flagdel=0,Update_user= '" + updateuser1Str + "',Update_Datetime= '" + updatetimeStr + "',insp_piz='" + pizstr + "',partnumber='" + partnumbStr + "',shift_id=" + shiftid + ",shift_name='" + shiftname + "' Where inspidid= '" + inspidid + "' ");
                     }
@@ -145,7 +145,7 @@ namespace CheckSheet
         [WebMethod]
         public static string getinspectiondetail(string equid, string inspectionid)
         {
-            System.Data.DataSet ar;
+            System.Data.DataSet ds;
             using (FcSql.Function fc = new FcSql.Function())
             {
                 string sql = string.Empty;
@@ -156,10 +156,10 @@ namespace CheckSheet
                      inner join InspectionItem as  c
                      on a.equid=c.equid
                      Where a.equid='{0}' and c.inspectid='{1}'", equid.Replace("'", "''"), inspectionid.Replace("'", "''"));
-                ar = fc.SQL_DataSet(sql.ToString());
+                ds = fc.SQL_DataSet(sql.ToString());
                 fc.closeconnection();
             }
-            return ar.GetXml();
+            return ds.GetXml();
         }
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -15,7 +15,7 @@ namespace CheckSheet
         public static string getadmin_data(string username)
         {
             username = (string)HttpContext.Current.Session["username"];
-            string script = string.Empty;
+            string usertype = string.Empty;
 
             using (FcSql.Function sqldb = new FcSql.Function())
             {
@@ -25,13 +25,13 @@ namespace CheckSheet
                 DataTable dc = sqldb.SQL_DataTable(strsqlCmd);
                 if (dc.Rows.Count > 0)
                 {
-                    script = dc.Rows[0]["usertype"].ToString();
+                    usertype = dc.Rows[0]["usertype"].ToString();
                 }
 
                 sqldb.closeconnection();
             }
 
-            return script;
+            return usertype;
         }
 
         protected void Page_Load(object sender, EventArgs e)

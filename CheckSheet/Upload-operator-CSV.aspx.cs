@@ -44,8 +44,8 @@ namespace CheckSheet
 
             OleDbConnection conn = new OleDbConnection(Path_cmd);
             OleDbDataAdapter da = new OleDbDataAdapter(SQuery, conn);
-            DataTable objDs = new DataTable();
-            da.Fill(objDs);
+            DataTable dtSheet = new DataTable();
+            da.Fill(dtSheet);
 
             ArrayList _result = new ArrayList();
 
@@ -55,7 +55,7 @@ namespace CheckSheet
 
             using (FcSql.Function _db = new FcSql.Function())
             {
-                foreach (DataRow dr in objDs.Rows)
+                foreach (DataRow dr in dtSheet.Rows)
                 {
                     try
                     {
@@ -109,8 +109,8 @@ namespace CheckSheet
                             string _setscript = string.Empty;
 
                             _setwording = string.Format("select usercode,userid from Users Where usercode='{0}'", _usercode);
-                            DataTable _linegroup = _db.SQL_DataTable(_setwording.ToString());
-                            if (_linegroup.Rows.Count == 0)
+                            DataTable _dtLookup = _db.SQL_DataTable(_setwording.ToString());
+                            if (_dtLookup.Rows.Count == 0)
                             {
                                 _setscript = " insert into Users ( usercode, username, password, firstname, lastname, position, emailaddress, flagdel, create_user, create_datetime) VALUES ('"
                                        + _usercode + "','"
@@ -123,12 +123,11 @@ namespace CheckSheet
                                        + _userid + "','"
                                        + _createdate + "')";
 
-                                _setwording = _setscript;
-                                _result1 = _db.ExecSQLStatement(_setwording.ToString());
+                                _result1 = _db.ExecSQLStatement(_setscript.ToString());
                             }
                             else
                             {
-                                _approve_userid = _linegroup.Rows[0]["userid"].ToString();
+                                _approve_userid = _dtLookup.Rows[0]["userid"].ToString();
 
                                 _setscript = " update Users SET usercode='" + _usercode + "', "
                                 + "username='" + _username + "', "
@@ -140,36 +139,35 @@ namespace CheckSheet
                                 + "update_user='" + _userid + "', "
                                 + "update_datetime='" + _createdate + "' Where userid= " + _approve_userid;
 
-                                _setwording = _setscript;
-                                _result1 = _db.ExecSQLStatement(_setwording.ToString());
+                                _result1 = _db.ExecSQLStatement(_setscript.ToString());
                             }
                             if (_result1.Length > 0) throw new Exception(_result1);
 
                             //user id
                             _setwording = string.Format("select usercode,userid from Users Where usercode='{0}'", _usercode);
-                            _linegroup = _db.SQL_DataTable(_setwording.ToString());
-                            if (_linegroup.Rows.Count > 0)
+                            _dtLookup = _db.SQL_DataTable(_setwording.ToString());
+                            if (_dtLookup.Rows.Count > 0)
                             {
-                                _approve_userid = _fEscape(_linegroup.Rows[0]["userid"].ToString());
+                                _approve_userid = _fEscape(_dtLookup.Rows[0]["userid"].ToString());
                             }
 
                             //get linename
                             _setwording = string.Format("select linename,partnumber,linegroupid from LineGroupMaster Where linename='{0}' and model='{1}' and lamp='{2}'", _line, _model, _lamp);
-                            _linegroup = _db.SQL_DataTable(_setwording.ToString());
-                            if (_linegroup.Rows.Count > 0)
+                            _dtLookup = _db.SQL_DataTable(_setwording.ToString());
+                            if (_dtLookup.Rows.Count > 0)
                             {
-                                _linegroupid = _fEscape(_linegroup.Rows[0]["linegroupid"].ToString()); //get linegroupid
-                                _partnumber = _fEscape(_linegroup.Rows[0]["partnumber"].ToString()); //get partnumber
+                                _linegroupid = _fEscape(_dtLookup.Rows[0]["linegroupid"].ToString()); //get linegroupid
+                                _partnumber = _fEscape(_dtLookup.Rows[0]["partnumber"].ToString()); //get partnumber
                             }
 
 
                             //find approve sequence
                             _setwording = string.Format("select max(approve_seq) as seq from mst_Approve  Where linename='{0}' and partnumber='{1}' and approve_positionid='{2}'", _line, _partnumber, _approvelevel);
-                            DataTable __aSequence = _db.SQL_DataTable(_setwording);
+                            DataTable _dtApprove = _db.SQL_DataTable(_setwording);
 
-                            if (__aSequence.Rows.Count > 0)
+                            if (_dtApprove.Rows.Count > 0)
                             {
-                                _approveseq = __aSequence.Rows[0]["seq"].ToString();
+                                _approveseq = _dtApprove.Rows[0]["seq"].ToString();
 
                                 if (_approveseq.Length == 0)
                                 {
@@ -179,22 +177,21 @@ namespace CheckSheet
 
                             //find old approveid                             
                             _setwording = string.Format("select approve_id,linename,partnumber,linegroupid from mst_Approve Where linename='{0}' and partnumber='{1}' and approve_userid='{2}' ", _line, _partnumber, _approve_userid);
-                            __aSequence = _db.SQL_DataTable(_setwording.ToString());
-                            if (__aSequence.Rows.Count > 0)
+                            _dtApprove = _db.SQL_DataTable(_setwording.ToString());
+                            if (_dtApprove.Rows.Count > 0)
                             {
-                                _approve_id = __aSequence.Rows[0]["approve_id"].ToString();
+                                _approve_id = _dtApprove.Rows[0]["approve_id"].ToString();
                             }
 
                             if (_approve_id.Length == 0)
                             {
                                 //main
-                                string _approveid = string.Empty;
-                                string _mapprove_userid = string.Empty;
+                                string _newApproveId = string.Empty;
                                 string _setwordingx = string.Format(" select max(convert(real,approve_id)) as id from mst_Approve ");
                                 DataTable dtxx = _db.SQL_DataTable(_setwordingx.ToString());
                                 if (dtxx.Rows.Count == 0)
                                 {
-                                    _mapprove_userid = "1";
+                                    _newApproveId = "1";
                                 }
                                 else
                                 {
@@ -202,16 +199,16 @@ namespace CheckSheet
                                     {
                                         if (dr9[0].ToString() == "")
                                         {
-                                            _mapprove_userid = "1";
+                                            _newApproveId = "1";
                                         }
                                         else
                                         {
-                                            _mapprove_userid = (int.Parse(dr9[0].ToString()) + 1).ToString();
+                                            _newApproveId = (int.Parse(dr9[0].ToString()) + 1).ToString();
                                         }
                                     }
                                 }
 
-                                _approve_id = _mapprove_userid;
+                                _approve_id = _newApproveId;
 
                                 _setscript = " insert into mst_Approve (approve_id, approve_userid, approve_username, approve_positionid, approve_position, approve_level, approve_email, approve_seq, inspectiontype, flagdel, create_user, create_datetime, linegroupid, linename, partnumber) VALUES ('"
                                     + _approve_id + "','"
@@ -229,7 +226,6 @@ namespace CheckSheet
                                     + _line + "','"
                                     + _partnumber + "')";
 
-                                _setwording = _setscript;
                             }
                             else
                             {
@@ -255,10 +251,9 @@ namespace CheckSheet
                                     + _linegroupid + "','"
                                     + _line + "','"
                                     + _partnumber + "')";
-                                _setwording = _setscript;
                             }
 
-                            _result1 = _db.ExecSQLStatement(_setwording.ToString());
+                            _result1 = _db.ExecSQLStatement(_setscript.ToString());
                             if (_result1.Length > 0) throw new Exception(_result1);
                             _db.closeconnection();
                         }

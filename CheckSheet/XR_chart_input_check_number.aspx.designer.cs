@@ -4,7 +4,7 @@ namespace CheckSheet {
     public partial class XR_chart_input_check_number {
         
         /// <summary>
-        /// Control lblPageName 的施验。
+        /// lblPageName 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -14,7 +14,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lblPageName;
         
         /// <summary>
-        /// Control lbl_checkitem 的施验。
+        /// lbl_checkitem 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -24,7 +24,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_checkitem;
         
         /// <summary>
-        /// Control txt_checkitem 的施验。
+        /// txt_checkitem 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -34,7 +34,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label txt_checkitem;
         
         /// <summary>
-        /// Control lbl_procedure 的施验。
+        /// lbl_procedure 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -44,7 +44,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_procedure;
         
         /// <summary>
-        /// Control txt_procedure 的施验。
+        /// txt_procedure 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -54,7 +54,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label txt_procedure;
         
         /// <summary>
-        /// Control lbl_criteria 的施验。
+        /// lbl_criteria 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -64,7 +64,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_criteria;
         
         /// <summary>
-        /// Control txt_criteria 的施验。
+        /// txt_criteria 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -74,7 +74,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label txt_criteria;
         
         /// <summary>
-        /// Control lbl_method 的施验。
+        /// lbl_method 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -84,7 +84,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_method;
         
         /// <summary>
-        /// Control txt_method 的施验。
+        /// txt_method 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -94,7 +94,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label txt_method;
         
         /// <summary>
-        /// Control lbl_nvalue 的施验。
+        /// lbl_nvalue 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -104,7 +104,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_nvalue;
         
         /// <summary>
-        /// Control txt_nvalue 的施验。
+        /// txt_nvalue 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -114,7 +114,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.TextBox txt_nvalue;
         
         /// <summary>
-        /// Control txt_nname 的施验。
+        /// txt_nname 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -124,7 +124,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.TextBox txt_nname;
         
         /// <summary>
-        /// Control btnfil_nvalue 的施验。
+        /// btnfil_nvalue 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -134,7 +134,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Button btnfil_nvalue;
         
         /// <summary>
-        /// Control lbl_notice 的施验。
+        /// lbl_notice 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -144,7 +144,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_notice;
         
         /// <summary>
-        /// Control txt_notice 的施验。
+        /// txt_notice 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -154,7 +154,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.TextBox txt_notice;
         
         /// <summary>
-        /// Control lbl_img 的施验。
+        /// lbl_img 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -164,7 +164,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Label lbl_img;
         
         /// <summary>
-        /// Control btnfil_takephoto 的施验。
+        /// btnfil_takephoto 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -174,7 +174,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Button btnfil_takephoto;
         
         /// <summary>
-        /// Control btnshowchart 的施验。
+        /// btnshowchart 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。
@@ -184,7 +184,7 @@ namespace CheckSheet {
         protected global::System.Web.UI.WebControls.Button btnshowchart;
         
         /// <summary>
-        /// Control btnrequestapprove 的施验。
+        /// btnrequestapprove 控件。
         /// </summary>
         /// <remarks>
         /// 自动生成的字段。

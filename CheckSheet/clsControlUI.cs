@@ -184,10 +184,8 @@ namespace CheckSheet
 
                 #endregion
 
-                string fromPassword = emailStmpServer_Password;
                 string smtpServer = emailStmpServer;
                 string from = emailStmpServer_Username;
-                string fromPasswordUse = fromPassword;
                 string pathUrl = emailStmpIPServer;
                 string messageBody = string.Empty;
                 string messageHeader = string.Empty;
@@ -201,7 +199,7 @@ namespace CheckSheet
                 // are ready for the next step.
                 if (level == "1")
                 {
-                    string useridData = string.Empty;
+                    string approveSeq = string.Empty;
                     using (FcSql.Function SQLFunction = new FcSql.Function())
                     {
                         // approve_seq of the given approver becomes part of a column name below
@@ -211,7 +209,7 @@ namespace CheckSheet
                         System.Data.DataTable dtaApprove = SQLFunction.SQL_DataTable(approvesql.ToString());
                         if (dtaApprove.Rows.Count > 0)
                         {
-                            useridData = dtaApprove.Rows[0]["approve_seq"].ToString();
+                            approveSeq = dtaApprove.Rows[0]["approve_seq"].ToString();
                         }
                         SQLFunction.closeconnection();
                     }
@@ -223,7 +221,7 @@ namespace CheckSheet
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th></tr>";
                         // Only records with insp_status 'W' are included. The line-group join is
                         // needed because the link payload carries the line group and line name.
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status is NULL  ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status is NULL  ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -258,7 +256,7 @@ namespace CheckSheet
                     else if (inspectiontype == "3")
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>Part<br/>number</th><th style='border: 1px solid;'>Serial<br/>number</th><th style='border: 1px solid;'>Tool name</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status is NULL ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status is NULL ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -287,7 +285,7 @@ namespace CheckSheet
                     else
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Detail</th><th style='border: 1px solid;'>Result 1</th><th style='border: 1px solid;'>Action 1</th><th style='border: 1px solid;'>Result 2</th><th style='border: 1px solid;'>Action 2</th><th style='border: 1px solid;'>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status is NULL ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status is NULL ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -318,7 +316,7 @@ namespace CheckSheet
                 }
                 else
                 {
-                    string useridData = string.Empty;
+                    string approveSeq = string.Empty;
                     using (FcSql.Function SQLFunction = new FcSql.Function())
                     {
                         string approvesql = string.Format(" select approve_userid,approve_level,approve_username,approve_seq from mst_Approve  Where  approve_userid in (select userid from Users Where userid={0}) and inspectiontype='{1}' ", sqlnumber(userapproveid), sqlvalue(inspectiontype));
@@ -326,7 +324,7 @@ namespace CheckSheet
                         System.Data.DataTable dtaApprove = SQLFunction.SQL_DataTable(approvesql.ToString());
                         if (dtaApprove.Rows.Count > 0)
                         {
-                            useridData = dtaApprove.Rows[0]["approve_seq"].ToString();
+                            approveSeq = dtaApprove.Rows[0]["approve_seq"].ToString();
                         }
                         SQLFunction.closeconnection();
                     }
@@ -334,7 +332,7 @@ namespace CheckSheet
                     if (inspectiontype == "1" || inspectiontype == "2")
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status='Y'  ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status='Y'  ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -362,7 +360,7 @@ namespace CheckSheet
                     else if (inspectiontype == "3")
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>Part<br/>number</th><th style='border: 1px solid;'>Serial<br/>number</th><th style='border: 1px solid;'>Tool name</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status='Y' ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status='Y' ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -391,7 +389,7 @@ namespace CheckSheet
                     else
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Detail</th><th style='border: 1px solid;'>Result 1</th><th style='border: 1px solid;'>Action 1</th><th style='border: 1px solid;'>Result 2</th><th style='border: 1px solid;'>Action 2</th><th style='border: 1px solid;'>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status='Y' ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,b.linegroupid,b.partnumber,d.linename from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid inner join LineGroupMaster as d on b.linegroupid=d.linegroupid Where inspectiontype='{0}'\tand insp_status='W' and check{1}_status='Y' ", sqlvalue(inspectiontype), approveSeq);
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
                             System.Data.DataTable dtdata = SQLFunction.SQL_DataTable(sql);
@@ -548,7 +546,7 @@ namespace CheckSheet
                         // An empty or non-numeric port throws here. That happens before the try
                         // around Send, so only the outer catch sees it and nothing is logged.
                         smtp.Port = int.Parse(emailStmpServer_port);
-                        smtp.Credentials = new NetworkCredential(from, fromPasswordUse);
+                        smtp.Credentials = new NetworkCredential(from, emailStmpServer_Password);
                         // SSL is always on, so the configured server and port must accept
                         // encrypted connections.
                         smtp.EnableSsl = true;
@@ -570,8 +568,7 @@ namespace CheckSheet
                                 SQLStp.AppendFormat("insert into EmailSend_log (error_msg, log_datetime) values ('{0}','{1}')",
                                      sqlvalue(ex.ToString()),
                                      DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
-                                string Sqlst = SQLStp.ToString();
-                                string sqlExcute = SQLFunction.ExecSQLStatement(Sqlst.ToString());
+                                SQLFunction.ExecSQLStatement(SQLStp.ToString());
                                 SQLFunction.closeconnection();
                             }
                         }
@@ -632,14 +629,12 @@ namespace CheckSheet
 
                 #endregion
 
-                string fromPassword = emailStmpServer_Password;
                 string smtpServer = emailStmpServer;
                 string from = emailStmpServer_Username;
-                string fromPasswordUse = fromPassword;
                 string pathUrl = emailStmpIPServer;
                 string messageBody = string.Empty;
                 string messageHeader = string.Empty;
-                string useridData = string.Empty;
+                string approveSeq = string.Empty;
                 using (FcSql.Function SQLFunction = new FcSql.Function())
                 {
                     // The sequence of the user who rejected picks which check{seq} or approve{seq}
@@ -649,7 +644,7 @@ namespace CheckSheet
                     System.Data.DataTable dtaApprove = SQLFunction.SQL_DataTable(approvesql.ToString());
                     if (dtaApprove.Rows.Count > 0)
                     {
-                        useridData = dtaApprove.Rows[0]["approve_seq"].ToString();
+                        approveSeq = dtaApprove.Rows[0]["approve_seq"].ToString();
                     }
                     SQLFunction.closeconnection();
                 }
@@ -664,7 +659,7 @@ namespace CheckSheet
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th><th style='border: 1px solid;'>Approve<br/>By</th><th style='border: 1px solid;'>Approve<br/>Date</th><th style='border: 1px solid;'>Approve<br/>Result</th><th style='border: 1px solid;'>Approve<br/>Notice</th></tr>";
                         // These queries do not join the line-group table, because the rejection
                         // mail carries no link payload.
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,check{1}_status,check{1}_date,check{1}_notice,check{1}_userid,confirm1_status,confirm1_date,confirm1_notice,confirm1_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (check{1}_status='N' or confirm1_status='N') ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,check{1}_status,check{1}_date,check{1}_notice,check{1}_userid,confirm1_status,confirm1_date,confirm1_notice,confirm1_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (check{1}_status='N' or confirm1_status='N') ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -681,13 +676,13 @@ namespace CheckSheet
                                 // When the check date is set, the check columns describe the
                                 // rejection. Otherwise the confirm columns are shown, and their
                                 // date must then parse or the thread stops.
-                                if (dr["check" + useridData + "_date"].ToString() != "")
+                                if (dr["check" + approveSeq + "_date"].ToString() != "")
                                 {
                                     // getEmpName opens its own connection for every row.
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["check" + useridData + "_userid"].ToString())) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["check" + useridData + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + useridData + "_status"].ToString()) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + useridData + "_notice"].ToString()) + "</td></tr>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["check" + approveSeq + "_userid"].ToString())) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["check" + approveSeq + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + approveSeq + "_status"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + approveSeq + "_notice"].ToString()) + "</td></tr>";
                                 }
                                 else
                                 {
@@ -704,7 +699,7 @@ namespace CheckSheet
                     else if (inspectiontype == "3")
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>Part<br/>number</th><th style='border: 1px solid;'>Serial<br/>number</th><th style='border: 1px solid;'>Tool name</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th><th style='border: 1px solid;'>Approve<br/>By</th><th style='border: 1px solid;'>Approve<br/>Date</th><th style='border: 1px solid;'>Approve<br/>Result</th><th style='border: 1px solid;'>Approve<br/>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,check{1}_status,check{1}_date,check{1}_notice,check{1}_userid,confirm1_status,confirm1_date,confirm1_notice,confirm1_userid from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (check{1}_status='N' or confirm1_status='N') ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,check{1}_status,check{1}_date,check{1}_notice,check{1}_userid,confirm1_status,confirm1_date,confirm1_notice,confirm1_userid from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (check{1}_status='N' or confirm1_status='N') ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -719,15 +714,15 @@ namespace CheckSheet
                                 messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["inspectiondate"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["result"].ToString()) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["notice"].ToString()) + "</td>";
-                                if (dr["check" + useridData + "_date"].ToString() != "")
+                                if (dr["check" + approveSeq + "_date"].ToString() != "")
                                 {
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["check" + useridData + "_userid"].ToString())) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["check" + useridData + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + useridData + "_status"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["check" + approveSeq + "_userid"].ToString())) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["check" + approveSeq + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + approveSeq + "_status"].ToString()) + "</td>";
                                     // This branch closes no row tag, unlike the confirm branch and
                                     // the other layouts, so the following row starts inside this
                                     // one.
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + useridData + "_notice"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + approveSeq + "_notice"].ToString()) + "</td>";
                                 }
                                 else
                                 {
@@ -745,7 +740,7 @@ namespace CheckSheet
                     else
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Detail</th><th style='border: 1px solid;'>Result 1</th><th style='border: 1px solid;'>Action 1</th><th style='border: 1px solid;'>Result 2</th><th style='border: 1px solid;'>Action 2</th><th style='border: 1px solid;'>Notice</th><th style='border: 1px solid;'>Approve<br/>By</th><th style='border: 1px solid;'>Approve<br/>Date</th><th style='border: 1px solid;'>Approve<br/>Result</th><th style='border: 1px solid;'>Approve<br/>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,check{1}_status,check{1}_date,check{1}_notice,check{1}_userid,confirm1_status,confirm1_date,confirm1_notice,confirm1_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (check{1}_status='N' or confirm1_status='N') ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,check{1}_status,check{1}_date,check{1}_notice,check{1}_userid,confirm1_status,confirm1_date,confirm1_notice,confirm1_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (check{1}_status='N' or confirm1_status='N') ", sqlvalue(inspectiontype), approveSeq);
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
                             System.Data.DataTable dtdata = SQLFunction.SQL_DataTable(sql);
@@ -764,12 +759,12 @@ namespace CheckSheet
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["notice"].ToString()) + "</td>";
 
 
-                                if (dr["check" + useridData + "_date"].ToString() != "")
+                                if (dr["check" + approveSeq + "_date"].ToString() != "")
                                 {
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["check" + useridData + "_userid"].ToString())) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["check" + useridData + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + useridData + "_status"].ToString()) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + useridData + "_notice"].ToString()) + "</td></tr>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["check" + approveSeq + "_userid"].ToString())) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["check" + approveSeq + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + approveSeq + "_status"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["check" + approveSeq + "_notice"].ToString()) + "</td></tr>";
                                 }
                                 else
                                 {
@@ -793,7 +788,7 @@ namespace CheckSheet
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th><th style='border: 1px solid;'>Approve<br/>By</th><th style='border: 1px solid;'>Approve<br/>Date</th><th style='border: 1px solid;'>Approve<br/>Result</th><th style='border: 1px solid;'>Approve<br/>Notice</th></tr>";
                         // The same column-name substitution as above, using approve{seq}. An empty
                         // seq gives "approve_status".
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,approve{1}_status,approve{1}_date,approve{1}_notice,approve{1}_userid,confirm2_status,confirm2_date,confirm2_notice,confirm2_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (approve{1}_status='N' or confirm2_status='N') ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,approve{1}_status,approve{1}_date,approve{1}_notice,approve{1}_userid,confirm2_status,confirm2_date,confirm2_notice,confirm2_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (approve{1}_status='N' or confirm2_status='N') ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -807,12 +802,12 @@ namespace CheckSheet
                                 messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["inspectiondate"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["result"].ToString()) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["notice"].ToString()) + "</td>";
-                                if (dr["approve" + useridData + "_date"].ToString() != "")
+                                if (dr["approve" + approveSeq + "_date"].ToString() != "")
                                 {
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["approve" + useridData + "_userid"].ToString())) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["approve" + useridData + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + useridData + "_status"].ToString()) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + useridData + "_notice"].ToString()) + "</td></tr>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["approve" + approveSeq + "_userid"].ToString())) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["approve" + approveSeq + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + approveSeq + "_status"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + approveSeq + "_notice"].ToString()) + "</td></tr>";
                                 }
                                 else
                                 {
@@ -829,7 +824,7 @@ namespace CheckSheet
                     else if (inspectiontype == "3")
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>Part<br/>number</th><th style='border: 1px solid;'>Serial<br/>number</th><th style='border: 1px solid;'>Tool name</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Result</th><th style='border: 1px solid;'>Notice</th><th style='border: 1px solid;'>Approve<br/>By</th><th style='border: 1px solid;'>Approve<br/>Date</th><th style='border: 1px solid;'>Approve<br/>Result</th><th style='border: 1px solid;'>Approve<br/>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,approve{1}_status,approve{1}_date,approve{1}_notice,approve{1}_userid,confirm2_status,confirm2_date,confirm2_notice,confirm2_userid from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R'  and (approve{1}_status='N' or confirm2_status='N')  ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.partnumber,a.serialnumber as itemno,a.toolname as itemname,a.inspectiondate,case when resultvalue is NULL then resultstatus else  convert(varchar(10),resultvalue) end as result,notice,approve{1}_status,approve{1}_date,approve{1}_notice,approve{1}_userid,confirm2_status,confirm2_date,confirm2_notice,confirm2_userid from InspectionInput as a inner join EquipmentList as b on a.jigid=b.jigid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R'  and (approve{1}_status='N' or confirm2_status='N')  ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -844,12 +839,12 @@ namespace CheckSheet
                                 messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["inspectiondate"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["result"].ToString()) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["notice"].ToString()) + "</td>";
-                                if (dr["approve" + useridData + "_date"].ToString() != "")
+                                if (dr["approve" + approveSeq + "_date"].ToString() != "")
                                 {
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["approve" + useridData + "_userid"].ToString())) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["approve" + useridData + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + useridData + "_status"].ToString()) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + useridData + "_notice"].ToString()) + "</td></tr>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["approve" + approveSeq + "_userid"].ToString())) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["approve" + approveSeq + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + approveSeq + "_status"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + approveSeq + "_notice"].ToString()) + "</td></tr>";
                                 }
                                 else
                                 {
@@ -867,7 +862,7 @@ namespace CheckSheet
                     else
                     {
                         messageHeader = "<tr><th style='border: 1px solid;'>Machine<br/>ID</th><th style='border: 1px solid;'>Machine</th><th style='border: 1px solid;'>No.</th><th style='border: 1px solid;'>Inspection<br/>Item</th><th style='border: 1px solid;'>Inspection<br/>Date</th><th style='border: 1px solid;'>Detail</th><th style='border: 1px solid;'>Result 1</th><th style='border: 1px solid;'>Action 1</th><th style='border: 1px solid;'>Result 2</th><th style='border: 1px solid;'>Action 2</th><th style='border: 1px solid;'>Notice</th><th style='border: 1px solid;'>Approve<br/>By</th><th style='border: 1px solid;'>Approve<br/>Date</th><th style='border: 1px solid;'>Approve<br/>Result</th><th style='border: 1px solid;'>Approve<br/>Notice</th></tr>";
-                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,approve{1}_status,approve{1}_date,approve{1}_notice,approve{1}_userid,confirm2_status,confirm2_date,confirm2_notice,confirm2_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (approve{1}_status='N' or confirm2_status='N')  ", sqlvalue(inspectiontype), useridData);
+                        string sql = string.Format("select b.machineid,c.machinename,a.itemno,a.itemname,a.inspectiondate,detailchangepoint,result1,action1,result2,action2,notice,approve{1}_status,approve{1}_date,approve{1}_notice,approve{1}_userid,confirm2_status,confirm2_date,confirm2_notice,confirm2_userid from InspectionInput as a inner join EquipmentList as b on a.equid=b.equid  inner  join MachineMaster as c on b.machineid=c.machineid Where inspectiontype='{0}'\tand insp_status='R' and (approve{1}_status='N' or confirm2_status='N')  ", sqlvalue(inspectiontype), approveSeq);
 
                         using (FcSql.Function SQLFunction = new FcSql.Function())
                         {
@@ -885,12 +880,12 @@ namespace CheckSheet
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["result2"].ToString()) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["action2"].ToString()) + "</td>";
                                 messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["notice"].ToString()) + "</td>";
-                                if (dr["approve" + useridData + "_date"].ToString() != "")
+                                if (dr["approve" + approveSeq + "_date"].ToString() != "")
                                 {
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["approve" + useridData + "_userid"].ToString())) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["approve" + useridData + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + useridData + "_status"].ToString()) + "</td>";
-                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + useridData + "_notice"].ToString()) + "</td></tr>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(getEmpName(dr["approve" + approveSeq + "_userid"].ToString())) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + DateTime.Parse(dr["approve" + approveSeq + "_date"].ToString()).ToString("dd/MM/yy", new System.Globalization.CultureInfo("en-US")) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + approveSeq + "_status"].ToString()) + "</td>";
+                                    messageBody += "<td style='border: 1px solid;'>" + htmlvalue(dr["approve" + approveSeq + "_notice"].ToString()) + "</td></tr>";
                                 }
                                 else
                                 {
@@ -953,7 +948,7 @@ namespace CheckSheet
                     {
                         smtp.UseDefaultCredentials = false;
                         smtp.Port = int.Parse(emailStmpServer_port);
-                        smtp.Credentials = new NetworkCredential(from, fromPasswordUse);
+                        smtp.Credentials = new NetworkCredential(from, emailStmpServer_Password);
                         smtp.EnableSsl = true;
 
                         try
@@ -968,8 +963,7 @@ namespace CheckSheet
                                 SQLStp.AppendFormat("insert into EmailSend_log (error_msg, log_datetime) values ('{0}','{1}')",
                                      sqlvalue(ex.ToString()),
                                      DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
-                                string Sqlst = SQLStp.ToString();
-                                string sqlExcute = SQLFunction.ExecSQLStatement(Sqlst.ToString());
+                                SQLFunction.ExecSQLStatement(SQLStp.ToString());
                                 SQLFunction.closeconnection();
                             }
                         }
@@ -1025,25 +1019,22 @@ namespace CheckSheet
 
                 #endregion
 
-                string fromPassword = emailStmpServer_Password;
                 string smtpServer = emailStmpServer;
                 string from = emailStmpServer_Username;
-                string fromPasswordUse = fromPassword;
                 string pathUrl = emailStmpIPServer;
-                string messageBody = detail;
                 string linegroupid = string.Empty;
-                string linename = string.Empty;
+                string mailBody = string.Empty;
                 string modelname = string.Empty;
 
                 // Link payload: approver id | line id | part number | machine id, with a trailing
                 // pipe, '#' removed and Base64 encoded as UTF-8.
-                string pass = userapproveid + "|" + lineid + "|" + partnumber + "|" + machineid + "|";
-                byte[] yourByteArray = Encoding.UTF8.GetBytes(pass.Replace("#", ""));
+                string payload = userapproveid + "|" + lineid + "|" + partnumber + "|" + machineid + "|";
+                byte[] yourByteArray = Encoding.UTF8.GetBytes(payload.Replace("#", ""));
                 string apporvepara = Convert.ToBase64String(yourByteArray);
-                // Despite its name, linename holds the whole HTML body: the confirmation link
+                // mailBody holds the whole HTML body: the confirmation link
                 // followed by the caller's detail text, which is inserted as given with no
                 // encoding.
-                linename = string.Format("<a href='{0}/approve/Confirm_delete_equ?user={1}' target='_blank'>click to approval.</a><br/><br/>{2}", pathUrl, apporvepara, messageBody);
+                mailBody = string.Format("<a href='{0}/approve/Confirm_delete_equ?user={1}' target='_blank'>click to approval.</a><br/><br/>{2}", pathUrl, apporvepara, detail);
 
                 using (MailMessage oMessage = new MailMessage())
                 {
@@ -1081,13 +1072,13 @@ namespace CheckSheet
                     // same configured account.
                     oMessage.From = new MailAddress(from, "Approve delete equipment.");
                     oMessage.Subject = subject;
-                    oMessage.Body = linename;
+                    oMessage.Body = mailBody;
                     oMessage.IsBodyHtml = true;
                     using (SmtpClient smtp = new SmtpClient(smtpServer))
                     {
                         smtp.UseDefaultCredentials = false;
                         smtp.Port = int.Parse(emailStmpServer_port);
-                        smtp.Credentials = new NetworkCredential(from, fromPasswordUse);
+                        smtp.Credentials = new NetworkCredential(from, emailStmpServer_Password);
                         smtp.EnableSsl = true;
 
                         try
@@ -1102,8 +1093,7 @@ namespace CheckSheet
                                 SQLStp.AppendFormat("insert into EmailSend_log (error_msg, log_datetime) values ('{0}','{1}')",
                                      sqlvalue(ex.ToString()),
                                      DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", new System.Globalization.CultureInfo("en-US")));
-                                string Sqlst = SQLStp.ToString();
-                                string sqlExcute = SQLFunction.ExecSQLStatement(Sqlst.ToString());
+                                SQLFunction.ExecSQLStatement(SQLStp.ToString());
                                 SQLFunction.closeconnection();
                             }
                         }

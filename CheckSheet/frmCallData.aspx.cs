@@ -78,8 +78,8 @@ namespace CheckSheet
                     ds = fc.SQL_DataSet(strSQL.ToString(), parameters());
                     foreach (DataRow dr in ds.Tables[0].Rows)
                     {
-                        string inspidid_sql = string.Format("select result1 from InspectionInput Where itemno='{0}' and inspectiontype='4' and inspectiondate between '{1} 00:00:00' and '{1} 23:59:59' ", dr["ValueID"].ToString().Replace("'", "''"), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
-                        DataTable dt = fc.SQL_DataTable(inspidid_sql);
+                        string resultsql = string.Format("select result1 from InspectionInput Where itemno='{0}' and inspectiontype='4' and inspectiondate between '{1} 00:00:00' and '{1} 23:59:59' ", dr["ValueID"].ToString().Replace("'", "''"), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                        DataTable dt = fc.SQL_DataTable(resultsql);
                         if (dt.Rows.Count > 0)
                         {
                             dr["resultstatus"] =  dt.Rows[0]["result1"].ToString();
@@ -101,8 +101,8 @@ namespace CheckSheet
                     ds = fc.SQL_DataSet(strSQL.ToString(), parameters());
                     foreach (DataRow dr in ds.Tables[0].Rows)
                     {
-                        string inspidid_sql = string.Format("select result1 from InspectionInput Where itemno='{0}' and inspectiontype='4' and inspectiondate between '{1} 00:00:00' and '{1} 23:59:59' ", dr["ValueID"].ToString().Replace("'", "''"), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
-                        DataTable dt = fc.SQL_DataTable(inspidid_sql);
+                        string resultsql = string.Format("select result1 from InspectionInput Where itemno='{0}' and inspectiontype='4' and inspectiondate between '{1} 00:00:00' and '{1} 23:59:59' ", dr["ValueID"].ToString().Replace("'", "''"), DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                        DataTable dt = fc.SQL_DataTable(resultsql);
                         if (dt.Rows.Count > 0)
                         {
                             dr["resultstatus"] = dt.Rows[0]["result1"].ToString();

@@ -18,10 +18,8 @@ namespace CheckSheet
         {
             DataSet ds = new DataSet();
             //Get First and Last iteam in Page_i
-            int total = 10;
+            int pagesize = 10;
             string txtsearch = string.Empty;
-            string y = string.Empty;
-            string z = string.Empty;
             string RowNum = string.Empty;
             using (FcSql.Function fc = new FcSql.Function())
             {
@@ -31,7 +29,7 @@ namespace CheckSheet
                 {
                     int page;
                     int.TryParse(currentpage, out page);
-                    string stext = string.Format("select * from (Select  ROW_NUMBER() OVER (order by create_datetime desc)  as RowNum, linegroupid,linename,partnumber,model,linegroupcode,lamp,lampid from LineGroupMaster  Where flagdel=0) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", page, total);
+                    string stext = string.Format("select * from (Select  ROW_NUMBER() OVER (order by create_datetime desc)  as RowNum, linegroupid,linename,partnumber,model,linegroupcode,lamp,lampid from LineGroupMaster  Where flagdel=0) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ", page, pagesize);
                     ds = fc.SQL_DataSet(stext.ToString());
                     fc.closeconnection();
                 }

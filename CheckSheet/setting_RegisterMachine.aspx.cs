@@ -139,8 +139,7 @@ namespace CheckSheet
 
                     if (equid.Length == 0)
                     {
-                        string xitem = string.Empty;
-                        string tpsno = string.Empty;
+                        string newequid = string.Empty;
 
 
 
@@ -149,7 +148,7 @@ namespace CheckSheet
                         DataTable dtb_a = fc.SQL_DataTable(sqlstring1.ToString());
                         if (dtb_a.Rows.Count == 0)
                         {
-                            tpsno = "1";
+                            newequid = "1";
                         }
                         else
                         {
@@ -157,18 +156,18 @@ namespace CheckSheet
                             {
                                 if (dr[0].ToString() == "")
                                 {
-                                    tpsno = "1";
+                                    newequid = "1";
                                 }
                                 else
                                 {
-                                    tpsno = (int.Parse(dr[0].ToString()) + 1).ToString();
+                                    newequid = (int.Parse(dr[0].ToString()) + 1).ToString();
                                 }
 
                             }
 
                         }
 
-                        equid = tpsno;
+                        equid = newequid;
                     }
 
                     Check = string.Format(" insert into EquipmentList (equid, partnumber, linegroupid, machineid, flagdel, create_user, create_datetime) VALUES ('" + equid + "','" + parnumber + "','" + linegroupid + "','" + machineautoid + "',0,'" + userid + "','" + ct + "')");
