@@ -416,8 +416,8 @@ namespace ALPHA
                                 }
 
                                 var param = row["approve_userid"].ToString() + "|" + row["approve_username"].ToString() + "|" + row["approve_position"].ToString() + "|" + group + "|" + linename + "|" + partnumber + "|" + mounth + "|" + year + "|";
-                                byte[] aes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
-                                var base64 = Convert.ToBase64String(aes);
+                                byte[] bytes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
+                                var base64 = Convert.ToBase64String(bytes);
                                 if (inspectiontype == "1")
                                 {
                                     Comment += string.Format("{2}: <a href='{0}/approve/Machine_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
@@ -454,8 +454,8 @@ namespace ALPHA
                                 }
 
                                 var param = row["approve_userid"].ToString() + "|" + row["approve_username"].ToString() + "|" + row["approve_position"].ToString() + "|" + group + "|" + linename + "|" + partnumber + "|" + mounth + "|" + year + "|";
-                                byte[] aes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
-                                var base64 = Convert.ToBase64String(aes);
+                                byte[] bytes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
+                                var base64 = Convert.ToBase64String(bytes);
                                 if (inspectiontype == "1")
                                 {
                                     Comment += string.Format("{2}: <a href='{0}/approve/Machine_inspection_result?user={1}' target='_blank'>Please click to check approval information.</a><br/><br/>", webhost, base64, MaiSenddname);
@@ -987,8 +987,8 @@ namespace ALPHA
                     string tableitem = detail;
 
                     var param = userapproveid + "|" + lineid + "|" + partnumber + "|" + machineid + "|";
-                    byte[] aes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
-                    var base64 = Convert.ToBase64String(aes);
+                    byte[] bytes = Encoding.UTF8.GetBytes(param.Replace("#", ""));
+                    var base64 = Convert.ToBase64String(bytes);
                     Comment = string.Format("<a href='{0}/approve/Confirm_delete_equ?user={1}' target='_blank'>click to approval.</a><br/><br/>{2}", webhost, base64, tableitem);
 
                     using (MailMessage msg2 = new MailMessage())
