@@ -60,7 +60,7 @@ namespace CheckSheet
         {
             userid = (string)HttpContext.Current.Session["userid"];
             DataSet ds = new DataSet();
-            int Datarow = 10;
+            int pagesize = 10;
             string whereday = string.Empty;
             string whereinspectid = string.Empty;
             using (FcSql.Function fc = new FcSql.Function())
@@ -133,14 +133,14 @@ namespace CheckSheet
                     {
                         strconfirm = string.Format(" and insp_status='W'  and  confirm1_status is NULL  and  (check1_status is NULL or check2_status is NULL) ", "");
                         strsql = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm1_status as confirm_status,confirm1_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where charindex('.',itemno)=0 and a.flagdel=0 and  inspectiontype='4' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        strsql = string.Format(strsql, SqlNumber(currentpage), Datarow, decodedString, whereday, strconfirm);
+                        strsql = string.Format(strsql, SqlNumber(currentpage), pagesize, decodedString, whereday, strconfirm);
                         ds = fc.SQL_DataSet(strsql.ToString(), filter);
                     }
                     else if (userlevel == "2")
                     {
                         strconfirm = string.Format(" and insp_status='W' and  confirm2_status is NULL  and  (check1_status='Y' or check2_status='Y') ", "");
                         strsql = @"select * from (Select  ROW_NUMBER() OVER (order by inspectiondate,b.machineid)  as RowNum, inspidid,inspectid,itemno,itemname,inspectiondate, notice,'' as recdate,'' as noticeshort,confirm2_status as confirm_status,confirm2_notice as confirm_notice,'' as confirm_noticeshort,c.machinename from  InspectionInput as a inner join EquipmentList as b on a.equid=b.equid inner join MachineMaster as c on b.machineid=c.machineid Where charindex('.',itemno)=0 and a.flagdel=0 and  inspectiontype='4' {3} {2} {4} ) as temp WHERE RowNum BETWEEN ({0} - 1) * {1} + 1 AND {0} * {1} ";
-                        strsql = string.Format(strsql, SqlNumber(currentpage), Datarow, decodedString, whereday, strconfirm);
+                        strsql = string.Format(strsql, SqlNumber(currentpage), pagesize, decodedString, whereday, strconfirm);
                         ds = fc.SQL_DataSet(strsql.ToString(), filter);
                     }
 

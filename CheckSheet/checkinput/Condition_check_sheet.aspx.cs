@@ -39,7 +39,6 @@ namespace CheckSheet.checkinput
         {
             string outValue = string.Empty;
             DataTable resultTable = new DataTable();
-            string strResulit = string.Empty;
 
             using (FcSql.Function fc = new FcSql.Function())
             {
@@ -58,7 +57,6 @@ namespace CheckSheet.checkinput
         {
             string outValue = string.Empty;
             DataTable resultTable = new DataTable();
-            string strResulit = string.Empty;
 
             using (FcSql.Function fc = new FcSql.Function())
             {
@@ -82,7 +80,6 @@ namespace CheckSheet.checkinput
         {
             
             DataSet resultSet = new DataSet();
-            string strResulit = string.Empty;
 
             using (FcSql.Function fc = new FcSql.Function())
             {
