@@ -119,8 +119,8 @@ namespace CheckSheet.checkinput
                          linename = dt.Rows[0]["linename"].ToString();
                     }
            
-                    string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and   itemno='{1}'  and inspectiontype='3' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
-                    string str = string.Format(strcheck, partnumber, itemno, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and   itemno='{1}'  and inspectiontype='3' and toolname='{4}' and serialnumber='{5}' and inspectiondate between '{2} 08:00:00' and '{3} 07:59:59' ";
+                    string str = string.Format(strcheck, partnumber, itemno, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")), toolname, serialnumber);
                   
                     DataTable dt_inspresult = conn.SQL_DataTable(str.ToString());
                     if (dt_inspresult.Rows.Count > 0)
@@ -300,7 +300,7 @@ namespace CheckSheet.checkinput
                     string toolname = EscapeSql(data[3].ToString());
 
 
-                    string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
+                    string strcheck = "select inspidid from InspectionInput Where partnumber='{0}' and serialnumber='{1}' and toolname='{2}' and inspectiontype='3' and itemno is null and inspectiondate between '{3} 08:00:00' and '{4} 07:59:59' ";
                     string str = string.Format(strcheck, partnumber, serialnumber, toolname, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));                   
                     DataTable dt_inspresult = conn.SQL_DataTable(str.ToString());
                     if (dt_inspresult.Rows.Count > 0)
@@ -464,7 +464,7 @@ namespace CheckSheet.checkinput
                     string notice = EscapeSql(data[4].ToString());
                     string piz = EscapeSql(data[5].ToString());
 
-                    string stridid = string.Format("select idrefno from InspectionInput Where partnumber='{0}'  and inspectiontype='3' and idrefno<>'' and inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' ", partnumber, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
+                    string stridid = string.Format("select idrefno from InspectionInput Where partnumber='{0}'  and inspectiontype='3' and idrefno like '3-%' and inspectiondate between '{1} 08:00:00' and '{2} 07:59:59' ", partnumber, DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd", new CultureInfo("en-US")), DateTime.Now.AddHours(-8).AddDays(1).ToString("yyyy-MM-dd", new CultureInfo("en-US")));
 
                     DataTable dt_idref = conn.SQL_DataTable(stridid.ToString());
                     if (dt_idref.Rows.Count > 0)

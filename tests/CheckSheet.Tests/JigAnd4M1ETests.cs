@@ -130,6 +130,30 @@ namespace CheckSheet.Tests
         }
 
         [Fact]
+        public void AToolCheckWritesItsOwnRowsBesideTheDaysRoundOfThePartsItemOfTheSameNumber()
+        {
+            // Part JGPN5: a round-sheet entry (NG, not sent) of a machine item, then a tool check of jig JGTOOL5 with an item of that number.
+            string[] ids = Line("JGLAMP5", "JGLINE5", "JG JGM5", "JGPN5", "3", "JGA35").Split('|');
+            string equid = Lookup("EquipmentList", "equid", "partnumber", "JGPN5").Single().Split('=')[0];
+            Assert.Equal("", Call("setting/Machine_inspection_item_edit.aspx/save", new { parahd = B64(ids[1], ids[0], "JGPN5", "JG oil", "", "", "1", "1/D", "look", "1", "", "", "", "", "", "", "admin", "", "", "", "1") }));
+            string[] item = Lookup("InspectionItem", "inspectid", "itemno", "*equid=" + equid).Single().Split('=');
+            Assert.Equal("", Call("checkinput/Machine_check_sheet.aspx/savedetail", new { parahd = B64(item[0], "NG", "JGinsp", "", "D", "LOT1", "") }));
+            Assert.Equal("", Call("setting/Jig_inspection_item_edit.aspx/save", new { parahd = B64("JGTOOL5", "JGS5", "2027/12/31", "admin", ids[1], "JGLINE5", "JGPN5", "JGLAMP5", "JG JGM5") }));
+
+            const string Tool = "checkinput/Tool_input_check.aspx/";
+            Assert.Equal("", Call(Tool + "savedetail", new { parahd = B64("", "JGPN5", "JGS5", "JGTOOL5", "JG JGM5", item[1], "JG5 tool check", "OK", "JGinsp", "") }));
+            Assert.Equal("", Call(Tool + "save", new { parahd = B64("", "JGPN5", "JGS5", "JGTOOL5", "", "NG", "JG5 tool notice", "JGinsp", "") }));
+            Assert.Equal("", Call(Tool + "saveall", new { parahd = B64("JGPN5", "JG JGM5", "JGinsp", "", "JG5 tool sent", "") }));
+
+            var round = Rows(Call("checkinput/Machine_check_sheet.aspx/getresultdatainput", new { user = "JGinsp", input_round = "1", report_type = "1", equid }));
+            Assert.Equal(new[] { item[0] + "=NG " }, round.Select(r => r.Element("inspectid").Value + "=" + r.Element("resultstatus").Value + " " + (string)r.Element("notice")));
+            Assert.Equal(new[] { item[0] + "=0" }, Lookup("InspectionInput", "inspectid", "insp_status", "*inspectid=" + item[0]));
+            // The tool item's own row keeps its result (the jig's overall NG goes to the jig's row) and has the request's notice.
+            Assert.Equal(new[] { item[1] + "=OK" }, Lookup("InspectionInput", "itemno", "resultstatus", "*toolname=JGTOOL5|itemno=" + item[1]));
+            Assert.Equal(new[] { item[1] + "=JG5 tool sent" }, Lookup("InspectionInput", "itemno", "notice", "*toolname=JGTOOL5|itemno=" + item[1]));
+        }
+
+        [Fact]
         public void ChangePointIsSavedWithItsCheckItemAndTheRequestMarksItAndMailsTheApprover()
         {
             Assert.Equal("", Call(M4 + "save", new { parahd = B64(Change("JG4A", "JG material change", "OK")) }));
